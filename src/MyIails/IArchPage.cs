@@ -1,0 +1,13 @@
+using ArchData;
+
+
+namespace MyIails
+{
+	/// <summary>
+	/// page is a byte, so page indices range from 0 to 255.
+	/// </summary>
+	public interface IArchPage
+	{
+		void SetPage(byte page);
+	}
+}

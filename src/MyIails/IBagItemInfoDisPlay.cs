@@ -1,0 +1,24 @@
+using Newtonsoft.Json;
+using ArchData;
+using UnityEngine;
+using AssetBundles;
+using UnityEngine.UI;
+using M_JSON;
+
+namespace MyIails
+{
+	public interface IBagItemInfoDisPlay
+	{
+		/// <summary>
+		/// This property is write-only, so implementers receive the selection but expose no getter
+		/// for it.
+		/// </summary>
+		int NowSelect { set; }
+
+		bool SetLeftPageFlag { get; }
+
+		void ItemInfoDisplay(int btnIdx);
+
+		void ItemUpDate();
+	}
+}

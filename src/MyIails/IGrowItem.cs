@@ -1,0 +1,29 @@
+using UnityEngine;
+using UI_FSMSys;
+using TextTool;
+using DataCenter;
+using X8;
+using MyIails;
+using UI_Exch;
+using SenConst;
+using UnityEngine.UI;
+using DG.Tweening;
+
+namespace MyIails
+{
+	/// <summary>
+	/// Page navigation, data setup and closing for the grow item window.
+	/// </summary>
+	public interface IGrowItem
+	{
+		void CloseUI();
+
+		void ReturnPage();
+
+		void RightButton();
+
+		void LeftButton();
+
+		void InitData();
+	}
+}

@@ -1,0 +1,20 @@
+using UI_FSMSys;
+using SenConst;
+using X8;
+using ArchData;
+using MyIails;
+using UI_Bag;
+using mytool;
+using DataCenter;
+
+namespace MyIails
+{
+	public interface IItemUnit
+	{
+		int BagRowNum { get; }
+		/// <summary>
+		/// itemUnit is passed by ref, so a replaced array reaches the caller.
+		/// </summary>
+		void UpdateUnit(int count, ref sItemIcon[] itemUnit);
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using UI_FSMSys;
+using TextTool;
+using DataCenter;
+using X8;
+using MyIails;
+using UI_Exch;
+using SenConst;
+using UnityEngine.UI;
+using AssetBundles;
+using static UnityEngine.UI.GridLayoutGroup;
+
+namespace MyIails
+{
+	public interface IStoreDragUnitG01
+	{
+		/// <summary>
+		/// Unit is passed by ref, so a replaced array reaches the caller.
+		/// </summary>
+		void UpdateDragUnitG01(int count, ref DragUnitG01.sStoreUnitG01[] Unit);
+	}
+}

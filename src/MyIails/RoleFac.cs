@@ -1,0 +1,13 @@
+using System.Collections;
+using UnityEngine;
+using GameSystem;
+using Lanberel.UnitSys;
+using MyIails;
+
+namespace MyIails
+{
+	/// <summary>
+	/// Returns an IEnumerator, so role creation can run as a coroutine.
+	/// </summary>
+	public delegate IEnumerator RoleFac(GameObject root, RoleGetter getter);
+}
