@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using MyIails;
 
 /// <summary>
 /// Event reward row: title, progress text, reward icons and a go, claim or claimed state.

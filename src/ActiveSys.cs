@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using MyIails;
 
 /// <summary>
 /// 在伺服器運作的活動

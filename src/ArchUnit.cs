@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Scroll-list entry for an achievement chapter; the widgets are filled by whichever IArchUnit view

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Camp entry for the city-attack screen; AttackCitySys fills it from the list index.

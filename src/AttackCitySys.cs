@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// 攻城戦情報データ

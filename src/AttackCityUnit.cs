@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// City entry for the city-attack screen; AttackCitySys writes name, picture, lock and button

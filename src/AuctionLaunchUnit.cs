@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Entry in the list of items the player can put up for auction.

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Auction listing entry; the active auction view fills it through the ref struct.

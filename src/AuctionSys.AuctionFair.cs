@@ -3,6 +3,7 @@ using UnityEngine;
 
 using System;
 using System.Linq;
+using MyIails;
 
 // 拍賣行 - 查詢物品頁面
 public class AuctionFair : IAuction

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using MyIails;
 
 // 拍賣行 - 自己拍賣物品視窗
 public class AuctionLaunch : IAuction, IAuctionLaunch

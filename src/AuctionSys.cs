@@ -1,9 +1,9 @@
-using CSProtocol;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using MyIails;
 
 public class AuctionSys : Singleton<AuctionSys>
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
+using MyIails;
 
 public class AutoDungeonSys : MonoSingleton<AutoDungeonSys>, IWatcher<EMainRoleAction>, IWatcher<ESceneStatus>
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using MyIails;
 
 ///<summary>
 ///功能介面的Modle做為實做層

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Bag mode for picking gear to combine; the left button sends the chosen item to the compound

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Bag mode for picking a piece of gear to upgrade; the left button hands the chosen item to the

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Bag mode for choosing items to sell; it shows only the right panel and supports selecting

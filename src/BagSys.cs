@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using MyIails;
 
 public class BagSys : Singleton<BagSys> {
 	public const byte BAG_ONE_ROW_NUM = 4;
@@ -1703,7 +1704,8 @@ public class BagSys : Singleton<BagSys> {
 
 	public enum eSelectionKind {
 		AllSelect,
-		AntiSelect
+		AntiSelect,
+		None
 	}
 
 	public enum ePorableItemKind {

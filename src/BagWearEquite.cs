@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Bag mode for equipping gear on the current warrior, with use, training and detail buttons.

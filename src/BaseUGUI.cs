@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class BaseUGUI : MonoBehaviourEx
+public class BaseUGUI : UIComponent
 {
   // 이 UI의 ResManager 키 ( 이것만 변경해주면 로드 ? 릴리즈 시 에러가 줄어듬 )
   public virtual string ResName { get { return string.Empty; } }

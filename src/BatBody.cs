@@ -4,6 +4,7 @@ using DG.Tweening.Plugins.Options;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using MyIails;
 
 public class BatBody
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Battle;
-using Framework.BattleLog.Client;
-using I2.Loc;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// 由來回合制轉換過來的架構

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Cross;
+using MyIails;
 
 public static class BattleCalculate
 {

@@ -1,5 +1,6 @@
 using DG.Tweening;
 using System;
+using MyIails;
 
 /// <summary>
 /// Plays one shared interface animation sequence and ties it to a window: when the recorded window

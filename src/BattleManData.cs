@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using MyIails;
 
 public class BattleManData {
     const byte BATTLE_BUFF_GROUP_NUM = 21;
@@ -11,7 +12,7 @@ public class BattleManData {
     int[] mGuardMeRateAy = new int[9];
     int[] mRelationAy = new int[9];
     public sBuffInfo[] BuffAy = new sBuffInfo[BATTLE_BUFF_GROUP_NUM];
-    public int[] BuffValueAy = new int[15];
+    public int[] BuffValueAy = new int[27]; // one slot per EBattleBuffValue (0..26)
     public sExAtrr ExAttr;
 
     /// <summary>

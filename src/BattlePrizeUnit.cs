@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
+using MyIails;
 
 /// <summary>
 /// Single battle reward icon on the result screen.

@@ -1,6 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using MyIails;
+using EUIType = EUINum;
 
 public struct sBattleTrain
 {

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 public class BattleRoleTrainUnit : UIBehaviour, IUnitSetup
 {

@@ -6,6 +6,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DG.Tweening;
+using MyIails;
+using EUIPage = EUINum;
 
 // 戰鬥系統
 public class BattleSys : MonoSingleton<BattleSys>, IWatcher<ESimpleBattleNotify>, IWatcher<sUrltext>

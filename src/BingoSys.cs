@@ -1,4 +1,5 @@
 using System;
+using EUIType = EUINum;
 
 public class BingoSys : Singleton<BingoSys>
 {
@@ -27,7 +28,7 @@ public class BingoSys : Singleton<BingoSys>
 	{
 		get
 		{
-			return MonoSingleton<UGUIManager>.Inst.GetUIComponent((byte)EUIType.Bingo) as UI777_Bingo;
+			return MonoSingleton<UGUIManager>.Inst.GetUIComponent((int)EUIType.Bingo) as UI777_Bingo;
 		}
 	}
 	

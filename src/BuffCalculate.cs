@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// 技能buff計算式

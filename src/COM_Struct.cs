@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using UnityEngine;
+using MyIails;
 /// <summary>
 /// 獎賞
 /// </summary>

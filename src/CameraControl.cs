@@ -1,6 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 using System;
+using MyIails;
 
 /// <summary>
 /// Follows a target with damping, handles two-finger zoom, and runs focus, move and shake tweens.
@@ -307,7 +308,7 @@ public class CameraControl : MonoBehaviourEx, IWatcher<sUIEvent>
 
 
     public void OnStateChange(sUIEvent state) {
-        if (state.UID == (int)UIId.BattleDialog) {
+        if (state.UID == (int)EUINum.UI011_Battle) {
             // Zoom is enabled only while BattleDialog is open, and other UIs leave it as is.
             mCanChangeView = state.Action == EUIAct.OpenUI;
         }

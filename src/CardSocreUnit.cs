@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using MyIails;
 
 /// <summary>
 /// Row showing one card-score tier: the score needed, whether it is still unreached, and the

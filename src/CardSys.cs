@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using MyIails;
 
 public class CardSys : Singleton<CardSys>
 {

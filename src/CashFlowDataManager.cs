@@ -1,6 +1,5 @@
 using UnityEngine;
-using GameUtility;
-using Constance;
+using MyIails.Plugin;
 
 /// <summary>
 /// Singleton that hands out one payment-settings object per region and payment flow, each created

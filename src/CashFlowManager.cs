@@ -1,6 +1,6 @@
 using UnityEngine;
-using GameUtility;
-using Constance;
+using MyIails.Plugin;
+using MyIails.Plugin.GooglePlayAndIOS;
 
 /// <summary>
 /// Singleton that keeps the active payment flow in mSwitch and sends purchases and MyCard callbacks

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using MyIails;
 
 /// <summary>
 /// Horizontal celebration tab; all filling is done by the celebration system.

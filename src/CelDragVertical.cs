@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using MyIails;
 
 /// <summary>
 /// Vertical celebration entry with up to four reward icons and their texts.

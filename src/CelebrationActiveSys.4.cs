@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using TNetSdk;
+using MyIails;
 
 /// <summary>
 /// 慶典活動系統

@@ -3,11 +3,8 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ActiveSystem;
-using AchievementSystem;
-using InfoList;
 using ProtoType;
-using PlayerModule;
+using MyIails;
 
 public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWatcher<sFixPlayerNotify>
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using MyIails;
 
 
 //取得對應好康活動UI，好康活動UI基底設定

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using MyIails;
 
 //后一个登入游戏为31天活动
 public class CelebrationEventSys : Singleton<CelebrationEventSys>

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using MyIails;
 
 /// <summary>
 /// Celebration list entry whose text, selection and point are set by the celebration system.

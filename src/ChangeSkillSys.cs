@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Per-hero class skill state: which hero and skill are selected, the class skills listed for that

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Chapter stage checks and repeat-clear flow. Open chapter UIs refresh on player notifications.

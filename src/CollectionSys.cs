@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// Keeps the material hand-in list for the current scene, sorted for display, and the query state

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// A combined shop with three currency tabs: Merit, Militant and Honor. Each tab has its own

@@ -38,6 +38,7 @@ public class CompoundItemSys : Singleton<CompoundItemSys>
     public enum eUIKind : int
     {
         Compound = 0,
+        Main = 1,
     };
 
     #endregion

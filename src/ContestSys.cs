@@ -1,5 +1,8 @@
 using UnityEngine;
 using System.Collections;
+using MyIails;
+using eUIType = EUINum;
+using eType = LeaderboardSys.ELeaderPlayerKind;
 
 /// <summary>
 /// Arena lobby state: three rivals, their point values, and the daily attack, extra-attack, power,
@@ -480,7 +483,7 @@ public class ContestSys : Singleton<ContestSys>, IWatcher<sLeaderMan>
         {
             // Only items whose first base value has Kind 1 count toward the potion total. The
             // stack sizes of those items are summed.
-            BaseValue baseValue = Singleton<GData>.Inst.GetItemType(itemAy[i].ID).BaseValueAy[0];
+            sBaseValue baseValue = Singleton<GData>.Inst.GetItemType(itemAy[i].ID).BaseValueAy[0];
             if (baseValue.Kind == 1)
             {
                 count += itemAy[i].NumStack;

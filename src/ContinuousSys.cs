@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using MyIails;
+using eUIType = EUINum;
 
 //-【单个连续关卡-关卡数据】----------------------
 public class Continuous

@@ -50,9 +50,9 @@ public class CreateSceneSys : MonoSingleton<CreateSceneSys>
 
     public void CreateRole()
     {
-        MonoSingleton<UGUIManager>.Inst.CloseUI((int)UIId.Login);
+        MonoSingleton<UGUIManager>.Inst.CloseUI((int)EUINum.Login);
         Handheld.PlayFullScreenMovie("Story.mp4", Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit);
-        MonoSingleton<UGUIManager>.Inst.OpenUI((int)UIId.CreateRole);
+        MonoSingleton<UGUIManager>.Inst.OpenUI(UIID.CreateRole);
         D.log("開始創角");
     }
 
@@ -127,7 +127,7 @@ public class CreateSceneSys : MonoSingleton<CreateSceneSys>
     }
     public void RefreshQuickLoginInfo()
     {
-        if (MonoSingleton<CreateSceneSys>.Inst.UI102 == null) MonoSingleton<CreateSceneSys>.Inst.UI102 = MonoSingleton<UGUIManager>.Inst.GetUIComponent((int)UIId.CreateRole) as UI102_CreateRole;
+        if (MonoSingleton<CreateSceneSys>.Inst.UI102 == null) MonoSingleton<CreateSceneSys>.Inst.UI102 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(UIID.CreateRole) as UI102_CreateRole;
         if (MonoSingleton<CreateSceneSys>.Inst.UI102 != null && MonoSingleton<CreateSceneSys>.Inst.UI102.isActiveAndEnabled) 
         {
             MonoSingleton<CreateSceneSys>.Inst.UI102.ShowQuickLoginInfo(Singleton<SettingSys>.Inst.isSend001_080);

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// One row of the prize grid. Row `count` shows rewards count*N through count*N+N-1, where N is the

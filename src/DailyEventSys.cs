@@ -1,8 +1,8 @@
-using Proto;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Singleton that tracks daily, weekly and monthly missions. It is notified through sLv2nExp4 so

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using MyIails;
 
 /// <summary>
 /// Monthly check-in state. The flow is strictly chained: LoadSignInData asks for the activity,

@@ -3,6 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using EventDelegate = UnityEngine.Events.UnityAction;
 using Random = UnityEngine.Random;
+using MyIails;
 
 #region Class
 

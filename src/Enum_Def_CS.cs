@@ -22,6 +22,7 @@ public enum EActNumber : byte
     MoveAttack = 14,
     Ultimate = 15,
     LieDown = 16,
+    Custom = 17, // the top of the range TSM_EventEffect clamps script act numbers to
 }
 
 /// <summary>
@@ -63,6 +64,10 @@ public enum EAttackType : byte
     Ult = 3,
 }
 
+/// <summary>
+/// Stages run in a loop: Start → Navigation, event and battle waits, and scene loads all return to
+/// Start.
+/// </summary>
 public enum EAutoStage
 {
     None = 0,
@@ -97,6 +102,21 @@ public enum EBattleBuffValue : byte
     Parry = 11,
     Chaos = 12,
     Betray = 13,
+    // Slots BuffCalculate's effect handlers keep in BattleManData.BuffValueAy (BuffFunc_1..13),
+    // after the buff kinds so they don't share a slot with a kind (Shield, Parry, DmgNull...).
+    PerRoundHeal = 14,
+    PerRoundDot = 15,
+    SealSkill = 16,
+    JudgeBuffHit = 17,
+    ElectricDamage = 18,
+    LockAtkCWID = 19,
+    JudgeMoveBuff = 20,
+    JudgeAtkBuff = 21,
+    JudgeDefBuff = 22,
+    DefenseBurrier = 23,
+    DefenseType = 24,
+    CouldCounterFlag = 25,
+    CouldCounterType = 26,
 }
 
 public enum EBattleEndKind
@@ -162,6 +182,10 @@ public enum EBstringKind : byte
     AppellationExplain = 5,
     AppellationCategory = 6,
     LeaderTitleRoot = 7,
+    ArchTitle = AcrhName,
+    ArchIntro = AcrhExplain,
+    AppellationDesc = AppellationExplain,
+    LEADERBOARD_1LEVEL_TITLE = LeaderTitleRoot,
 }
 
 /// <summary>
@@ -195,6 +219,11 @@ public enum ECareer : byte
     Buddhism = 1,
     Taoism = 2,
     Cult = 3,
+    // default looks for a model with no module of its own
+    Infanteryman = 4,
+    Warrior = 5,
+    ExtraMan = 6,
+    ALLNEW_AXE = 7,
 }
 
 public enum ECatchKind : byte
@@ -210,6 +239,7 @@ public enum EChangeSkillUnitType
 {
     Show = 0,
     Change = 1,
+    normal = Show,
 }
 
 public enum EChapterBaseDifficult : byte
@@ -265,6 +295,7 @@ public enum ECollectionKind
 {
     None = 0,
     Active = 1,
+    USE = 2,
 }
 
 /// <summary>
@@ -422,6 +453,7 @@ public enum EGender : byte
     CH = 6,
     OB = 7,
     MOB = 8,
+    Male = CB_Boy,
 }
 
 /// <summary>
@@ -466,6 +498,8 @@ public enum EHurtType : byte
     DmgNull = 16,
     BuffNull = 17,
     Sheild = 18,
+    Healthy = Heal,
+    None = 19, // no effect has set a hurt type
 }
 
 /// <summary>
@@ -489,6 +523,7 @@ public enum ELeaderTitleKind : byte
     None = 0,
     Root = 1,
     Sub = 2,
+    Invalid = 3,
 }
 
 public enum ELoadFromType
@@ -509,6 +544,7 @@ public enum ELoadType
 {
     Resource = 0,
     Asset = 1,
+    ForceAssetDB = 2,
 }
 
 public enum ELoginUIType
@@ -539,6 +575,10 @@ public enum EMainBtnPlaceKind : byte
     TopRight = 1,
     Right = 2,
     Down = 3,
+    EMBPK_G_Top_Right = TopRight,
+    EMBPK_G_Right = Right,
+    EMBPK_G_Down = Down,
+    EMBPK_G_MINI_Other = 4,
 }
 
 public enum EMainRoleAction : byte
@@ -547,13 +587,28 @@ public enum EMainRoleAction : byte
     StartMoveToDirection = 2,
     StartNavigation = 3,
     LoadingComplete = 4,
+    SetMoveTarget = 5,
 }
 
+/// <summary>
+/// 正在使用那张辅助地图
+/// </summary>
 public enum EMapAssist
 {
     None = 0,
+    /// <summary>
+    /// 世界地图
+    /// </summary>
     EM_World = 1,
     EM_Local = 2,
+    /// <summary>
+    /// 城镇地图 一级地图
+    /// </summary>
+    EM_TownLevelOne = 3,
+    /// <summary>
+    /// 城镇地图 二级地图
+    /// </summary>
+    EM_TownLevelTwo = 4,
 }
 
 /// <summary>
@@ -589,6 +644,70 @@ public enum EMessageType : byte
     HeroAndSystem = 10,
     BigAward = 11,
     Hero = 12,
+    // BuyTimeSys passes (byte)Simple where an EMessageType is taken, which only a constant 0 allows;
+    // TSM_EventEffect clamps script types to Pop..Dynamic, the chat channels from 0 up.
+    Simple = 0,
+    Pop = 0,
+    // Kinds UI005_AllMessage does not display (it shows Marquee, Central, Dynamic and Hero only).
+    Activity = 13,
+    Argument = 14,
+    Around = 15,
+    Bag = 16,
+    BattleTalk = 17,
+    Bottom = 18,
+    BoxLack = 19,
+    Broadcast = 20,
+    Caution = 21,
+    Center = 22,
+    CenterScreen = 23,
+    Chat = 24,
+    Common = 25,
+    Default = 26,
+    Draw = 27,
+    Failure = 28,
+    Fix = 29,
+    FloatLower = 30,
+    GameMessage = 31,
+    Hint = 32,
+    Info = 33,
+    IngameMsg = 34,
+    Isolate = 35,
+    MSG_BOX_ERROR = 36,
+    Max = 37,
+    Mgs = 38,
+    MiddleTextAutoFade = 39,
+    MsgBox = 40,
+    MyTip = 41,
+    Normal = 42,
+    Note = 43,
+    Notice = 44,
+    Notify = 45,
+    Notify_GoldChange = 46,
+    OneBtn = 47,
+    OneWay = 48,
+    Popup1Button = 49,
+    PublicReminder = 50,
+    ResultBoard = 51,
+    RollNotice = 52,
+    ShowLong7 = 53,
+    Single = 54,
+    Special = 55,
+    SystemLocal1200x1500 = 56,
+    TT_Area = 57,
+    Text2 = 58,
+    ThirdUp = 59,
+    Tip = 60,
+    Tip_Mini = 61,
+    Tips = 62,
+    Toast = 63,
+    Two = 64,
+    UI_Information = 65,
+    Unknow = 66,
+    WarnMsg = 67,
+    Warning = 68,
+    Window = 69,
+    eBoxTip = 70,
+    eMsg_TeamNotice = 71,
     ALL = 100,
     ServerDirect = 200,
     SystemAndCentral = 201,
@@ -729,6 +848,7 @@ public enum EPassengerType
     DatePlayer = 1,
     Npc = 2,
     SelfWarrior = 3,
+    Player = 4,
 }
 
 public enum EPathFindState : byte
@@ -906,6 +1026,7 @@ public enum ERoleCount
     FriendGetDear = 130,
     FriendGetPower = 131,
     ExtendCount = 136,
+    AutoEatBoBon = 137,
 }
 
 /// <summary>
@@ -1003,6 +1124,7 @@ public enum ESKillUseType : byte
     Death = 13,
     Special = 14,
     Order = 15,
+    Skill = 16,
 }
 
 public enum EScene : byte
@@ -1011,6 +1133,7 @@ public enum EScene : byte
     Town = 1,
     Outskirt = 2,
     Battle = 3,
+    PVP_Desert = 4,
 }
 
 /// <summary>
@@ -1072,6 +1195,18 @@ public enum ESceneStatus : byte
     SkipShow = 11,
     EndShow = 12,
     ExitShow = 13,
+    TownToAdventure = 14,
+    AdventureToTown = 15,
+    BattleResult = 16,
+    BeReadyShow = 17,
+    ChangeSceneComplete = 18,
+    DelayForBattle = 19,
+    EndSwitch = 20,
+    EventTweenExit = 21,
+    ExitEvent = 22,
+    LoadComplete = 23,
+    SaveContext = 24,
+    Visable_On = 25,
 }
 
 public enum ESeeFlagStatus : byte
@@ -1141,6 +1276,35 @@ public enum EShowParticle : byte
     Scene = 1,
     Model = 2,
     HUD = 3,
+    // Other names the scripts play effects by, each the kind of the place it is played at: on a
+    // screen's objects (the same effect ids, e.g. 31 and 10, are played under several of these
+    // names, and GrowItemSys passes (byte)NormalUIEffect where only a constant 0 converts),
+    // in the scene at a world position, or on a model's bone.
+    ActionScene = UI,
+    AutoRemove = UI,
+    BattleEffect = UI,
+    Bone = UI,
+    ByUI = UI,
+    CanvasEffect = UI,
+    Ef_P_En_MainAct_Long_1_Normal_Click = UI,
+    NormalUIEffect = UI,
+    Permanent = UI,
+    ScreenParticle = UI,
+    Show = UI,
+    StaticOffset = UI,
+    UGUI = UI,
+    UI_A = UI,
+    UI_JobSkill_Up = UI,
+    UI_Resident = UI,
+    cpp = UI,
+    eUIParticle = UI,
+    effect = UI,
+    fire = UI,
+    BattleSkill = Scene,
+    Default = Scene,
+    Loop = Scene,
+    World = Scene,
+    BaseParticle = Model,
 }
 
 public enum EShowPosKind
@@ -1229,17 +1393,18 @@ public enum ETargetKind : byte
 public enum ETeachCondition
 {
     None = 0,
-    EveryClick = 1,
-    Button = 2,
-    OpenUI = 3,
-    CloseUI = 4,
-    GetDynamic = 5,
-    SendGetFlag = 6,
-    ClientGetFlag = 7,
-    WaitBattleSelectBtn = 8,
-    BattleCountdownLock = 9,
-    BattleSelectTarget = 10,
+    EveryClick = 1,     //隨點發生
+    Button = 2,         //點擊按鈕
+    OpenUI = 3,         //開啟UI介面
+    CloseUI = 4,        //關閉UI介面
+    GetDynamic = 5,     //取得DynamicFlag
+    SendGetFlag = 6,    //組TCP送Flag請求
+    ClientGetFlag = 7,  //取得Client Flag
+    WaitBattleSelectBtn = 8, //等待戰場(戰場表演功能鈕)
+    BattleCountdownLock = 9,  //戰場倒數計時鎖
+    BattleSelectTarget = 10,  //戰場目標
     Close = 11,
+    OpenUIWaitEventOver = 12,  //開啟介面等待動作停止
 }
 
 public enum ETeachKind
@@ -1258,6 +1423,7 @@ public enum ETeamKind : byte
 {
     Normal = 0,
     BeTrain = 1,
+    AcrossServers = 2,
 }
 
 /// <summary>
@@ -1294,6 +1460,7 @@ public enum ETweenActionCustomKind : byte
     Bat_CameraShake = 17,
     Bat_PosEffect = 18,
     Bat_ChangeLayer = 19,
+    UnLock = 20, // the top of the range TSM_EventEffect clamps script kinds to
 }
 
 public enum ETweenActionKind : byte
@@ -1326,6 +1493,7 @@ public enum ETweenTargetKind : byte
     BattleTeam = 6,
     BattleEnemy = 7,
     Device = 8,
+    Invalid = None,
 }
 
 
@@ -1353,6 +1521,14 @@ public enum EUILayer : byte
     Layer_9 = 8,
     Layer_10 = 9,
     Layer_HUD = 10,
+    // UGUIManager makes one layer object per name but the last (by value), and parents a
+    // screen to the object at its value; None (255) stays last.
+    Layer_0 = Layer_1,
+    Layer2 = Layer_2,
+    Layer4 = Layer_4,
+    Current = Layer_7, // the teach overlay's own layer (UGUIManager gives UI056 Layer_7)
+    UFO = 11, // above every other layer
+    None = byte.MaxValue,
 }
 
 /// <summary>
@@ -1393,6 +1569,77 @@ public enum EUINum
     AttackCityUI = 118, // 0x00000076
     Options = 126, // 0x0000007E
     ChangeSkill = 131, // 0x00000083
+    // Further names the scripts use; each number is the screen's own (UI<number>_Name, as
+    // BaseUGUI.UINum reads it from the class name).
+    I002_Main = 2,
+    Main0 = 2,
+    MainUI = 2,
+    UI002_Main = 2,
+    UI004_Loading = 4,
+    AllMessage = 5,
+    Buf = 7,
+    BufUI = 7,
+    UI008_HUD = 8,
+    Battle = 11,
+    UI011_Battle = 11,
+    PubAndJailUI = 12,
+    WarriorFormationUI = 13,
+    PlayerInfoUI = 14,
+    WarriorInfoUI = 15,
+    Warrior = 16, // UI016_RoleList: opened after NowRoleListIdx is reset
+    PracticeUI = 25,
+    BattleResult = 34,
+    UI034_Result = 34,
+    TeamInformation = 35,
+    ArchUI = 36,
+    MapUI = 41,
+    ChapterSelect = 42,
+    DiaryUI = 44,
+    MissionDiary = 44,
+    UI045_Battle_Menu = 45,
+    Story = 46, // UI046_Talk
+    UI048 = 48,
+    UI049_Joystick = 49,
+    MissionNavigation = 51,
+    Navigation = 51,
+    UI051_MissionNavigation = 51,
+    Setting = 53, // UI053_SysSetting; page 1 is its simple (login) view
+    SystemSettingUI = 53,
+    UI060_Treasure = 60,
+    FadeInOut = 65,
+    SeekWarrior = 73,
+    SeekWarriorUI = 73,
+    VIPView = 83,
+    I087_DailySignIn = 87,
+    UI087 = 87,
+    DailySignUI = 87,
+    Login = 101,
+    UI101_Opening = 101,
+    UI103_ChatRoom = 103,
+    Mail = 104,
+    Friends = 105,
+    Leaderboard = 106,
+    Info = 108,
+    DailyEventUI = 109,
+    UI109 = 109,
+    OnlinePrizeUI = 112,
+    SwornUI = 113,
+    ServerList = 116, // the two-row picker: page 0 lists servers, page 1 scene branches (SceneSys opens 116 with 1)
+    UI125_Contest = 125,
+    Card = 127,
+    CardUI = 127,
+    RoleCard = 127, // a warrior or exp card from the bag opens the card screen
+    TrainUI = 22, // UI022_WarriorUpgrade, opened with its page arguments
+    // Screens the bag and main menu open that no class in the scripts is for; no use shows their
+    // numbers, so they take numbers no screen uses.
+    ActiveDoor = 140,
+    DigMap = 141,
+    FormationGod = 142,
+    MainMount = 143,
+    MainPK_Right = 144,
+    PageSupport = 145,
+    RelationShip = 146,
+    Bingo = 777,
 }
 
 /// <summary>
@@ -1524,6 +1771,23 @@ public enum EUISell
     ContinuousResetTime5 = 149,
     AttackCityChangeWarrior = 150,
     AttackCityAddBossHp = 151,
+    // Further sale ids the scripts query; no use shows their numbers, so they follow on.
+    WarriorLvUp = 152,
+    WarriorRankUp = 153,
+    WarriorStarUp = 154,
+    OfficeSkillUp = 155,
+    OfficeTalentUp = 156,
+    WarriorPractice = 157,
+    WarriorSkillUp = 158,
+    UI022_WarriorUpgrade = 159,
+    UI022_WarriorStarUI_0 = 160,
+    UI022_WarriorStarUI_1 = 161,
+    UI022_WarriorStarUI_2 = 162,
+    UI022_WarriorStarUI_3 = 163,
+    UI022_WarriorStarUI_4 = 164,
+    UI022_WarriorStarUI_5 = 165,
+    UnlockWarriorSupport = 166,
+    UnlockWarriorSupport_Formula = 167,
 }
 
 public enum EUrlFunc : byte

@@ -1,3 +1,5 @@
+using MyIails;
+
 /// <summary>
 /// Per-event run state: the running event, who triggered it, current step, pending effect indices
 /// and what to report to the server once the effects finish.

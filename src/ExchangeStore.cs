@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// An exchange shop screen. Main tabs other than Exchange leave this screen and open the melting

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System.Linq;
+using MyIails;
 
 public class FactionPathMission : IArchUI, IArchUnit, IArchPage
 {
@@ -477,7 +478,7 @@ public class FactionPathMission : IArchUI, IArchUnit, IArchPage
             Singleton<GMessage>.Inst.ShowMessageBoxByOneBtn(GText.Get(210503), GText.Get(210504), null, 0,
               (GameObject Obj, int tagIndex) =>
               {
-                  MonoSingleton<UGUIManager>.Inst.NextPage(UIPage.Vip);
+                  MonoSingleton<UGUIManager>.Inst.NextPage(EUINum.VipUI);
               }
               , 0, GText.Get(20802), TextAnchor.MiddleCenter);
             return false;
@@ -516,15 +517,15 @@ public class FactionPathMission : IArchUI, IArchUnit, IArchPage
                     case 0:
                         // mLimti picks the filter for the hero list. 0 means no limit (255), 1 to
                         // 3 map to filter 0 to 2, and 4 filters by the task colour.
-                        MonoSingleton<UGUIManager>.Inst.NextPage(UIPage.WarriorList, (int)UI016_RoleList.eUIKind.Faction_Dispatch, 0, (int)WarriorSys.ShowAptKind.All, 255);
+                        MonoSingleton<UGUIManager>.Inst.NextPage(EUINum.Warrior, (int)UI016_RoleList.eUIKind.Faction_Dispatch, 0, (int)WarriorSys.ShowAptKind.All, 255);
                         break;
                     case 1:
                     case 2:
                     case 3:
-                        MonoSingleton<UGUIManager>.Inst.NextPage(UIPage.WarriorList, (int)UI016_RoleList.eUIKind.Faction_Dispatch, 0, (int)WarriorSys.ShowAptKind.All, tempActTransDisk.mLimti - 1);
+                        MonoSingleton<UGUIManager>.Inst.NextPage(EUINum.Warrior, (int)UI016_RoleList.eUIKind.Faction_Dispatch, 0, (int)WarriorSys.ShowAptKind.All, tempActTransDisk.mLimti - 1);
                         break;
                     case 4:
-                        MonoSingleton<UGUIManager>.Inst.NextPage(UIPage.WarriorList, (int)UI016_RoleList.eUIKind.Faction_Dispatch, 0, tempActTransDisk.mColor, 255);
+                        MonoSingleton<UGUIManager>.Inst.NextPage(EUINum.Warrior, (int)UI016_RoleList.eUIKind.Faction_Dispatch, 0, tempActTransDisk.mColor, 255);
                         break;
                 }
             }

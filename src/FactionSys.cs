@@ -5,6 +5,7 @@ using UnityEngine.UI;
 using NetWork;
 using DG.Tweening;
 using Pathfinding;
+using MyIails;
 
 /// <summary>
 /// 公会山
@@ -1216,7 +1217,7 @@ public class FactionSys : Singleton<FactionSys>
         GSocket.SendMsg((byte)NetCmdSysType.CmdGuild, (byte)EGuildSubCmd.RankChg);
 
         // Closes the member info box right after sending, without waiting for the reply.
-        UIInfo.OnCloseUI((EUIModule)UIName.FactionUI);
+        UIInfo.OnCloseUI((int)UIName.FactionUI);
     }
 
     /// <summary>
@@ -1271,7 +1272,7 @@ public class FactionSys : Singleton<FactionSys>
         TPacket.PushDWord(ID);
         GSocket.SendMsg((byte)NetCmdSysType.CmdGuild, (byte)EGuildSubCmd.KickOut);
 
-        UIInfo.OnCloseUI((EUIModule)UIName.FactionUI);
+        UIInfo.OnCloseUI((int)UIName.FactionUI);
     }
 
     /// <summary>

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 
 using UnityEngine;
+using MyIails;
+using eItemKind = ItemSys.eItemKind;
 
 public class GCalculate
 {

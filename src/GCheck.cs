@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Games;
 
 /// <summary>
 /// Static helpers for range checks on indexes coming from game data.

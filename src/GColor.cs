@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Games;
+using MyIails;
 
 /// <summary>
 /// The shared interface palette, plus helpers that turn a colour into markup around a piece of

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Wraps the shared inquiry dialog (UI component 1) and the notice panel (UI component 5) behind

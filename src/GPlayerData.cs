@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using MyIails;
 
 #region structure
 public partial class GPlayerData : Singleton<GPlayerData>, IWatcher<EMainRoleAction>, IWatcher<sUrltext>, IWatcher<ESceneStatus>

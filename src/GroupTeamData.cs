@@ -1,3 +1,5 @@
+using MyIails;
+
 /// <summary>
 /// Grouped team entry with a skill array allocated in the constructor.
 /// </summary>

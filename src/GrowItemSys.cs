@@ -43,6 +43,8 @@ public class GrowItemSys : Singleton<GrowItemSys>
         /// </summary>
         Dragon,
         Tiger,
+        Small = Dragon, // Bag: TICKET_ITEM_ID[0] is the small ticket
+        Big = Tiger,
     }
 
     public enum eUIKind

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
+using MyIails;
 
 public class GrowItemUnit : UIBehaviour, IUnitSetup
 {

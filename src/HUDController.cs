@@ -3,6 +3,7 @@ using DG.Tweening;
 using UnityEngine;
 using ResourceManagement;
 using UnityEngine.UI;
+using MyIails;
 
 public class HUDController : MonoBehaviourEx, IRecycled
 {

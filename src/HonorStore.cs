@@ -1,5 +1,6 @@
 using GameDLL;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Honor-currency store; fills the shared store frame and its two-per-row item grid from

@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.InfiniteScroll;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using MyIails;
 
 /// <summary>
 /// 無限滾軸, 搭配 InfiniteScrollSys 使用。

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Infinite scroll rect 的擴充功能,載入一定數目的格子,重複再利用來製造出無限功能

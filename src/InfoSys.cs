@@ -1,5 +1,5 @@
-using Lang;
 using UnityEngine;
+using MyIails;
 
 public class InfoSys : Singleton<InfoSys>
 {

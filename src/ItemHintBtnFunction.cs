@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// 功能按鈕HintUI

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
+using MyIails;
+using eItemKind = ItemSys.eItemKind;
 
 /// <summary>
 /// 碎片HintUI

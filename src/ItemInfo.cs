@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
+using MyIails;
 
 // 單一道具資訊
 public class ItemInfo

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using MyIails;
 
 #pragma warning disable 219//한번도 사용하지 않음 무시
 
@@ -10,9 +11,27 @@ public class ItemSys : Singleton<ItemSys>
     public enum eItemKind : int
     {
         Warrior_15 = 15,
+        Other_Object_15 = 15, // kind 15, added after eItemKindRange, sold beside the equipment
+        角色道具 = 15, // its first base value names the role (UpBound) it gives
+        Avatar_101 = 101,
+        Card_102 = 102,
+        Hair_103 = 103,
+        Memory_105 = 105,
+        Source_106 = 106,
+        HP_107 = 107,
+        PhysicalAttack_108 = 108,
+        SpellPower_109 = 109,
+        Helmet_110 = 110,
+        Necklace_111 = 111,
+        Armor_112 = 112,
+        Armguard_113 = 113,
+        Ring_114 = 114,
+        Shoes_115 = 115,
         Fragment_116 = 116,
         MartialSort_117 = 117,
         FormationBook_151 = 151,
+        Formation = 151, // its SetOfEquip keys the formation table
+        ExpPotion = 152,
         WarriorCard_154 = 154,
         PortableItem_155 = 155,
         OfficialRank_156 = 156,
@@ -54,6 +73,7 @@ public class ItemSys : Singleton<ItemSys>
         ReinforcementsOrder_192 = 192,
         Key_193 = 193,
         TreasureBox_194 = 194,
+        礼包 = 195, // gift pack: its first base value's UpBound is the prize id
         ChangeLegionName_196 = 196,
         WeaponALL_256 = 256,
         EquipALL_257 = 257,

@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyIails;
 
 
 public class LandMineManager : Singleton<LandMineManager>

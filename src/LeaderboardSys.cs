@@ -2,6 +2,7 @@ using UnityEngine;
 using _HotfixScripts;
 using System.Collections;
 using System.Collections.Generic;
+using MyIails;
 
 //this is a singleton
 public class LeaderboardSys : Singleton<LeaderboardSys>
@@ -25,7 +26,9 @@ public class LeaderboardSys : Singleton<LeaderboardSys>
     {
         Self = 0,
         Special,
-        Add
+        Add,
+        Player = Self, // TourneySys and ContestSys only act on the local player's row
+        FixPlayer = Self,
     }
     private UI106_Leaderboard mLeaderboardUI;
 

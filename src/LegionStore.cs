@@ -1,5 +1,6 @@
 using GameDLL;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Guild-currency store; same frame and grid layout as the honor store, with two page names set.

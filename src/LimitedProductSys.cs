@@ -3,6 +3,7 @@ using System.Linq;
 
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 public class LimitedProductSys : Singleton<LimitedProductSys>
 {

@@ -1,6 +1,7 @@
 using GameDLL;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Base for limited-offer screens: Init fills the shared background and titles, UpdateUnit fills

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ClientCommon;
 
 /// <summary>
 /// One non-player character icon on the local map; its Image is borrowed from the parent's pool and

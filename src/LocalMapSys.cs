@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// 本地地图系统
@@ -158,24 +159,3 @@ public class LocalMapSys : Singleton<LocalMapSys>, IWatcher<ESceneStatus>,IWatch
 		return new Vector3(mMapScale, mMapScale, mMapScale);
 	}
 }//class LocalMapSys : Singleton<LocalMapSys>
-
-#region Enum
-/// <summary>
-/// 正在使用那张辅助地图
-/// </summary>
-public enum EMapAssist
-{
-	/// <summary>
-	/// 世界地图
-	/// </summary>
-	EM_World,
-	/// <summary>
-	/// 城镇地图 一级地图
-	/// </summary>
-	EM_TownLevelOne,
-	/// <summary>
-	/// 城镇地图 二级地图
-	/// </summary>
-	EM_TownLevelTwo,
-}
-#endregion

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using MyIails;
 
 /// <summary>
 /// Queues level-up screens and then feature tutorials, shown one at a time while the main UI is

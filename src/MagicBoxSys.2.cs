@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class MagicBoxSys : Singleton<MagicBoxSys>
+public partial class MagicBoxSys : Singleton<MagicBoxSys>
 {
     private bool mIsOpen;
 
@@ -126,6 +126,7 @@ public class MagicBoxSys : Singleton<MagicBoxSys>
         this.mGetPrizeTime = new DateTime(0L);
         this.mSpan = new TimeSpan(0L);
         this.mShowItem.Clear();
+        this.mPrizeBox.Clear();
         this.mOldMagic = 0;
         this.mUseBuy = 0;
         this.mMaxBuy = 0;

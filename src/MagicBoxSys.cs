@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// Holds the prizes received from the server, keyed by their order in the packet.
 /// </summary>
-public class MagicBoxSys : Singleton<MagicBoxSys>
+public partial class MagicBoxSys : Singleton<MagicBoxSys>
 {
     // 110-010
     public void OnReceiveTreasure(TPacket tp)
@@ -24,11 +24,6 @@ public class MagicBoxSys : Singleton<MagicBoxSys>
             // The key is the read order, not the prize's Idx, so RemovePrize takes that position.
             mPrizeBox[i] = new MagicBoxPrize(idx, id, qty);
         }
-    }
-
-    public void Clear()
-    {
-        mPrizeBox.Clear();
     }
 
     // Host: UI032-MagicBox.cs

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Linq;
+using MyIails;
 
 public class Main : MonoBehaviourEx
 {
@@ -133,8 +134,8 @@ public class Main : MonoBehaviourEx
     /// </summary>
     void OnApplicationPause()
     {
-        if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(UIIndex.mTaskNew) || 
-            MonoSingleton<UGUIManager>.Inst.IsUIVisible(UIIndex.mBag))
+        if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.WarriorInfoUI) || 
+            MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.Bag))
         {
             Singleton<BagSys>.Inst.SendWearEquip();
         }

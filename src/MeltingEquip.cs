@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Page controller for dismantling equipment. It fills the shared melting UI, keeps up to ten

@@ -264,7 +264,7 @@ public class MeltingSys : Singleton<MeltingSys>
     public bool CheckApt(byte manIdx)
     {
         sSaveMan man = Singleton<GPlayerData>.Inst.GetWarrior(manIdx);
-        EquipWarriorProperty data = Singleton<GData>.Inst.GetWarriorData(man.ID);
+        sWarriorType data = Singleton<GData>.Inst.GetWarriorData(man.ID);
 
         if (data.Rarity > 2)
             return false;

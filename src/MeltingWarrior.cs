@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Page controller for dismantling warriors. Selections are indices into WarriorSys's filtered

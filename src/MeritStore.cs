@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// One merit-currency shop screen. It shows one secondary page per tab, has no main-page tabs and

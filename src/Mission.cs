@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using MyIails;
 /// <summary>
 /// 미션 부류 객체.
 /// </summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// Builds the left-hand diary list. Root rows are chapters; the Sub rows of an open chapter follow

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Keeps a per-scene index of missions that have path-find NPCs, and refreshes NPC direction

@@ -1,5 +1,5 @@
-using Network;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Tracks one UI_Mission slot per quest kind, fed by dynamic flags at login and by sDynamicNotify

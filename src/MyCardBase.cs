@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using MyIails;
+using MyIails.Plugin;
+using MyIails.Plugin.GooglePlayAndIOS;
 
 public abstract class MyCardBase : ICashFlowBase
 {

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
+using MyIails;
 
 public class NewHandBookSys : Singleton<NewHandBookSys>
 {

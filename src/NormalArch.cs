@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 public class NormalArch : IArchUI, IArchUnit, IArchPage
 {
@@ -174,7 +175,7 @@ public class NormalArch : IArchUI, IArchUnit, IArchPage
 					{
 						 Singleton<HintSys>.Inst.showArchDot = false;
 						Singleton<HintSys>.Inst.Refresh_G_RightDot();
-						UI002_Main uiMain = MonoSingleton<UGUIManager>.Inst.GetUIComponent((int)EUIId.UI002_Main) as UI002_Main;
+						UI002_Main uiMain = MonoSingleton<UGUIManager>.Inst.GetUIComponent((int)EUINum.UI002_Main) as UI002_Main;
 						uiMain.mArchDot.gameObject.SetActive(false);
 					}
 				}

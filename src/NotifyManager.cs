@@ -1,13 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
+using MyIails;
 
 //===廣播====================================================================
-public enum ESceneStatus
-{
-	TownToAdventure,
-	AdventureToTown,
-}
-
 public class Subject<T> : ISubject<T>
 {
 	/// <summary>

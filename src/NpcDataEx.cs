@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Client-side state for one scene NPC. It keeps position, HP and state even when no model

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// Keeps the scene's NPCs by scene index and reports scene entry once every NPC model it waits on

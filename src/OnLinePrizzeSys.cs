@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Keeps the online-reward state: five time-gated prize cards, a six-entry draw result table, and a

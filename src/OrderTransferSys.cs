@@ -1,6 +1,8 @@
 using System;
 using Newtonsoft.Json;
 using UnityEngine;
+using MyIails;
+using MyIails.Plugin;
 
 /// <summary>
 /// 訂單轉換

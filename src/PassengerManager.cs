@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using MyIails;
 using ResourceManagement;public class Passenger : MonoBehaviourEx, IPassenger
 {
     private int mIndex;

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using ResourceManagement;
+using MyIails;
 using System.Linq;public class PickingData : MonoBehaviourEx, IRecycled
 {
     public RoleController roleControl;

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Per-player wrapper that owns the RoleController, its Train of up to two follow warriors (indices

@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 public class PracticeListUnit : UIBehaviour, IUnitSetup
 {
@@ -33,7 +34,7 @@ public class PracticeListUnit : UIBehaviour, IUnitSetup
     /// </summary>
     public void UpdateUnit(int count)
     {
-        UI025 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(UIIndex.mPractice) as UI025_WarriorPractice;
+        UI025 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.PracticeUI) as UI025_WarriorPractice;
         UI025.SetData(count, ref mItem);
     }
 }

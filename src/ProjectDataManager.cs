@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using MyIails;
 
 /// <summary>
 /// Per-region build settings; each region subclass answers from the static flags in

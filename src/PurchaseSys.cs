@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using MyIails;
 
 /// <summary>
 /// 購買系統 整體控制

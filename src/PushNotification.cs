@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Prime31;
+using MyIails;
 
 
 public class PushNotification : MonoSingleton<PushNotification>

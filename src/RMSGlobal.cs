@@ -1,5 +1,4 @@
 using UnityEngine;
-using LZ4;
 using Newtonsoft.Json;
 using System;
 using System.Collections;
@@ -10,6 +9,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using MyIails;
 
 /// <summary>
 /// RMS常量

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using MyIails;
 
 
 public abstract class ReddotModule : IFactory<ReddotModule>, IReddotCheck, IWatcher<EReddotKind>

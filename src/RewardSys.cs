@@ -293,13 +293,15 @@ public class RewardSys : Singleton<RewardSys>
     public enum eOpenKind : int
     {
         NextPage = 0,
-        OpenUI = 1
+        OpenUI = 1,
+        Normal = NextPage, // closed again with LastPage
     }
 
     public enum eCloseHintKind : int
     {
         Default = 0,
-        Custom = 1
+        Custom = 1,
+        Normal = Default,
     }
 
     public enum eSortKind : int

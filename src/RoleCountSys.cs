@@ -67,7 +67,7 @@ public class RoleCountSys : Singleton<RoleCountSys>
         switch ((RoleCountType)kind)
         {
             case RoleCountType.Word:
-                switch ((ERoleCountType)value)
+                switch (value)
                 {
                     case ERoleCountType.BuyPlayerBag:
                         Singleton<BagSys>.Inst.ShowItemUseHint();
@@ -154,7 +154,7 @@ public class RoleCountSys : Singleton<RoleCountSys>
             TPacket.PushByte(newSend.SendList[i]);
         }
 
-        GSocket.SendMsg((ushort)ProtoType.PTYPE_ARCHIVE_GETONE, (ushort)ArchiveOption.CSGetRoleCount, true, null);
+        GSocket.SendMsg((ushort)NetProto.ProtoType.PTYPE_ARCHIVE_GETONE, (ushort)ArchiveOption.CSGetRoleCount, true, null);
     }
 
     public void Protocol_RecRoleCounts(ref ByteArray buf)
@@ -304,7 +304,7 @@ public class RoleCountSys : Singleton<RoleCountSys>
             TPacket.PushByte(newSend.SendList[i]);
         }
 
-        GSocket.SendMsg((ushort)ProtoType.PTYPE_ARCHIVE_GETONE, (ushort)ArchiveOption.CSGetRoleWordCount, true, null);
+        GSocket.SendMsg((ushort)NetProto.ProtoType.PTYPE_ARCHIVE_GETONE, (ushort)ArchiveOption.CSGetRoleWordCount, true, null);
     }
 
     public void Protocol_RecRoleWordCounts(ref ByteArray buf)
@@ -440,7 +440,7 @@ public class RoleCountSys : Singleton<RoleCountSys>
             TPacket.PushByte(newSend.SendList[i]);
         }
 
-        GSocket.SendMsg((ushort)ProtoType.PTYPE_ARCHIVE_GETONE, (ushort)ArchiveOption.CSGetRoleDWordCount, true, null);
+        GSocket.SendMsg((ushort)NetProto.ProtoType.PTYPE_ARCHIVE_GETONE, (ushort)ArchiveOption.CSGetRoleDWordCount, true, null);
     }
 
     public void Protocol_RecRoleDWordCounts(ref ByteArray buf)
@@ -579,7 +579,7 @@ public class RoleCountSys : Singleton<RoleCountSys>
             TPacket.PushByte(newSend.SendList[i]);
         }
 
-        GSocket.SendMsg((ushort)ProtoType.PTYPE_ARCHIVE_GETONE, (ushort)ArchiveOption.CSGetRoleTimeCount, true, null);
+        GSocket.SendMsg((ushort)NetProto.ProtoType.PTYPE_ARCHIVE_GETONE, (ushort)ArchiveOption.CSGetRoleTimeCount, true, null);
     }
 
     public void Protocol_RecRoleTimeCounts(ref ByteArray buf)

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ResourceManagement;
+using MyIails;
 
 /// <summary>
 /// Each factory coroutine receives the parent to attach the role under and the request it fills; it

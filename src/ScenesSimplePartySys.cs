@@ -1,3 +1,5 @@
+using MyIails;
+
 /// <summary>
 /// Parties are keyed by TeamIndex; PartyAy[0] is the leader and later slots are members seated
 /// behind the leader.

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using EventDelegate = UnityEngine.Events.UnityAction;
+using MyIails;
 
 #region Class
 

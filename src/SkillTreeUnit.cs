@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using EventDelegate = UnityEngine.Events.UnityAction;
+using MyIails;
 
 #region Class
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
+using MyIails;
 
 public class StoreSys : Singleton<StoreSys>
 {

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text;
+using MyIails;
 
 /// <summary>
 /// Static helpers that decode configuration tables from byte blobs. Each table is an Int32 record

@@ -1,6 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 using ResourceManagement;
+using MyIails;
 
 //事件触发器
 public class TSMTrigger : MonoBehaviourEx, ResourceManagement.IRecycled

@@ -1,29 +1,6 @@
 using UnityEngine;
-using CSProtocol;
+using MyIails;
 
-
-/// <summary>
-/// Stages run in a loop: Start → Navigation, event and battle waits, and scene loads all return to
-/// Start.
-/// </summary>
-enum EAutoStage
-{
-    None,
-    Idle,
-
-    Start,
-    Navigation,
-
-    EnterEvent,
-    WaitEventEnd,
-
-    BattleStart,
-    InBattle,
-    WaitBattleEnd,
-
-    ExitScene,
-    WaitSceneLoad,
-}
 
 class AutoDungeon_None : IState<EAutoStage>
 {

@@ -1,3 +1,5 @@
+using MyIails;
+
 /// <summary>
 /// Holds one pending scripted battle, which is started when the event ends with nothing to report.
 /// </summary>

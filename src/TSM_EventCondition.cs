@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// Table-driven evaluator for event trigger conditions. Each condition row's ValueAy[0] selects a

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
+using MyIails;
 
 public class TSM_EventEffect
 {
@@ -541,7 +542,7 @@ public class TSM_EventEffect
             paramAy[i] = ValueAy[j];
           }
 
-          eUINum uiNum = (eUINum)ValueAy[11];
+          EUINum uiNum = (EUINum)ValueAy[11];
           // The UI number is captured here, but paramAy is read only when the button is clicked.
           // By then another effect may have refilled it.
           onClickCall = (o, i) =>

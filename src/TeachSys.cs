@@ -3,29 +3,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-
-public enum ETeachKind : byte
-{
-    None = 0,
-    NewHand,
-    Funtion,
-}
-
-public enum ETeachCondition
-{
-    None = 0,
-    EveryClick,     //隨點發生
-    Button,         //點擊按鈕
-    OpenUI,         //開啟UI介面
-    CloseUI,        //關閉UI介面
-    GetDynamic,     //取得DynamicFlag
-    SendGetFlag,    //組TCP送Flag請求
-    ClientGetFlag,  //取得Client Flag
-    WaitBattleSelectBtn, //等待戰場(戰場表演功能鈕)
-    BattleCountdownLock,  //戰場倒數計時鎖
-    BattleSelectTarget,  //戰場目標
-    OpenUIWaitEventOver,  //開啟介面等待動作停止
-}
+using MyIails;
 
 public class TeachSys : Singleton<TeachSys>, IWatcher<sUIEvent>, IWatcher<ESceneStatus>, IWatcher<sDynamicNotify>
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 public class TeamMemberSys : Singleton<TeamMemberSys>
 {
@@ -25,7 +26,7 @@ public class TeamMemberSys : Singleton<TeamMemberSys>
     {
         get
         {
-            UIComponent ui = UGUIManager.Inst.GetUIComponent((int)eUIName.UI002_Main);
+            UIComponent ui = UGUIManager.Inst.GetUIComponent((int)EUINum.UI002_Main);
             return ui as UI002_Main;
         }
     }
@@ -103,7 +104,7 @@ public class TeamMemberSys : Singleton<TeamMemberSys>
     {
 		// The UI may not exist yet at Init, so this can be called again later to pick it up.
 		if( !m_UITeamMemberInfo)
-			m_UITeamMemberInfo = UGUIManager.Inst.GetUIComponent((int)eUIName.UI035_TeamMember) as UI035_TeamMember;
+			m_UITeamMemberInfo = UGUIManager.Inst.GetUIComponent((int)EUINum.TeamInformation) as UI035_TeamMember;
 
 		if( m_UITeamMemberInfo)
 		{
@@ -555,14 +556,14 @@ public class TeamMemberSys : Singleton<TeamMemberSys>
 
 		// If the party window is not showing, it is opened with parameter 1 instead of being
 		// filled directly.
-		if(m_UITeamMemberInfo && MonoSingleton<UGUIManager>.Inst.IsUIVisible((int)eUIName.UI035_TeamMember))
+		if(m_UITeamMemberInfo && MonoSingleton<UGUIManager>.Inst.IsUIVisible((int)EUINum.TeamInformation))
         {
 			SetSimpleTeamDataToUI();
         }
 		else
         {
 			int[] param = new int[]{1};
-			UGUIManager.Inst.NextPage((int)eUIName.UI035_TeamMember, param);
+			UGUIManager.Inst.NextPage((int)EUINum.TeamInformation, param);
         }
 	}
 

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 
 public class TeamMemberUnit : UIBehaviour, IUnitSetup

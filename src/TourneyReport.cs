@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using MyIails;
 
 
 public class TourneyReport : UIBehaviour, IUnitSetup

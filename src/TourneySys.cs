@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using MyIails;
+using eLeaderManKind = LeaderboardSys.ELeaderPlayerKind;
 
 /// <summary>
 /// Arena client state: three rivals, attempt counts and paid extra attempts, cooldown, prices,

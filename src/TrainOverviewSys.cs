@@ -418,5 +418,6 @@ public class TrainOverviewSys : Singleton<TrainOverviewSys>
         WarriorPartice = 21033,
         WarriorStar = 21578,
         WarriorSkill = 20766,
+        WarriorPower = 56012, // the text the battle result's training list names it by
     }
 }

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using MyIails;
 
 /// <summary>
 /// One treasure-dungeon kind, holding its difficulty tiers, its reset timer, its activity id and

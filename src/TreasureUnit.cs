@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using MyIails;
 
 
 public class TreasureUnit : UIBehaviour, IUnitSetup
@@ -36,7 +37,7 @@ public class TreasureUnit : UIBehaviour, IUnitSetup
     /// </summary>
     public void UpdateUnit(int count)
     {
-        UI060_Treasure UI060 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(UIIndex.mTreasure) as UI060_Treasure;
+        UI060_Treasure UI060 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.UI060_Treasure) as UI060_Treasure;
         UI060.UpdateUnit(count, ref Item);
     }
 }

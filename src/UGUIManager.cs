@@ -5,6 +5,7 @@ using UnityEngine;
 using System.Linq;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using MyIails;
 
 public class UGUIManager : MonoSingleton<UGUIManager>, IWatcher<sUrltext>
 {

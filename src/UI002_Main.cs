@@ -6,6 +6,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using Random = UnityEngine.Random;
+using MyIails;
 
 public partial class UI002_Main : BaseUGUI, IWatcher<ESceneStatus>
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using MyIails;
 
 public class UI011_Battle : BaseUGUI
 {

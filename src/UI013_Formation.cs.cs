@@ -7,8 +7,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using NetLogicGame;
-using NetLogicGame.Protocol;
+using MyIails;
 
 /// <summary>
 /// 編隊系統

@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
-using ClientDataModel;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using GameDataModel;
 
 /// <summary>
 /// Profile screen with a shared key-in panel reused for battle quotes, player rename and legion

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using GameStructure;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 public class UI015_RoleInfo : BaseUGUI
 {

@@ -177,7 +177,7 @@ public class UI016_RoleList : BaseUGUI {
                     });
                     break;
                 case eUIKind.Formation_LvUp:
-                    var ui028 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(GUI.UI028) as UI028_FormationLvUp;
+                    var ui028 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.FormationLvUp) as UI028_FormationLvUp;
                     mUnitObj.onClick.AddListener(()=>{
                         // The hero is first removed from every other upgrade slot, and each of
                         // those slots is refreshed. This keeps one hero in at most one slot before

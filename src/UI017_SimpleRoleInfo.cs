@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using USocket.Packets;
+using MyIails;
 
 public class UI017_SimpleRoleInfo : BaseUGUI
 {

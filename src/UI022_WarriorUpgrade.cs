@@ -3,6 +3,7 @@ using UnityEngine;
 using System;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
+using MyIails;
 
 /// <summary>
 /// 改寫統一排序後之函式請記得 <see cref="UI010_BaseActor:sort"/> 裡的判斷方式

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using NSpeex;
+using MyIails;
 
 public class UI025_WarriorPractice : BaseUGUI
 {

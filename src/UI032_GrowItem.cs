@@ -1,8 +1,8 @@
-using ASG;
 using System;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 public class UI032_GrowItem : BaseUGUI
 {

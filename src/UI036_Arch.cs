@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ClientCommon;
+using MyIails;
 
 /// <summary>
 /// Window that hosts either the regular achievements view or the faction path mission view; every

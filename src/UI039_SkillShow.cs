@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ClientCommon;
 
 /// <summary>
 /// Popup with a skill's name, icon, level, range, cooldown and description, plus an optional

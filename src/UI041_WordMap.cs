@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 public class UI041_WordMap : BaseUGUI , IWatcher<ESceneStatus> , IWatcher<sNpcNotify>, IWatcher<WorldMapNotifyEvent>
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using MyIails;
 
 public class UI042_ChapterSelect : BaseUGUI
 {
@@ -685,7 +686,7 @@ public class UI042_ChapterSelect : BaseUGUI
         {
             // The stage ID goes first in the page argument array passed to the next page.
             int[] npcAyAy = { (int)Level_Index, int.MaxValue, 0, 0, 0, 0, 0, 1 };
-            MonoSingleton<UGUIManager>.Inst.NextPage((int)EPage.StageRundom, npcAyAy);
+            MonoSingleton<UGUIManager>.Inst.NextPage((int)EUINum.UI045_Battle_Menu, npcAyAy);
 
             // Returning from a stage keeps the current scroll instead of jumping back to the
             // current chapter.
@@ -710,7 +711,7 @@ public class UI042_ChapterSelect : BaseUGUI
 
     public void Button_TalentOnClick()
     {
-        MonoSingleton<UGUIManager>.Inst.NextPage((int)EPage.Talent, new int[1]);
+        MonoSingleton<UGUIManager>.Inst.NextPage((int)EUINum.OfficeTalent, new int[1]);
         SetShowCurrentLevel(false);
     }
 

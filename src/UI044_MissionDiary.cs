@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Collections.Generic;
+using MyIails;
 
 public class UI044_MissionDiary : BaseUGUI
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using DG.Tweening;
 using DG.Tweening.Core;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Curtain that slides in on EnterShow and back out on EndShow; closing it closes this UI and

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using DG.Tweening.Core;
+using MyIails;
 
 /// <summary>
 /// Timed bar that fills over ProgressEvent.Duration; moving, navigating, entering battle or an

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 public class UI059_Collection : BaseUGUI, IWatcher<sFixPlayerNotify>, IWatcher<UpdateVipLvEvent>
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 public class UI060_Treasure : BaseUGUI
 {

@@ -1,6 +1,7 @@
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 #region 按键
 public class UI071_Bag : BaseUGUI

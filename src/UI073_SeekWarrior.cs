@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using GalviRoGame;
 using UnityEngine;
 using UnityEngine.UI;
+using EUIType = EUINum;
 
 public class UI073_SeekWarrior : BaseUGUI
 {

@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandardAssets.ImageEffects;
 using System;
 using Debug = UnityEngine.Debug;
+using MyIails;
 
 /// <summary>
 /// Screen shell for the auction house; the active mode (AuctionFair or AuctionLaunch) is held in

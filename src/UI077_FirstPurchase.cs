@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using System;
 using Debug = UnityEngine.Debug;
 using System.Security.Cryptography;
+using MyIails;
 
 /// <summary>
 /// First-purchase offer: featured character, star grade and one panel per reward bundle, all built

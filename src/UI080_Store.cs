@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 public class UI080_Store : BaseUGUI
 {

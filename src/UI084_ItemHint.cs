@@ -1,4 +1,5 @@
 using UnityEngine;
+using MyIails;
 
 public class UI084_ItemHint : BaseUGUI
 {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using MyIails;
 
 public class UI088_Celebration : BaseUGUI
 {

@@ -1,4 +1,3 @@
-using NSGameFramework;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
+using MyIails.Plugin;
 
 /// <summary>
 /// Lets the player pick a payment method for the product index held by CashFlowSelectSys. The

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using NSpeex;
 
 public class UI103_ChatRoom : BaseUGUI
 {

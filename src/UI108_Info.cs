@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 // 資訊UI
 public class UI108_Info : BaseUGUI 

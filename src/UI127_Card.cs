@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System;
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// Card screen with four sub-panels (warrior list, set slots, level-up, set info); OpenUI keeps at

@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Spine;
 using DG;
 using DG.Tweening;
+using MyIails;
 
 public class UI133_EquipGrow : BaseUGUI
 {

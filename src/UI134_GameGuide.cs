@@ -2,6 +2,7 @@ using DG;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 public class UI134_GameGuide : BaseUGUI,IWatcher<sUrltext>
 {

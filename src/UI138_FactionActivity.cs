@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using MyIails;
 
 public class UI138_FactionActivity : BaseUGUI
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using MyIails;
 
 public class VipMessageUnit : UIBehaviour, IUnitSetup
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using MyIails;
 
 public class VipSys : Singleton<VipSys> 
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using MyIails;
 
 public class WarriorSys : Singleton<WarriorSys>
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ClientCommon;
 
 /// <summary>
 /// One town marker on the world map: button, lock icon, optional hint and the guild that owns the

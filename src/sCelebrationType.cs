@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// union_celebration

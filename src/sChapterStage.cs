@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// One stage row of the chapter table. The bool constructor argument is ignored and exists only so

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// Dungeon row. Kind starts as Normal, not None, unlike the stage row.

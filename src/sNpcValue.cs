@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// Monster row from the table. It needs the bool constructor so SkillAy is allocated.

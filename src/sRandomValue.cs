@@ -1,4 +1,5 @@
 using System;
+using MyIails;
 
 /// <summary>
 /// A random-value group; the array length comes from GConst.MAX_RANDOMVALUE_NUM.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// Rank row with three property bonuses and four items.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MyIails;
 
 /// <summary>
 /// Shop goods row. It needs the bool constructor so TimeData has its two slots.

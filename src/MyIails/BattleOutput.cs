@@ -1,8 +1,6 @@
 using DG.Tweening;
 using MyIails;
 using UnityEngine;
-using UnityEngine.Purchasing.MiniJSON;
-using BattleSystem;
 
 namespace MyIails
 {

@@ -10,6 +10,7 @@ namespace MyIails
 
         Picking = 254,
         Debug = 255,
+        Battle = 5, // a battle wave's event (BattleActShow)
     }
 
     /// <summary>
@@ -28,5 +29,6 @@ namespace MyIails
         tr_WorldBoss = 200,
         tr_Picking = 201,
         tr_Debug = 255,
+        wave = tr_Battle,
     }
 }

@@ -1,4 +1,3 @@
-using ArchData;
 
 
 namespace MyIails

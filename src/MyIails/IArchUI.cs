@@ -3,13 +3,7 @@
 //		UI 攝理，作為 FSM 的狀態物件
 //
 using UnityEngine;
-using TextTool;
-using UI_FSMSys;
-using X8;
-using ArchData;
 using MyIails;
-using DataCenter;
-using TWLibrary.State;
 
 namespace MyIails
 {

@@ -1,10 +1,5 @@
 using UnityEngine;
-using UI_FSMSys;
-using HighlightPLus;
-using UI_Option;
-using ArchData;
 using MyIails;
-using TWLibrary.Unit;
 
 namespace MyIails
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UI_FSMSys;
 using MyIails;
 
 namespace MyIails

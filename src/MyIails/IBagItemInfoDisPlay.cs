@@ -1,9 +1,6 @@
 using Newtonsoft.Json;
-using ArchData;
 using UnityEngine;
-using AssetBundles;
 using UnityEngine.UI;
-using M_JSON;
 
 namespace MyIails
 {

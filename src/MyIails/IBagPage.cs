@@ -1,11 +1,5 @@
 using UnityEngine;
-using UI_Exch;
-using AssetBundles;
 using UnityEngine.UI;
-using DataCenter;
-using X8;
-using TextTool;
-using SenConst;
 
 namespace MyIails
 {

@@ -1,11 +1,5 @@
 using UnityEngine;
-using UI_FSMSys;
-using TextTool;
-using DataCenter;
-using X8;
 using MyIails;
-using UI_Exch;
-using SenConst;
 using UnityEngine.UI;
 using DG.Tweening;
 

@@ -1,8 +1,4 @@
 using UnityEngine;
-using UI_FSMSys;
-using ArchData;
-using X8;
-using Lanberel.UnitSys;
 using MyIails;
 
 

@@ -1,11 +1,4 @@
-using UI_FSMSys;
-using SenConst;
-using X8;
-using ArchData;
 using MyIails;
-using UI_Bag;
-using mytool;
-using DataCenter;
 
 namespace MyIails
 {

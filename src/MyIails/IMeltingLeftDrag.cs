@@ -1,17 +1,7 @@
 using UnityEngine;
-using UI_FSMSys;
-using TextTool;
-using DataCenter;
-using X8;
 using MyIails;
-using UI_Exch;
-using SenConst;
 using UnityEngine.UI;
-using AssetBundles;
 using static UnityEngine.UI.GridLayoutGroup;
-using UI_WarriorUpgrade;
-using strTool;
-using UI_Forge;
 
 
 namespace MyIails

@@ -1,10 +1,5 @@
 using UnityEngine;
-using UI_FSMSys;
-using X8;
 using MyIails;
-using DataCenter;
-using strTool;
-using TWLibrary.State;
 
 namespace MyIails
 {

@@ -1,10 +1,4 @@
 using UnityEngine;
-using UI_FSMSys;
-using X8;
-using SenConst;
-using ArchData;
-using mytool;
-using UI_TransformView;
 
 namespace MyIails
 {

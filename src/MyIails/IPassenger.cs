@@ -1,9 +1,5 @@
 using System;
 using UnityEngine;
-using UI_FSMSys;
-using X8;
-using GameSystem;
-using Lanberel.UnitSys;
 
 namespace MyIails
 {

@@ -1,32 +1,11 @@
 //	說明: Store 介面
 //
 using UnityEngine;
-using X8;
-using ArchData;
-using DataCenter;
-using UnityEngine.Purchasing.MiniJSON;
 using UnityEngine.UI;
-using TextTool;
 using LitJson;
-using mytool;
 using DG.Tweening;
-using UI_FSMSys;
-using strTool;
-using AssetBundles;
 using UnityEngine.EventSystems;
-using UI_Option;
-using TWLibrary.State;
-using UI_AssitWindow;
 using MyIails;
-using GoogleLocalNotification;
-using DayRecord;
-using M_JSON;
-using UI_MsgBox;
-using DomainSystem;
-using UI_Gigaman;
-using GameSystem;
-using SenConst;
-using UI_Bag;
 
 namespace MyIails
 {

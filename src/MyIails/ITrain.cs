@@ -1,8 +1,4 @@
 using UnityEngine;
-using UI_FSMSys;
-using X8;
-using GameSystem;
-using Lanberel.UnitSys;
 
 namespace MyIails
 {

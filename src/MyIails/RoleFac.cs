@@ -1,7 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using GameSystem;
-using Lanberel.UnitSys;
 using MyIails;
 
 namespace MyIails

@@ -1,4 +1,3 @@
-using EConvertTool;
 using UnityEngine;
 
 namespace MyIails

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.UI;
-using strTool;
-using GALRIVO.Diagnostics;
 
 namespace MyIails
 {

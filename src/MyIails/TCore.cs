@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameScene.Common;
 using MyIails;
 
 namespace MyIails

@@ -2,13 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using X8;
-using ArchData;
-using SenConst;
-using GameSystem;
-using BattleSystem;
-using DataCenter;
-using UI_LeaderboardSys;
 
 namespace MyIails
 {

@@ -1,28 +1,8 @@
 using System;
 using UnityEngine;
-using X8;
-using Domain;
-using UI_ModelShow;
-using UnityToolset;
-using strTool;
-using M_JSON;
-using EConvertTool;
-using SenConst;
-using ArchData;
 using Newtonsoft.Json;
-using GALRIVO.Diagnostics;
 using LitJson;
-using UI_FSMSys;
-using Lanberel;
-using GameSystem;
-using HighlightPLus;
-using TextTool;
-using Lanberel.UnitSys;
-using AssetBundles;
-using UI_CameraLight;
-using mytool;
 using MyIails;
-using DataCenter;
 using static SmallMap.GameMap;
 
 namespace MyIails

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using strTool;
-using GALRIVO.Diagnostics;
 
 namespace MyIails
 {

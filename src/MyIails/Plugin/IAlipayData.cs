@@ -1,6 +1,3 @@
-using ArchData;
-using EConvertTool;
-using FormulaTool;
 using LitJson;
 
 namespace MyIails.Plugin

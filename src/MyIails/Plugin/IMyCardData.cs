@@ -1,5 +1,4 @@
 using LitJson;
-using MyCard = MyIails.Plugin.MyCardSDK;
 
 namespace MyIails.Plugin
 {

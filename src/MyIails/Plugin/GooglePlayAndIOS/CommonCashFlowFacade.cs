@@ -1,8 +1,6 @@
 using System.Security.Cryptography;
 using LitJson;
 using MyIails.Plugin.GooglePlayAndIOS;
-using MyIails.Plugin.MyCardSDK;
-using strTool;
 using UnityEngine;
 
 namespace MyIails.Plugin.GooglePlayAndIOS

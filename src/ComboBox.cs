@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Drop-down list: the header shows the chosen item, clicking it opens or closes the item panel,
+/// and clicking an item picks it and closes the panel.
+/// </summary>
+public class ComboBox : MonoBehaviour
+{
+    public enum PanelState
+    {
+        Collapsed,
+        Expanded,
+    }
+
+    /// <summary>
+    /// One entry (or the header): its label and its button.
+    /// </summary>
+    public class ComboBoxItem : MonoBehaviour
+    {
+        public Text textComponent;
+        public Button buttonComponent;
+    }
+
+    public ComboBoxItem header;
+    /// <summary>
+    /// Cloned for each added item.
+    /// </summary>
+    public ComboBoxItem itemTemplate;
+    /// <summary>
+    /// Parent of the items; shown only while expanded.
+    /// </summary>
+    public GameObject itemPanel;
+
+    public List<ComboBoxItem> items = new List<ComboBoxItem>();
+
+    ComboBoxItem mSelected;
+    public ComboBoxItem selected
+    {
+        get { return mSelected; }
+        set
+        {
+            mSelected = value;
+            if (mSelected != null)
+                header.textComponent.text = mSelected.textComponent.text;
+        }
+    }
+
+    PanelState mState = PanelState.Collapsed;
+    public PanelState state
+    {
+        get { return mState; }
+        set
+        {
+            mState = value;
+            itemPanel.SetActive(mState == PanelState.Expanded);
+        }
+    }
+
+    void Start()
+    {
+        itemTemplate.gameObject.SetActive(false);
+        header.buttonComponent.onClick.AddListener(() =>
+        {
+            state = (state == PanelState.Expanded) ? PanelState.Collapsed : PanelState.Expanded;
+        });
+        state = mState;
+    }
+
+    /// <summary>
+    /// Adds an item with the given label at position index (clamped to the list).
+    /// </summary>
+    public void AddItem(string text, int index)
+    {
+        ComboBoxItem item = Instantiate(itemTemplate, itemPanel.transform, false);
+        item.gameObject.SetActive(true);
+        item.textComponent.text = text;
+        item.buttonComponent.onClick.AddListener(() =>
+        {
+            selected = item;
+            state = PanelState.Collapsed;
+        });
+        items.Insert(Mathf.Clamp(index, 0, items.Count), item);
+    }
+}

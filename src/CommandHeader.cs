@@ -1,0 +1,7 @@
+/// <summary>
+/// Main numbers of account-level requests.
+/// </summary>
+public enum CommandHeader
+{
+    HEADER_CG_ACCOUNT = 38,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Sound ids played by number.
+/// </summary>
+public enum EAudio
+{
+    Hit_Egg = 1,
+}

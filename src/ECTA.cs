@@ -1,0 +1,7 @@
+/// <summary>
+/// Client-to-server action codes.
+/// </summary>
+public enum ECTA
+{
+    RequestTownPortal = 1,
+}

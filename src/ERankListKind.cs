@@ -1,0 +1,7 @@
+/// <summary>
+/// Ranking list kinds.
+/// </summary>
+public enum ERankListKind
+{
+    Arena = 1,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Ranking request sub-commands.
+/// </summary>
+public enum ERankingOperation
+{
+    QueryMyself = 1,
+}

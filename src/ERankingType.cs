@@ -1,0 +1,7 @@
+/// <summary>
+/// Ranking types.
+/// </summary>
+public enum ERankingType
+{
+    Arena = 1,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// What triggered an event (sEvent.TriggerType).
+/// </summary>
+public enum ETriggerType
+{
+    None = 0,
+    Server,
+    ServerForceEvent,
+    EventForceEvent,
+}

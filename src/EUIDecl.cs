@@ -1,0 +1,8 @@
+/// <summary>
+/// Screen numbers used by the teaching system.
+/// </summary>
+public enum EUIDecl
+{
+    MissionNavigation = 51,
+    Teach = 56,
+}

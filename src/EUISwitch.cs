@@ -1,0 +1,7 @@
+/// <summary>
+/// Main-button kinds (main-button table Idx) checked with GFunction.CheckMainUIShow.
+/// </summary>
+public enum EUISwitch : byte
+{
+    Purchase = EMainBtnType.EMBT_Purchase + 1,
+}

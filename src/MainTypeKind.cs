@@ -1,0 +1,7 @@
+/// <summary>
+/// Main-screen buttons GFunction.CheckMainUIShow decides.
+/// </summary>
+public enum MainTypeKind
+{
+    Pub = 1,
+}

@@ -1,0 +1,10 @@
+namespace NetWork
+{
+	/// <summary>
+	/// Sub numbers under NetCmdSysType.CmdConfig.
+	/// </summary>
+	public enum EConfigSubCmd : byte
+	{
+		GetGuildBounsStatus = 1,
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Screen numbers of the full-screen panels that scenario events wait on.
+/// </summary>
+public enum PanelConfig
+{
+    BlackCurtain = 52,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Main numbers of the master-channel messages.
+/// </summary>
+public enum ProtoID
+{
+    C2M_MasterChannel_Auth = 11,
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Where an asset AssetManager holds came from.
+/// </summary>
+public enum ResAllocType
+{
+    None = 0,
+    Bundle,
+    Prefab,
+    Resource,
+}

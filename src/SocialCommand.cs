@@ -1,0 +1,7 @@
+/// <summary>
+/// Sub numbers under ECommand.Social.
+/// </summary>
+public enum SocialCommand
+{
+    FB_BindingAccount = 1,
+}

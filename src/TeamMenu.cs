@@ -1,0 +1,8 @@
+/// <summary>
+/// Simple team menu states (TeamMemberSys.SimpleTeamType).
+/// </summary>
+public enum TeamMenu
+{
+    TeamMenu_Member = 1,
+    TeamMenu_Chief = 2,
+}

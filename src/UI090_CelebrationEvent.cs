@@ -1,0 +1,127 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Celebration event page: five day pages of three task tabs each from CelebrationEventSys, the
+/// red points of pages with claimable tasks and the final reward button.
+/// </summary>
+public class UI090_CelebrationEvent : BaseUGUI
+{
+    public const int PAGE_COUNT = 5;
+    public const int TAB_COUNT = 3;
+
+    public GameObject[] PageRedPointAy = new GameObject[PAGE_COUNT];
+    public Button[] PageBtnAy = new Button[PAGE_COUNT];
+    public Button[] TabBtnAy = new Button[TAB_COUNT];
+    public Text[] TabTitleAy = new Text[TAB_COUNT];
+    public InfiniteScrollSys m_ActiveEventScrollSys;
+    public MultiGroupManager m_btnFinalRewardManager;
+    public Button BtnFinalReward;
+    public Button BtnClose;
+
+    int m_NowPage;
+    int m_NowTab;
+    ushort m_KindID;
+
+    public int NowPage { get { return m_NowPage; } }
+    public int NowTab { get { return m_NowTab; } }
+
+    public override string ResName { get { return "UI090"; } }
+
+    protected override void OnLoadComplete()
+    {
+        m_ActiveEventScrollSys.Init();
+    }
+
+    protected override void InitBtnFunc()
+    {
+        for (int i = 0; i < PageBtnAy.Length; i++)
+        {
+            int page = i;
+            PageBtnAy[i].onClick.AddListener(() => OnPageClick(page));
+        }
+        for (int i = 0; i < TabBtnAy.Length; i++)
+        {
+            int tab = i;
+            TabBtnAy[i].onClick.AddListener(() => OnTabClick(tab));
+        }
+        BtnFinalReward.onClick.AddListener(() => Singleton<CelebrationEventSys>.Inst.SendFinalRewardReceive());
+        BtnClose.onClick.AddListener(() => MonoSingleton<UGUIManager>.Inst.LastPage());
+    }
+
+    /// <summary>
+    /// Back to the first day page and its first tab.
+    /// </summary>
+    public void Init()
+    {
+        m_NowPage = 0;
+        m_NowTab = 0;
+    }
+
+    public void OnPageClick(int page)
+    {
+        m_NowPage = page;
+        m_NowTab = 0;
+        SetTabTitle();
+        UpdateActiveEventScrollSystemView(0);
+    }
+
+    public void OnTabClick(int tab)
+    {
+        m_NowTab = tab;
+        UpdateActiveEventScrollSystemView(0);
+    }
+
+    void SetTabTitle()
+    {
+        uint[] titles = Singleton<CelebrationEventSys>.Inst.GetEventTitleArray(m_NowPage);
+        for (int i = 0; i < TabTitleAy.Length; i++)
+        {
+            TabTitleAy[i].text = (titles != null && i < titles.Length && titles[i] != 0) ? GText.Get(titles[i]) : string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// A page shows its red point while it holds a task whose reward can be claimed.
+    /// </summary>
+    public void UpdatePageRedPoint()
+    {
+        for (int i = 0; i < PageRedPointAy.Length; i++)
+        {
+            PageRedPointAy[i].SetActive(Singleton<CelebrationEventSys>.Inst.GetPageRedPointState(m_KindID, i));
+        }
+    }
+
+    /// <summary>
+    /// Lists the tasks of the current page and tab and scrolls to row moveTo.
+    /// </summary>
+    public void UpdateActiveEventScrollSystemView(int moveTo)
+    {
+        int count = Singleton<CelebrationEventSys>.Inst.GetActiveEventDataListCount(m_NowPage, m_NowTab);
+        m_ActiveEventScrollSys.CommonExpand(count);
+        if (count > 0)
+            m_ActiveEventScrollSys.MoveToSomeOneForOneUnit(Mathf.Clamp(moveTo, 0, count - 1));
+        m_ActiveEventScrollSys.RefreshData();
+    }
+
+    /// <summary>
+    /// pageAy[0] is the event kind the page was opened for.
+    /// </summary>
+    protected override void OnShow(params int[] pageAy)
+    {
+        if (pageAy.Length > 0)
+            m_KindID = (ushort)pageAy[0];
+        OnShow(true);
+    }
+
+    protected override void OnShow(bool isShow)
+    {
+        if (isShow)
+        {
+            Init();
+            SetTabTitle();
+            UpdatePageRedPoint();
+            UpdateActiveEventScrollSystemView(0);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Screen numbers used by push notifications.
+/// </summary>
+public enum UIDefine
+{
+    ExID_UI134 = 134,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Main numbers of group (team) messages.
+/// </summary>
+public enum eNetGroup
+{
+    Team = 39,
+}

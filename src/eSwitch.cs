@@ -1,0 +1,8 @@
+/// <summary>
+/// Script on/off switch.
+/// </summary>
+public enum eSwitch
+{
+    OFF = 0,
+    ON = 1,
+}

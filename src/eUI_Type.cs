@@ -1,0 +1,7 @@
+/// <summary>
+/// Screen numbers used by the office preview page.
+/// </summary>
+public enum eUI_Type
+{
+    UI024_OfficePreveiw = 24,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Unit job types (JobKind).
+/// </summary>
+public enum eUnitJobtype
+{
+    Soldier = 1,
+}

@@ -1,0 +1,13 @@
+using System;
+using MyIails;
+
+/// <summary>
+/// One record of the BattleNpcAI table, fields in the order StructReader.ReadsBattleNpcAI reads them.
+/// </summary>
+public struct sBattleNpcAI
+{
+	public ushort Index;
+	public ushort AIGroup;
+	public torvaVoRequest[] Requests;
+	public uint Order;
+}

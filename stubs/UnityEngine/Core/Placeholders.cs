@@ -1,0 +1,113 @@
+// Stand-in for the Unity engine: the wiring of a placeholder prefab - what its inspector would have linked is made blank on demand.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    /// A prefab here names only its root's components. When it is instantiated, each serialized field of an engine-object
+    /// type that is still null gets a blank child carrying that type, as the prefab's wiring would; under such objects a
+    /// missing child path (Transform.Find) or a missing concrete component (GetComponent) is made blank too.
+    internal static class Placeholders
+    {
+        const int MaxDepth = 3;
+
+        public static bool CanMake(Type t) =>
+            typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && t != typeof(Transform);
+
+        static bool CanFill(Type t) => t == typeof(GameObject) || CanMake(t) || t == typeof(Transform);
+
+        public static Transform MakePath(Transform from, string path)
+        {
+            Transform cur = from;
+            foreach (string part in path.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                if (part == "..") { cur = cur.m_Parent; if (cur == null) return null; continue; }
+                Transform next = cur.FindExisting(part) ?? MakeChild(cur, part, cur.m_GameObject.m_PlaceholderDepth).transform;
+                cur = next;
+            }
+            return cur;
+        }
+
+        static GameObject MakeChild(Transform parent, string name, int depth)
+        {
+            var go = new GameObject(name, true, true) { m_Placeholder = true, m_PlaceholderDepth = depth, layer = parent.m_GameObject.layer };
+            go.transform.m_Parent = parent;
+            parent.m_Children.Add(go.transform);
+            if (!parent.m_GameObject.m_IsAsset)
+            {
+                go.m_IsAsset = false;
+                SceneRegistry.Register(go);
+                if (go.activeInHierarchy) Lifecycle.Activate(go);
+            }
+            return go;
+        }
+
+        // A blank child carrying type t, named after the field; returns what the field should hold.
+        static object Make(Component owner, Type t, string name, int depth)
+        {
+            if (depth >= MaxDepth) return null;
+            GameObject go = MakeChild(owner.transform, name, depth + 1);
+            if (t == typeof(GameObject)) return go;
+            if (t == typeof(Transform) || t == typeof(RectTransform)) return go.transform;
+            return go.AddComponent(t);
+        }
+
+        /// Fills the null serialized fields of a component of a placeholder object (before its Awake).
+        public static void FillComponent(Component c, int depth)
+        {
+            if (c is Transform || depth >= MaxDepth) return;
+            FillFields(c, c, depth, 0);
+        }
+
+        static void FillFields(Component owner, object target, int depth, int nest)
+        {
+            if (nest > 3) return;
+            foreach (FieldInfo f in Cloner.SerializedFields(target.GetType()))
+            {
+                Type ft = f.FieldType;
+                object v = f.GetValue(target);
+                if (CanFill(ft))
+                {
+                    if (v == null || v is Object o && !Object.IsAlive(o)) f.SetValue(target, Make(owner, ft, f.Name, depth));
+                }
+                else if (ft.IsArray)
+                {
+                    Type et = ft.GetElementType();
+                    if (v == null) f.SetValue(target, v = Array.CreateInstance(et, 0));
+                    var a = (Array)v;
+                    for (int i = 0; i < a.Length; i++) a.SetValue(FillElement(owner, et, a.GetValue(i), f.Name + i, depth, nest), i);
+                }
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    Type et = ft.GetGenericArguments()[0];
+                    if (v == null) f.SetValue(target, v = Activator.CreateInstance(ft));
+                    var l = (IList)v;
+                    for (int i = 0; i < l.Count; i++) l[i] = FillElement(owner, et, l[i], f.Name + i, depth, nest);
+                }
+                else if (!ft.IsPrimitive && !ft.IsEnum && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && ft.Assembly != typeof(Object).Assembly)
+                {
+                    // a serializable struct or class of the game's: Unity never leaves it null
+                    if (v == null)
+                    {
+                        if (ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null && !ft.IsValueType) continue;
+                        v = Activator.CreateInstance(ft, true);
+                    }
+                    FillFields(owner, v, depth, nest + 1);
+                    f.SetValue(target, v);
+                }
+            }
+        }
+
+        static object FillElement(Component owner, Type et, object e, string name, int depth, int nest)
+        {
+            if (CanFill(et))
+                return e == null || e is Object o && !Object.IsAlive(o) ? Make(owner, et, name, depth) : e;
+            if (e != null && !et.IsPrimitive && !et.IsEnum && et != typeof(string) && !typeof(Object).IsAssignableFrom(et) && et.Assembly != typeof(Object).Assembly && Cloner.Serializable(et))
+                FillFields(owner, e, depth, nest + 1);
+            return e;
+        }
+    }
+}

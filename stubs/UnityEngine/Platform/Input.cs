@@ -1,0 +1,60 @@
+// Stand-in for the Unity engine: Input - no touch screen; keys pressed by the host's `key` command last one frame.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+    }
+
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public TouchPhase phase { get; set; }
+        public int tapCount { get; set; }
+    }
+
+    public static class Input
+    {
+        static readonly HashSet<KeyCode> s_Queued = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
+
+        /// Presses the key during the next frame (GetKey and GetKeyDown are true in it).
+        public static void PressKey(KeyCode key) { lock (s_Queued) s_Queued.Add(key); }
+
+        internal static void BeginFrame()
+        {
+            lock (s_Queued) { s_Down.Clear(); s_Down.UnionWith(s_Queued); s_Queued.Clear(); }
+        }
+        internal static void EndFrame() { }
+
+        public static bool GetKey(KeyCode key) => s_Down.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetKey(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKey(k);
+        public static bool GetKeyDown(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k);
+        public static bool anyKeyDown => s_Down.Count > 0;
+        public static bool anyKey => s_Down.Count > 0;
+
+        public static bool GetMouseButton(int button) => s_Down.Contains(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => s_Down.Contains(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => false;
+        public static Vector3 mousePosition { get; internal set; }
+
+        public static int touchCount => 0;
+        public static Touch[] touches => Array.Empty<Touch>();
+        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        public static bool multiTouchEnabled { get; set; } = true;
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine: UnityEngine.SceneManagement - the one scene the player boots.
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public string name { get; internal set; }
+        public bool isLoaded => true;
+        public int buildIndex => 0;
+    }
+
+    public static class SceneManager
+    {
+        public static Scene GetActiveScene() => new Scene { name = "Main" };
+        public static int sceneCount => 1;
+    }
+}

@@ -1,0 +1,124 @@
+// Stand-in for the Unity engine: UnityEngine.UI Image and RawImage.
+namespace UnityEngine.UI
+{
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+        public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
+
+        [SerializeField] private Sprite m_Sprite;
+        [System.NonSerialized] private Sprite m_OverrideSprite;
+        [SerializeField] private Type m_Type = Type.Simple;
+        [SerializeField] private bool m_PreserveAspect;
+        [SerializeField] private bool m_FillCenter = true;
+        [SerializeField] private FillMethod m_FillMethod = FillMethod.Radial360;
+        [SerializeField] private float m_FillAmount = 1f;
+        [SerializeField] private bool m_FillClockwise = true;
+        [SerializeField] private int m_FillOrigin;
+
+        public Sprite sprite
+        {
+            get { return m_Sprite; }
+            set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); }
+        }
+
+        /// <summary>The sprite shown: the override when one is set, else sprite.</summary>
+        public Sprite overrideSprite
+        {
+            get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; }
+            set { if (m_OverrideSprite == value) return; m_OverrideSprite = value; SetAllDirty(); }
+        }
+
+        public Type type
+        {
+            get { return m_Type; }
+            set { if (m_Type == value) return; m_Type = value; SetVerticesDirty(); }
+        }
+
+        public bool preserveAspect
+        {
+            get { return m_PreserveAspect; }
+            set { m_PreserveAspect = value; SetVerticesDirty(); }
+        }
+
+        public bool fillCenter
+        {
+            get { return m_FillCenter; }
+            set { m_FillCenter = value; SetVerticesDirty(); }
+        }
+
+        public FillMethod fillMethod
+        {
+            get { return m_FillMethod; }
+            set { m_FillMethod = value; SetVerticesDirty(); }
+        }
+
+        public float fillAmount
+        {
+            get { return m_FillAmount; }
+            set
+            {
+                float v = Mathf.Clamp01(value);
+                if (m_FillAmount == v) return;
+                m_FillAmount = v;
+                SetVerticesDirty();
+            }
+        }
+
+        public bool fillClockwise
+        {
+            get { return m_FillClockwise; }
+            set { m_FillClockwise = value; SetVerticesDirty(); }
+        }
+
+        public int fillOrigin
+        {
+            get { return m_FillOrigin; }
+            set { m_FillOrigin = value; SetVerticesDirty(); }
+        }
+
+        public override Texture mainTexture
+        {
+            get { return overrideSprite != null ? overrideSprite.texture : null; }
+        }
+
+        /// <summary>Sizes the rect to the shown sprite's pixel size.</summary>
+        public override void SetNativeSize()
+        {
+            Sprite s = overrideSprite;
+            if (s == null || rectTransform == null) return;
+            rectTransform.anchorMax = rectTransform.anchorMin;
+            rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height);
+        }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        [SerializeField] private Texture m_Texture;
+        [SerializeField] private Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
+
+        public Texture texture
+        {
+            get { return m_Texture; }
+            set { if (m_Texture == value) return; m_Texture = value; SetAllDirty(); }
+        }
+
+        public Rect uvRect
+        {
+            get { return m_UVRect; }
+            set { m_UVRect = value; SetVerticesDirty(); }
+        }
+
+        public override Texture mainTexture
+        {
+            get { return m_Texture; }
+        }
+
+        public override void SetNativeSize()
+        {
+            if (m_Texture == null || rectTransform == null) return;
+            rectTransform.anchorMax = rectTransform.anchorMin;
+            rectTransform.sizeDelta = new Vector2(m_Texture.width * m_UVRect.width, m_Texture.height * m_UVRect.height);
+        }
+    }
+}
