@@ -324,6 +324,14 @@ public static partial class GFunction
     }
 
     /// <summary>
+    /// A date and time as shown for an activity's start and end ("2024/05/01 12:00").
+    /// </summary>
+    public static string DateTimeToString(DateTime time)
+    {
+        return time.ToString("yyyy/MM/dd HH:mm");
+    }
+
+    /// <summary>
     /// Time left of an activity: days first when a day or more is left.
     /// </summary>
     public static string ActDateTimeToString(DateTime now, DateTime end)
