@@ -4,4 +4,5 @@
 public enum EMapNotify
 {
     NPC = 1,    // an NPC placed by the map editor
+    Floor = 2,  // a floor (area) of the scene shown on the map
 }

@@ -154,6 +154,8 @@ namespace DG.Tweening
     {
         internal Action startup;
         internal Action<float> apply;
+        internal bool speedBased;
+        internal Func<float> measure;   // distance from start to end, for speed-based tweens
 
         internal Tweener(float duration, Action startup, Action<float> apply)
         {
@@ -162,9 +164,11 @@ namespace DG.Tweening
             this.apply = apply;
         }
 
+        /// <summary>Takes the start value; a speed-based tween turns its "duration" (units per second) into a time here.</summary>
         internal override void Startup()
         {
             Run(startup);
+            if (speedBased && measure != null && duration > 0f) duration = measure() / duration;
         }
 
         internal override void Render(float from, float to, bool callbacks)
@@ -202,6 +206,16 @@ namespace DG.Tweening.Core
             this.endValue = endValue;
             startup = () => startValue = getter();
             apply = k => setter(lerp(startValue, this.endValue, k));
+            measure = () => Distance(startValue, this.endValue);
+        }
+
+        static float Distance(T1 a, T1 b)
+        {
+            object x = a, y = b;
+            if (x is float f) return Math.Abs((float)y - f);
+            if (x is Vector3 v) return Vector3.Distance(v, (Vector3)y);
+            if (x is Vector2 w) return Vector2.Distance(w, (Vector2)y);
+            return 0f;
         }
     }
 }

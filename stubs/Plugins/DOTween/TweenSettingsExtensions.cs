@@ -40,6 +40,14 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>With speed-based on, the duration given is a speed (units per second).</summary>
+        public static T SetSpeedBased<T>(this T t, bool isSpeedBased = true) where T : Tween
+        {
+            Tweener tweener = t as Tweener;
+            if (Settable(t) && tweener != null) tweener.speedBased = isSpeedBased;
+            return t;
+        }
+
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (t != null && t.active) t.onStart = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (t != null && t.active) t.onUpdate = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (t != null && t.active) t.onComplete = action; return t; }

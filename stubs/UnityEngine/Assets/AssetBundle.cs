@@ -37,12 +37,9 @@ namespace UnityEngine
             }
             return b;
         }
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : null;
 
         static string Key(string name) => Path.GetFileNameWithoutExtension(name ?? "").ToLowerInvariant();
 
-        public bool Contains(string name) => m_Entries.ContainsKey(Key(name));
-        public string[] GetAllAssetNames() => new List<string>(m_Entries.Keys).ToArray();
 
         public Object LoadAsset(string name) => LoadAsset(name, typeof(Object));
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
@@ -62,16 +59,8 @@ namespace UnityEngine
             return null;
         }
         public AssetBundleRequest LoadAssetAsync(string name) => LoadAssetAsync(name, typeof(Object));
-        public AssetBundleRequest LoadAssetAsync<T>(string name) => LoadAssetAsync(name, typeof(T));
         public AssetBundleRequest LoadAssetAsync(string name, Type type) => new AssetBundleRequest { m_Asset = LoadAsset(name, type) };
 
-        public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-        public Object[] LoadAllAssets(Type type)
-        {
-            var l = new List<Object>();
-            foreach (string k in m_Entries.Keys) { Object o = LoadAsset(k, type); if (o != null) l.Add(o); }
-            return l.ToArray();
-        }
 
         /// Frees the bundle; with true, the assets loaded from it go too.
         public void Unload(bool unloadAllLoadedObjects)
@@ -88,6 +77,5 @@ namespace UnityEngine
     {
         internal Object m_Asset;
         public Object asset => m_Asset;
-        public Object[] allAssets => m_Asset == null ? new Object[0] : new[] { m_Asset };
     }
 }

@@ -37,8 +37,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest { m_Asset = Load(path, type) };
 
         /// Unloads a non-object asset: the next Load reads the file again.
         public static void UnloadAsset(Object assetToUnload)
@@ -63,6 +61,5 @@ namespace UnityEngine
             o.name = Path.GetFileNameWithoutExtension(path);
             return o;
         }
-        public static T GetBuiltinResource<T>(string path) where T : Object => (T)GetBuiltinResource(typeof(T), path);
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
             return so;
         }
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(string className) => CreateInstance(AssetFiles.ResolveType(className));
     }
 
     /// Scripts on an Animator's states, told when the Animator enters or leaves a state.

@@ -17,7 +17,6 @@ namespace UnityEngine
         public virtual int height { get => m_Height; set => m_Height = value; }
         public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
         public TextureWrapMode wrapMode { get; set; } = TextureWrapMode.Repeat;
-        public int anisoLevel { get; set; } = 1;
     }
 
     public sealed class Texture2D : Texture
@@ -32,20 +31,12 @@ namespace UnityEngine
             m_Pixels = new Color32[Math.Max(0, width * height)];
         }
 
-        public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = color; }
-        public Color32[] GetPixels32() => (Color32[])m_Pixels.Clone();
-        public void SetPixels32(Color32[] colors) => Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length));
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
         /// Compression changes how the GPU stores it; the pixels stay.
         public void Compress(bool highQuality) { }
-        public bool Resize(int width, int height)
-        {
-            m_Width = width; m_Height = height; m_Pixels = new Color32[width * height];
-            return true;
-        }
 
         /// Reads from the screen: nothing is rendered here, so the screen is black.
         public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, true);

@@ -44,7 +44,6 @@ namespace UnityEngine
                 return true;
             }
         }
-        public bool active { get => activeInHierarchy; set => SetActive(value); }
 
         public void SetActive(bool value)
         {
@@ -156,16 +155,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (Transform t = transform; t != null; t = t.m_Parent)
-            {
-                if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-                foreach (Component c in t.m_GameObject.m_Components) if (IsAlive(c) && c is T x) l.Add(x);
-            }
-            return l.ToArray();
-        }
 
         /// This object and its descendants, depth first; inactive branches skipped unless asked for (the start object always counts).
         internal IEnumerable<GameObject> Walk(bool includeInactive)
@@ -206,30 +195,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in SceneRegistry.SnapshotObjects()) if (IsAlive(go) && go.activeInHierarchy && go.tag == tag) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var l = new List<GameObject>();
-            foreach (GameObject go in SceneRegistry.SnapshotObjects()) if (IsAlive(go) && go.activeInHierarchy && go.tag == tag) l.Add(go);
-            return l.ToArray();
-        }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null);
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Component c in m_Components.ToArray())
-            {
-                if (!(c is MonoBehaviour mb) || !IsAlive(mb)) continue;
-                var m = Messages.Find(mb.GetType(), methodName, value == null ? 0 : 1) ?? (value == null ? Messages.Find(mb.GetType(), methodName, 1) : null);
-                if (m == null) continue;
-                try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { value }); }
-                catch (System.Reflection.TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex, mb); }
-            }
-        }
     }
 }

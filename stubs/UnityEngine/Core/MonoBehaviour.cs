@@ -11,9 +11,7 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Awoken, m_Started, m_EnableSent;
         [NonSerialized] internal List<Coroutine> m_Coroutines;
 
-        public bool useGUILayout { get; set; } = true;
 
-        public static void print(object message) => Debug.Log(message);
 
         // ---- coroutines ----
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -40,7 +38,6 @@ namespace UnityEngine
             if (co != null) co.m_MethodName = methodName;
             return co;
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
 
         public void StopCoroutine(IEnumerator routine)
         {

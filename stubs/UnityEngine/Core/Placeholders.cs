@@ -11,7 +11,7 @@ namespace UnityEngine
     /// missing child path (Transform.Find) or a missing concrete component (GetComponent) is made blank too.
     internal static class Placeholders
     {
-        const int MaxDepth = 3;
+        const int MaxDepth = 4;
 
         public static bool CanMake(Type t) =>
             typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && t != typeof(Transform);

@@ -28,9 +28,10 @@ namespace UnityEngine
         {
             try
             {
-                if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase))
+                bool bare = !url.Contains("://") && Path.IsPathRooted(url);   // streamingAssetsPath is a folder here, used as the URL it is on Android
+                if (bare || url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("jar:file://", StringComparison.OrdinalIgnoreCase))
                 {
-                    string path = Uri.UnescapeDataString(url.Substring(url.IndexOf("file://", StringComparison.OrdinalIgnoreCase) + 7));
+                    string path = bare ? url : Uri.UnescapeDataString(url.Substring(url.IndexOf("file://", StringComparison.OrdinalIgnoreCase) + 7));
                     if (!File.Exists(path)) return (null, "Couldn't open file " + path);
                     return (await File.ReadAllBytesAsync(path, ct).ConfigureAwait(false), null);
                 }
@@ -62,7 +63,6 @@ namespace UnityEngine
         public string error => isDone ? Result.error : null;
         public byte[] bytes => isDone ? Result.data ?? Array.Empty<byte>() : Array.Empty<byte>();
         public string text => isDone ? AssetFiles.DecodeText(Result.data) : "";
-        public int bytesDownloaded => bytes.Length;
 
         /// The download as a picture: a blank texture of the picture's size.
         public Texture2D texture => (Texture2D)AssetFiles.Make(Path.GetFileNameWithoutExtension(m_Url.Split('?')[0]), ".png", bytes, typeof(Texture2D));
@@ -79,7 +79,6 @@ namespace UnityEngine
         public void Dispose() { if (!isDone) m_Cancel.Cancel(); }
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-        public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
     }
 
     public class UnityException : Exception

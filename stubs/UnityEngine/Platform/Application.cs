@@ -19,11 +19,9 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
         public static string dataPath => s_DataPath;
         public static string persistentDataPath => s_PersistentDataPath;
         public static string streamingAssetsPath => s_StreamingAssetsPath;
-        public static string temporaryCachePath => s_PersistentDataPath;
         /// The URL of a web player's page; other builds have none.
         public static string absoluteURL => "";
         public static int targetFrameRate { get; set; } = -1;
@@ -54,8 +52,6 @@ namespace UnityEngine
         public static int width => 1280;
         public static int height => 720;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static float dpi => 320f;
-        public static bool fullScreen { get; set; } = true;
     }
 
     public sealed class SleepTimeout
@@ -131,7 +127,6 @@ namespace UnityEngine
     public static class Profiler
     {
         public static uint GetTotalReservedMemory() => (uint)Math.Min(uint.MaxValue, Environment.WorkingSet);
-        public static uint GetTotalAllocatedMemory() => (uint)Math.Min(uint.MaxValue, GC.GetTotalMemory(false));
     }
 
     public struct NetworkPlayer

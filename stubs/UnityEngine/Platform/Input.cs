@@ -41,11 +41,6 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => s_Down.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKey(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKey(k);
-        public static bool GetKeyDown(string name) => Enum.TryParse(name, true, out KeyCode k) && GetKeyDown(k);
-        public static bool anyKeyDown => s_Down.Count > 0;
-        public static bool anyKey => s_Down.Count > 0;
 
         public static bool GetMouseButton(int button) => s_Down.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => s_Down.Contains(KeyCode.Mouse0 + button);
@@ -53,8 +48,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; internal set; }
 
         public static int touchCount => 0;
-        public static Touch[] touches => Array.Empty<Touch>();
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
-        public static bool multiTouchEnabled { get; set; } = true;
     }
 }

@@ -11,6 +11,5 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static Scene GetActiveScene() => new Scene { name = "Main" };
-        public static int sceneCount => 1;
     }
 }
