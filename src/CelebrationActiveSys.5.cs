@@ -61,7 +61,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
     public class CountTypeFourUIData : ActUIDataBase
     {
         private ActiveState mState;
-        public override ActiveState state { get { return mState; } set {value = mState;} }
+        public ActiveState state { get { return mState; } set {value = mState;} }
         public ActiveData mActiveData;
         sActData mActData;
         sActPrize mActPrize;
@@ -201,7 +201,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
     public class CountTypeFiveUIData : ActUIDataBase
     {
         private ActiveState mState;
-        public override ActiveState state { get { return mState; } set { value = mState; } }
+        public ActiveState state { get { return mState; } set { value = mState; } }
 
         public ActiveData mActiveData;
         sActData mActData;
@@ -332,7 +332,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
     public class ArchTypeOneUIData : ActUIDataBase
     {
         private ActiveState mState;
-        public override ActiveState state { get { return mState; } set { value = mState; } }
+        public ActiveState state { get { return mState; } set { value = mState; } }
 
         public ActiveData mActiveData;
         sActData mActData;
@@ -460,7 +460,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
     public class ArchTypeTwoUIData : ActUIDataBase
     {
         private ActiveState mState;
-        public override ActiveState state { get { return mState; } set { value = mState; } }
+        public ActiveState state { get { return mState; } set { value = mState; } }
 
         public ActiveData mActiveData;
         sActData mActData;
@@ -578,7 +578,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
     public class ArchTypeThreeUIData : ActUIDataBase
     {
         private ActiveState mState;
-        public override ActiveState state { get { return mState; } set { value = mState; } }
+        public ActiveState state { get { return mState; } set { value = mState; } }
 
         public ActiveData mActiveData;
         sActData mActData;
@@ -697,7 +697,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
     public class ArchTypeFourUIData : ActUIDataBase
     {
         private ActiveState mState;
-        public override ActiveState state { get { return mState; } set { value = mState; } }
+        public ActiveState state { get { return mState; } set { value = mState; } }
 
         public ActiveData mActiveData;
         sActData mActData;
@@ -812,7 +812,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
     public partial class ArchTypeFiveUIData : ActUIDataBase
     {
         private ActiveState mState;
-        public override ActiveState state { get { return mState; } set { value = mState; } }
+        public ActiveState state { get { return mState; } set { value = mState; } }
 
         public ActiveData mActiveData;
         sActData mActData;

@@ -541,7 +541,7 @@ public class PlayerData : ITrain
             this.mRoleController.gameObject.layer = 9;
             this.mTrain = new Train(this.mRoleController, this.mRoleController.radius);
             this.mPassenger = this.gameObject.AddComponent<Passenger>();
-            this.mPassenger.SetPassenger(EPassengerType.TeamFightPlayer, (ITrain)this.mRoleController, -1);
+            this.mPassenger.SetPassenger(EPassengerType.TeamFightPlayer, this.mRoleController, -1);
             MonoSingleton<PassengerManager>.Inst.Register((IPassenger)this.mPassenger);
             // Only the local player's own passenger entry is shown.
             if ((int)this.ManID == (int)Singleton<GPlayerData>.Inst.ManID)
@@ -602,7 +602,7 @@ public class PlayerData : ITrain
                 this.CheckPlayerStay();
             this.mTrain = new Train(this.mRoleController, this.mRoleController.radius);
             this.mPassenger = this.gameObject.AddComponent<Passenger>();
-            this.mPassenger.SetPassenger(EPassengerType.TeamFightPlayer, (ITrain)this.mRoleController, -1);
+            this.mPassenger.SetPassenger(EPassengerType.TeamFightPlayer, this.mRoleController, -1);
             MonoSingleton<PassengerManager>.Inst.Register((IPassenger)this.mPassenger);
             if ((int)this.ManID == (int)Singleton<GPlayerData>.Inst.ManID)
                 this.mPassenger.Hide = false;

@@ -38,8 +38,9 @@ public class RoleController : BaseRoleController, IRecycled, ITrain, IHUD, IMode
     public bool gravityActive = true;
     public bool isNavigation;
 
-    private CapsuleCollider mCollider;
-    private GameObject mHUDAnchor;
+    // Serialized so the pooled copies of the template keep their own collider and HUD anchor.
+    [SerializeField] private CapsuleCollider mCollider;
+    [SerializeField] private GameObject mHUDAnchor;
     private Train mTrain;
 
     private string mName = string.Empty;

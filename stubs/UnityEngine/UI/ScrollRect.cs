@@ -135,8 +135,8 @@ namespace UnityEngine.UI
             Rect cr = m_Content.rect;
             Vector2 a = view.InverseTransformPoint(m_Content.TransformPoint(cr.min));
             Vector2 b = view.InverseTransformPoint(m_Content.TransformPoint(cr.max));
-            contentMin = Vector2.Min(a, b);
-            contentMax = Vector2.Max(a, b);
+            contentMin = new Vector2(Mathf.Min(a.x, b.x), Mathf.Min(a.y, b.y));
+            contentMax = new Vector2(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y));
             Vector2 size = contentMax - contentMin, viewSize = viewMax - viewMin;
             Vector2 center = (contentMin + contentMax) / 2f;
             Vector2 pivot = m_Content.pivot;

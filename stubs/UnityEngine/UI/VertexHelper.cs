@@ -17,7 +17,7 @@ namespace UnityEngine
         public static UIVertex simpleVert = new UIVertex
         {
             position = Vector3.zero,
-            normal = Vector3.back,
+            normal = new Vector3(0f, 0f, -1f),
             color = new Color32(255, 255, 255, 255),
             uv0 = Vector2.zero,
             uv1 = Vector2.zero,
