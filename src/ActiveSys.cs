@@ -23,6 +23,18 @@ public class ActiveSys : Singleton<ActiveSys>, IWatcher<ESceneStatus>
     /// </summary>
     TimeSpan mTimeSpan = new TimeSpan();
 
+    /// <summary> 活動編號 (the number after the last underscore is the act id)</summary>
+    public enum eActiveID
+    {
+        LevelLimitedShop_13 = 13,
+    }
+
+    /// <summary> 獎勵編號; StartPrize_0 is the prize id of an act with no prize table</summary>
+    public enum ePrizeID
+    {
+        StartPrize_0 = 0,
+    }
+
     #region Init
 
     /// <summary>

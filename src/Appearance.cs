@@ -30,8 +30,8 @@ public class Appearance
 	public float moveSpeed;
 	public int layer;
 	public sModelEffect modelEffect;
-	public int voiceId;
-	public int slayVoiceId;
+	public ushort voiceId;
+	public ushort slayVoiceId;
 
 	public Appearance()
 	{
@@ -61,7 +61,7 @@ public class Appearance
 	/// <summary>
 	/// A warrior at an evolution stage (0 for the first): the model of that stage.
 	/// </summary>
-	public Appearance(uint id, sWarriorType war, int evoLv)
+	public Appearance(uint id, sWarriorType war, int evoLv = 0)
 	{
 		Id = id;
 		int stage = war.EvoModule == null ? 0 : Math.Max(0, Math.Min(evoLv, war.EvoModule.Length - 1));

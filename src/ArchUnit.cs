@@ -59,7 +59,7 @@ public class ArchUnit : UIBehaviour, IUnitSetup
 		// played once and kept on later refreshes.
 		if (archItem.ChapterObj.name == "DownObj" && archItem.PrizeLight == null)
 		{
-			archItem.PrizeLight = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI_Resident, 31, bCamRelation: true, archItem.Image_Reward.transform);
+			archItem.PrizeLight = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI_Resident, 31, true, archItem.Image_Reward.transform);
 		}
 		UI036_Arch uI036_Arch = (UI036_Arch)MonoSingleton<UGUIManager>.Inst.GetUIComponent(36);
 		// When no IArchUnit view is active, the entry keeps whatever it showed before.

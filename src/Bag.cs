@@ -147,7 +147,7 @@ public class Bag : IItemUnit, IBagUI, IBagItemInfoDisPlay, IBagPage
 
         // Selection state only changes after the data lookup succeeds. A failed lookup keeps the
         // previous selection.
-        if (!Singleton<BagSys>.Inst.TryGetItemData(btnIdx, out info))
+        if (!Singleton<BagSys>.Inst.TryGetItemData(btnIdx, ref info))
         {
             return;
         }
@@ -587,7 +587,7 @@ public class Bag : IItemUnit, IBagUI, IBagItemInfoDisPlay, IBagPage
         {
             sBaseValue mBaseValue = new sBaseValue();
 
-            if (GUtil.CheckIndex(Singleton<GData>.Inst.GetItemType(infoData.ID).BaseValueAy, 0, out mBaseValue))
+            if (GUtil.CheckIndex(Singleton<GData>.Inst.GetItemType(infoData.ID).BaseValueAy, 0, ref mBaseValue))
             {
                 List<sPrizeReward> Temp = new List<sPrizeReward>(Singleton<GData>.Inst.GetPrize(mBaseValue.UpBound).Reward);
                 Singleton<RewardBoxSys>.Inst.SetRewards(Temp);
@@ -600,7 +600,7 @@ public class Bag : IItemUnit, IBagUI, IBagItemInfoDisPlay, IBagPage
         {
             sBaseValue mBaseValue = new sBaseValue();
 
-            if (GUtil.CheckIndex(Singleton<GData>.Inst.GetItemType(infoData.ID).BaseValueAy, 0, out mBaseValue))
+            if (GUtil.CheckIndex(Singleton<GData>.Inst.GetItemType(infoData.ID).BaseValueAy, 0, ref mBaseValue))
             {
                 if (mBaseValue.Kind == (int)GfxText.eTextType.RoleName)
                 {
@@ -763,7 +763,7 @@ public class Bag : IItemUnit, IBagUI, IBagItemInfoDisPlay, IBagPage
         {
             mBagIdx = (ushort)((count * 4) + n);
 
-            if (Singleton<BagSys>.Inst.TryGetItemData(mBagIdx, out mItemInfo))
+            if (Singleton<BagSys>.Inst.TryGetItemData(mBagIdx, ref mItemInfo))
             {
                 ItemIconManager.ProcessBag(ref itemUnit[n], mItemInfo, (Singleton<BagSys>.Inst.NowSelect == mBagIdx));
             }

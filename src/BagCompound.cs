@@ -49,7 +49,7 @@ public class BagCompound : IItemUnit, IBagUI, IBagItemInfoDisPlay
             if (mNowSelect == btnIdx) { return; }//新增型跳出判斷式
         }
         ItemInfo infoData = null;
-        if (!Singleton<BagSys>.Inst.TryGetItemData(btnIdx, out infoData)) { return; }
+        if (!Singleton<BagSys>.Inst.TryGetItemData(btnIdx, ref infoData)) { return; }
         mNowSelect = btnIdx;
         // Kept on BagSys because UseLeftBtn reads it after the bag has closed.
         Singleton<BagSys>.Inst.NowCompoundEquipRealIdx = infoData.RealIdx;
@@ -122,7 +122,7 @@ public class BagCompound : IItemUnit, IBagUI, IBagItemInfoDisPlay
         for (int i = 0; i < itemUnit.Length; i++)
         {
             mBagIdx = (ushort)(count * 4 + i);
-            if (Singleton<BagSys>.Inst.TryGetItemData(mBagIdx, out mItemInfo))
+            if (Singleton<BagSys>.Inst.TryGetItemData(mBagIdx, ref mItemInfo))
             {
                 ItemIconManager.ProcessBagCompound(ref itemUnit[i], mItemInfo, Singleton<BagSys>.Inst.NowSelect == mBagIdx ? (true) : (false));
             }

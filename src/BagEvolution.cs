@@ -51,7 +51,7 @@ public class BagEvolution : IItemUnit, IBagUI, IBagItemInfoDisPlay
             if (mNowSelect == btnIdx) { return; }//新增型跳出判斷式
         }
         ItemInfo infoData = null;
-        if (!Singleton<BagSys>.Inst.TryGetItemData(btnIdx, out infoData)) { return; }
+        if (!Singleton<BagSys>.Inst.TryGetItemData(btnIdx, ref infoData)) { return; }
         mNowSelect = btnIdx;
         // Stored on BagSys because UseLeftBtn reads it after the bag is closed.
         Singleton<BagSys>.Inst.NowSelectEquipRealIdx = infoData.RealIdx;
@@ -126,7 +126,7 @@ public class BagEvolution : IItemUnit, IBagUI, IBagItemInfoDisPlay
         for (int i = 0; i < itemUnit.Length; i++)
         {
             mBagIdx = (ushort)(count * 4 + i);
-            if (Singleton<BagSys>.Inst.TryGetItemData(mBagIdx, out mItemInfo))
+            if (Singleton<BagSys>.Inst.TryGetItemData(mBagIdx, ref mItemInfo))
             {
                 ItemIconManager.ProcessBagCompound(ref itemUnit[i], mItemInfo, Singleton<BagSys>.Inst.NowSelect == mBagIdx ? (true) : (false));
             }

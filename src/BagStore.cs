@@ -46,7 +46,7 @@ public class BagStore : IItemUnit, IBagUI, IBagItemInfoDisPlay
             if (mNowSelect == btnIdx) { return; }//新增型跳出判斷式
         }
         ItemInfo infoData = null;
-        if (!Singleton<BagSys>.Inst.TryGetItemData(btnIdx, out infoData)) { return; }
+        if (!Singleton<BagSys>.Inst.TryGetItemData(btnIdx, ref infoData)) { return; }
         mNowSelect = btnIdx;
         mLeftPageFlag = true;
         // Selling shows no detail panel, so only the new marker is handled here.
@@ -93,7 +93,7 @@ public class BagStore : IItemUnit, IBagUI, IBagItemInfoDisPlay
         for (int i = 0; i < itemUnit.Length; i++)
         {
             mBagIdx = (ushort)(count * 4 + i);
-            if (Singleton<BagSys>.Inst.TryGetItemData(mBagIdx, out mItemInfo))
+            if (Singleton<BagSys>.Inst.TryGetItemData(mBagIdx, ref mItemInfo))
             {
                 ItemIconManager.ProcessBagStore(ref itemUnit[i], mItemInfo, Singleton<BagSys>.Inst.CheckMultiSelect(mItemInfo));
             }

@@ -1515,7 +1515,7 @@ public class BatBody
     public void ChangeAppearance(Appearance appear)
     {
         mApprID = appear.showID;
-        CoroutineMgr.StartCoroutineEx(ModelCtrl.UpdateBody(ModelCtrl.transform.parent, appear));
+        CoroutineMgr.StartCoroutineEx(ModelCtrl.UpdateBody(ModelCtrl.transform.parent, appear, mRole.isPlayer, mRole.isBattleRole));
     }
 
     /// <summary>

@@ -130,7 +130,7 @@ public class BattleSkillUnit : UIBehaviour, IUnitSetup
 		if (mBtnEffect == null || mBtnEffect.useID != id)
 		{
 			ClearEffect();
-			mBtnEffect = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI_Resident, id, bCamRelation: true, Unit.transform);
+			mBtnEffect = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI_Resident, id, true, Unit.transform);
 		}
 	}
 

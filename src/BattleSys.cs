@@ -1236,7 +1236,7 @@ public class BattleSys : MonoSingleton<BattleSys>, IWatcher<ESimpleBattleNotify>
 	}
 	#endregion
 
-	public void SetBattleResult(EBattleResult result, EBattleEndKind endKind)
+	public void SetBattleResult(EBattleResult result, EBattleEndKind endKind = EBattleEndKind.Common)
 	{
 		MonoSingleton<BattleActShow>.Inst.BattleStatus = EBattleStatus.End;
 		Result = result;

@@ -145,6 +145,49 @@ public partial class BattleText : MonoBehaviourEx, ResourceManagement.IRecycled
         SetDefBG(type);
         return SetBattleText(pos, conStr, value, color, type, height);
     }
+
+    /// <summary>
+    /// Shows one line over the fighter's screen position pos, raised by height above the lines
+    /// already shown, and pools it when its sequence ends. A stat going up or down pops in from
+    /// a larger scale and slides up; other lines wait, rise and fade. Returns the line's own height.
+    /// </summary>
+    private float SetBattleText(Vector3 pos, string conStr, string value, Color color, EHurtType type, float height)
+    {
+        float speed = MonoSingleton<BattleActShow>.Inst.BattleSpeed;
+        RectTransform group = Group.GetComponent<RectTransform>();
+        GetComponent<RectTransform>().anchoredPosition3D = new Vector3(pos.x, pos.y, -1);
+        group.anchoredPosition = new Vector2(0, height);
+        Status.text = conStr;
+        Status.color = color;
+        Value.text = value;
+        Value.color = color;
+        gameObject.SetActive(true);
+
+        mSeq = DOTween.Sequence().Pause();
+        switch (type)
+        {
+            case EHurtType.ActUp:
+            case EHurtType.ActDown:
+            case EHurtType.SpUp:
+            case EHurtType.SpDown:
+            case EHurtType.AttrUp:
+            case EHurtType.AttrDown:
+                Group.transform.localScale = Vector3.one * 1.5f;
+                mSeq.Append(Group.transform.DOScale(Vector3.one, CONDITION_UPDONW_SCALE_TIME * speed));
+                mSeq.Append(group.DOAnchorPos(new Vector2(0, height + CONTEXT_BASIC_HEIGHT), CONDITION_UPDONW_SLIDE_TIME * speed));
+                mSeq.AppendInterval(CONDITION_UPDONW_SHOW_TIME * speed);
+                break;
+            default:
+                mSeq.AppendInterval(CONDITION_SHOW_TIME * speed);
+                mSeq.Append(group.DOAnchorPos(new Vector2(0, height + CONTEXT_BASIC_HEIGHT), CONDITION_UPDONW_SLIDE_TIME * speed));
+                break;
+        }
+        mSeq.Append(Status.DOFade(0, 0.2f * speed));
+        mSeq.Join(Value.DOFade(0, 0.2f * speed));
+        mSeq.OnComplete(ShowEnd);
+        mSeq.Play();
+        return string.IsNullOrEmpty(value) ? CONTEXT_TEXT_HEIGHT : CONTEXT_NUM_HEIGHT;
+    }
     #endregion
 
     private string GetDefInfoStr(EHurtType type, string str)

@@ -372,7 +372,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
 				{
 					Singleton<GMessage>.Inst.ShowMessageBoxByOneBtn(GText.Get(28097), GText.Get(28009), null, 0, delegate(GameObject Obj, int Num)
 					{
-						Singleton<BagSys>.Inst.OpenBagUI(BagSys.eBagKind.Bag, false);
+						Singleton<BagSys>.Inst.OpenBagUI(BagSys.eBagKind.Bag);
 					}, 0, GText.Get(20001), TextAnchor.MiddleCenter);
 					return;
 				}

@@ -94,6 +94,16 @@ public class CelebrationEventSys : Singleton<CelebrationEventSys>
     private bool m_bRedayOpenUI = false;
     private UInt16 m_usUpdateKindID = 0;
     private bool m_bUpdateAllKind = false;
+    // The event pages the main screen opens; each is its event activity kind.
+    public enum EReDayRankType : ushort
+    {
+        sevenAct = (ushort)EventActivityType.EATYPE_SCHEDULEMARK,
+        eventAct = (ushort)EventActivityType.EATYPE_POINTGIFTMARK,
+    }
+    public void OpenUIReday(EReDayRankType kind)
+    {
+        OpenUIReday((UInt16)kind);
+    }
     //一些UI在重新登錄前一些狀態可能還是有效的，此函數是為了最初一些調用
     public void OpenUIReday(UInt16 KindID)
     {

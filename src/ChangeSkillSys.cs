@@ -179,8 +179,8 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
   /// </summary>
   public bool SetSelect(byte idx)
   {
-    this.mMan = Singleton<GPlayerData>.Inst.GetWarrior((int) idx);
-    this.mWarrior = Singleton<GData>.Inst.GetWarriorData((int) this.mMan.ID);
+    this.mMan = Singleton<GPlayerData>.Inst.GetWarrior(idx);
+    this.mWarrior = Singleton<GData>.Inst.GetWarriorData(this.mMan.ID);
     List<sClassSkill> classSkill = Singleton<GData>.Inst.GetClassSkill(this.mWarrior.Job);
     if (classSkill == null)
       return false;

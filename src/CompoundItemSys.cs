@@ -262,7 +262,7 @@ public class CompoundItemSys : Singleton<CompoundItemSys>
         Singleton<CompoundItemSys>.Inst.mUI091.ToggleMainInfo(1);
     }
 
-    public void OpenUI(CompoundItemSys.eUIKind SetKind)
+    public void OpenUI(CompoundItemSys.eUIKind SetKind = CompoundItemSys.eUIKind.Compound)
     {
         switch (SetKind)
         {

@@ -1009,6 +1009,22 @@ public class DailyEventSys : Singleton<DailyEventSys>, IWatcher<sLv2nExp4>
         }
     }
 
+    /// <summary>
+    /// Open-day codes of an activity (sActivityTime.OpenDay): 1..6 are Monday..Saturday, 7 the
+    /// weekend, 8 every day (what a Limit repeat sets); 0 is an unused slot.
+    /// </summary>
+    public enum DayOfWeek : byte
+    {
+        Monday    = 1,
+        Tuesday   = 2,
+        Wednesday = 3,
+        Thursday  = 4,
+        Friday    = 5,
+        Saturday  = 6,
+        Weekend   = 7,
+        Everyday  = 8,
+    }
+
     public enum DayMissionType : byte
     {
         Daily   = 1,

@@ -12,6 +12,15 @@ public struct EffectInfo
     public EHurtType HurtType;
     public int BattleValue;
     public string StatusStr;
+
+    /// <summary>
+    /// Effects of a battle unit, played as the EShowParticle of the same value (a status effect
+    /// sits on the model).
+    /// </summary>
+    public enum BattleEffectType : byte
+    {
+        eModelStatusEffect = (byte)EShowParticle.Model,
+    }
 }
 
 public delegate void EndAsyncEvent(string name, UnityEngine.Object obj);

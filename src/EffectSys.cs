@@ -9,6 +9,21 @@ public class EffectSys : MonoSingleton<EffectSys>
     public static Dictionary<string, UnityEngine.Object> effectResources = new Dictionary<string, UnityEngine.Object>();
     public static List<EffectData> useEffectList = new List<EffectData>();
     public static List<EffectData> deadEffectList = new List<EffectData>();
+    // Layers the battle puts models on: DefaultLayer normally, UnitLayer while an ultimate or a
+    // team-up attack has the camera show only that layer.
+    public const int DefaultLayer = 0;
+    public const int UnitLayer = 11;
+    /// <summary>
+    /// Ids of the UI effects of the grow-item upgrade chain, in the order they play (the item
+    /// flies in, bursts, then success or fail), next to the item-grow ids of ParticleConst.
+    /// </summary>
+    public enum EffectUI : ushort
+    {
+        EUI_UpgradeFly = 403,
+        EUI_UpgradeBurst = 404,
+        EUI_UpgradeSuccess = 405,
+        EUI_UpgradeFail = 406,
+    }
     /// <summary>
     /// Caches one loaded prefab per name. The key is checked again after the wait because another
     /// load of the same name may have finished first; a failed load caches nothing.
@@ -74,7 +89,7 @@ public class EffectSys : MonoSingleton<EffectSys>
     {
         return Play(kind, particleId, layer, loop, parent, false, false, Vector3.zero, Vector3.zero, Vector3.zero, 1.0f, 0, callback);
     }
-    public EffectData Play(EShowParticle kind, ushort particleId, int layer, bool loop, Transform parent, float speed, float lifeTime, EffectEndCallback callback)
+    public EffectData Play(EShowParticle kind, ushort particleId, int layer, bool loop, Transform parent, float speed, float lifeTime = 0, EffectEndCallback callback = null)
     {
         return Play(kind, particleId, layer, loop, parent, false, false, Vector3.zero, Vector3.zero, Vector3.zero, speed, lifeTime, callback);
     }
@@ -86,11 +101,15 @@ public class EffectSys : MonoSingleton<EffectSys>
     {
         return Play(kind, particleId, layer, loop, null, false, false, position, eularAngle, scale, speed, 0, null);
     }
-    public EffectData Play(EShowParticle kind, ushort particleId, bool loop, Transform parent, bool reset, Vector3 position, Vector3 eularAngle, Vector3 scale)
+    public EffectData Play(EShowParticle kind, ushort particleId, bool loop, Transform parent, float speed, float lifeTime)
+    {
+        return Play(kind, particleId, 0, loop, parent, false, false, Vector3.zero, Vector3.zero, Vector3.zero, speed, lifeTime, null);
+    }
+    public EffectData Play(EShowParticle kind, ushort particleId, bool loop, Transform parent, bool reset, Vector3 position, Vector3 eularAngle = default(Vector3), Vector3 scale = default(Vector3))
     {
         return Play(kind, particleId, 0, loop, parent, reset, false, position, eularAngle, scale, 1.0f, 0, null);
     }
-    public EffectData Play(EShowParticle kind, ushort particleId, bool loop, Transform parent, bool reset, bool origin, Vector3 position, Vector3 eularAngle, Vector3 scale)
+    public EffectData Play(EShowParticle kind, ushort particleId, bool loop, Transform parent, bool reset, bool origin, Vector3 position, Vector3 eularAngle = default(Vector3), Vector3 scale = default(Vector3))
     {
         return Play(kind, particleId, 0, loop, parent, reset, origin, position, eularAngle, scale, 1.0f, 0, null);
     }
@@ -98,7 +117,7 @@ public class EffectSys : MonoSingleton<EffectSys>
     {
         return Play(kind, particleId, 0, loop, parent, reset, origin, position, eularAngle, Vector3.zero, speed, lifeTime, null);
     }
-    public EffectData Play(EShowParticle kind, ushort particleId, int layer, bool loop, Transform parent, Vector3 scale, float lifeTime, EffectEndCallback callback)
+    public EffectData Play(EShowParticle kind, ushort particleId, int layer, bool loop, Transform parent, Vector3 scale, float lifeTime = 0, EffectEndCallback callback = null)
     {
         return Play(kind, particleId, layer, loop, parent, false, false, Vector3.zero, Vector3.zero, scale, 1.0f, lifeTime, callback);
     }

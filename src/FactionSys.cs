@@ -305,6 +305,16 @@ public class FactionSys : Singleton<FactionSys>
     }
 
     /// <summary>
+    /// Permission columns under the names the info popup uses: changing a member's rank is the
+    /// column ChangeMemberRank checks, and Foundat the kick column KickFactionMember checks.
+    /// </summary>
+    public enum eOperatingPermission
+    {
+        ChangeRank = (int)FactionOpeType.InfoEdit,
+        Foundat = (int)FactionOpeType.Kick,
+    }
+
+    /// <summary>
     /// 检查职称权限
     /// </summary>
     /// <param name="Idx">功能类型(参考FactionOpeType)</param>
@@ -1538,7 +1548,7 @@ public class FactionSys : Singleton<FactionSys>
     public void SendFactionEventDot()
     {
         //要求领取公会每日俸禄提示状态
-        bool hasGet = Singleton<GPlayerData>.Inst.CheckFlagAy((uint)eGainFlag.GuildBonu);
+        bool hasGet = Singleton<GPlayerData>.Inst.CheckFlagAy((ushort)eGainFlag.GuildBonu);
         if (hasGet)
         {
             FactionEventDotResults(false);

@@ -108,14 +108,14 @@ public class GData : Singleton<GData>
 	private Dictionary<ushort, sTweenPlay> mTweenPlayDic = new Dictionary<ushort, sTweenPlay>();
 	private List<sGrowItem> mGrowItemList = new List<sGrowItem>();
 	private Dictionary<byte, sCelebrationType> mCelebrationDic = new Dictionary<byte, sCelebrationType>();
-	private Dictionary<byte, sRankType> mRankDic = new Dictionary<byte, sRankType>();
+	private Dictionary<ushort, sRankType> mRankDic = new Dictionary<ushort, sRankType>();
 	private Dictionary<ushort, sBuffType> mBuffDic = new Dictionary<ushort, sBuffType>();
 	private Dictionary<ushort, sCompoundItem> mCompoundItemDic = new Dictionary<ushort, sCompoundItem>();
 	private Dictionary<ushort, sTiesType> mTiesDic = new Dictionary<ushort, sTiesType>();
 	private Dictionary<ushort, sActData> mActDataDic = new Dictionary<ushort, sActData>();
 	private Dictionary<ushort, sActPrize> mActPrizeDic = new Dictionary<ushort, sActPrize>();
 	private List<sDayMission> mDayMissionList = new List<sDayMission>();
-	private Dictionary<byte, sTrainingWarrior> mTrainingDic = new Dictionary<byte, sTrainingWarrior>();
+	private Dictionary<ushort, sTrainingWarrior> mTrainingDic = new Dictionary<ushort, sTrainingWarrior>();
 	private List<sActTime> mActTimeList = new List<sActTime>();
 	private Dictionary<ushort, sWorldMapTown> mWorldMapTownDic = new Dictionary<ushort, sWorldMapTown>();
 	private Dictionary<ushort, sTeachStepInfo> mTeachStepDic = new Dictionary<ushort, sTeachStepInfo>();
@@ -186,7 +186,7 @@ public class GData : Singleton<GData>
 		Table("GrowItem", b => mGrowItemList = StructReader.ReadsGrowItemArray(b).ToList());
 		Table("Dungeon", b => DungeonAy = ToDic(StructReader.ReadsDungeonArray(b), x => x.ID));
 		Table("CelebrationType", b => mCelebrationDic = ToDic(StructReader.ReadsCelebrationTypeArray(b), x => x.ID));
-		Table("RankType", b => mRankDic = ToDic(StructReader.ReadsRankTypeArray(b), x => x.ID));
+		Table("RankType", b => mRankDic = ToDic(StructReader.ReadsRankTypeArray(b), x => (ushort)x.ID));
 		Table("BuffType", b => mBuffDic = ToDic(StructReader.ReadsBuffTypeArray(b), x => x.ID));
 		Table("CompoundItem", b => mCompoundItemDic = ToDic(StructReader.ReadsCompoundItemArray(b), x => x.ID));
 		Table("TiesType", b => mTiesDic = ToDic(StructReader.ReadsTiesTypeArray(b), x => x.ID));
@@ -194,7 +194,7 @@ public class GData : Singleton<GData>
 		Table("ActPrize", b => mActPrizeDic = ToDic(StructReader.ReadsActPrizeArray(b), x => x.ID));
 		Table("DayMission", b => mDayMissionList = StructReader.ReadsDayMissionArray(b).ToList());
 		Table("Appellation", b => AppellationAy = ToDic(StructReader.ReadsAppellationArray(b), x => x.ID));
-		Table("TrainingWarrior", b => mTrainingDic = ToDic(StructReader.ReadsTrainingWarriorArray(b), x => x.ID));
+		Table("TrainingWarrior", b => mTrainingDic = ToDic(StructReader.ReadsTrainingWarriorArray(b), x => (ushort)x.ID));
 		Table("OfficeTanlent", b => OfficeTanlent = ToDic(StructReader.ReadsOfficeTanlentArray(b), x => x.ID));
 		Table("ActTime", b => mActTimeList = StructReader.ReadsActTimeArray(b).ToList());
 		Table("WorldMapTown", b => mWorldMapTownDic = ToDic(StructReader.ReadsWorldMapTownArray(b), x => x.SceneID));
@@ -427,8 +427,8 @@ public class GData : Singleton<GData>
 	public Dictionary<ushort, sWarriorType> GetWarriorDataAy() { return mWarriorDic; }
 	public sSkillType GetSkillData(ushort id) { return Find(mSkillDic, id); }
 	public sShareEffect GetSkillEffectData(ushort id) { return Find(mSkillEffectDic, id); }
-	public sItemType GetItemType(ushort id) { return Find(mItemDic, id); }
-	public bool TryGetItemType(ushort id, out sItemType itemType) { return mItemDic.TryGetValue(id, out itemType); }
+	public sItemType GetItemType(int id) { return Find(mItemDic, (ushort)id); }
+	public bool TryGetItemType(int id, out sItemType itemType) { return mItemDic.TryGetValue((ushort)id, out itemType); }
 	public List<sItemType> GetItemTypeList() { return mItemDic.Values.ToList(); }
 	public sPrizeType GetPrize(ushort id) { return Find(mPrizeDic, id); }
 	public sNpcBasic GetNpcBasicData(ushort id) { return Find(mNpcBasicDic, id); }
@@ -455,13 +455,14 @@ public class GData : Singleton<GData>
 	public sDirtyWord GetDirtyWord(ushort id) { return Find(mDirtyWordDic, id); }
 	public int GetDirtyWordCount() { return mDirtyWordDic.Count; }
 	public sAchievement GetArchID(ushort id) { return Find(mAchievementDic, id); }
+	public Dictionary<ushort, sAchievement> GetArchDic() { return mAchievementDic; }
 	public sTweenPlay GetTweenPlay(ushort id) { return Find(mTweenPlayDic, id); }
 	public sGrowItem GetGrowItem(byte lv) { return mGrowItemList.FirstOrDefault(x => x.Lv == lv); }
 	public List<sGrowItem> GetGrowItemAy() { return mGrowItemList; }
 	public sDungeon GetDungeon(uint id) { return Find(DungeonAy, id); }
 	public sCelebrationType GetCelebrationData(byte id) { return Find(mCelebrationDic, id); }
 	public Dictionary<byte, sCelebrationType> GetCelebrationDataDy { get { return mCelebrationDic; } }
-	public sRankType GetRankData(byte id) { return Find(mRankDic, id); }
+	public sRankType GetRankData(ushort id) { return Find(mRankDic, id); }
 	public sBuffType GetBuffData(ushort id) { return Find(mBuffDic, id); }
 	public sCompoundItem GetCompoundItemData(ushort id) { return Find(mCompoundItemDic, id); }
 	public List<sCompoundItem> GetCompoundItemList() { return mCompoundItemDic.Values.ToList(); }
@@ -471,7 +472,7 @@ public class GData : Singleton<GData>
 	public Dictionary<ushort, sActData> GetActData() { return mActDataDic; }
 	public sActPrize GetActPrize(ushort id) { return Find(mActPrizeDic, id); }
 	public sAppellation GetAppAI(ushort id) { return Find(AppellationAy, id); }
-	public sTrainingWarrior GetTrainingData(byte id) { return Find(mTrainingDic, id); }
+	public sTrainingWarrior GetTrainingData(ushort id) { return Find(mTrainingDic, id); }
 	public sOfficeTanlent GetTanlentData(ushort id) { return Find(OfficeTanlent, id); }
 	public Dictionary<ushort, sWorldMapTown> GetFirstWorldMapTownDic() { return mWorldMapTownDic; }
 	public sTeachInfo GetTeachInfo(ushort id) { return Find(TeachInfoAy, id); }

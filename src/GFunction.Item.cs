@@ -321,6 +321,8 @@ public static partial class GFunction
         return GText.Get((uint)(TEXT_PROPERTY_BASE + kind));
     }
 
+    public static string ItemEffect(uint kind) { return ItemEffect((int)kind); }
+
     /// <summary>
     /// Name of a percentage effect: its property's name with "%".
     /// </summary>
@@ -353,10 +355,10 @@ public static partial class GFunction
     /// An equipment value after growth and rank: each grow level adds (colour level + 1) percent
     /// of the value, each rank ten percent more.
     /// </summary>
-    public static float GetGrowUpLevel(float value, byte growLv, byte colorLv, byte rank)
+    public static int GetGrowUpLevel(float value, byte growLv, byte colorLv, byte rank)
     {
         float grown = value * (1f + growLv * (colorLv + 1) * 0.01f);
-        return Mathf.Floor(grown * (1f + rank * 0.1f));
+        return Mathf.FloorToInt(grown * (1f + rank * 0.1f));
     }
     #endregion
 }

@@ -261,6 +261,14 @@ public static partial class GFunction
     }
 
     /// <summary>
+    /// The same by the function's number, as event data gives it.
+    /// </summary>
+    public static bool CheckFunctionLock(int func, bool showMsg = false)
+    {
+        return CheckFunctionLock((EFunctionNum)func, showMsg);
+    }
+
+    /// <summary>
     /// Whether a main-screen button shows: its level and flag are reached, and (when a place kind
     /// is given) it belongs to that place.
     /// </summary>
@@ -278,6 +286,18 @@ public static partial class GFunction
         if (btn.OpenFlag != 0 && !Singleton<GPlayerData>.Inst.CheckFlagAy(btn.OpenFlag))
             return false;
         return true;
+    }
+
+    /// <summary>
+    /// Whether a main-screen button shows on the main screen of the given kind: its OpenKind is a
+    /// mask of the kinds it shows in (bit 0 Normal, 1 Dungeon, 2 Active; 0 shows in all), then the
+    /// checks above.
+    /// </summary>
+    public static bool CheckMainUIShow(sMainBtnType btn, MainUIKind kind)
+    {
+        if (btn.OpenKind != 0 && (btn.OpenKind & (1 << (int)kind)) == 0)
+            return false;
+        return CheckMainUIShow(btn.Idx);
     }
 
     /// <summary>
@@ -380,10 +400,10 @@ public static partial class GFunction
     /// <summary>
     /// Tourney level of a score: one level per step points.
     /// </summary>
-    public static int GetPkLv(uint score, int step)
+    public static ushort GetPkLv(uint score, int step)
     {
         const uint POINTS_PER_LV = 100;
-        return (int)(score / POINTS_PER_LV) * Math.Max(step, 1) + 1;
+        return (ushort)((score / POINTS_PER_LV) * Math.Max(step, 1) + 1);
     }
     #endregion
 

@@ -26,7 +26,7 @@ public static partial class GFunction
         return GText.Get(Singleton<GData>.Inst.GetWarriorData(warriorID).Name);
     }
 
-    public static Color GetWarColorLv(byte rarity)
+    public static Color GetWarColorLv(this byte rarity)
     {
         return GColor.GetColorLv((byte)(rarity + 1));
     }
@@ -37,6 +37,22 @@ public static partial class GFunction
     public static Sprite GetWarriorIcon(ushort warriorID)
     {
         return MonoSingleton<UGUIManager>.Inst.GetSprite(CombinePrefix(1, warriorID));
+    }
+
+    /// <summary>
+    /// Head picture of a warrior at an evolution (index into its EvoModule): that model's head
+    /// icon, else the warrior's own.
+    /// </summary>
+    public static Sprite GetWarriorIcon(ushort warriorID, ushort evo)
+    {
+        sWarriorType war = Singleton<GData>.Inst.GetWarriorData(warriorID);
+        if (war.EvoModule != null && evo < war.EvoModule.Length)
+        {
+            sSimpleAppearanceData app = Singleton<GData>.Inst.GetSimpleAppearanceData(war.EvoModule[evo]);
+            if (app.ID > 0)
+                return MonoSingleton<UGUIManager>.Inst.GetSprite(CombinePrefix(1, app.HeadIcon));
+        }
+        return GetWarriorIcon(warriorID);
     }
 
     /// <summary>
@@ -162,9 +178,12 @@ public static partial class GFunction
         return false;
     }
 
-    public static void OpenSimpleWarriorUI(ushort warriorID)
+    /// <summary>
+    /// Shows a warrior someone shared (chat): its save, template and equipment.
+    /// </summary>
+    public static void OpenSimpleWarriorUI(sWarShowInfo warShow)
     {
-        Singleton<WarriorSys>.Inst.OpenSimpleRoleUI(warriorID, null);
+        Singleton<WarriorSys>.Inst.OpenSimpleRoleUI(warShow);
     }
 
     /// <summary>

@@ -80,9 +80,10 @@ public static partial class GFunction
 
     #region Check
     /// <summary>
-    /// True when value lies within min and max, both included.
+    /// True when value lies within min and max, both included (whole numbers, or a position's
+    /// coordinate against whole bounds).
     /// </summary>
-    public static bool CheckClamp(long value, long min, long max)
+    public static bool CheckClamp(double value, double min, double max)
     {
         return value >= min && value <= max;
     }
@@ -182,20 +183,21 @@ public static partial class GFunction
 
     #region Button
     /// <summary>
-    /// Button names end in their number ("Btn03" gives 3); a name without digits gives -1.
+    /// Button names end in their number ("Btn03" gives 3), the page index the callers keep as a
+    /// byte; a name without digits gives 0 (the first page).
     /// </summary>
-    public static int BtnNameConverIdx(string name)
+    public static byte BtnNameConverIdx(string name)
     {
         if (string.IsNullOrEmpty(name))
-            return -1;
+            return 0;
 
         int end = name.Length;
         int start = end;
         while (start > 0 && char.IsDigit(name[start - 1]))
             --start;
         if (start == end)
-            return -1;
-        return int.Parse(name.Substring(start, end - start));
+            return 0;
+        return byte.Parse(name.Substring(start, end - start));
     }
 
     /// <summary>

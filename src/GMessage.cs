@@ -181,6 +181,23 @@ public class GMessage : Singleton<GMessage>
 	}
 
 	/// <summary>
+	/// Confirm/cancel form of the prompt box: the confirm button is slot 2 (the action slot of the
+	/// form above), the cancel button slot 1 only closes the box.
+	/// </summary>
+	public void ShowPromptMessageBox(string title, string message, string needTitle, Sprite needIcon, string needValue, OnClickEvent3 CloseEvent = null, string ConfirmString = "", OnClickEvent3 ConfirmEvent = null, string CancelString = "")
+	{
+		if (!this.uiMessageBox)
+		{
+			return;
+		}
+		this.uiMessageBox.SetPromptInquiryShopClickEvent(0, CloseEvent, 0, string.Empty);
+		this.uiMessageBox.SetPromptInquiryShopClickEvent(1, null, 0, CancelString);
+		this.uiMessageBox.SetPromptInquiryShopClickEvent(2, ConfirmEvent, 0, ConfirmString);
+		this.uiMessageBox.CheckInquiryUI(false, false, true);
+		this.uiMessageBox.SetPromptInquiryShop(title, message, needTitle, needIcon, needValue);
+	}
+
+	/// <summary>
 	/// Text-entry dialog. Its handlers use OnClickEvent4 instead of OnClickEvent3. characterLimit
 	/// defaults to 0.
 	/// </summary>

@@ -3144,7 +3144,7 @@ public partial class GPlayerData
                                     float posY,
                                     byte searchkind,
                                     ushort sceneindex,
-                                    EWaitPathFindCond cond)
+                                    EWaitPathFindCond cond = EWaitPathFindCond.Win)
     {
         m_WaitPtf.SceneID = sceneID;
         m_WaitPtf.X = posX;

@@ -60,7 +60,7 @@ public static class GText
     /// <summary>
     /// The text with its "{0}", "{1}"... filled by args in order.
     /// </summary>
-    public static string Get(uint id, string[] args)
+    public static string Get(uint id, params string[] args)
     {
         string text = Get(id);
         if (args == null || args.Length == 0)
@@ -71,7 +71,7 @@ public static class GText
         return text;
     }
 
-    public static string Get(int id, string[] args)
+    public static string Get(int id, params string[] args)
     {
         return Get((uint)id, args);
     }

@@ -86,7 +86,7 @@ public class GUIViewCreater
     /// Reuses the component if the object already has one, and adds it only if missing. Init runs
     /// in both cases.
     /// </summary>
-    public static T Create<T>(GameObject baseObject , string[] componentNames) where T : InitializeGUIView , new()
+    public static T Create<T>(GameObject baseObject , string[] componentNames = null) where T : InitializeGUIView , new()
     {
         T result = baseObject.GetComponent<T>();
         if (result == null)

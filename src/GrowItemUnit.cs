@@ -41,7 +41,7 @@ public class GrowItemUnit : UIBehaviour, IUnitSetup
 	{
 		// An index with no data still gets a blank slot rather than being hidden, so the grid
 		// keeps its shape.
-		if(Singleton<GrowItemSys>.Inst.TryGetData(count, out mInfo))
+		if(Singleton<GrowItemSys>.Inst.TryGetData(count, ref mInfo))
 		{
 			mGrowItemUnit.Icon.gameObject.SetActive(true);
 			mGrowItemUnit.Icon.overrideSprite = GFunction.GetItemIcon(mInfo.ID);

@@ -471,8 +471,8 @@ public class MergeTerrainSys : Singleton<MergeTerrainSys>
     /// </summary>
     /// <param name="scenedata">场景基本数据</param>
     /// <param name="sceneInfo">地形信息</param>
-    /// <param name="setinfo">是否设置场景信息</param>
-    public IEnumerator InitBattleScene(sSceneType scenedata, SceneInfo sceneInfo, bool setinfo)
+    /// <param name="setinfo">是否设置场景信息 (set unless the caller reuses the loaded field scene's info)</param>
+    public IEnumerator InitBattleScene(sSceneType scenedata, SceneInfo sceneInfo, bool setinfo = true)
     {
         // The style check runs before Load, which presumably changes it, so reset reflects whether
         // the mesh or texture kind differs from what was loaded.

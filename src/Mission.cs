@@ -78,8 +78,8 @@ public class Mission : GetAllTextID
 
         List<uint> TextList = new List<uint>();
 
-        TextList.Add(conditionData.TitleID);
-        TextList.Add(conditionData.TaskID);
+        TextList.Add((uint)conditionData.TitleID);
+        TextList.Add((uint)conditionData.TaskID);
 
         // Index 0 is the unused default slot, so its prompt is also collected.
         for(int i = 0 ; StepAy != null && i < StepAy.Length ; i ++ )

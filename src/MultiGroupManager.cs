@@ -556,6 +556,15 @@ public class MultiGroupManager : MonoBehaviourEx {
 		m_ButtonGroup.OnTabBtnClickEvent(Idx);
 	}
 
+	/// <summary>
+	/// With CallClick the tab's button also raises its click, as a press on it would.
+	/// </summary>
+	public void OnTabBtnClickEvent(int Idx, bool CallClick){
+		m_ButtonGroup.OnTabBtnClickEvent(Idx);
+		if(CallClick)
+			m_ButtonGroup.BtnColorManagerAy[Idx].BtnColorControl.onClick.Invoke();
+	}
+
 	public void SetButtonInteractable(int Idx, bool Interactable){
 		m_ButtonGroup.SetButtonInteractable(Idx, Interactable);
 	}

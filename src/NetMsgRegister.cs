@@ -46,13 +46,22 @@ public static class NetMsgRegister
         Buf(procs, 3, 60, (ref ByteArray b) => Singleton<CollectionSys>.Inst.Protocol_Rec(ref b));
         Buf(procs, 3, SUB_COLLECTION_ALL, (ref ByteArray b) => Singleton<CollectionSys>.Inst.Protocol_AllCount(ref b));
         Buf(procs, 3, SUB_COLLECTION_COUNT, (ref ByteArray b) => Singleton<CollectionSys>.Inst.Protocol_Count(ref b));
+        Buf(procs, 3, 50, (ref ByteArray b) => Singleton<JailSys>.Inst.Protocol_RecRooms(ref b));
+        Buf(procs, 3, 51, (ref ByteArray b) => Singleton<JailSys>.Inst.Protocol_RecRelease(ref b));
 
         // 004 role
         Buf(procs, 4, 23, (ref ByteArray b) => Singleton<ChangeSkillSys>.Inst.Protocol_RecSkillUp(ref b));
         Buf(procs, 4, 24, (ref ByteArray b) => Singleton<ChangeSkillSys>.Inst.Protocol_RecSkillChange(ref b));
         Buf(procs, 4, 25, (ref ByteArray b) => Singleton<ChangeSkillSys>.Inst.Protocol_RecSkillLv(ref b));
+        Buf(procs, 4, 15, (ref ByteArray b) => Singleton<ArchSys>.Inst.Protocol_RecTakePrize(ref b));
+        Buf(procs, 4, 16, (ref ByteArray b) => Singleton<ArchSys>.Inst.Protocol_RecReached(ref b));
+        Buf(procs, 4, 20, (ref ByteArray b) => Singleton<FormationSys>.Inst.Protocol_RecFormation(ref b));
         Buf(procs, 4, 40, (ref ByteArray b) => Singleton<MagicBoxSys>.Inst.Protocol_Rec(ref b));
+        Buf(procs, 4, 118, (ref ByteArray b) => Singleton<ArchSys>.Inst.Protocol_RecTitle(ref b));
         procs[MSG_MAGICBOX_TREASURE, 10] = (ref TNetMsg m) => Singleton<MagicBoxSys>.Inst.OnReceiveTreasure(new TPacket(m.Value));
+
+        // 008 mail
+        Buf(procs, 8, 11, (ref ByteArray b) => Singleton<MailSys>.Inst.Protocol_Rec(ref b));
 
         // paid UI features, vip
         Buf(procs, (byte)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, (ref ByteArray b) => Singleton<UIConsumeSys>.Inst.Protocol_RecUIConsumer(ref b));

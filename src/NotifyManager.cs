@@ -117,6 +117,28 @@ public class NotifyManager : Singleton<NotifyManager>, ISubject<sUIEvent>, ISubj
 		mGameTrackMessageHandler = new Subject<GameTrackMessageBase>();
 	}
 
+	#region 依型別註冊
+	/// <summary>
+	/// Register/UnRegister for callers that name the watched type: each goes to that type's
+	/// channel, the VIP level one too though it is not in the ISubject list.
+	/// </summary>
+	public void Register<T>(IWatcher<T> watch)
+	{
+		if (typeof(T) == typeof(UpdateVipLvEvent))
+			mVipLvHandler.Register((IWatcher<UpdateVipLvEvent>)watch);
+		else
+			((ISubject<T>)this).Register(watch);
+	}
+
+	public void UnRegister<T>(IWatcher<T> watch)
+	{
+		if (typeof(T) == typeof(UpdateVipLvEvent))
+			mVipLvHandler.UnRegister((IWatcher<UpdateVipLvEvent>)watch);
+		else
+			((ISubject<T>)this).UnRegister(watch);
+	}
+	#endregion
+
 	#region UI事件廣播。
 	public void Notify(sUIEvent state)
 	{

@@ -622,6 +622,41 @@ public class NpcDataEx
 	}
 
 	/// <summary>
+	/// The first see-flag entry (one with any flag set) whose flags all hold decides: with a
+	/// position (in thousandths, like InitPos) the NPC is shown there (Enable), without one
+	/// (Int32.MaxValue) it is hidden (Disable). None when no entry holds.
+	/// </summary>
+	public ESeeFlagStatus CheckSeeFlag(out Vector2 pos)
+	{
+		pos = new Vector2(this.mPosition.x, this.mPosition.z);
+		if (this.mGrowData.SeeFlagAy == null)
+		{
+			return ESeeFlagStatus.None;
+		}
+		sDynamicFlag[] dynAy = Singleton<GPlayerData>.Inst.GetDynFlagAy();
+		for (int i = 0; i < this.mGrowData.SeeFlagAy.Length; i++)
+		{
+			sSeeFlag seeflag = this.mGrowData.SeeFlagAy[i];
+			if (seeflag.FlagID == 0 && seeflag.NoFlagID == 0 && seeflag.DynFlagID == 0 && seeflag.NoDynFlagID == 0)
+			{
+				continue;
+			}
+			if (!this.CompareFlag(ref seeflag, true) || !this.CompareFlag(ref seeflag, false) ||
+				!this.CompareDynFlag(ref seeflag, dynAy, true) || !this.CompareDynFlag(ref seeflag, dynAy, false))
+			{
+				continue;
+			}
+			if (seeflag.SeePos.X == Int32.MaxValue || seeflag.SeePos.Y == Int32.MaxValue)
+			{
+				return ESeeFlagStatus.Disable;
+			}
+			pos = new Vector2((float)seeflag.SeePos.X / 1000f, (float)seeflag.SeePos.Y / 1000f);
+			return ESeeFlagStatus.Enable;
+		}
+		return ESeeFlagStatus.None;
+	}
+
+	/// <summary>
 	/// A flag ID of 0 means no requirement, so the check passes.
 	/// </summary>
 	private bool CompareFlag(ref sSeeFlag seeflag, bool isExists)

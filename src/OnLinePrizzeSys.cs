@@ -13,12 +13,12 @@ public class OnLinePrizzeSys : Singleton<OnLinePrizzeSys>, IWatcher<sFixPlayerNo
     public bool IsDebugMode = false;
 
     //活動
-    private sActData actDataNormal = null;
-    private sActData actDataSpecial = null;
-    private sActTime actTimeSpecial = null;
-    private sPrizeType specialPrize = null;
-    private sActPrize onlinePrize = null;
-    private sActPrize drawCardPrize = null;
+    private sActData actDataNormal;
+    private sActData actDataSpecial;
+    private sActTime actTimeSpecial;
+    private sPrizeType specialPrize;
+    private sActPrize onlinePrize;
+    private sActPrize drawCardPrize;
 
     #region ==== Value ====
     public SpecialState SpecialReceiveState = SpecialState.NotReceive;

@@ -19,6 +19,13 @@ public class PurchaseSys : Singleton<PurchaseSys> {
         /// <summary> Facebook折扣版小月卡 </summary>
         DiscountSmallMothCard,
     }
+    /// <summary>
+    /// Kind of a cash-flow row beyond the month cards (1 to 3, eMonthCard): the limited products
+    /// bought one at a time.
+    /// </summary>
+    public enum ePurchaseKind : int {
+        PayPerUse = 4,
+    }
     public enum eOpenKind : int {
         NextPage = 0,
         OpenUI,

@@ -140,6 +140,14 @@ public class RMS
 		mRMSData.UnLock(assetsName);
 	}
 
+	/// <summary>
+	/// The load outcomes callers test VersionState against: SUCCESS is the state with no error.
+	/// </summary>
+	public static class States
+	{
+		public const EVersionState SUCCESS = EVersionState.Normal;
+	}
+
 	private static EVersionState versionState = EVersionState.Normal;
 
 	public static EVersionState VersionState

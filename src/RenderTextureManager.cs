@@ -14,6 +14,22 @@ public class RenderTextureManager : MonoBehaviourEx
 
 	private static int		UseNum = 11;
 
+	/// <summary>
+	/// Display slots of the screens that name them: the six speakers of a talk (Talk is the first),
+	/// then the stage model of the chapter level page.
+	/// </summary>
+	public enum EMode
+	{
+		Talk_0 = 0,
+		Talk_1 = 1,
+		Talk_2 = 2,
+		Talk_3 = 3,
+		Talk_4 = 4,
+		Talk_5 = 5,
+		StageInfo = 6,
+		Talk = Talk_0,
+	}
+
 	public static RenderTextureManager Singleton
 	{
 		get 

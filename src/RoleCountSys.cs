@@ -20,6 +20,14 @@ public class RoleCountSys : Singleton<RoleCountSys>
     public delegate void RoleDWordCountCallback(bool success, Dictionary<byte, sRoleDWordCountInfo> infoAy);
     public delegate void RoleTimeCountCallBack(bool success, Dictionary<byte, sRoleTimeCountInfo> infoAy);
 
+    /// <summary>
+    /// Byte-count indices asked by kind name; the same numbers as ERoleCount.
+    /// </summary>
+    public enum ROLE_COUNT_EXT_KIND : byte
+    {
+        AUCTION = (byte)ERoleCount.Auction,
+    }
+
     byte mCheckIdx = 0;
 
     List<CSAskCallBack<byte, RoleCountCallback>> mByteGetList = new List<CSAskCallBack<byte, RoleCountCallback>>();

@@ -259,7 +259,8 @@ public class TSM_EventManager : Singleton<TSM_EventManager>, IWatcher<sUIEvent>,
     }
 
     // 觸發事件中的劇情NPC
-    public void EventIDTrigEvent(UnityEngine.GameObject TriggerObj, int EventID, byte Triggerkind, byte TriggerType, ushort index)
+    // Kind and type default to None (0, any trigger type), as for an event started by its id alone.
+    public void EventIDTrigEvent(UnityEngine.GameObject TriggerObj, int EventID, byte Triggerkind = 0, byte TriggerType = 0, ushort index = 0)
     {
         if (!CanExecute()) { return; }
         if (isEventClosed((uint)EventID)) { return; }

@@ -673,7 +673,7 @@ public class TSM_EventCondition
 				// 65535 marks an empty equipment slot.
 				if (manTemp.ItemAy[num] != 65535)
 				{
-					sSaveItem bagItem = Singleton<GPlayerData>.Inst.GetBagItem((int)manTemp.ItemAy[num]);
+					sSaveItem bagItem = Singleton<GPlayerData>.Inst.GetBagItem((ushort)manTemp.ItemAy[num]);
 					sItemType itemType = Singleton<GData>.Inst.GetItemType((int)bagItem.ID);
 					if (ValueAy[2] != 7 && !this.DoOperator(ValueAy[2], (int)itemType.ColorLv, ValueAy[3]))
 					{

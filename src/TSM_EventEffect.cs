@@ -577,11 +577,11 @@ public class TSM_EventEffect
     // button string is used.
     if (ValueAy[1] == (byte)EMessageBoxType.BtnTwo)
     {
-      Singleton<GMessage>.Inst.ShowMessageBox(title, content, btnTwo1Call: onClickCall, btnTwoString1: btnString1, btnTwoString2: btnString2);
+      Singleton<GMessage>.Inst.ShowMessageBox(title, content, FuncEvent_1: onClickCall, FuncName_1: btnString1, FuncName_2: btnString2);
     }
     else if (ValueAy[1] == (byte)EMessageBoxType.BtnOne)
     {
-      Singleton<GMessage>.Inst.ShowMessageBoxByOneBtn(title, content, btnOneCall: onClickCall, btnOneString: btnString1);
+      Singleton<GMessage>.Inst.ShowMessageBoxByOneBtn(title, content, FuncEvent: onClickCall, FuncName: btnString1);
     }
 
   }

@@ -282,7 +282,7 @@ public class TweenedItemSys : Singleton<TweenedItemSys>
                         (byte)item.y2,
                         (byte)item.z2,
                         (byte)item.param[2]),
-                                            duration);
+                                            duration, false);
                     // param[0] selects the UI layer the fade is drawn on.
                     tween1 = TweenPack.ScreenFade(seq, fader, (EUILayer)((byte)item.param[0]));
 

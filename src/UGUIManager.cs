@@ -28,6 +28,49 @@ public class UGUIManager : MonoSingleton<UGUIManager>, IWatcher<sUrltext>
         }
     }
 
+    /// <summary>
+    /// Screen numbers under the names the warrior screens use (the number of each UI class).
+    /// </summary>
+    public enum enUIID
+    {
+        Main_UI = 2,            // UI002_Main
+        AttInfo_UI = 15,        // UI015_RoleInfo
+        RoleList_UI = 16,       // UI016_RoleList
+        SimpleRole = 17,        // UI017_SimpleRoleInfo
+        RoleMulti_UI = 18,      // UI018_WarriorMulti
+        TrainingRankUp_UI = 22, // UI022_WarriorUpgrade
+        RoleOffTalent_UI = 33,  // UI033_OfficeTalent
+        SkillExplain = 39,      // UI039_SkillShow (show type, skill, level)
+    }
+
+    /// <summary>
+    /// Screens the bag opens for an item, by screen number (page arguments as each screen reads them).
+    /// </summary>
+    public enum eRegisterUI
+    {
+        FormationBook = 13,     // UI013_Formation (page + 1, state)
+        OpenEquipInfo = 15,     // UI015_RoleInfo (page, warrior index)
+        Faction = 137,          // UI137_Faction
+    }
+
+    /// <summary>
+    /// Other spellings of EUINum used by the chat and info screens, passed where an EUINum goes.
+    /// </summary>
+    public static class eUI
+    {
+        public const EUINum Main = EUINum.UI002_Main;
+        public const EUINum UI008 = EUINum.UI008_HUD;
+        public const EUINum UI108 = EUINum.Info;
+    }
+
+    public static class EUI
+    {
+        public const EUINum UIChat = EUINum.UI103_ChatRoom;
+        public const EUINum UIFriends = EUINum.Friends;
+        public const EUINum UIPersonInfoPopup = EUINum.Info; // UI108_Info
+        public const EUINum UI110 = (EUINum)110;             // UI110_FeedBoBo
+    }
+
     struct sStackInfo
     {
         public int Index;

@@ -876,6 +876,17 @@ public partial class UI002_Main : BaseUGUI, IWatcher<ESceneStatus>
 		MoveDownUI( nowDownUIStatus );
 	}
 
+	//底部UI滑入/滑出
+	void MoveDownUI( ENowDownUI status )
+	{
+		RectTransform anchor = pnl_G_Down.GetComponent<RectTransform>();
+		anchor.DOKill();
+		if ( status == ENowDownUI.Show )
+			anchor.DOAnchorPos( POS_SHOW_G_DOWN, 0.3f ).OnComplete( OnDownUIShown );
+		else
+			anchor.DOAnchorPos( POS_HIDE_G_DOWN, 0.3f ).OnComplete( OnDownUIHidden );
+	}
+
     public void Set_G_Down_UI()
 	{
 	    // The first show after loading marks the bottom panel as shown. OnLoadComplete sets initUI

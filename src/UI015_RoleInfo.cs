@@ -284,7 +284,7 @@ public class UI015_RoleInfo : BaseUGUI
     {
         sManTemp temp = mManTemp;
         UpdateEquipTemp();
-        Singleton<TiesSys>.Inst.CheckTies(ref mManTemp.Ties, mNowManIdx, 0, mManTemp.ItemAy);
+        Singleton<TiesSys>.Inst.CheckTies(ref mManTemp.Ties, mNowManIdx, 0, mManTemp.ItemAy, new sBattlePosAy());
         sCountInfo countInfo = Singleton<GPlayerData>.Inst.GetNowCountInfo(mNowManIdx);
         //重置OP拉大計算
         Singleton<GPlayerData>.Inst.ResetCountInfo(mManTemp.ItemAy, ref countInfo);
@@ -1626,7 +1626,7 @@ public class UI015_RoleInfo : BaseUGUI
 
         mManTemp = Singleton<GPlayerData>.Inst.GetManTemp(mNowManIdx);
         UpdateEquipTemp();
-        Singleton<TiesSys>.Inst.CheckTies(ref mManTemp.Ties, mNowManIdx, 0, mManTemp.ItemAy);
+        Singleton<TiesSys>.Inst.CheckTies(ref mManTemp.Ties, mNowManIdx, 0, mManTemp.ItemAy, new sBattlePosAy());
         sCountInfo countInfo = Singleton<GPlayerData>.Inst.GetNowCountInfo(mNowManIdx);
         //重置OP拉大計算
         Singleton<GPlayerData>.Inst.ResetCountInfo(mManTemp.ItemAy, ref countInfo);

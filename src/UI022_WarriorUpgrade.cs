@@ -832,7 +832,7 @@ public class UI022_WarriorUpgrade : BaseUGUI
                         {
                             // Example: base 100, current level 10, one level already queued: this
                             // step adds 100 × 11 = 1100 gold.
-                            needGold += GoldCost * (mMan.Level.Lv + Auto_pos);
+                            needGold += GoldCost * (uint)(mMan.Level.Lv + Auto_pos);
                             needExp += (int)mExpType.Exp;
                             Auto_pos++;
                             SetWarriorUpLv((ushort)(mMan.Level.Lv + Auto_pos - 1)); //變更武將的等級值

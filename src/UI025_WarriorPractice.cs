@@ -441,7 +441,7 @@ public class UI025_WarriorPractice : BaseUGUI
 			MidLight[NowScelet - 1].enabled = true;
 			//把之前的站立動作解除
 			if(lastAnim != 0)
-				RenderTextureManager.PlayAni((uint)(lastAnim - 1), EPlayAniType.Idle);
+				RenderTextureManager.PlayAni((int)(lastAnim - 1), EPlayAniType.Idle);
 			//選擇振刀動作
 			EPlayAniType mAniType = EPlayAniType.Attack1;
 			System.Random mRan = new System.Random();
@@ -458,9 +458,9 @@ public class UI025_WarriorPractice : BaseUGUI
 			{
 				mAniType = EPlayAniType.Attack3;
 			}
-            RenderTextureManager.PlayAni((uint)(NowScelet - 1), mAniType);
+            RenderTextureManager.PlayAni((int)(NowScelet - 1), mAniType);
 			//攻擊攻完後進入站立動作
-            RenderTextureManager.PlayAni((uint)(NowScelet - 1), EPlayAniType.Ready);
+            RenderTextureManager.PlayAni((int)(NowScelet - 1), EPlayAniType.Ready);
 
             lastAnim = NowScelet;
 			//右方顯示對應的訓練勇士

@@ -328,7 +328,7 @@ public class UI033_OfficeTalent : BaseUGUI
     {
         // Spent points can go above total points after data changes, so the display is clamped at
         // 0.
-        int tmp = Singleton<GPlayerData>.Inst.JobSkillPoint - this.GetTotalUseSkillPoint();
+        int tmp = (int)Singleton<GPlayerData>.Inst.JobSkillPoint - this.GetTotalUseSkillPoint();
 
         if (tmp < 0)
         {

@@ -586,7 +586,7 @@ public class UI042_ChapterSelect : BaseUGUI
         UpDataDifficicult();
     }
 
-    public void SetShowCurrentLevel(bool bol)
+    public void SetShowCurrentLevel(bool bol = true)
     {
         ShowCurrentLevel = bol;
     }
@@ -972,7 +972,7 @@ public class UI042_ChapterSelect : BaseUGUI
                     // Arrangement keys are Rank*10 + difficulty, so rank 2 Hard is key 22.
                     // Difficulty must stay below 10. One entry is made for each difficulty from 1
                     // up to the rank's Difficult value.
-                    uint Key = item.Value.Rank * 10 + (uint)i;
+                    uint Key = (uint)(item.Value.Rank * 10) + (uint)i;
                     sChapterArrange ArrangeData = new sChapterArrange();
                     ArrangeData.Rank.Rank = item.Value.Rank;
                     ArrangeData.Rank.RankName = item.Value.Name;
@@ -988,7 +988,7 @@ public class UI042_ChapterSelect : BaseUGUI
             {
                 for (byte i = 1; i <= (byte)item.Value.Difficult; i++)
                 {
-                    uint Key = item.Value.Rank * 10 + (uint)i;
+                    uint Key = (uint)(item.Value.Rank * 10) + (uint)i;
                     if (ChapterArrangeDic.ContainsKey(Key))
                     {
                         sChapter ChapterData = new sChapter();
@@ -1017,10 +1017,10 @@ public class UI042_ChapterSelect : BaseUGUI
             {
                 for (byte i = 1; i <= (byte)item.Value.Difficult; i++)
                 {
-                    uint Key = item.Value.Rank * 10 + (uint)i;
+                    uint Key = (uint)(item.Value.Rank * 10) + (uint)i;
                     sStage StageData = new sStage();
                     StageData.StageName = item.Value.Name;
-                    StageData.StageNo = (uint)(item.Value.Rank * 100000 + item.Value.Chapter * 1000) + item.Value.Stage * 10 + (uint)i;
+                    StageData.StageNo = (uint)(item.Value.Rank * 100000 + item.Value.Chapter * 1000) + (uint)(item.Value.Stage * 10) + (uint)i;
                     // Assumes the rank entry for this key already exists. A stage row whose rank
                     // has no entry for this difficulty makes the dictionary indexer throw.
                     int index = ChapterArrangeDic[Key].Chapter.FindIndex(da => da.Chapter == item.Value.Chapter);

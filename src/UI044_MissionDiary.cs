@@ -508,7 +508,7 @@ public class UI044_MissionDiary : BaseUGUI
         }
         // After the command is sent, the UI returns to the main screen instead of waiting for the
         // teleport result.
-        MPC_Temp(null);
+        MPC_Temp.Invoke(null);
         MonoSingleton<UGUIManager>.Inst.ReturnToMainUI();
     }
     #endregion

@@ -262,7 +262,7 @@ public class UI045_ChapterLevel : BaseUGUI
             Text_AtkTime.gameObject.SetActive(true);
             // Remaining attempts are the stage limit minus the attempts already used, as counted
             // under ChapterLevelData.Challenge.
-            SurplusCleanTime = ChapterLevelData.ChallengeTime - Singleton<GPlayerData>.Inst.GetStageAttack(ChapterLevelData.Challenge);
+            SurplusCleanTime = ChapterLevelData.ChallengeTime - Singleton<GPlayerData>.Inst.GetStageAttack(ChapterLevelData.Challenge, 1);
             Text_AtkTime.text = string.Format(GText.Get(20627), SurplusCleanTime.ToString());
         }
         else

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class UI046_Talk : BaseUGUI
 {
-    public const int MODEL_SLOT_COUNT = 4;
+    public const int MODEL_SLOT_COUNT = 6;
 
     public GameObject Center;
     public GameObject Mask;

@@ -63,7 +63,7 @@ public class UI053_SysSetting : BaseUGUI
     public void OnClick_Btn(int idx)
     {
         
-        ESettingBtn tag = idx.IntToEnum<ESettingBtn>();
+        ESettingBtn tag = idx.ToEnum<ESettingBtn>();
         switch (tag)
         {
             case ESettingBtn.None:
@@ -177,7 +177,7 @@ public class UI053_SysSetting : BaseUGUI
     {
         bool ret = true;
         // The byte index is taken as ESettingSwitch, so SwitchAy order must match that enum.
-        ESettingSwitch tag = idx.IntToEnum<ESettingSwitch>();
+        ESettingSwitch tag = idx.ToEnum<ESettingSwitch>();
         switch (tag)
         {
             case ESettingSwitch.Music:
@@ -228,7 +228,7 @@ public class UI053_SysSetting : BaseUGUI
     bool GetSwitch(byte idx)
     {
         bool ret = false;
-        ESettingSwitch tag = idx.IntToEnum<ESettingSwitch>();
+        ESettingSwitch tag = idx.ToEnum<ESettingSwitch>();
         switch (tag)
         {
             case ESettingSwitch.None:

@@ -57,7 +57,7 @@ public class UI059_Collection : BaseUGUI, IWatcher<sFixPlayerNotify>, IWatcher<U
     private void ResetScrollGroup()
     {
         mScrollSys.OneRowMuitItemExpand(1, Singleton<CollectionSys>.Inst.GetCount());
-        mScrollSys.MoveToSomeOneForMutil(1);
+        mScrollSys.MoveToSomeOneForMutil(1, 0);
         mScrollSys.RefreshData();
     }
 

@@ -367,7 +367,7 @@ public class UI060_Treasure : BaseUGUI
                 unit.Image_Select.gameObject.SetActive(Singleton<ContinuousSys>.Inst.ContinuousDic[group].GroupID == ContiuousDate.Group);
                 unit.Text_Title.text = Singleton<ContinuousSys>.Inst.ContinuousDic[group].GroupName;
                 unit.Image_Lock.gameObject.SetActive(!Singleton<ContinuousSys>.Inst.ContinuousDic[group].AreaOpen);
-                GFunction.SetButtonListen(ref unit.Button_Item, Button_ItemOnclick, group);
+                GFunction.SetButtonListen(ref unit.Button_Item, Button_ItemOnclick, (int)group);
                 break;
         }
     }

@@ -98,6 +98,34 @@ public partial class UI061_SceneTitleHint : BaseUGUI
         }
     }
 
+    private Sequence mFadeSeq;
+
+    /// <summary>
+    /// Shows the banner of the scene's kind with the scene's name: after WaitStartTime its images
+    /// and text fade in to FadeInAlpha, then out to FadeOutAlpha, and the banner is hidden again.
+    /// </summary>
+    private void DOFade(bool isPK, string sceneName)
+    {
+        GameObject obj = isPK ? PKsceneObj : PeaceSceneObj;
+        Image[] imgAy = isPK ? PKSceneImgAy : PeaceSceneImgAy;
+        Text txt = isPK ? PKScenetxt : PeaceScenetxt;
+        txt.text = sceneName;
+        obj.SetActive(true);
+
+        if (mFadeSeq != null)
+            mFadeSeq.Kill();
+        mFadeSeq = DOTween.Sequence();
+        float outTime = WaitStartTime + FadeInTime;
+        for (int i = 0; i < imgAy.Length; i++)
+        {
+            mFadeSeq.Insert(WaitStartTime, imgAy[i].DOFade(FadeInAlpha, FadeInTime).SetEase(FadeInEase));
+            mFadeSeq.Insert(outTime, imgAy[i].DOFade(FadeOutAlpha, FadeOutTime).SetEase(FadeOutEase));
+        }
+        mFadeSeq.Insert(WaitStartTime, txt.DOFade(FadeInAlpha, FadeInTime).SetEase(FadeInEase));
+        mFadeSeq.Insert(outTime, txt.DOFade(FadeOutAlpha, FadeOutTime).SetEase(FadeOutEase));
+        mFadeSeq.OnComplete(() => obj.SetActive(false));
+    }
+
     /// <summary>
     /// Restores the cached faded-out colors on every image and text, so a new fade starts from the
     /// same state each time.

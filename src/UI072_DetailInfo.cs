@@ -220,7 +220,7 @@ public class UI072_DetailInfo : BaseUGUI
     {
         // A screen opened through NET goes back to the previous page. Any other open kind just
         // closes this UI.
-        if (Singleton<DetailInfoSys>.Inst.NowOpenKind == DetailInfoSys.EOpenKind.NET)
+        if (Singleton<DetailInfoSys>.Inst.NowOpenKind == DetailInfoSys.eOpenKind.NextPage)
         {
             MonoSingleton<UGUIManager>.Inst.LastPage();
         }else{

@@ -782,7 +782,7 @@ public class UI073_SeekWarrior : BaseUGUI
     public void ShowTownFamousInfo(byte area, bool show)
     {
         byte growLVMax = 10;
-        byte nowLV = Singleton<SeekWarriorSys>.Inst.GetFamousLVInfo((ushort)area)[0].Now;
+        byte nowLV = Singleton<SeekWarriorSys>.Inst.GetFamousLVInfo(area)[0].Now;
         byte maxLV = (byte)(nowLV + 1);
         if (maxLV > growLVMax)
         {
@@ -792,7 +792,7 @@ public class UI073_SeekWarrior : BaseUGUI
         ushort now = 0;
         ushort NowRate = Singleton<GData>.Inst.GetGrowItem(nowLV).FamousRate;
         ushort MaxRate = Singleton<GData>.Inst.GetGrowItem(maxLV).FamousExp;
-        ushort famousExp = Singleton<SeekWarriorSys>.Inst.GetFamousExpInfo((ushort)area)[0].Now;
+        ushort famousExp = Singleton<SeekWarriorSys>.Inst.GetFamousExpInfo(area)[0].Now;
         // A next-level experience of 0 would make this divide by zero and give infinity or NaN,
         // unless the level is already at the cap, where it is replaced by 1.
         float percent = ((float)famousExp / (float)MaxRate);

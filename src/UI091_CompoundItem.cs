@@ -59,7 +59,7 @@ public class UI091_CompoundItem : BaseUGUI
 
         public void SetItemImage(ushort itemID, byte Lv)
         {
-            this.Icon.sprite = GFunction.GetItemIcon((int)itemID);
+            this.Icon.sprite = GFunction.GetItemIcon((ushort)itemID);
             this.ColorLv.sprite = GFunction.GetColorLvIcon(Lv);
         }
 
@@ -366,10 +366,10 @@ public class UI091_CompoundItem : BaseUGUI
                     if (compoundItemData.CompoundItemAy[(int)b2].ID > 0)
                     {
                         ItemIconManager.ProcessNormal(ref this.mItemIcon[(int)b3], compoundItemData.CompoundItemAy[(int)b2].ID, 0u, false);
-                        this.mCompoundNum[(int)b2].text = string.Format(GText.Get(20146u), Singleton<CompoundItemSys>.Inst.GetBagItemTotalNum((int)compoundItemData.CompoundItemAy[(int)b2].ID), compoundItemData.CompoundItemAy[(int)b2].Num);
+                        this.mCompoundNum[(int)b2].text = string.Format(GText.Get(20146u), Singleton<CompoundItemSys>.Inst.GetBagItemTotalNum((ushort)compoundItemData.CompoundItemAy[(int)b2].ID), compoundItemData.CompoundItemAy[(int)b2].Num);
                         // The owned count turns to the warning colour when it is below the
                         // required amount.
-                        this.mCompoundNum[(int)b2].color = ((Singleton<CompoundItemSys>.Inst.GetBagItemTotalNum((int)compoundItemData.CompoundItemAy[(int)b2].ID) < compoundItemData.CompoundItemAy[(int)b2].Num) ? GColor.Game_Color_36 : GColor.Game_Color_0);
+                        this.mCompoundNum[(int)b2].color = ((Singleton<CompoundItemSys>.Inst.GetBagItemTotalNum((ushort)compoundItemData.CompoundItemAy[(int)b2].ID) < compoundItemData.CompoundItemAy[(int)b2].Num) ? GColor.Game_Color_36 : GColor.Game_Color_0);
                         b += 1;
                     }
                     else
@@ -639,7 +639,7 @@ public class UI091_CompoundItem : BaseUGUI
             // Slots whose Num is 0 are skipped so the division cannot be by zero.
             if (compoundItemData.CompoundItemAy[(int)b2].Num > 0)
             {
-                int val = Singleton<CompoundItemSys>.Inst.GetBagItemTotalNum((int)compoundItemData.CompoundItemAy[(int)b2].ID) / (int)compoundItemData.CompoundItemAy[(int)b2].Num;
+                int val = Singleton<CompoundItemSys>.Inst.GetBagItemTotalNum((ushort)compoundItemData.CompoundItemAy[(int)b2].ID) / (int)compoundItemData.CompoundItemAy[(int)b2].Num;
                 b = (byte)Math.Min(val, (int)b);
             }
         }
@@ -675,8 +675,8 @@ public class UI091_CompoundItem : BaseUGUI
                 if (compoundItemData.CompoundItemAy[(int)b].ID > 0 && Singleton<GData>.Inst.TryGetItemType((int)compoundItemData.CompoundItemAy[(int)b].ID, out sItemType))
                 {
                     CompoundStuff compoundStuff = new CompoundStuff();
-                    compoundStuff.StuffIndex = (int)b;
-                    compoundStuff.ItemId = (int)sItemType.ID;
+                    compoundStuff.StuffIndex = (byte)b;
+                    compoundStuff.ItemId = (ushort)sItemType.ID;
                     if (Singleton<ItemSys>.Inst.CheckKindRange(sItemType.Kind, ItemSys.eItemKindRange.WeaponRangeStart_101, ItemSys.eItemKindRange.EquipRangeEnd_115))
                     {
                         if (sItemType.ColorLv >= this.LimitColorLv)
@@ -691,7 +691,7 @@ public class UI091_CompoundItem : BaseUGUI
                             }
                             if (num == -1)
                             {
-                                List<ItemInfo> bagItemInfo = Singleton<CompoundItemSys>.Inst.GetBagItemInfo((int)compoundItemData.CompoundItemAy[(int)b].ID);
+                                List<ItemInfo> bagItemInfo = Singleton<CompoundItemSys>.Inst.GetBagItemInfo((ushort)compoundItemData.CompoundItemAy[(int)b].ID);
                                 // Every repetition reuses this same bag index, because equipment
                                 // at or above LimitColorLv is chosen once per slot and not per
                                 // craft.
@@ -706,7 +706,7 @@ public class UI091_CompoundItem : BaseUGUI
                         }
                         else
                         {
-                            List<ItemInfo> bagItemInfo2 = Singleton<CompoundItemSys>.Inst.GetBagItemInfo((int)sItemType.ID);
+                            List<ItemInfo> bagItemInfo2 = Singleton<CompoundItemSys>.Inst.GetBagItemInfo((ushort)sItemType.ID);
                             // Lower-grade equipment and formation books take the i-th matching bag
                             // entry, so each of the Num crafts consumes a different item; this
                             // needs at least Num matches in the bag.
@@ -716,7 +716,7 @@ public class UI091_CompoundItem : BaseUGUI
                     }
                     else if (sItemType.Kind == GUtil.ToByte<ItemSys.eItemKind>(ItemSys.eItemKind.FormationBook_151))
                     {
-                        List<ItemInfo> bagItemInfo3 = Singleton<CompoundItemSys>.Inst.GetBagItemInfo((int)sItemType.ID);
+                        List<ItemInfo> bagItemInfo3 = Singleton<CompoundItemSys>.Inst.GetBagItemInfo((ushort)sItemType.ID);
                         compoundStuff.BagIndex = bagItemInfo3[i].RealIdx;
                         list.Add(compoundStuff);
                     }
@@ -1055,11 +1055,11 @@ public class UI091_CompoundItem : BaseUGUI
         }
         sCompoundItem compoundItemData = Singleton<GData>.Inst.GetCompoundItemData(this.mNowCompoundItemId);
         ItemInfo itemInfo;
-        if (GFunction.TryGetItemInfo((int)compoundItemData.CompoundItemAy[this.mNowCheckSelect].ID, out itemInfo))
+        if (GFunction.TryGetItemInfo((ushort)compoundItemData.CompoundItemAy[this.mNowCheckSelect].ID, out itemInfo))
         {
             // Enough high-grade equipment in the bag opens the bag picker for this slot instead of
             // walking into its recipe.
-            if (Singleton<ItemSys>.Inst.CheckKindRange(itemInfo.Kind, ItemSys.eItemKindRange.WeaponRangeStart_101, ItemSys.eItemKindRange.EquipRangeEnd_115) && itemInfo.ColorLv >= this.LimitColorLv && Singleton<CompoundItemSys>.Inst.GetBagItemTotalNum((int)compoundItemData.CompoundItemAy[this.mNowCheckSelect].ID) >= (int)compoundItemData.CompoundItemAy[this.mNowCheckSelect].Num)
+            if (Singleton<ItemSys>.Inst.CheckKindRange(itemInfo.Kind, ItemSys.eItemKindRange.WeaponRangeStart_101, ItemSys.eItemKindRange.EquipRangeEnd_115) && itemInfo.ColorLv >= this.LimitColorLv && Singleton<CompoundItemSys>.Inst.GetBagItemTotalNum((ushort)compoundItemData.CompoundItemAy[this.mNowCheckSelect].ID) >= (int)compoundItemData.CompoundItemAy[this.mNowCheckSelect].Num)
             {
                 int num = -1;
                 // A selection is kept per recipe; without an entry the value stays -1, which the
@@ -1068,7 +1068,7 @@ public class UI091_CompoundItem : BaseUGUI
                 {
                     num = this.mBagIdxDic[this.mNowCompoundItemId][this.mNowCheckSelect];
                 }
-                Singleton<BagSys>.Inst.OpenCompoundEquip((int)compoundItemData.CompoundItemAy[this.mNowCheckSelect].ID, num);
+                Singleton<BagSys>.Inst.OpenCompoundEquip((ushort)compoundItemData.CompoundItemAy[this.mNowCheckSelect].ID, num);
             }
             else
             {

@@ -152,9 +152,9 @@ public class UI112_OnLinePrizze : BaseUGUI, UnityEngine.EventSystems.IEventSyste
 
 	protected override void OnLoadComplete()
 	{
-		Special_Effect = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI, 31, isLoop: true, Special_Transform);
+		Special_Effect = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI, 31, loop: true, Special_Transform);
 		Special_Effect.Hide();
-		Warrior_Effect = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI, 52, isLoop: true, Page2.transform);
+		Warrior_Effect = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI, 52, loop: true, Page2.transform);
 		Warrior_Effect.Hide();
 		transform.FindChild("P01/B01").GetComponent<Button>().onClick.AddListener(delegate
 		{
@@ -230,7 +230,7 @@ public class UI112_OnLinePrizze : BaseUGUI, UnityEngine.EventSystems.IEventSyste
 			sRewardBoard value = mRewardBoard[j];
 			// Each board gets its own looping effect under its image, created once here and then
 			// only shown or hidden; ShowRewardBoardView hides it again on every refresh.
-			value.ShowEffect = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI, 50, isLoop: true, mRewardBoard[j].BoardImg.transform);
+			value.ShowEffect = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI, 50, loop: true, mRewardBoard[j].BoardImg.transform);
 			mRewardBoard[j] = value;
 		}
 	}

@@ -333,6 +333,14 @@ public class WarriorSys : Singleton<WarriorSys>
 
     #region 開啟簡單武將狀態
     /// <summary>
+    /// Opens role info on the warrior last shown there (the leader, 0, before any).
+    /// </summary>
+    public void OpenRoleInfoUI()
+    {
+        OpenRoleInfoUI(mNowManIdx);
+    }
+
+    /// <summary>
     /// Refreshes mWarriorList before paging to role info, so the info screen can step through the
     /// full sorted roster.
     /// </summary>
@@ -867,6 +875,15 @@ public class WarriorSys : Singleton<WarriorSys>
     {
         All,//顯示全部
         NoUse//只顯示待機中的
+    }
+
+    /// <summary>
+    /// sSaveMan.State of a warrior: idle, or placed in the formation
+    /// </summary>
+    public enum WarriorState : byte
+    {
+        COMMON = 0,
+        BATTLE = 1,
     }
 
 

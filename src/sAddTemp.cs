@@ -2,52 +2,60 @@ using System;
 
 /// <summary>
 /// Bonuses gathered for one warrior from every source (equipment, titles, skills, cards,
-/// support): flat values, and the P* values in thousandths of the base. Signed, as a
-/// source may lower a value.
+/// support): flat values, and the P* values in thousandths of the base. Each has the width
+/// GCalculate.SetAddTempValue adds to it (attack, magic attack and HP uint, counter and protect
+/// byte, the rest ushort); a negative amount wraps, so adding it still lowers the value.
 /// </summary>
 public struct sAddTemp
 {
-	public int ABIncDmg;
-	public int APDecDmg;
-	public int Accuracy;
-	public int Agi;
-	public int AllValue;
-	public int ArmorBreak;
-	public int ArmorPoint;
-	public int Atk;
-	public int Clean;
-	public int Counter;
-	public int DecDmg;
-	public int Def;
-	public int Dodge;
-	public int Heal;
-	public int Hit;
-	public int Hp;
-	public int IncDmg;
-	public int Int;
-	public int Lead;
-	public int MPRec;
-	public int Matk;
-	public int PAgi;
-	public int PAllValue;
-	public int PArmorBreak;
-	public int PArmorPoint;
-	public int PAtk;
-	public int PDef;
-	public int PHeal;
-	public int PHp;
-	public int PInt;
-	public int PLead;
-	public int PMatk;
-	public int PPol;
-	public int PSpd;
-	public int PStr;
-	public int Pol;
-	public int ProDef;
-	public int Protect;
-	public int Res;
-	public int RunSpd;
-	public int Spd;
-	public int StartAP;
-	public int Str;
+	public ushort ABIncDmg;
+	public ushort APDecDmg;
+	public ushort Accuracy;
+	public ushort Agi;
+	public ushort AllValue;
+	public ushort ArmorBreak;
+	public ushort ArmorPoint;
+	public uint Atk;
+	public byte Counter;
+	public ushort DecDmg;
+	public ushort Def;
+	public ushort Dodge;
+	public ushort Heal;
+	public ushort Hit;
+	public uint Hp;
+	public ushort IncDmg;
+	public ushort Int;
+	public ushort Lead;
+	public ushort MPRec;
+	public uint Matk;
+	public ushort PAgi;
+	public ushort PAllValue;
+	public ushort PArmorBreak;
+	public ushort PArmorPoint;
+	public ushort PAtk;
+	public ushort PDef;
+	public ushort PHeal;
+	public ushort PHp;
+	public ushort PInt;
+	public ushort PLead;
+	public ushort PMatk;
+	public ushort PPol;
+	public ushort PSpd;
+	public ushort PStr;
+	public ushort Pol;
+	public ushort ProDef;
+	public byte Protect;
+	public ushort Res;
+	public ushort RunSpd;
+	public ushort Spd;
+	public ushort StartAP;
+	public ushort Str;
+
+	/// <summary>
+	/// Resets every bonus to zero.
+	/// </summary>
+	public void Clean()
+	{
+		this = default(sAddTemp);
+	}
 }

@@ -24,4 +24,10 @@ public struct sBuffType
 	public bool IsKeepLight { get { return LightID != 0 && CD > 0; } }
 	/// <summary>Buffs of the control group (stun, seal...) stop the holder from acting.</summary>
 	public bool IsControl { get { return Group == (byte)ESKillUseType.Control; } }
+	/// <summary>Harmful buffs: those of the attack and control groups, laid on a fighter by the other side.</summary>
+	public bool IsBAD { get { return Group == (byte)ESKillUseType.Attack || IsControl; } }
+	/// <summary>Its holder may cancel a buff that is not harmful.</summary>
+	public bool CanRemove { get { return !IsBAD; } }
+	/// <summary>Empties the slot's buff: an ID of 0 marks no buff.</summary>
+	public void Clear() { this = new sBuffType(); }
 }

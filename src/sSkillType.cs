@@ -39,4 +39,10 @@ public struct sSkillType
 	public bool HitFly { get { return MoveKind != 0; } }
 	/// <summary>A skill without a hit light plays no hit reaction.</summary>
 	public bool HitNull { get { return SkillLights == null || SkillLights[0].ID == 0; } }
+	/// <summary>Skills that strike the other side (attack and control use) can be guarded against.</summary>
+	public bool CanGuard { get { return UseType == (byte)ESKillUseType.Attack || UseType == (byte)ESKillUseType.Control; } }
+	/// <summary>The same striking skills may draw a counter-attack from their target.</summary>
+	public bool CanAtkBack { get { return CanGuard; } }
+	/// <summary>A skill with no use type has no part in battle.</summary>
+	public bool NotBattle { get { return UseType == (byte)ESKillUseType.None; } }
 }

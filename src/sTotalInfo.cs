@@ -7,4 +7,6 @@ public struct sTotalInfo
 {
 	public uint Dmg;
 	public uint Heal;
+
+	public void Clear() { Dmg = 0; Heal = 0; }
 }

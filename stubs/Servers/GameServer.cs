@@ -36,6 +36,9 @@ public sealed class GameServer
         public Dictionary<byte, byte> ByteCounts = new Dictionary<byte, byte>();
         public Dictionary<byte, ushort> WordCounts = new Dictionary<byte, ushort>();
         public Dictionary<byte, uint> DWordCounts = new Dictionary<byte, uint>();
+        public HashSet<ushort> ArchReached = new HashSet<ushort>();
+        public HashSet<ushort> ArchTaken = new HashSet<ushort>();
+        public ushort TitleID;
     }
 
     sealed class Account
@@ -237,6 +240,16 @@ public sealed class GameServer
                     Send(s, m, sub, new Reply().Byte(0));
                     return;
                 }
+                break;
+            case 3:
+                if (sub == 50 || sub == 51) { Jail(s, sub, ref buf); return; }
+                break;
+            case 4:
+                if (sub == 15 || sub == 16 || sub == 118) { Achievement(s, sub, ref buf); return; }
+                if (sub == 20) { Formation(s, ref buf); return; }
+                break;
+            case 8:
+                if (sub == 11) { Mail(s, ref buf); return; }
                 break;
             case 15:
                 if (sub == 1 || sub == 2)
@@ -543,6 +556,100 @@ public sealed class GameServer
     }
 
     const byte DAILY_MAX = 5;
+
+    #endregion
+
+    #region jail, achievements, formation, mail
+
+    /// <summary>
+    /// 003-050 the jail rooms: one room open and no prisoner taken here. 003-051 letting a
+    /// prisoner go: there is none to let go.
+    /// </summary>
+    void Jail(Session s, byte sub, ref ByteArray buf)
+    {
+        if (sub == 50)
+        {
+            Send(s, 3, 50, new Reply().Byte(1).Byte(0));
+            return;
+        }
+        byte idx = TPacket.GetBufToByte(ref buf);
+        Send(s, 3, 51, new Reply().Byte(idx).Byte(0));
+    }
+
+    /// <summary>
+    /// 004-016 an achievement reached is kept; 004-015 its prize is taken once, only when it was
+    /// reached; 004-118 the title worn (any, 0 none) is echoed.
+    /// </summary>
+    void Achievement(Session s, byte sub, ref ByteArray buf)
+    {
+        Role role = s.Account != null ? s.Account.Role : null;
+        ushort id = TPacket.GetBufToWord(ref buf);
+        switch (sub)
+        {
+            case 16:
+                byte reached = 0;
+                if (role != null && id != 0)
+                {
+                    role.ArchReached.Add(id);
+                    reached = 1;
+                }
+                Send(s, 4, 16, new Reply().Word(id).Byte(reached));
+                break;
+            case 15:
+                bool ok = role != null && role.ArchReached.Contains(id) && role.ArchTaken.Add(id);
+                Send(s, 4, 15, new Reply().Word(id).Byte((byte)(ok ? 1 : 0)));
+                break;
+            default:
+                if (role != null)
+                    role.TitleID = id;
+                Send(s, 4, 118, new Reply().Word(id));
+                break;
+        }
+    }
+
+    /// <summary>
+    /// 004-020 a team's layout: kept as sent and echoed ([byte 1][byte team][word use][byte count]
+    /// then [byte pos][byte warrior] each).
+    /// </summary>
+    void Formation(Session s, ref ByteArray buf)
+    {
+        byte team = TPacket.GetBufToByte(ref buf);
+        ushort use = TPacket.GetBufToWord(ref buf);
+        byte count = TPacket.GetBufToByte(ref buf);
+        Reply r = new Reply().Byte(1).Byte(team).Word(use).Byte(count);
+        for (int i = 0; i < count; i++)
+        {
+            r.Byte(TPacket.GetBufToByte(ref buf)).Byte(TPacket.GetBufToByte(ref buf));
+        }
+        Send(s, 4, 20, r);
+    }
+
+    /// <summary>
+    /// 008-011 [byte box][byte op][dword id]: no mail is ever sent here, so a list (op 0) has five
+    /// empty boxes, delete-all (op 4) empties nothing, and any single mail asked for is not there.
+    /// </summary>
+    void Mail(Session s, ref ByteArray buf)
+    {
+        byte box = TPacket.GetBufToByte(ref buf);
+        byte op = TPacket.GetBufToByte(ref buf);
+        uint id = TPacket.GetBufToDWord(ref buf);
+        Reply r = new Reply().Byte(box).Byte(op);
+        switch (op)
+        {
+            case 0:
+                r.Byte(1).DWord(id);
+                for (int i = 0; i < 5; i++)
+                    r.Word(0);
+                break;
+            case 4:
+                r.Byte(1).DWord(id);
+                break;
+            default:
+                r.Byte(0).DWord(id);
+                break;
+        }
+        Send(s, 8, 11, r);
+    }
 
     #endregion
 }
