@@ -11,7 +11,7 @@ using NetProto;
 /// (001-071 is answered by 001-071); messages the server sends unasked have numbers of their own,
 /// listed below. Every payload is read in the order the server writes it.
 /// </summary>
-public static class NetMsgRegister
+public static partial class NetMsgRegister
 {
     delegate void TBufProc(ref ByteArray buf);
 

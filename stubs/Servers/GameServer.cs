@@ -16,7 +16,7 @@ using NetProto;
 /// Protocol_Rec*) read. An account is made at its first login and kept, with its role, for the
 /// life of the process. A request with no rule here is logged and gets no reply.
 /// </summary>
-public sealed class GameServer
+public sealed partial class GameServer
 {
     sealed class Role
     {
