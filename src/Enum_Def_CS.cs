@@ -697,7 +697,9 @@ public enum EMessageType : byte
     Text2 = 58,
     ThirdUp = 59,
     Tip = 60,
-    Tip_Mini = 61,
+    // The short tip of the login and form checks: shown as a centre message, the channel the older
+    // code passes as (EMessageType)7 for the same kind of notice.
+    Tip_Mini = Central,
     Tips = 62,
     Toast = 63,
     Two = 64,

@@ -567,20 +567,18 @@ public class FormationSys : Singleton<FormationSys>
 
     public int GetNationCount(byte team, byte nation, sBattlePosAy posAy)
     {
-        posAy = TeamOr(team, posAy);
-        int count = 0;
-        for (int i = 0; i < posAy.batMan.Length; i++)
-        {
-            if (posAy.batMan[i].WIdx == GConst.Invalid_U8)
-                continue;
-            sWarriorType war = WarriorOf(posAy.batMan[i].WIdx);
-            if (war.ID != 0 && war.Nation == nation)
-                count++;
-        }
-        return count;
+        return CountWarriors(team, posAy, war => war.Nation == nation);
     }
 
     public int GetArmCount(byte team, byte arms, sBattlePosAy posAy)
+    {
+        return CountWarriors(team, posAy, war => war.Arms == arms);
+    }
+
+    /// <summary>
+    /// How many warriors of the team (or of posAy, see TeamOr) match.
+    /// </summary>
+    private int CountWarriors(byte team, sBattlePosAy posAy, Func<sWarriorType, bool> match)
     {
         posAy = TeamOr(team, posAy);
         int count = 0;
@@ -589,7 +587,7 @@ public class FormationSys : Singleton<FormationSys>
             if (posAy.batMan[i].WIdx == GConst.Invalid_U8)
                 continue;
             sWarriorType war = WarriorOf(posAy.batMan[i].WIdx);
-            if (war.ID != 0 && war.Arms == arms)
+            if (war.ID != 0 && match(war))
                 count++;
         }
         return count;

@@ -208,9 +208,12 @@ public static partial class GFunction
         return GetBtnConverKind<T>(BtnNameConverIdx(name));
     }
 
+    /// <summary>
+    /// A button's index is the enum's order (EnumOrder where the enum has it), not its value.
+    /// </summary>
     public static T GetBtnConverKind<T>(int idx) where T : struct
     {
-        return (T)Enum.ToObject(typeof(T), idx);
+        return (T)Enum.ToObject(typeof(T), EnumUtil.AutoSelectConverToValue<T>(idx));
     }
 
     public static void SetButtonListen(ref Button btn, UnityAction call)

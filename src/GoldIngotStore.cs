@@ -5,10 +5,8 @@ using MyIails;
 /// Gold-ingot store with two main tabs, the ingot shop and the rich pavilion, each with its own
 /// secondary pages; prices are paid in gold (GoldMoney).
 /// </summary>
-public class GoldIngotStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage, IStoreMainPage
+public class GoldIngotStore : CurrencyStore, IStoreMainPage
 {
-    private sStore mStoreData;
-    private ushort mIdx;
     private readonly uint[] OTHER_PAGE_NAME = new uint[] {20324, 0, 0, 0};
 
     StoreSys.eGoldIngotStore mMainKind = StoreSys.eGoldIngotStore.GoldIngot;
@@ -17,8 +15,6 @@ public class GoldIngotStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage, IS
                                        StoreSys.eStoreGroup.G_MID1 | StoreSys.eStoreGroup.Page;
 
     public byte MainPageIdx { get; set; }
-
-    public byte SecodaryPageIdx { get; set; }
 
     public void MainPageSwitch(ref GameObject Obj)
     {
@@ -51,7 +47,7 @@ public class GoldIngotStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage, IS
         Singleton<StoreSys>.Inst.UI.SetMainPageName(MAIN_PAGE_NAME);
     }
 
-    public void SecondaryPageSwitch(ref GameObject Obj)
+    public override void SecondaryPageSwitch(ref GameObject Obj)
     {
         Singleton<StoreSys>.Inst.UI.SetUIGroup(mStoreGroup);
         SetSecondaryPageKind(GFunction.BtnNameConverIdx(Obj.name));
@@ -64,53 +60,30 @@ public class GoldIngotStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage, IS
         switch (mMainKind)
         {
             case StoreSys.eGoldIngotStore.GoldIngot:
-                StoreSys.eGoldIngotNum ingot = GFunction.GetBtnConverKind<StoreSys.eGoldIngotNum>(Idx);
-                Singleton<StoreSys>.Inst.UI.SetSecondaryPageColor<StoreSys.eGoldIngotNum>(ingot);
-                Singleton<StoreSys>.Inst.StoreNum = ingot.ToInt();
-                SecodaryPageIdx = ingot.ToByte();
+                SetSecondaryPage<StoreSys.eGoldIngotNum>(Idx);
                 break;
             case StoreSys.eGoldIngotStore.RichPavilion:
-                StoreSys.eRichPavilionNum rich = GFunction.GetBtnConverKind<StoreSys.eRichPavilionNum>(Idx);
-                Singleton<StoreSys>.Inst.UI.SetSecondaryPageColor<StoreSys.eRichPavilionNum>(rich);
-                Singleton<StoreSys>.Inst.StoreNum = rich.ToInt();
-                SecodaryPageIdx = rich.ToByte();
+                SetSecondaryPage<StoreSys.eRichPavilionNum>(Idx);
                 break;
         }
     }
 
-    public void SetSecondaryPageName()
+    public override void SetSecondaryPageName()
     {
         Singleton<StoreSys>.Inst.UI.SetPageName(OTHER_PAGE_NAME);
     }
 
-    public uint GetBonusValue()
+    protected override ushort BonusIcon
+    {
+        get { return StoreSys.ICON_GOLD_MONEY; }
+    }
+
+    public override uint GetBonusValue()
     {
         return Singleton<GPlayerData>.Inst.GoldMoney;
     }
 
-    private void SetBonus()
-    {
-        Singleton<StoreSys>.Inst.UI.SetTopType01Icon(new ushort[] {0, StoreSys.ICON_GOLD_MONEY, 0});
-        Singleton<StoreSys>.Inst.UI.SetTopType01Value(Singleton<StoreSys>.Inst.GetInfoAy(0, GetBonusValue(), 0));
-    }
-
-    public void RefreshCurrencyInfo()
-    {
-        Singleton<StoreSys>.Inst.UI.SetTopType01Value(Singleton<StoreSys>.Inst.GetInfoAy(0, GetBonusValue(), 0));
-    }
-
-    public void CloseUI()
-    {
-        MonoSingleton<UGUIManager>.Inst.ReturnToMainUI();
-        Singleton<StoreSys>.Inst.PreviewFlag = false;
-    }
-
-    public void Return()
-    {
-        MonoSingleton<UGUIManager>.Inst.LastPage();
-    }
-
-    public void InitData()
+    public override void InitData()
     {
         if (!Singleton<StoreSys>.Inst.PreviewFlag)
         {
@@ -132,66 +105,35 @@ public class GoldIngotStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage, IS
             }
         }
         Singleton<StoreSys>.Inst.UI.SetUIGroup(mStoreGroup);
-        Singleton<StoreSys>.Inst.UI.SetTopType01TitleActive(false);
-        Singleton<StoreSys>.Inst.InitStoreData();
-        SetBonus();
-        for (int i = 0; i < 4; i++)
-            Singleton<StoreSys>.Inst.UI.SetPageHint(i, false);
-        for (int i = 0; i < 3; i++)
-            Singleton<StoreSys>.Inst.UI.SetTopType01Dot(i, false);
+        InitPage();
     }
 
-    public void UpdateDragUnitG01(int count, ref DragUnitG01.sStoreUnitG01[] Unit)
+    protected override void ShowPrice(ref DragUnitG01.sStoreUnitG01 Unit, sStore data)
     {
-        for (var i = 0; i < Unit.Length; i++)
+        if (data.Explain != 0)
+            Unit.Info.color = Singleton<StoreSys>.Inst.Limit(data) ? GColor.Game_Color_31 : GColor.Game_Color_21;
+        Unit.Suggest.gameObject.SetActive(data.IconNum != 0);
+        if (data.IconNum != 0)
         {
-            // Two cells a row: row 3 shows items 6 and 7.
-            mIdx = (ushort)(count * 2 + i);
-            if (mIdx >= Singleton<StoreSys>.Inst.StoreList.Count)
-            {
-                ItemIconManager.ProcessClose(ref Unit[i].ItemIcon);
-                Unit[i].Self.gameObject.SetActive(false);
-                continue;
-            }
-            mStoreData = Singleton<StoreSys>.Inst.StoreList[mIdx];
-            bool soldOut = Singleton<StoreSys>.Inst.CheckSoldOut(mStoreData);
-            Unit[i].Self.gameObject.SetActive(true);
-            Unit[i].Name.text = Singleton<StoreSys>.Inst.GetName(Singleton<GData>.Inst.GetItemType(mStoreData.ItemID), mStoreData.Num);
-            Unit[i].Name.color = GColor.GetColorLv(GFunction.GetItemColor(mStoreData.ItemID));
-            Unit[i].SoldOut.gameObject.SetActive(soldOut);
-            Unit[i].Mask.SetActive(soldOut);
-            ItemIconManager.ProcessNormal(ref Unit[i].ItemIcon, mStoreData.ItemID, (uint)mStoreData.Num);
-            Unit[i].Info.gameObject.SetActive(mStoreData.Explain != 0);
-            if (mStoreData.Explain != 0)
-            {
-                Unit[i].Info.text = GText.Get(mStoreData.Explain);
-                Unit[i].Info.color = Singleton<StoreSys>.Inst.Limit(mStoreData) ? GColor.Game_Color_31 : GColor.Game_Color_21;
-            }
-            Unit[i].Suggest.gameObject.SetActive(mStoreData.IconNum != 0);
-            if (mStoreData.IconNum != 0)
-            {
-                Unit[i].Suggest.color = Singleton<StoreSys>.Inst.GetSuggesBGColor(mStoreData.IconNum);
-                Unit[i].SuggestName.text = Singleton<StoreSys>.Inst.GetSuggesString(mStoreData.IconNum);
-                Unit[i].SuggestName.color = Singleton<StoreSys>.Inst.GetSuggesStringColor(mStoreData.IconNum);
-            }
-            // Equal list and discount prices show one price; otherwise both are shown.
-            bool onSale = mStoreData.Pricing != mStoreData.Discount;
-            Unit[i].TradeinPriceObj.SetActive(onSale);
-            Unit[i].PriceObj.SetActive(!onSale);
-            if (onSale)
-            {
-                Unit[i].TradeinPrice.text = mStoreData.Discount.ToString();
-                Unit[i].TradeinPriceIcon.overrideSprite = GFunction.GetItemIcon(mStoreData.PriceKind);
-                Unit[i].OriginalPirce.text = mStoreData.Pricing.ToString();
-                Unit[i].OriginalPriceIcon.overrideSprite = GFunction.GetItemIcon(mStoreData.PriceKind);
-            }
-            else
-            {
-                Unit[i].Price.text = mStoreData.Pricing.ToString();
-                Unit[i].PriceIcon.overrideSprite = GFunction.GetItemIcon(mStoreData.PriceKind);
-            }
-            Singleton<StoreSys>.Inst.SetBuyItem(ref Unit[i].Self, mIdx);
-            Singleton<StoreSys>.Inst.SetRewardDisplay(ref Unit[i].IconBtn, mIdx);
+            Unit.Suggest.color = Singleton<StoreSys>.Inst.GetSuggesBGColor(data.IconNum);
+            Unit.SuggestName.text = Singleton<StoreSys>.Inst.GetSuggesString(data.IconNum);
+            Unit.SuggestName.color = Singleton<StoreSys>.Inst.GetSuggesStringColor(data.IconNum);
+        }
+        // Equal list and discount prices show one price; otherwise both are shown.
+        bool onSale = data.Pricing != data.Discount;
+        Unit.TradeinPriceObj.SetActive(onSale);
+        Unit.PriceObj.SetActive(!onSale);
+        if (onSale)
+        {
+            Unit.TradeinPrice.text = data.Discount.ToString();
+            Unit.TradeinPriceIcon.overrideSprite = GFunction.GetItemIcon(data.PriceKind);
+            Unit.OriginalPirce.text = data.Pricing.ToString();
+            Unit.OriginalPriceIcon.overrideSprite = GFunction.GetItemIcon(data.PriceKind);
+        }
+        else
+        {
+            Unit.Price.text = data.Pricing.ToString();
+            Unit.PriceIcon.overrideSprite = GFunction.GetItemIcon(data.PriceKind);
         }
     }
 }

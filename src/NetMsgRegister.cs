@@ -86,6 +86,11 @@ public static partial class NetMsgRegister
         Buf(procs, MSG_ARCHIVE_ALL, (byte)ArchiveOption.CSGetRoleCount, (ref ByteArray b) => Singleton<RoleCountSys>.Inst.Protocol_RecAllRoleCount(ref b));
         Buf(procs, MSG_ARCHIVE_ALL, (byte)ArchiveOption.CSGetRoleWordCount, (ref ByteArray b) => Singleton<RoleCountSys>.Inst.Protocol_RecAllRoleWordCount(ref b));
         Buf(procs, MSG_ARCHIVE_ALL, (byte)ArchiveOption.CSGetRoleDWordCount, (ref ByteArray b) => Singleton<RoleCountSys>.Inst.Protocol_RecAllRoleDWordCount(ref b));
+        RegisterShop(procs);
+        RegisterPlay(procs);
+        RegisterSocial(procs);
+        RegisterItems(procs);
+        RegisterWorld(procs);
     }
 
     static void Buf(TNetMessageProc[,] procs, byte msgNo, byte subNo, TBufProc proc)

@@ -70,6 +70,14 @@ public class UI113_Sworn : BaseUGUI
         unit.Status1B01.onClick.AddListener(() => Singleton<FriendsSys>.Inst.GetFriendInfo(manID));
     }
 
+    /// <summary>
+    /// The main screen opens the page as page 0 (NextPage(SwornUI, 0)): the same list.
+    /// </summary>
+    protected override void OnShow(params int[] pageAy)
+    {
+        OnShow(true);
+    }
+
     protected override void OnShow(bool isShow)
     {
         if (!isShow)

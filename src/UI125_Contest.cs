@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -6,99 +5,34 @@ using UnityEngine.UI;
 /// The contest (arena) page: three rivals from ContestSys (portrait, name, level, fight and the points a win
 /// gives), the one chosen, and the player's own rank, fight and attempts.
 /// </summary>
-public class UI125_Contest : BaseUGUI
+public class UI125_Contest : PKRivalPage
 {
-    public const int RIVAL_COUNT = 3;
-    /// <summary>NowChoose value meaning no rival is chosen.</summary>
-    public const byte NOTCHOOSE = 255;
-
-    [System.Serializable]
-    public struct sRival
-    {
-        public Button Btn;
-        public Image Icon;
-        public Text Name;
-        public Text Lv;
-        public Text Fight;
-        public Text Points;
-        public GameObject Select;
-    }
-
-    public sRival[] RivalAy = new sRival[RIVAL_COUNT];
-    public Text SelfRank;
-    public Text SelfFight;
-    public Text AtkCount;
     public Text SelfPoint;
     public Text WinStreak;
     public Image AtkPowerBar;
     public Text RefreshStr;
     public GameObject RefreshFreeObj;
 
-    public Button BtnFight;
-    public Button BtnRefresh;
-    public Button BtnClose;
-
     public override string ResName { get { return "UI125"; } }
 
-    protected override void InitBtnFunc()
+    protected override byte NowChoose
     {
-        for (int i = 0; i < RivalAy.Length; i++)
-        {
-            byte idx = (byte)i;
-            RivalAy[i].Btn.onClick.AddListener(() => ChooseRival(idx));
-        }
-        BtnFight.onClick.AddListener(() =>
-        {
-            if (Singleton<ContestSys>.Inst.NowChoose != NOTCHOOSE)
-                Singleton<ContestSys>.Inst.ContestPlay();
-        });
-        BtnRefresh.onClick.AddListener(() => Singleton<ContestSys>.Inst.SendReFreshRival());
-        BtnClose.onClick.AddListener(() => MonoSingleton<UGUIManager>.Inst.LastPage());
+        get { return Singleton<ContestSys>.Inst.NowChoose; }
+        set { Singleton<ContestSys>.Inst.NowChoose = value; }
     }
 
-    /// <summary>
-    /// Marks rival idx as chosen; NOTCHOOSE clears the choice.
-    /// </summary>
-    public void ChooseRival(byte idx)
+    protected override ushort[] PointsAy { get { return Singleton<ContestSys>.Inst.PointsAy; } }
+
+    protected override string AtkCountString { get { return Singleton<ContestSys>.Inst.GetAtkCountString(); } }
+
+    protected override void Play()
     {
-        Singleton<ContestSys>.Inst.NowChoose = idx;
-        for (int i = 0; i < RivalAy.Length; i++)
-        {
-            RivalAy[i].Select.SetActive(i == idx);
-        }
-        BtnFight.interactable = idx != NOTCHOOSE;
+        Singleton<ContestSys>.Inst.ContestPlay();
     }
 
-    /// <summary>
-    /// Shows rival idx; an empty slot (no warrior) is hidden.
-    /// </summary>
-    public IEnumerator ShowRival(byte idx, sPKRival rival)
+    protected override void SendReFreshRival()
     {
-        if (idx >= RivalAy.Length)
-            yield break;
-        bool show = rival.WarriorID != 0;
-        RivalAy[idx].Btn.gameObject.SetActive(show);
-        if (show)
-        {
-            RivalAy[idx].Icon.overrideSprite = GFunction.GetWarriorIcon(rival.WarriorID);
-            RivalAy[idx].Lv.text = string.Format(GText.Get(20008), rival.Level);
-            ShowRivalData(idx, rival.Name, rival.Fight, Singleton<ContestSys>.Inst.PointsAy[idx]);
-        }
-        yield return null;
-    }
-
-    public void ShowRivalData(byte idx, string name, uint fight, ushort points)
-    {
-        if (idx >= RivalAy.Length)
-            return;
-        RivalAy[idx].Name.text = name;
-        RivalAy[idx].Fight.text = fight.ToString();
-        RivalAy[idx].Points.text = points.ToString();
-    }
-
-    public void ShowAtkCount(string str)
-    {
-        AtkCount.text = str;
+        Singleton<ContestSys>.Inst.SendReFreshRival();
     }
 
     /// <summary>
@@ -123,14 +57,13 @@ public class UI125_Contest : BaseUGUI
         RefreshStr.text = str;
     }
 
-    protected override void OnShow(bool isShow)
+    protected override void ShowSelf()
     {
-        if (!isShow)
-            return;
-        ChooseRival(NOTCHOOSE);
         SelfPoint.text = Singleton<ContestSys>.Inst.Score.ToString();
-        SelfFight.text = Singleton<GPlayerData>.Inst.GetTotalBattlePoint().ToString();
-        ShowAtkCount(Singleton<ContestSys>.Inst.GetAtkCountString());
+    }
+
+    protected override void SendOpen()
+    {
         Singleton<ContestSys>.Inst.SendContestData();
         Singleton<ContestSys>.Inst.SendGetRivals();
     }

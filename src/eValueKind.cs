@@ -30,6 +30,7 @@ public enum eValueKind
     APDecDmg,
     MPRec,
     StartAP,
+    InitAP,
     PSTR,
     PINT,
     PPOL,

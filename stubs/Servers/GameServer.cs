@@ -58,6 +58,7 @@ public sealed partial class GameServer
     public Func<byte, byte, ushort> MainWarriorID = (sex, arms) => (ushort)(1 + sex * 3 + arms);
 
     readonly int mPort;
+    readonly IPAddress mBind;
     readonly Dictionary<string, Account> mAccounts = new Dictionary<string, Account>();
     readonly object mLock = new object();
     TcpListener mListener;
@@ -66,21 +67,22 @@ public sealed partial class GameServer
     uint mNextManID = 10001;
     int mNextQuick = 1;
 
-    public GameServer(int port)
+    public GameServer(int port, IPAddress bind = null)
     {
         mPort = port;
+        mBind = bind ?? IPAddress.Loopback;
     }
 
     public int Port { get { return mListener != null ? ((IPEndPoint)mListener.LocalEndpoint).Port : mPort; } }
 
     public void Start()
     {
-        mListener = new TcpListener(IPAddress.Loopback, mPort);
+        mListener = new TcpListener(mBind, mPort);
         mListener.Start();
         mRunning = true;
         mAcceptThread = new Thread(AcceptLoop) { IsBackground = true, Name = "GameServer" };
         mAcceptThread.Start();
-        Console.WriteLine("[GameServer] listening on 127.0.0.1:" + Port);
+        Console.WriteLine("[GameServer] listening on " + mBind + ":" + Port);
     }
 
     public void Stop()
@@ -248,9 +250,6 @@ public sealed partial class GameServer
                 if (sub == 15 || sub == 16 || sub == 118) { Achievement(s, sub, ref buf); return; }
                 if (sub == 20) { Formation(s, ref buf); return; }
                 break;
-            case 8:
-                if (sub == 11) { Mail(s, ref buf); return; }
-                break;
             case 15:
                 if (sub == 1 || sub == 2)
                 {
@@ -271,6 +270,11 @@ public sealed partial class GameServer
                 }
                 break;
         }
+        if (HandleShop(s, m, sub, ref buf)) return;
+        if (HandlePlay(s, m, sub, ref buf)) return;
+        if (HandleItems(s, m, sub, ref buf)) return;
+        if (HandleSocial(s, m, sub, ref buf)) return;
+        if (HandleWorld(s, m, sub, ref buf)) return;
         Console.WriteLine(string.Format("[GameServer] no rule for {0:D3}-{1:D3} ({2} bytes), no reply", m, sub, buf.Size));
     }
 
@@ -399,6 +403,9 @@ public sealed partial class GameServer
         d.Word(r.BagNum);
         d.Word(r.SceneID).Float(r.X).Float(r.Z);
         Send(s, NetMsgRegister.MSG_ACCOUNT, NetMsgRegister.SUB_ROLE_DATA, d);
+        SendBag(s);
+        SendPlayEnter(s);
+        SocialEnter(s);
 
         Send(s, 2, 10, new Reply().Word(r.SceneID).Byte(1).Float(r.X).Float(r.Z).DWord(0));
     }
@@ -622,33 +629,6 @@ public sealed partial class GameServer
             r.Byte(TPacket.GetBufToByte(ref buf)).Byte(TPacket.GetBufToByte(ref buf));
         }
         Send(s, 4, 20, r);
-    }
-
-    /// <summary>
-    /// 008-011 [byte box][byte op][dword id]: no mail is ever sent here, so a list (op 0) has five
-    /// empty boxes, delete-all (op 4) empties nothing, and any single mail asked for is not there.
-    /// </summary>
-    void Mail(Session s, ref ByteArray buf)
-    {
-        byte box = TPacket.GetBufToByte(ref buf);
-        byte op = TPacket.GetBufToByte(ref buf);
-        uint id = TPacket.GetBufToDWord(ref buf);
-        Reply r = new Reply().Byte(box).Byte(op);
-        switch (op)
-        {
-            case 0:
-                r.Byte(1).DWord(id);
-                for (int i = 0; i < 5; i++)
-                    r.Word(0);
-                break;
-            case 4:
-                r.Byte(1).DWord(id);
-                break;
-            default:
-                r.Byte(0).DWord(id);
-                break;
-        }
-        Send(s, 8, 11, r);
     }
 
     #endregion

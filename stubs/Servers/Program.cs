@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading;
 
 /// <summary>
-/// dotnet run --project stubs/Servers [-- --http-port 8080 --game-port 15800]
+/// dotnet run --project stubs/Servers [-- --http-port 8080 --game-port 15800 --assets DIR --bind 127.0.0.1]
 /// </summary>
 public static class Program
 {
@@ -12,13 +12,17 @@ public static class Program
     {
         int httpPort = 8080;
         int gamePort = 15800;
+        string assets = null;
+        string bind = "127.0.0.1";
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--http-port") httpPort = int.Parse(args[++i]);
             else if (args[i] == "--game-port") gamePort = int.Parse(args[++i]);
+            else if (args[i] == "--assets") assets = args[++i];
+            else if (args[i] == "--bind") bind = args[++i];
         }
 
-        string assets = FindAssets();
+        assets = assets ?? FindAssets();
         if (assets == null)
         {
             Console.Error.WriteLine("No Assets folder found above " + Directory.GetCurrentDirectory());
@@ -26,10 +30,13 @@ public static class Program
         }
 
         ResourceServer resources = new ResourceServer(assets, httpPort);
-        GameServer game = new GameServer(gamePort);
+        GameServer game = new GameServer(gamePort, System.Net.IPAddress.Parse(bind));
+        game.DataDir = Path.Combine(assets, "Data");
+        game.LoadShopData(assets);
+        game.LoadItemData(assets);
         resources.Start();
         game.Start();
-        Console.WriteLine(string.Format("Servers running: http 127.0.0.1:{0}, game 127.0.0.1:{1} (assets {2})", httpPort, gamePort, assets));
+        Console.WriteLine(string.Format("Servers running: http 127.0.0.1:{0}, game {3}:{1} (assets {2})", httpPort, gamePort, assets, bind));
 
         ManualResetEvent quit = new ManualResetEvent(false);
         Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };

@@ -8,7 +8,7 @@ using System.Text;
 namespace UnityEngine
 {
     /// .bytes .txt .json .xml .csv -> TextAsset; .prefab -> a template GameObject whose root carries the components
-    /// the file names (one type name a line); .png .jpg -> a blank Texture2D or Sprite of the picture's size.
+    /// the file names (one type name a line; `child/path: Types` lines add children); .png .jpg -> a blank Texture2D or Sprite of the picture's size.
     internal static class AssetFiles
     {
         static readonly string[] s_Text = { ".bytes", ".txt", ".json", ".xml", ".csv" };
@@ -66,6 +66,8 @@ namespace UnityEngine
             return wanted.IsInstanceOfType(o) ? o : null;
         }
 
+        /// A line `Type` puts a component on the root; `path/to/child: Type Type` makes that child (inactive when the path
+        /// ends in `!`) and puts the components on it. Serialized fields find such objects by name (see Placeholders).
         static GameObject LoadPrefab(string name, string text)
         {
             var go = new GameObject(name, true, true);
@@ -73,12 +75,41 @@ namespace UnityEngine
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//")) continue;
-                Type t = ResolveType(line);
-                if (t == null) Debug.LogWarning("Prefab '" + name + "': no component type '" + line + "'");
-                else go.AddComponent(t);
+                GameObject target = go;
+                int colon = line.IndexOf(':');
+                if (colon >= 0)
+                {
+                    target = Child(go, line.Substring(0, colon).Trim());
+                    line = line.Substring(colon + 1);
+                }
+                foreach (string type in line.Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    Type t = ResolveType(type);
+                    if (t == null) Debug.LogWarning("Prefab '" + name + "': no component type '" + type + "'");
+                    else target.AddComponent(t);
+                }
             }
-            go.m_Placeholder = true;
+            foreach (GameObject g in go.Walk(true)) g.m_Placeholder = true;
             return go;
+        }
+
+        static GameObject Child(GameObject root, string path)
+        {
+            bool inactive = path.EndsWith("!");
+            Transform cur = root.transform;
+            foreach (string part in path.TrimEnd('!').Split('/', StringSplitOptions.RemoveEmptyEntries))
+            {
+                Transform next = cur.FindExisting(part);
+                if (next == null)
+                {
+                    next = new GameObject(part, true, true).transform;
+                    next.m_Parent = cur;
+                    cur.m_Children.Add(next);
+                }
+                cur = next;
+            }
+            if (inactive) cur.m_GameObject.m_ActiveSelf = false;
+            return cur.m_GameObject;
         }
 
         /// A type by full or simple name across the loaded assemblies (the game's first, then the engine's).

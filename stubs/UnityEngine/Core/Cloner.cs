@@ -123,6 +123,30 @@ namespace UnityEngine
             return (t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly && !t.IsGenericType;
         }
 
+        /// Unity's serializer leaves no serialized array, list or serializable class/struct of a script null: a script
+        /// added at run time starts with empty ones (nested to Unity's depth limit).
+        internal static void InitSerialized(object target, int depth = 0)
+        {
+            if (depth > 7) return;
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                Type t = f.FieldType;
+                object v = f.GetValue(target);
+                if (t.IsArray) { if (v == null) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0)); }
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) { if (v == null) f.SetValue(target, Activator.CreateInstance(t)); }
+                else if (!t.IsPrimitive && !t.IsEnum && t != typeof(string) && !typeof(Object).IsAssignableFrom(t) && !IsEngine(t))
+                {
+                    if (v == null)
+                    {
+                        if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) continue;
+                        v = Activator.CreateInstance(t, true);
+                    }
+                    InitSerialized(v, depth + 1);
+                    f.SetValue(target, v);
+                }
+            }
+        }
+
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
             foreach (FieldInfo f in SerializedFields(src.GetType(), true))

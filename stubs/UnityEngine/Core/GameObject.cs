@@ -77,6 +77,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
+            if (componentType.Assembly != typeof(Object).Assembly) Cloner.InitSerialized(c);
             if (m_Placeholder) Placeholders.FillComponent(c, m_PlaceholderDepth);
             if (c is MonoBehaviour mb) Lifecycle.Added(mb);
             return c;

@@ -55,6 +55,40 @@ namespace UnityEngine
             return go.AddComponent(t);
         }
 
+        // The object the prefab file made under that name (a field's wiring), searched from the top of the placeholder tree.
+        static object Named(Component owner, Type t, string name)
+        {
+            GameObject go = FindNamed(owner, name);
+            if (go == null) return null;
+            if (t == typeof(GameObject)) return go;
+            if (t == typeof(Transform)) return go.transform;
+            return go.FindComponent(t) ?? (CanMake(t) ? go.AddComponent(t) : null);
+        }
+
+        // Arrays and lists: as many elements as the prefab names name0, name1, ...
+        static int NamedCount(Component owner, string name)
+        {
+            int n = 0;
+            while (FindNamed(owner, name + n) != null) n++;
+            return n;
+        }
+
+        static GameObject FindNamed(Component owner, string name)
+        {
+            Transform top = owner.transform;
+            while (top.m_Parent != null && top.m_Parent.m_GameObject.m_Placeholder) top = top.m_Parent;
+            var stack = new Stack<Transform>();
+            stack.Push(top);
+            while (stack.Count > 0)
+            {
+                Transform t = stack.Pop();
+                if (!Object.IsAlive(t) || t.m_GameObject.m_PlaceholderDepth != 0) continue;   // blank objects made here aren't wiring
+                if (t.name == name) return t.m_GameObject;
+                for (int i = t.m_Children.Count - 1; i >= 0; i--) stack.Push(t.m_Children[i]);
+            }
+            return null;
+        }
+
         /// Fills the null serialized fields of a component of a placeholder object (before its Awake).
         public static void FillComponent(Component c, int depth)
         {
@@ -71,12 +105,12 @@ namespace UnityEngine
                 object v = f.GetValue(target);
                 if (CanFill(ft))
                 {
-                    if (v == null || v is Object o && !Object.IsAlive(o)) f.SetValue(target, Make(owner, ft, f.Name, depth));
+                    if (v == null || v is Object o && !Object.IsAlive(o)) f.SetValue(target, Named(owner, ft, f.Name) ?? Make(owner, ft, f.Name, depth));
                 }
                 else if (ft.IsArray)
                 {
                     Type et = ft.GetElementType();
-                    if (v == null) f.SetValue(target, v = Array.CreateInstance(et, 0));
+                    if (v == null || ((Array)v).Length == 0) f.SetValue(target, v = Array.CreateInstance(et, NamedCount(owner, f.Name)));
                     var a = (Array)v;
                     for (int i = 0; i < a.Length; i++) a.SetValue(FillElement(owner, et, a.GetValue(i), f.Name + i, depth, nest), i);
                 }
@@ -85,6 +119,7 @@ namespace UnityEngine
                     Type et = ft.GetGenericArguments()[0];
                     if (v == null) f.SetValue(target, v = Activator.CreateInstance(ft));
                     var l = (IList)v;
+                    if (l.Count == 0) for (int i = NamedCount(owner, f.Name); i > 0; i--) l.Add(null);
                     for (int i = 0; i < l.Count; i++) l[i] = FillElement(owner, et, l[i], f.Name + i, depth, nest);
                 }
                 else if (!ft.IsPrimitive && !ft.IsEnum && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && ft.Assembly != typeof(Object).Assembly)
@@ -104,9 +139,14 @@ namespace UnityEngine
         static object FillElement(Component owner, Type et, object e, string name, int depth, int nest)
         {
             if (CanFill(et))
-                return e == null || e is Object o && !Object.IsAlive(o) ? Make(owner, et, name, depth) : e;
-            if (e != null && !et.IsPrimitive && !et.IsEnum && et != typeof(string) && !typeof(Object).IsAssignableFrom(et) && et.Assembly != typeof(Object).Assembly && Cloner.Serializable(et))
-                FillFields(owner, e, depth, nest + 1);
+                return e == null || e is Object o && !Object.IsAlive(o) ? Named(owner, et, name) ?? Make(owner, et, name, depth) : e;
+            if (!et.IsPrimitive && !et.IsEnum && et != typeof(string) && !typeof(Object).IsAssignableFrom(et) && et.Assembly != typeof(Object).Assembly && Cloner.Serializable(et))
+            {
+                // Unity's serializer never leaves an element of a serializable class null
+                if (e == null && !et.IsValueType && et.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    e = Activator.CreateInstance(et, true);
+                if (e != null) FillFields(owner, e, depth, nest + 1);
+            }
             return e;
         }
     }

@@ -1,0 +1,208 @@
+// Stand-in for the game's server: world requests (scene lines, town portals, scene events, tutorial flags, battle quotes).
+using System;
+using System.Collections.Generic;
+using MyIails;
+
+/// <summary>
+/// Moving in the world and what the scene's events leave on the role. A scene has BRANCHES
+/// lines; a move to another line or through a town portal (PortalStorage under DataDir) is
+/// answered, then the scene is sent again (002-010) as the client loads it. A scene event the
+/// client reports must be one of EventStorage; it is counted done on the role. Tutorial flags
+/// are those of the tutorial's range (TeachSys 751-850).
+/// </summary>
+public sealed partial class GameServer
+{
+    public const byte BRANCHES = 3;
+    const ushort TEACH_MIN_FLAG = 751;
+    const ushort TEACH_MAX_FLAG = 850;
+    const int BATTLE_TALK_MAX = 20;
+
+    sealed class WorldState
+    {
+        public byte Branch = 1;
+        public HashSet<ushort> TeachFlags = new HashSet<ushort>();
+        public Dictionary<int, byte> EventsDone = new Dictionary<int, byte>();
+        public string WinTalk = string.Empty;
+        public string LossTalk = string.Empty;
+    }
+
+    readonly Dictionary<Role, WorldState> mWorld = new Dictionary<Role, WorldState>();
+    Dictionary<ushort, sPortalStorage> mPortals;
+    HashSet<int> mEvents;
+
+    WorldState World(Role r)
+    {
+        WorldState w;
+        if (!mWorld.TryGetValue(r, out w))
+        {
+            w = new WorldState();
+            mWorld.Add(r, w);
+        }
+        return w;
+    }
+
+    bool HandleWorld(Session s, byte m, byte sub, ref ByteArray buf)
+    {
+        Role role = s.Account != null ? s.Account.Role : null;
+        if (role == null)
+            return false;
+        switch (m)
+        {
+            case 1:
+                // Skipping the first battle's story needs no answer.
+                if (sub == 68) return true;
+                break;
+            case 2:
+                if (sub == 17) { ChangeBranch(s, role, ref buf); return true; }
+                if (sub == 18) { BranchInfo(s, role); return true; }
+                break;
+            case 4:
+                if (sub == 132) { BattleTalk(s, role, ref buf); return true; }
+                break;
+            case (byte)ENetCmd.CS_CTA:
+                if (sub == (byte)ECTA.RequestTownPortal) { TownPortal(s, role, ref buf); return true; }
+                break;
+            case (byte)bc2s.s2bEvent:
+                SceneEvent(s, role, sub, ref buf);
+                return true;
+            case (byte)CGOpenScene.MAINID:
+                if (sub == (byte)CGOpenScene.GET_TEACH_FLAG) { TeachFlag(s, role, ref buf); return true; }
+                break;
+        }
+        return false;
+    }
+
+    #region scene lines, portals
+
+    /// <summary>
+    /// 002-018: the scene's lines, each marked when another role on line stands on it in this
+    /// scene.
+    /// </summary>
+    void BranchInfo(Session s, Role me)
+    {
+        Reply r = new Reply().Byte(BRANCHES);
+        for (byte line = 1; line <= BRANCHES; line++)
+        {
+            bool others = false;
+            foreach (Account a in mAccounts.Values)
+            {
+                if (a != s.Account && a.Online && a.Role != null && a.Role.SceneID == me.SceneID && World(a.Role).Branch == line)
+                    others = true;
+            }
+            r.Byte((byte)(others ? 1 : 0));
+        }
+        Send(s, 2, 18, r);
+    }
+
+    /// <summary>
+    /// 002-017 [byte line]: a line of the scene other than the role's own moves the role there,
+    /// where it stands.
+    /// </summary>
+    void ChangeBranch(Session s, Role role, ref ByteArray buf)
+    {
+        byte line = TPacket.GetBufToByte(ref buf);
+        WorldState w = World(role);
+        if (line < 1 || line > BRANCHES || line == w.Branch)
+        {
+            Send(s, 2, 17, new Reply().Byte(0));
+            return;
+        }
+        w.Branch = line;
+        Send(s, 2, 17, new Reply().Byte(1));
+        Send(s, 2, 10, new Reply().Word(role.SceneID).Byte(line).Float(role.X).Float(role.Z).DWord(0));
+    }
+
+    /// <summary>
+    /// 024-001 [word portal]: a free portal of the table takes the role to its place (on line 1);
+    /// the paid kinds go through the paid UI feature instead, so they are refused here.
+    /// </summary>
+    void TownPortal(Session s, Role role, ref ByteArray buf)
+    {
+        ushort index = TPacket.GetBufToWord(ref buf);
+        if (mPortals == null)
+        {
+            mPortals = new Dictionary<ushort, sPortalStorage>();
+            foreach (sPortalStorage p in StructReader.ReadsPortalStorageArray(Table("PortalStorage")))
+                mPortals[p.ID] = p;
+        }
+        sPortalStorage portal;
+        if (!mPortals.TryGetValue(index, out portal) || portal.SceneID == 0 || portal.portalkind >= EPortalKind.Teleport_Money)
+        {
+            Send(s, (byte)ENetCmd.CS_CTA, (byte)ECTA.RequestTownPortal, new Reply().Byte(0));
+            return;
+        }
+        role.SceneID = portal.SceneID;
+        role.X = portal.X / 1000f;
+        role.Z = portal.Y / 1000f;
+        World(role).Branch = 1;
+        Send(s, (byte)ENetCmd.CS_CTA, (byte)ECTA.RequestTownPortal, new Reply().Byte(1));
+        Send(s, 2, 10, new Reply().Word(role.SceneID).Byte(1).Float(role.X).Float(role.Z).DWord(portal.Facedirection));
+    }
+
+    #endregion
+
+    #region scene events, tutorial flags, battle quotes
+
+    /// <summary>
+    /// 025-001 [dword event], 025-002 [sContext], 025-003 [dword event][byte choice]: an event of
+    /// the table is counted done (with the choice made, 0 none); 025-004 [dword event][byte kind]
+    /// the client ended it, which is only taken.
+    /// </summary>
+    void SceneEvent(Session s, Role role, byte sub, ref ByteArray buf)
+    {
+        int id = (int)TPacket.GetBufToDWord(ref buf);
+        if (sub == (byte)s2bEvent.s2bEvent_ClientEnd)
+        {
+            Send(s, (byte)bc2s.s2bEvent, sub, new Reply().DWord((uint)id));
+            return;
+        }
+        byte choice = 0;
+        if (sub == (byte)s2bEvent.s2bEvent_SendSelEvent)
+            choice = TPacket.GetBufToByte(ref buf);
+
+        if (mEvents == null)
+        {
+            mEvents = new HashSet<int>();
+            foreach (sEventStorage e in StructReader.ReadsEventStorageArray(Table("EventStorage")))
+                mEvents.Add(e.EventID);
+        }
+        byte result = 0;
+        if (mEvents.Contains(id))
+        {
+            World(role).EventsDone[id] = choice;
+            result = 1;
+        }
+        Send(s, (byte)bc2s.s2bEvent, sub, new Reply().DWord((uint)id).Byte(result));
+    }
+
+    /// <summary>
+    /// 034-001 [word flag]: a tutorial flag is set on the role.
+    /// </summary>
+    void TeachFlag(Session s, Role role, ref ByteArray buf)
+    {
+        ushort flag = TPacket.GetBufToWord(ref buf);
+        bool ok = flag >= TEACH_MIN_FLAG && flag <= TEACH_MAX_FLAG;
+        if (ok)
+            World(role).TeachFlags.Add(flag);
+        Send(s, (byte)CGOpenScene.MAINID, (byte)CGOpenScene.GET_TEACH_FLAG, new Reply().Word(flag).Byte((byte)(ok ? 1 : 0)));
+    }
+
+    /// <summary>
+    /// 004-132 [string win][string loss]: both quotes said, of at most 20 letters, are kept.
+    /// </summary>
+    void BattleTalk(Session s, Role role, ref ByteArray buf)
+    {
+        string win = TPacket.GetBufToStr(ref buf);
+        string loss = TPacket.GetBufToStr(ref buf);
+        WorldState w = World(role);
+        bool ok = !string.IsNullOrEmpty(win) && !string.IsNullOrEmpty(loss) && win.Length <= BATTLE_TALK_MAX && loss.Length <= BATTLE_TALK_MAX;
+        if (ok)
+        {
+            w.WinTalk = win;
+            w.LossTalk = loss;
+        }
+        Send(s, 4, 132, new Reply().Byte((byte)(ok ? 1 : 0)).Str(w.WinTalk).Str(w.LossTalk));
+    }
+
+    #endregion
+}

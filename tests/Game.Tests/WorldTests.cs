@@ -1,0 +1,129 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using MyIails;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// World: moving through town portals and between a scene's lines, from the systems' requests
+/// through the game server stand-in to the registered handlers and the systems' state.
+/// </summary>
+public class WorldTests
+{
+    static void Pump(Func<bool> done)
+    {
+        Stopwatch sw = Stopwatch.StartNew();
+        while (!done() && sw.ElapsedMilliseconds < 4000)
+        {
+            GSocket.OnSocketRead();
+            TPacket.Handle_Commands(ref GSocket.Cmds);
+            Thread.Sleep(5);
+        }
+    }
+
+    /// <summary>
+    /// A new account with a role, logged in and in the game (the requests of UI101 and UI102).
+    /// </summary>
+    static GameServer StartAndEnter(string name)
+    {
+        GameServer server = new GameServer(0);
+        server.Start();
+        GSocket.Initialization();
+        bool? connected = null;
+        GSocket.Connect("127.0.0.1", server.Port, true, ok => connected = ok);
+        Pump(() => connected != null);
+        Assert.True(connected == true);
+
+        TPacket.PushDWord(1);
+        TPacket.PushByte(0);
+        TPacket.PushByte(0);
+        TPacket.PushString(name);
+        TPacket.PushString("pass1234");
+        TPacket.PushByte(1);
+        GSocket.SendMsg(1, 71);
+        Singleton<LoginManager>.Inst.IsLogin = false;
+        Singleton<LoginManager>.Inst.SendCreateRole(name, 0, 0);
+        Pump(() => Singleton<LoginManager>.Inst.IsLogin);
+        GSocket.ProtocalFlag = false;
+        Assert.True(Singleton<LoginManager>.Inst.IsLogin);
+        return server;
+    }
+
+    static void Stop(GameServer server)
+    {
+        GSocket.Disconnect(true);
+        server.Stop();
+    }
+
+    [Fact]
+    public void TownPortalTakesTheRoleToThePortalsPlace()
+    {
+        GameServer server = StartAndEnter("WorldPortal");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            player.TeleportToPortal(1);     // Assets/Data/PortalStorage: scene 1 at (12.5, 8)
+            Pump(() => player.Position.x == 12.5f);
+
+            Assert.Equal(1, player.LocalSceneID);
+            Assert.Equal(new Vector3(12.5f, 0f, 8f), player.Position);
+            Assert.False(GSocket.ProtocalFlag);
+        }
+        finally
+        {
+            Stop(server);
+        }
+    }
+
+    [Fact]
+    public void PaidOrUnknownPortalMovesNobody()
+    {
+        GameServer server = StartAndEnter("WorldPaidPortal");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            Vector3 before = player.Position;
+            foreach (ushort portal in new ushort[] { 2, 99 })    // 2 is paid (Teleport_Money), 99 none
+            {
+                player.TeleportToPortal(portal);
+                Assert.True(GSocket.ProtocalFlag);
+                Pump(() => !GSocket.ProtocalFlag);
+                Assert.False(GSocket.ProtocalFlag);
+            }
+            // Whatever those moved would come before the answer to a later request.
+            SceneSys scene = MonoSingleton<SceneSys>.Inst;
+            scene.SetBranchNo(0, null);
+            scene.SendGetBranchInfo();
+            Pump(() => scene.BranchNo != 0);
+            Assert.Equal(before, player.Position);
+        }
+        finally
+        {
+            Stop(server);
+        }
+    }
+
+    [Fact]
+    public void LineListGivesTheScenesLines()
+    {
+        GameServer server = StartAndEnter("WorldLines");
+        try
+        {
+            SceneSys scene = MonoSingleton<SceneSys>.Inst;
+            scene.SetBranchNo(0, null);
+            scene.SendGetBranchInfo();
+            Pump(() => scene.BranchNo != 0);
+
+            Assert.Equal(GameServer.BRANCHES, scene.BranchNo);
+            // nobody else is on line here
+            Assert.False(scene.GetBranchType(0));
+            Assert.False(scene.GetBranchType(GameServer.BRANCHES - 1));
+            Assert.False(scene.GetBranchType(GameServer.BRANCHES));
+        }
+        finally
+        {
+            Stop(server);
+        }
+    }
+}
