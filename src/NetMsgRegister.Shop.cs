@@ -214,7 +214,8 @@ public static partial class NetMsgRegister
     }
 
     /// <summary>
-    /// 009-003: [byte result] (1 bought, 2 gone already, 3 money short, 4 own goods) [dword serial];
+    /// 009-003: [byte result] (1 bought, 2 gone already, 3 money short, 4 own goods, 5 bag full)
+    /// [dword serial];
     /// on 1 the balance and bag slots follow.
     /// </summary>
     static void Rec_AuctionBuy(ref ByteArray buf)
@@ -238,6 +239,9 @@ public static partial class NetMsgRegister
                 break;
             case 4:
                 auction.ShowBuySelfItem();
+                break;
+            case 5:
+                Singleton<GMessage>.Inst.ShowMessage(EMessageType.Error, GText.Get(28097));
                 break;
             default:
                 Singleton<GMessage>.Inst.ShowMessage(EMessageType.Error, GText.Get(28101));

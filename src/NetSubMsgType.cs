@@ -3,5 +3,5 @@
 /// </summary>
 public enum NetSubMsgType
 {
-    CSMSG_WARRIORCARD = 50,    // warrior cards: eCmd byte, then its fields
+    CSMSG_WARRIORCARD = 52,    // warrior cards: eCmd byte, then its fields
 }

@@ -253,8 +253,7 @@ public sealed partial class GameServer
             case 15:
                 if (sub == 1 || sub == 2)
                 {
-                    // No activity is running: the query answers with none.
-                    Send(s, 15, 1, new Reply().Byte(0));
+                    ActiveQuery(s, sub, ref buf);
                     return;
                 }
                 break;

@@ -1,5 +1,7 @@
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using MyIails;
 using UnityEngine;
@@ -25,9 +27,11 @@ public class WorldTests
     /// <summary>
     /// A new account with a role, logged in and in the game (the requests of UI101 and UI102).
     /// </summary>
-    static GameServer StartAndEnter(string name)
+    static GameServer StartAndEnter(string name, [CallerFilePath] string source = "")
     {
         GameServer server = new GameServer(0);
+        // the shipped tables, beside this file's tests folder
+        server.DataDir = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..", "Assets", "Data"));
         server.Start();
         GSocket.Initialization();
         bool? connected = null;
