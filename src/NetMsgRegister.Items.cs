@@ -14,6 +14,7 @@ public static partial class NetMsgRegister
     public const byte SUB_BAG_ITEMS = 1;            // 003-001 bag slots that changed (all of them at login)
     public const byte SUB_ROLE_VALUES = 2;          // 003-002 role values (money, coins...) that changed
     public const byte SUB_USE_ITEM = 3;             // 003-003 use an item
+    public const byte SUB_SELL = 4;                 // 003-004 sell bag items to a store
     public const byte SUB_WEAR_EQUIP = 5;           // 003-005 wear / take off equipment
     public const byte SUB_COMPOUND = 26;            // 003-026 compound (UI091) and open light (UI133)
     public const byte SUB_COLLECTION = 60;          // 003-060 hand in collection materials
@@ -29,6 +30,9 @@ public static partial class NetMsgRegister
         Buf(procs, MSG_ITEM, SUB_COLLECTION, Rec_Collection);
         Buf(procs, (byte)SERVICE_ID.GITEM, (byte)GITEM_ID.UPGRADE, Rec_GrowItem);
         Buf(procs, (byte)CG_CMD.ITEM, (byte)CG_ITEM_CMD.MELT_REQ, Rec_MeltEquip);
+        Buf(procs, MSG_ITEM, SUB_SELL, Rec_Sell);
+        Buf(procs, (byte)CG_CMD.ITEM, (byte)CG_ITEM_CMD.EXCHANGE_ITEM_INQUIRY_REQ, Rec_ExchangeInquiry);
+        Buf(procs, (byte)CG_CMD.MELT, (byte)CG_MELT_CMD.WARRIOR_REQ, Rec_MeltWarrior);
     }
 
     /// <summary>
@@ -92,6 +96,7 @@ public static partial class NetMsgRegister
                 case ItemSys.eItemValueKind.PKCoin_28: player.PKCoin = value; break;
                 case ItemSys.eItemValueKind.GrowValue_42: player.GrowItemValue = value; break;
                 case ItemSys.eItemValueKind.SoulStone_49: player.SoulStone = value; break;
+                case ItemSys.eItemValueKind.Exp_6: player.ExpPoolValue = value; break;
                 default: D.warn("Role value kind not kept: " + kind); break;
             }
         }
@@ -227,5 +232,92 @@ public static partial class NetMsgRegister
             melting.PlayEffect();
             melting.MeltingUI.UISwitch.RefreshData();
         }
+    }
+
+    /// <summary>
+    /// 003-004: [byte result] 1 sold (the slots and the money came before). A selection split
+    /// over two requests sends its rest now; else the store's sell page shows the gain and is
+    /// cleared. StoreSys.SoldOutFlag lets the next sale go.
+    /// </summary>
+    static void Rec_Sell(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        StoreSys store = Singleton<StoreSys>.Inst;
+        if (result == 1 && store.CheckOverLimit())
+        {
+            store.SoldOutProtocalLast();
+            store.ClearSoldOut();
+            return;
+        }
+        store.SoldOutFlag = false;
+        store.ClearSoldOut();
+        if (result != 1)
+            ShowItemError(result);
+        if (!MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.Store))
+        {
+            Singleton<BagSys>.Inst.ClearMultiSelect();
+            return;
+        }
+        if (result == 1)
+            store.UI.ShowGetSoldOutText();
+        store.UI.RefreshCurrencyInfo();
+        if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.Bag))
+            Singleton<BagSys>.Inst.BagUI.SelectBoxUpDate();
+    }
+
+    /// <summary>
+    /// 022-002: [byte result] the melting screen's exchange query; the goods came before in
+    /// 003-034. On 1 the exchange store opens (or redraws).
+    /// </summary>
+    static void Rec_ExchangeInquiry(ref ByteArray buf)
+    {
+        if (TPacket.GetBufToByte(ref buf) == 1)
+            Singleton<MeltingSys>.Inst.GetExcangeDataSuccess();
+    }
+
+    /// <summary>
+    /// 021-001: [byte result][byte count] then each melted warrior's [byte idx], then [byte count]
+    /// and what they gave: [word item ID][dword num] (soul stones, then experience). The warriors
+    /// leave the role; their equipment came back to the bag before.
+    /// </summary>
+    static void Rec_MeltWarrior(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        byte count = TPacket.GetBufToByte(ref buf);
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        for (int i = 0; i < count; i++)
+            player.SetWarrior(GConst.MainRole, TPacket.GetBufToByte(ref buf), new sSaveMan(true));
+        byte gains = TPacket.GetBufToByte(ref buf);
+        sPrizeReward[] rewards = new sPrizeReward[gains];
+        for (int i = 0; i < gains; i++)
+        {
+            rewards[i].ItemID = TPacket.GetBufToWord(ref buf);
+            rewards[i].Num = TPacket.GetBufToDWord(ref buf);
+        }
+        if (result != 1)
+        {
+            ShowItemError(result);
+            return;
+        }
+        MeltingSys melting = Singleton<MeltingSys>.Inst;
+        melting.ShowItemDisplay(rewards);
+        if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.WarriorMulti))
+        {
+            melting.PlayEffect();
+            melting.MeltingUI.UISwitch.RefreshData();
+        }
+    }
+
+    /// <summary>
+    /// 003-052 eRec_NewCard: [byte card index]; the card's flag (what CardSys.IsHaveCard reads) is
+    /// set before CardSys takes the card in.
+    /// </summary>
+    static void Rec_NewCard(ref TNetMsg Msg)
+    {
+        ByteArray peek = Msg.Value;
+        sCardType card = Singleton<GData>.Inst.GetCardData(TPacket.GetBufToByte(ref peek));
+        if (card.Index > 0)
+            Singleton<GPlayerData>.Inst.AddFlag(card.Flag);
+        Singleton<CardSys>.Inst.RecMsg_001(ref Msg);
     }
 }

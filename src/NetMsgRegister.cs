@@ -244,6 +244,9 @@ public static partial class NetMsgRegister
         Singleton<LoginManager>.Inst.LoginSuccess(role);
         MonoSingleton<UGUIManager>.Inst.CloseUI(101);
         MonoSingleton<UGUIManager>.Inst.CloseUI(102);
+        // The main screen becomes the first page: the scene change that follows (002-010) returns
+        // to it (SceneSys.ExitScene) and shows the HUD when loaded.
+        MonoSingleton<UGUIManager>.Inst.NextPage(2);
     }
 
     #endregion
@@ -338,7 +341,7 @@ public static partial class NetMsgRegister
         CardSys card = Singleton<CardSys>.Inst;
         switch ((eCmd)TPacket.GetBufToByte(ref Msg.Value))
         {
-            case eCmd.eRec_NewCard: card.RecMsg_001(ref Msg); break;
+            case eCmd.eRec_NewCard: Rec_NewCard(ref Msg); break;
             case eCmd.eSend_EatCard: card.RecMsg_002(ref Msg); break;
             case eCmd.eSend_CardCombin: card.RecMsg_003(ref Msg); break;
             case eCmd.eRec_CombinOpen: card.RecMsg_004(ref Msg); break;

@@ -95,14 +95,14 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// 002-017 [byte line]: a line of the scene other than the role's own moves the role there,
-    /// where it stands.
+    /// 002-017 [byte line]: a line of the scene moves the role there, where it stands (the client
+    /// asks only for another line than its own).
     /// </summary>
     void ChangeBranch(Session s, Role role, ref ByteArray buf)
     {
         byte line = TPacket.GetBufToByte(ref buf);
         WorldState w = World(role);
-        if (line < 1 || line > BRANCHES || line == w.Branch)
+        if (line < 1 || line > BRANCHES)
         {
             Send(s, 2, 17, new Reply().Byte(0));
             return;

@@ -36,6 +36,7 @@ public sealed partial class GameServer
         public Dictionary<byte, byte> ByteCounts = new Dictionary<byte, byte>();
         public Dictionary<byte, ushort> WordCounts = new Dictionary<byte, ushort>();
         public Dictionary<byte, uint> DWordCounts = new Dictionary<byte, uint>();
+        public Dictionary<byte, double> TimeCounts = new Dictionary<byte, double>();
         public HashSet<ushort> ArchReached = new HashSet<ushort>();
         public HashSet<ushort> ArchTaken = new HashSet<ushort>();
         public ushort TitleID;
@@ -397,8 +398,7 @@ public sealed partial class GameServer
         d.DWord(0).DWord(0).DWord(0).DWord(0).DWord(0);         // pk, honor, activity coins, soul stone, skill point
         d.Word(0).Byte(0).DWord(0).DWord(0).DWord(0).Word(0);   // guild id, kind, money, camp value, guild war value, kills
         d.Double(DateTime.Now.ToOADate());
-        d.Word((ushort)GConst.Max_GETWARRIORNUM).Byte(1);
-        d.Byte((byte)GConst.MainRole).Word(r.WarriorID).Byte(1).Byte(1).Word(r.Lv).DWord(r.Exp);
+        WriteWarriors(d, r);
         d.Word(r.BagNum);
         d.Word(r.SceneID).Float(r.X).Float(r.Z);
         Send(s, NetMsgRegister.MSG_ACCOUNT, NetMsgRegister.SUB_ROLE_DATA, d);
@@ -554,7 +554,7 @@ public sealed partial class GameServer
                     r.DWord(role != null && role.DWordCounts.TryGetValue(idx, out d) ? d : 0u);
                     break;
                 default:
-                    r.Double(0);
+                    r.Double(role != null && role.TimeCounts.ContainsKey(idx) ? role.TimeCounts[idx] : 0);
                     break;
             }
         }

@@ -15,10 +15,10 @@ public class PlayTests
 {
     const uint STAGE = 101011;      // rank 1, chapter 1, stage 1, normal (Assets/Data/ChapterStage)
 
-    static void Pump(Func<bool> done)
+    static void Pump(Func<bool> done, int ms = 4000)
     {
         Stopwatch sw = Stopwatch.StartNew();
-        while (!done() && sw.ElapsedMilliseconds < 4000)
+        while (!done() && sw.ElapsedMilliseconds < ms)
         {
             GSocket.OnSocketRead();
             TPacket.Handle_Commands(ref GSocket.Cmds);
@@ -76,8 +76,10 @@ public class PlayTests
         Singleton<LoginManager>.Inst.IsLogin = false;
         Singleton<LoginManager>.Inst.SendCreateRole(name, 0, 0);
         Pump(() => Singleton<LoginManager>.Inst.IsLogin);
-        GSocket.ProtocalFlag = false;
         Assert.True(Singleton<LoginManager>.Inst.IsLogin);
+        // The rest of entering (the scene it starts to load) is handled before play begins.
+        Pump(() => false, 300);
+        GSocket.ProtocalFlag = false;
         return server;
     }
 
@@ -93,7 +95,6 @@ public class PlayTests
             MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
             Pump(() => battle.BattleLimit.ShowWin != 0);
 
-            Console.WriteLine("DBG " + battle.IsInBattle + " " + battle.BattleKind + " " + battle.StageID + " " + battle.BattleLimit.ShowWin + " " + Environment.StackTrace.Length);
             Assert.True(battle.IsInBattle);
             Assert.Equal(EBattleKind.Stage, battle.BattleKind);
             Assert.Equal(STAGE, battle.StageID);
