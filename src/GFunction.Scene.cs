@@ -309,7 +309,7 @@ public static partial class GFunction
     }
 
     /// <summary>
-    /// True when the player may take part in the activity (level and VIP level reached); with
+    /// True when the activity's limit keeps the player out (level or VIP level not reached); with
     /// showMsg the player is told what is missing.
     /// </summary>
     public static bool CheckActiveLimit(sActData act, bool showMsg)
@@ -318,15 +318,15 @@ public static partial class GFunction
         {
             if (showMsg)
                 Singleton<GMessage>.Inst.ShowMessage(EMessageType.Warning, string.Format(GText.Get(TEXT_ACTIVE_LV_LIMIT), act.LvLimit));
-            return false;
+            return true;
         }
         if (Singleton<GPlayerData>.Inst.VipLv < act.VIPLimit)
         {
             if (showMsg)
                 Singleton<GMessage>.Inst.ShowMessage(EMessageType.Warning, string.Format(GText.Get(TEXT_ACTIVE_VIP_LIMIT), act.VIPLimit));
-            return false;
+            return true;
         }
-        return true;
+        return false;
     }
 
     /// <summary>

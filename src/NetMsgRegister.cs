@@ -18,6 +18,7 @@ public static partial class NetMsgRegister
     // Messages the server sends unasked.
     public const byte MSG_ACCOUNT = 1;
     public const byte SUB_ROLE_DATA = 73;           // 001-073 the role, its warriors, bag and place
+    public const byte SUB_FIX_PLAYER = 74;          // 001-074 the role's data reset as it enters
     public const byte MSG_SCENE = 2;
     public const byte SUB_SCENE_PLAYER = 3;         // 002-003 the players in the scene
     public const byte SUB_COLLECTION_ALL = 61;      // 003-061 all collection counts
@@ -31,6 +32,7 @@ public static partial class NetMsgRegister
         Buf(procs, 1, 50, Rec_ServerActLv);
         Buf(procs, 1, 71, Rec_Login);
         Buf(procs, 1, 72, Rec_CreateRole);
+        Buf(procs, 1, SUB_FIX_PLAYER, Rec_FixPlayer);
         Buf(procs, 1, SUB_ROLE_DATA, Rec_RoleData);
         Buf(procs, 1, 80, Rec_QuickAccount);
         Buf(procs, 1, 86, Rec_EnterGame);
@@ -91,6 +93,7 @@ public static partial class NetMsgRegister
         RegisterSocial(procs);
         RegisterItems(procs);
         RegisterWorld(procs);
+        RegisterActive(procs);
     }
 
     static void Buf(TNetMessageProc[,] procs, byte msgNo, byte subNo, TBufProc proc)
@@ -176,6 +179,17 @@ public static partial class NetMsgRegister
         byte result = TPacket.GetBufToByte(ref buf);
         if (result == 0)
             D.warn("Enter game refused: no role");
+    }
+
+    /// <summary>
+    /// 001-074: [byte week][byte month] sent as the role enters, before 001-073: the day's reset of
+    /// the role's data (and the week's, the month's when they turned since the last entry).
+    /// </summary>
+    static void Rec_FixPlayer(ref ByteArray buf)
+    {
+        bool week = TPacket.GetBufToByte(ref buf) != 0;
+        bool month = TPacket.GetBufToByte(ref buf) != 0;
+        Singleton<GPlayerData>.Inst.Fix_PlayerData(week, month);
     }
 
     /// <summary>

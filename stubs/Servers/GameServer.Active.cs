@@ -1,32 +1,324 @@
-// Stand-in for the game's server: the activities that run (015-001 all of them, 015-002 one by its id).
+// Stand-in for the game's server: activities requests (the activities that run, the daily sign-in, the online prize).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// An activity runs when the data's ActData names it with a kind (ActKind 0 is no server
-/// activity): it started yesterday and ends in a week, on its first day. The reply is 015-001,
-/// [byte count] then sActInfo each in the client's layout (a DateTime as its 8 binary bytes,
-/// sLoopDateAy with a word count).
+/// activity): it started yesterday and ends in a week, once (loop kind 4), on its second day.
+/// 015-001 lists them, [byte count] then sActInfo each in the client's layout (a DateTime as its
+/// 8 binary bytes, sLoopDateAy with a word count). The sign-in (act 1) and the online prize (act
+/// 21's five cards, drawn as act 20, and its limited-time prize) are played with 015-003 and
+/// taken with 015-004: each reply is [byte result][word act] (1 done, 2 no such activity, 5 the
+/// condition is not met, 6 not running, 10 taken before). The flags they set are sent first
+/// (015-040), with the bag slots and values they give. Flags 7001-7900 last the day (which turns
+/// at 06:00, as on the client), 7901-8000 the month; sign-in counts are the month's role counts.
 /// </summary>
 public sealed partial class GameServer
 {
+    public const ushort SIGN_IN_ACT = 1, ONLINE_CARD_ACT = 20, ONLINE_ACT = 21;
+    const byte ACT_OK = 1, ACT_WRONG = 2, ACT_NOT_MET = 5, ACT_CLOSED = 6, ACT_TAKEN = 10;
+    const int ONLINE_CARDS = 5;
+    const byte ROLE_VIP = 0;             // no VIP level is sold here
+    const uint LOGIN_DAYS = 1;           // as 015-024 counts them
+
+    sealed class ActiveState
+    {
+        public Dictionary<ushort, DateTime> Flags = new Dictionary<ushort, DateTime>();
+        public Dictionary<byte, DateTime> CardsPaid = new Dictionary<byte, DateTime>();
+        public DateTime CountMonth;
+    }
+
     List<sActData> mActData;
+    readonly Dictionary<Role, ActiveState> mActive = new Dictionary<Role, ActiveState>();
+    readonly Random mActRandom = new Random();
+
+    List<sActData> ActRows
+    {
+        get
+        {
+            if (mActData == null)
+                mActData = new List<sActData>(StructReader.ReadsActDataArray(Table("ActData")));
+            return mActData;
+        }
+    }
+
+    ActiveState ActiveOf(Role role)
+    {
+        ActiveState a;
+        if (!mActive.TryGetValue(role, out a))
+            mActive.Add(role, a = new ActiveState());
+        return a;
+    }
 
     void ActiveQuery(Session s, byte sub, ref ByteArray buf)
     {
-        if (mActData == null)
-            mActData = new List<sActData>(StructReader.ReadsActDataArray(Table("ActData")));
         int asked = sub == 2 ? TPacket.GetBufToWord(ref buf) : -1;
-        List<sActData> running = mActData.FindAll(x => x.ActKind != 0 && (asked < 0 || x.ActID == asked));
+        List<sActData> running = ActRows.FindAll(x => x.ActKind != 0 && (asked < 0 || x.ActID == asked));
         DateTime today = DateTime.Today;
         Reply r = new Reply().Byte((byte)running.Count);
         foreach (sActData d in running)
         {
-            r.Byte((byte)d.Idx).Byte(1).Byte(1);
+            r.Byte((byte)d.Idx).Byte(1).Byte(2);
             foreach (DateTime t in new[] { today.AddDays(-1), today.AddDays(7), today.AddDays(-1), today.AddDays(7) })
                 r.DWord((uint)t.Ticks).DWord((uint)(t.Ticks >> 32));
-            r.Byte(0).Word(3).Byte(0).Byte(0).Byte(0);
+            r.Byte(4).Word(3).Byte(0).Byte(0).Byte(0);
         }
         Send(s, 15, 1, r);
     }
+
+    bool HandleActive(Session s, byte m, byte sub, ref ByteArray buf)
+    {
+        Role role = s.Account != null ? s.Account.Role : null;
+        if (role == null || m != 15 || (sub != 3 && sub != 4))
+            return false;
+        ushort id = TPacket.GetBufToWord(ref buf);
+        sActData act = ActRows.Find(x => x.ActID == (id == ONLINE_CARD_ACT ? ONLINE_ACT : id));
+        List<ushort> flags = new List<ushort>(), slots = new List<ushort>();
+        List<byte> values = new List<byte>();
+        Reply extra = new Reply();
+        byte result;
+        if (act.ActKind == 0)
+            result = act.ActID == 0 ? ACT_WRONG : ACT_CLOSED;
+        else if (sub == 3)
+            result = id == SIGN_IN_ACT ? SignIn(role, act, flags, slots, values) : ACT_WRONG;
+        else if (id == SIGN_IN_ACT)
+            result = SignInDouble(role, act, TPacket.GetBufToByte(ref buf), flags, slots, values);
+        else if (id == ONLINE_CARD_ACT)
+            result = DrawCard(role, act, TPacket.GetBufToByte(ref buf), extra, flags, slots, values);
+        else if (id == ONLINE_ACT)
+            result = OnlineSpecial(role, act, flags, slots, values);
+        else
+            result = ACT_WRONG;
+
+        SendActFlags(s, flags);
+        if (slots.Count > 0)
+            SendSlots(s, BagOf(role), slots, true);
+        SendValues(s, role, values);
+        Reply r = new Reply().Byte(result).Word(id);
+        if (result == ACT_OK)
+            foreach (byte b in extra.ToArray())
+                r.Byte(b);
+        Send(s, 15, sub, r);
+        if (id == ONLINE_CARD_ACT && result == ACT_OK)
+            Send(s, 15, 24, new Reply().Byte(1).DWord(CardClock(role)).Byte(CardsPaid(role)));
+        return true;
+    }
+
+    /// <summary>
+    /// After entering: the flags of the activities that still hold (after the day's reset of
+    /// 001-074), and the month's counts restarted when the month turned.
+    /// </summary>
+    void ActiveEnter(Session s)
+    {
+        ActiveState a = ActiveOf(s.Account.Role);
+        MonthTurn(s.Account.Role, a);
+        SendActFlags(s, a.Flags.Keys.Where(f => HasActFlag(a, f)).ToList());
+    }
+
+    #region flags and counts
+
+    static DateTime GameDay(DateTime t) { return t.AddHours(-6).Date; }
+
+    bool HasActFlag(ActiveState a, ushort flag)
+    {
+        DateTime set;
+        if (flag == 0 || !a.Flags.TryGetValue(flag, out set))
+            return false;
+        DateTime now = GameDay(DateTime.Now), then = GameDay(set);
+        if (flag >= 7001 && flag <= 7900)
+            return now == then;
+        if (flag >= 7901 && flag <= 8000)
+            return now.Year == then.Year && now.Month == then.Month;
+        return true;
+    }
+
+    void SetActFlag(ActiveState a, ushort flag, List<ushort> flags)
+    {
+        if (flag == 0)
+            return;
+        a.Flags[flag] = DateTime.Now;
+        flags.Add(flag);
+    }
+
+    /// <summary>
+    /// 015-040: [byte count] then [word flag][byte 1 set] each.
+    /// </summary>
+    void SendActFlags(Session s, List<ushort> flags)
+    {
+        if (flags.Count == 0)
+            return;
+        Reply r = new Reply().Byte((byte)flags.Count);
+        foreach (ushort f in flags)
+            r.Word(f).Byte(1);
+        Send(s, 15, NetMsgRegister.SUB_ACTIVE_FLAGS, r);
+    }
+
+    /// <summary>
+    /// The month's role counts (181-200, as the client clears them) start again in a new month.
+    /// </summary>
+    void MonthTurn(Role role, ActiveState a)
+    {
+        DateTime day = GameDay(DateTime.Now);
+        if (a.CountMonth.Year == day.Year && a.CountMonth.Month == day.Month)
+            return;
+        a.CountMonth = day;
+        for (byte i = 181; i <= 200; i++)
+            role.ByteCounts.Remove(i);
+    }
+
+    sActPrize ActPrizeOf(ushort id)
+    {
+        sActPrize p = Array.Find(mActPrizes, x => x.ID == id);
+        return p.InfoAy != null ? p : new sActPrize(true);
+    }
+
+    byte GiveActPrize(Role role, ushort prizeID, List<ushort> slots, List<byte> values)
+    {
+        return prizeID == 0 || GivePrize(role, BagOf(role), prizeID, 1, slots, values) ? ACT_OK : ACT_NOT_MET;
+    }
+
+    #endregion
+
+    #region sign-in
+
+    /// <summary>
+    /// The month's days that have a prize, in order; the n-th sign-in of the month takes the n-th.
+    /// ValueAy: [0] today's flag, [1] the month's sign-in count, [2] its make-up count.
+    /// </summary>
+    List<sActPrizeInfo> SignInDays(sActData act)
+    {
+        DateTime day = GameDay(DateTime.Now);
+        return ActPrizeOf(act.PrizeID).InfoAy.Take(DateTime.DaysInMonth(day.Year, day.Month)).Where(x => x.PrizeID != 0).ToList();
+    }
+
+    byte SignIn(Role role, sActData act, List<ushort> flags, List<ushort> slots, List<byte> values)
+    {
+        ActiveState a = ActiveOf(role);
+        MonthTurn(role, a);
+        byte countIdx = (byte)act.ValueAy[1], count;
+        role.ByteCounts.TryGetValue(countIdx, out count);
+        List<sActPrizeInfo> days = SignInDays(act);
+        if (HasActFlag(a, (ushort)act.ValueAy[0]))
+            return ACT_TAKEN;
+        if (count >= days.Count)
+            return ACT_NOT_MET;
+        byte result = GiveActPrize(role, days[count].PrizeID, slots, values);
+        if (result != ACT_OK)
+            return result;
+        SetActFlag(a, (ushort)act.ValueAy[0], flags);
+        role.ByteCounts[countIdx] = (byte)(count + 1);
+        return ACT_OK;
+    }
+
+    /// <summary>
+    /// 015-004 [word 1][byte day]: a signed day's prize once more, for a VIP level of at least
+    /// its Value; its PrizeFlag marks it taken.
+    /// </summary>
+    byte SignInDouble(Role role, sActData act, byte day, List<ushort> flags, List<ushort> slots, List<byte> values)
+    {
+        ActiveState a = ActiveOf(role);
+        byte count;
+        role.ByteCounts.TryGetValue((byte)act.ValueAy[1], out count);
+        DateTime today = GameDay(DateTime.Now);
+        sActPrizeInfo[] all = ActPrizeOf(act.PrizeID).InfoAy;
+        if (day >= DateTime.DaysInMonth(today.Year, today.Month) || all[day].PrizeID == 0 || all[day].Value == 0
+            || all.Take(day).Count(x => x.PrizeID != 0) >= count)
+            return ACT_NOT_MET;
+        if (HasActFlag(a, all[day].PrizeFlag))
+            return ACT_TAKEN;
+        if (ROLE_VIP < all[day].Value)
+            return ACT_NOT_MET;
+        byte result = GiveActPrize(role, all[day].PrizeID, slots, values);
+        if (result == ACT_OK)
+            SetActFlag(a, all[day].PrizeFlag, flags);
+        return result;
+    }
+
+    #endregion
+
+    #region online prize
+
+    /// <summary>
+    /// Today's time on line as the cards count it: it stops at the first card not drawn yet,
+    /// until it is drawn. Act 21's prize rows are the cards ([Value] minutes, [PrizeFlag] drawn).
+    /// </summary>
+    uint CardClock(Role role)
+    {
+        uint seconds = (uint)(DateTime.Now - BagOf(role).OnlineSince).TotalSeconds;
+        sActData act = ActRows.Find(x => x.ActID == ONLINE_ACT);
+        ActiveState a = ActiveOf(role);
+        foreach (sActPrizeInfo card in ActPrizeOf(act.PrizeID).InfoAy.Take(ONLINE_CARDS))
+        {
+            if (!HasActFlag(a, card.PrizeFlag))
+                return Math.Min(seconds, card.Value * 60);
+        }
+        return seconds;
+    }
+
+    /// <summary>
+    /// Bit i+1 set: card i, drawn today, paid out.
+    /// </summary>
+    byte CardsPaid(Role role)
+    {
+        byte bits = 0;
+        foreach (KeyValuePair<byte, DateTime> kv in ActiveOf(role).CardsPaid)
+            if (GameDay(kv.Value) == GameDay(DateTime.Now))
+                bits |= (byte)(1 << kv.Key);   // read as flag position card + 1
+        return bits;
+    }
+
+    /// <summary>
+    /// 015-004 [word 20][byte card]: a card whose time has come is turned; it pays out its prize
+    /// or nothing, by chance. The fifth turned card also gives the prize of the draw-result row
+    /// (act 21 ValueAy[0]) of how many paid. The reply adds [byte card][bool paid out]; the
+    /// cards' time (015-024) follows.
+    /// </summary>
+    byte DrawCard(Role role, sActData act, byte idx, Reply extra, List<ushort> flags, List<ushort> slots, List<byte> values)
+    {
+        ActiveState a = ActiveOf(role);
+        sActPrizeInfo[] cards = ActPrizeOf(act.PrizeID).InfoAy;
+        if (idx >= ONLINE_CARDS)
+            return ACT_WRONG;
+        if (HasActFlag(a, cards[idx].PrizeFlag))
+            return ACT_TAKEN;
+        if (CardClock(role) < cards[idx].Value * 60)
+            return ACT_NOT_MET;
+        bool paid = mActRandom.Next(2) == 0;
+        if (paid && GiveActPrize(role, cards[idx].PrizeID, slots, values) != ACT_OK)
+            return ACT_NOT_MET;
+        SetActFlag(a, cards[idx].PrizeFlag, flags);
+        if (paid)
+            a.CardsPaid[idx] = DateTime.Now;
+        if (cards.Take(ONLINE_CARDS).All(c => HasActFlag(a, c.PrizeFlag)))
+        {
+            int got = 0;
+            for (int i = 0; i < ONLINE_CARDS; i++)
+                if ((CardsPaid(role) & (1 << i)) != 0) got++;
+            sActPrizeInfo end = ActPrizeOf((ushort)act.ValueAy[0]).InfoAy[got];
+            GiveActPrize(role, end.PrizeID, slots, values);
+            SetActFlag(a, end.PrizeFlag, flags);
+        }
+        extra.Byte(idx).Byte((byte)(paid ? 1 : 0));
+        return ACT_OK;
+    }
+
+    /// <summary>
+    /// 015-004 [word 21]: the limited-time prize (PrizeType ValueAy[0]) for ValueAy[4] minutes on
+    /// line or ValueAy[3] login days (one here), once (flag ValueAy[6]).
+    /// </summary>
+    byte OnlineSpecial(Role role, sActData act, List<ushort> flags, List<ushort> slots, List<byte> values)
+    {
+        ActiveState a = ActiveOf(role);
+        if (HasActFlag(a, (ushort)act.ValueAy[6]))
+            return ACT_TAKEN;
+        if ((DateTime.Now - BagOf(role).OnlineSince).TotalSeconds < act.ValueAy[4] * 60 && LOGIN_DAYS < act.ValueAy[3])
+            return ACT_NOT_MET;
+        byte result = GiveActPrize(role, (ushort)act.ValueAy[0], slots, values);
+        if (result == ACT_OK)
+            SetActFlag(a, (ushort)act.ValueAy[6], flags);
+        return result;
+    }
+
+    #endregion
 }

@@ -6,12 +6,14 @@ using System.Linq;
 using MyIails;
 
 /// <summary>
-/// The bag and items: the bag at login (003-001), using items (003-003), wearing equipment
-/// (003-005), compounding and opening light (003-026), melting equipment (022-001) and handing in
-/// collection materials (003-060), answered in the layouts NetMsgRegister.Items reads. The bag is
-/// the role's one bag the shop fills (ShopState.Bag); recipes and collection rows come from the
-/// shipped tables (LoadItemData). Every change goes to the client as the changed slots (003-001)
-/// and values (003-002) before the reply.
+/// The bag and items: the bag at login (003-001), using items (003-003), selling to a store
+/// (003-004), wearing equipment (003-005), compounding and opening light (003-026), melting
+/// equipment (022-001) and warriors (021-001), the exchange query (022-002), handing in collection
+/// materials (003-060), growing items (030-001), warrior cards (003-052) and the magic box
+/// (004-040), answered in the layouts NetMsgRegister.Items reads. The bag is the role's one bag
+/// the shop fills (ShopState.Bag); recipes, collection rows, grow levels, cards and warriors come
+/// from the shipped tables (LoadItemData). Every change goes to the client as the changed slots
+/// (003-001), values (003-002) and role counts (012-xxx) before the reply.
 /// </summary>
 public sealed partial class GameServer
 {
@@ -21,6 +23,10 @@ public sealed partial class GameServer
         public HashSet<ushort> Flags = new HashSet<ushort>();
         public Dictionary<int, ushort> Worn = new Dictionary<int, ushort>();    // warrior * 256 + equip slot -> bag idx
         public bool Started;
+        public SortedDictionary<byte, sSaveMan> Warriors = new SortedDictionary<byte, sSaveMan>();  // beside the main one
+        public Dictionary<byte, ushort> CardExp = new Dictionary<byte, ushort>();
+        public byte[] CardEquips = new byte[CardSys.Max_CardEquip];
+        public int MagicGiven;                                                   // magic box steps paid since it opened
     }
 
     /// <summary>
@@ -33,20 +39,31 @@ public sealed partial class GameServer
     readonly Dictionary<Role, ItemState> mItemState = new Dictionary<Role, ItemState>();
     Dictionary<ushort, sCompoundItem> mCompounds = new Dictionary<ushort, sCompoundItem>();
     Dictionary<ushort, sCollection> mCollections = new Dictionary<ushort, sCollection>();
+    Dictionary<byte, sGrowItem> mGrowItems = new Dictionary<byte, sGrowItem>();
+    Dictionary<byte, sCardType> mCards = new Dictionary<byte, sCardType>();
+    Dictionary<byte, sCardCombin> mCombins = new Dictionary<byte, sCardCombin>();
+    Dictionary<ushort, sWarriorType> mWarriorTypes = new Dictionary<ushort, sWarriorType>();
+    Dictionary<ushort, sPrestigeExpType> mPrestige = new Dictionary<ushort, sPrestigeExpType>();
 
     const byte OK = 1, NOT_ENOUGH = 2, NOT_USABLE = 3, BAG_FULL = 4, NO_VIP = 5, DONE_BEFORE = 3;
     const byte NOT_WORN = 255;
 
 
     /// <summary>
-    /// Reads the recipes and the collection rows from ASSETS/Data (item types and prizes come with
-    /// LoadShopData).
+    /// Reads the recipes, collection rows, grow levels, cards, warriors and their experience from
+    /// ASSETS/Data (item types and prizes come with LoadShopData).
     /// </summary>
     public void LoadItemData(string assets)
     {
         string dir = Path.Combine(assets, "Data");
-        mCompounds = StructReader.ReadsCompoundItemArray(File.ReadAllBytes(Path.Combine(dir, "CompoundItem.bytes"))).ToDictionary(x => x.ID);
-        mCollections = StructReader.ReadsCollectionArray(File.ReadAllBytes(Path.Combine(dir, "Collection.bytes"))).ToDictionary(x => x.Idx);
+        Func<string, byte[]> read = name => File.ReadAllBytes(Path.Combine(dir, name + ".bytes"));
+        mCompounds = StructReader.ReadsCompoundItemArray(read("CompoundItem")).ToDictionary(x => x.ID);
+        mCollections = StructReader.ReadsCollectionArray(read("Collection")).ToDictionary(x => x.Idx);
+        mGrowItems = StructReader.ReadsGrowItemArray(read("GrowItem")).ToDictionary(x => x.Lv);
+        mCards = StructReader.ReadsCardTypeArray(read("CardType")).ToDictionary(x => x.Index);
+        mCombins = StructReader.ReadsCardCombinArray(read("CardCombin")).ToDictionary(x => x.Index);
+        mWarriorTypes = StructReader.ReadsWarriorTypeArray(read("WarriorType")).ToDictionary(x => x.ID);
+        mPrestige = StructReader.ReadsPrestigeExpTypeArray(read("PrestigeExpType")).ToDictionary(x => x.Level);
         if (mPrizes.ContainsKey(START_PRIZE))
             StartPrize = START_PRIZE;
     }
@@ -94,6 +111,16 @@ public sealed partial class GameServer
             case NetMsgRegister.MSG_ITEM * 256 + NetMsgRegister.SUB_COMPOUND: Compound(s, role, ref buf); return true;
             case NetMsgRegister.MSG_ITEM * 256 + NetMsgRegister.SUB_COLLECTION: Collection(s, role, ref buf); return true;
             case (byte)CG_CMD.ITEM * 256 + (byte)CG_ITEM_CMD.MELT_REQ: MeltEquip(s, role, ref buf); return true;
+            case NetMsgRegister.MSG_ITEM * 256 + NetMsgRegister.SUB_SELL: Sell(s, role, ref buf); return true;
+            case (byte)CG_CMD.ITEM * 256 + (byte)CG_ITEM_CMD.EXCHANGE_ITEM_INQUIRY_REQ:
+                // The goods on offer (003-034), then the answer that opens the exchange store.
+                ExchangeList(s, BagOf(role), false);
+                Send(s, (byte)CG_CMD.ITEM, (byte)CG_ITEM_CMD.EXCHANGE_ITEM_INQUIRY_REQ, new Reply().Byte(OK));
+                return true;
+            case (byte)CG_CMD.MELT * 256 + (byte)CG_MELT_CMD.WARRIOR_REQ: MeltWarriors(s, role, ref buf); return true;
+            case (byte)SERVICE_ID.GITEM * 256 + (byte)GITEM_ID.UPGRADE: GrowItem(s, role, ref buf); return true;
+            case NetMsgRegister.MSG_ITEM * 256 + (byte)NetSubMsgType.CSMSG_WARRIORCARD: Card(s, role, ref buf); return true;
+            case 4 * 256 + 40: MagicBox(s, role, ref buf); return true;
         }
         return false;
     }
@@ -116,6 +143,7 @@ public sealed partial class GameServer
         }
         SendSlots(s, st, st.Bag.Keys.OrderBy(x => x).ToList(), false);
         SendValues(s, s.Account.Role, ItemsOf(s.Account.Role).Values.Keys);
+        SendCards(s, items);
     }
 
     void SendSlots(Session s, ShopState st, List<ushort> changed, bool gained)
@@ -211,7 +239,7 @@ public sealed partial class GameServer
     /// </summary>
     bool GivePrize(Role role, ShopState st, ushort prizeID, int count, List<ushort> changed, List<byte> values)
     {
-        sPrizeType prize;
+        sPrizeType prize = default(sPrizeType);
         if (!mPrizes.TryGetValue(prizeID, out prize))
             return false;
         Dictionary<ushort, sSaveItem> before = new Dictionary<ushort, sSaveItem>(st.Bag);
@@ -258,6 +286,14 @@ public sealed partial class GameServer
             result = NOT_USABLE;
         else if (Held(st, id) < num)
             result = NOT_ENOUGH;
+        else if (type.Kind == (byte)ItemSys.eItemKind.AddValueItem_166 && type.BaseValueAy[0].Kind == MAGIC_KIND)
+        {
+            TakeFromBag(st, id, num, taken);
+            ushort now;
+            role.WordCounts.TryGetValue(MAGIC_VALUE, out now);
+            role.WordCounts[MAGIC_VALUE] = (ushort)Math.Min(ushort.MaxValue, now + type.BaseValueAy[0].UpBound * num);
+            SendWordCounts(s, role, MAGIC_VALUE);
+        }
         else if (type.Kind == (byte)ItemSys.eItemKind.AddValueItem_166)
         {
             TakeFromBag(st, id, num, taken);
@@ -265,6 +301,8 @@ public sealed partial class GameServer
             SetValue(role, v.Kind, ValueOf(role, v.Kind) + (uint)v.UpBound * num);
             values.Add(v.Kind);
         }
+        else if (type.Kind == (byte)ItemSys.eItemKind.WarriorCard_154)
+            result = UseCard(s, role, st, type, taken);
         else if (type.Kind == (byte)ItemSys.eItemKind.TreasureBox_194 || type.Kind == (byte)ItemSys.eItemKind.礼包)
         {
             Dictionary<ushort, sSaveItem> before = new Dictionary<ushort, sSaveItem>(st.Bag);
@@ -311,7 +349,7 @@ public sealed partial class GameServer
             byte warrior = TPacket.GetBufToByte(ref buf);
             byte slot = TPacket.GetBufToByte(ref buf);
             ushort idx = TPacket.GetBufToWord(ref buf);
-            if (warrior != (byte)GConst.MainRole || slot >= 10)
+            if (!HasWarrior(role, warrior) || slot >= 10)
             {
                 result = NOT_USABLE;
                 continue;
@@ -534,4 +572,497 @@ public sealed partial class GameServer
     }
 
     #endregion
+
+    #region role counts, warriors
+
+    /// <summary>
+    /// Role counts sent unasked after they changed (the client keeps what it was told): word
+    /// counts as 012-001, time counts as 012-003, in the layouts of the asked ones.
+    /// </summary>
+    void SendWordCounts(Session s, Role role, params byte[] idx)
+    {
+        Reply r = new Reply().Byte((byte)idx.Length);
+        foreach (byte i in idx)
+            r.Byte(i).Word(role.WordCounts.ContainsKey(i) ? role.WordCounts[i] : (ushort)0);
+        Send(s, (byte)NetProto.ProtoType.PTYPE_ARCHIVE_GETONE, (byte)NetProto.ArchiveOption.CSGetRoleWordCount, r);
+    }
+
+    void SendTimeCount(Session s, Role role, byte idx)
+    {
+        Reply r = new Reply().Byte(1).Byte(idx).Double(role.TimeCounts.ContainsKey(idx) ? role.TimeCounts[idx] : 0);
+        Send(s, (byte)NetProto.ProtoType.PTYPE_ARCHIVE_GETONE, (byte)NetProto.ArchiveOption.CSGetRoleTimeCount, r);
+    }
+
+    bool HasWarrior(Role role, byte idx)
+    {
+        return idx == (byte)GConst.MainRole || ItemsOf(role).Warriors.ContainsKey(idx);
+    }
+
+    /// <summary>
+    /// The warriors of 001-073: [word slots][byte count] then [byte idx][word id][byte state]
+    /// [byte rank][word lv][dword exp] each, the main one (from the role) first.
+    /// </summary>
+    void WriteWarriors(Reply d, Role r)
+    {
+        SortedDictionary<byte, sSaveMan> others = ItemsOf(r).Warriors;
+        d.Word((ushort)GConst.Max_GETWARRIORNUM).Byte((byte)(others.Count + 1));
+        d.Byte((byte)GConst.MainRole).Word(r.WarriorID).Byte(1).Byte(1).Word(r.Lv).DWord(r.Exp);
+        foreach (KeyValuePair<byte, sSaveMan> kv in others)
+            d.Byte(kv.Key).Word(kv.Value.ID).Byte(kv.Value.State).Byte(kv.Value.Rank).Word(kv.Value.Level.Lv).DWord(kv.Value.Level.Exp);
+    }
+
+    /// <summary>
+    /// Gives a role a warrior of the table at the lowest free index (the client sees it from its
+    /// next 001-073); the index, or -1 when the role has no room or there is no such warrior.
+    /// </summary>
+    public int GiveWarrior(string account, ushort warriorID, byte rank)
+    {
+        lock (mLock)
+        {
+            Account a;
+            if (!mAccounts.TryGetValue(account, out a) || a.Role == null || !mWarriorTypes.ContainsKey(warriorID))
+                return -1;
+            SortedDictionary<byte, sSaveMan> warriors = ItemsOf(a.Role).Warriors;
+            for (byte idx = 1; idx < GConst.Max_GETWARRIORNUM; idx++)
+            {
+                if (warriors.ContainsKey(idx))
+                    continue;
+                sSaveMan man = new sSaveMan(true);
+                man.ID = warriorID;
+                man.State = 1;
+                man.Rank = rank;
+                man.Level.Lv = 1;
+                warriors.Add(idx, man);
+                return idx;
+            }
+            return -1;
+        }
+    }
+
+    #endregion
+
+    #region 003-004 selling
+
+    /// <summary>
+    /// 003-004 [byte count] then [word bag idx][word item ID][byte num] each: every named stack
+    /// must hold that many of the item, unworn, with a sell price; they go for their SellMoney
+    /// (equipment once, other items a piece). Nothing is sold when one is wrong.
+    /// </summary>
+    void Sell(Session s, Role role, ref ByteArray buf)
+    {
+        byte count = TPacket.GetBufToByte(ref buf);
+        ShopState st = BagOf(role);
+        Dictionary<ushort, int> sold = new Dictionary<ushort, int>();
+        byte result = count == 0 ? NOT_USABLE : OK;
+        for (int i = 0; i < count; i++)
+        {
+            ushort idx = TPacket.GetBufToWord(ref buf);
+            ushort id = TPacket.GetBufToWord(ref buf);
+            byte num = TPacket.GetBufToByte(ref buf);
+            sSaveItem it;
+            sItemType type;
+            if (sold.ContainsKey(idx) || num == 0 || !st.Bag.TryGetValue(idx, out it) || it.ID != id || it.UseIdx != NOT_WORN
+                || num > it.NumStack || !mItemTypes.TryGetValue(id, out type) || type.SellMoney == 0)
+                result = NOT_USABLE;
+            else
+                sold[idx] = num;
+        }
+        if (result == OK)
+        {
+            uint money = 0;
+            foreach (KeyValuePair<ushort, int> kv in sold)
+            {
+                sSaveItem it = st.Bag[kv.Key];
+                money += IsEquip(it.ID) ? mItemTypes[it.ID].SellMoney : mItemTypes[it.ID].SellMoney * (uint)kv.Value;
+                it.NumStack -= (byte)kv.Value;
+                if (it.NumStack == 0) st.Bag.Remove(kv.Key); else st.Bag[kv.Key] = it;
+            }
+            byte cash = (byte)ItemSys.eItemValueKind.Money_3;
+            SetValue(role, cash, ValueOf(role, cash) + money);
+            SendSlots(s, st, sold.Keys.ToList(), false);
+            SendValues(s, role, new[] { cash });
+        }
+        Send(s, NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_SELL, new Reply().Byte(result));
+    }
+
+    #endregion
+
+    #region 021-001 melting warriors
+
+    /// <summary>
+    /// 021-001 [byte count] then [byte warrior idx] each: the role's warriors but the main one
+    /// leave it for soul stones (MeltingSys's price of rarity and rank) and 70% of their level's
+    /// experience (to the experience pool); what they wore comes back to the bag.
+    /// </summary>
+    void MeltWarriors(Session s, Role role, ref ByteArray buf)
+    {
+        byte count = TPacket.GetBufToByte(ref buf);
+        ItemState items = ItemsOf(role);
+        List<byte> melted = new List<byte>();
+        byte result = count == 0 ? NOT_USABLE : OK;
+        for (int i = 0; i < count; i++)
+        {
+            byte idx = TPacket.GetBufToByte(ref buf);
+            if (!items.Warriors.ContainsKey(idx) || melted.Contains(idx))
+                result = NOT_USABLE;
+            melted.Add(idx);
+        }
+        Reply r = new Reply();
+        if (result != OK)
+        {
+            Send(s, (byte)CG_CMD.MELT, (byte)CG_MELT_CMD.WARRIOR_REQ, r.Byte(result).Byte(0).Byte(0));
+            return;
+        }
+        ShopState st = BagOf(role);
+        List<ushort> freed = new List<ushort>();
+        uint stones = 0, exp = 0;
+        foreach (byte idx in melted)
+        {
+            sSaveMan man = items.Warriors[idx];
+            sWarriorType type;
+            sPrestigeExpType lv;
+            if (mWarriorTypes.TryGetValue(man.ID, out type))
+                stones += Singleton<MeltingSys>.Inst.GetWarriroSoldStone(type.Rarity, man.Rank);
+            if (mPrestige.TryGetValue(man.Level.Lv, out lv))
+                exp += (uint)Math.Floor(lv.Exp * 0.7f);
+            foreach (int key in items.Worn.Keys.Where(k => k / 256 == idx).ToList())
+            {
+                sSaveItem it = st.Bag[items.Worn[key]];
+                it.UseIdx = NOT_WORN;
+                st.Bag[items.Worn[key]] = it;
+                freed.Add(items.Worn[key]);
+                items.Worn.Remove(key);
+            }
+            items.Warriors.Remove(idx);
+        }
+        byte stone = (byte)ItemSys.eItemValueKind.SoulStone_49, pool = (byte)ItemSys.eItemValueKind.Exp_6;
+        SetValue(role, stone, ValueOf(role, stone) + stones);
+        SetValue(role, pool, ValueOf(role, pool) + exp);
+        if (freed.Count > 0)
+            SendSlots(s, st, freed, false);
+        SendValues(s, role, new[] { stone, pool });
+        r.Byte(OK).Byte((byte)melted.Count);
+        foreach (byte idx in melted)
+            r.Byte(idx);
+        r.Byte(2).Word(stone).DWord(stones).Word(pool).DWord(exp);
+        Send(s, (byte)CG_CMD.MELT, (byte)CG_MELT_CMD.WARRIOR_REQ, r);
+    }
+
+    #endregion
+
+    #region 030-001 growing items
+
+    /// <summary>
+    /// 030-001 [word item ID][word bag idx][byte ticket kind][byte use grow value][byte tries]: a
+    /// try on equipment below its colour's grow limit costs the next level's tickets (RateAy of
+    /// the kind) and money (GrowDataAy of the colour); it succeeds at RateAy's Rate in 1/1000, or
+    /// surely when the level's grow value (NeedValue) is paid as well. A failed try gives the
+    /// colour's GetValue of grow value. Each try answers a GrowResult, 255 when it could not be made.
+    /// </summary>
+    void GrowItem(Session s, Role role, ref ByteArray buf)
+    {
+        ushort id = TPacket.GetBufToWord(ref buf);
+        ushort idx = TPacket.GetBufToWord(ref buf);
+        byte ticket = TPacket.GetBufToByte(ref buf);
+        bool useValue = TPacket.GetBufToByte(ref buf) == 1;
+        byte tries = TPacket.GetBufToByte(ref buf);
+        ShopState st = BagOf(role);
+        GrowItemSys rules = Singleton<GrowItemSys>.Inst;
+        byte money = (byte)ItemSys.eItemValueKind.Money_3, grow = (byte)ItemSys.eItemValueKind.GrowValue_42;
+        List<ushort> changed = new List<ushort>();
+        List<byte> results = new List<byte>();
+        for (int i = 0; i < tries; i++)
+        {
+            sSaveItem it;
+            sItemType type;
+            sGrowItem row;
+            if (!st.Bag.TryGetValue(idx, out it) || it.ID != id || !IsEquip(id) || ticket >= rules.TICKET_ITEM_ID.Length
+                || !mItemTypes.TryGetValue(id, out type) || type.ColorLv == 0 || type.ColorLv > rules.GROW_UP_LIMIT.Length
+                || it.GrowLv >= rules.GROW_UP_LIMIT[type.ColorLv - 1] || !mGrowItems.TryGetValue((byte)(it.GrowLv + 1), out row))
+            {
+                results.Add(byte.MaxValue);
+                continue;
+            }
+            sGrowItemData cost = row.GrowDataAy[type.ColorLv - 1];
+            int tickets = row.RateAy[ticket].ItemNum;
+            if (ValueOf(role, money) < cost.MoneyCost || (useValue && ValueOf(role, grow) < cost.NeedValue)
+                || Held(st, rules.TICKET_ITEM_ID[ticket]) < tickets)
+            {
+                results.Add(byte.MaxValue);
+                continue;
+            }
+            TakeFromBag(st, rules.TICKET_ITEM_ID[ticket], tickets, changed);
+            SetValue(role, money, ValueOf(role, money) - cost.MoneyCost);
+            if (useValue)
+                SetValue(role, grow, ValueOf(role, grow) - cost.NeedValue);
+            bool success = useValue || mRandom.Next(1000) < row.RateAy[ticket].Rate;
+            it = st.Bag[idx];
+            if (success)
+                it.GrowLv++;
+            else
+                SetValue(role, grow, ValueOf(role, grow) + cost.GetValue);
+            st.Bag[idx] = it;
+            changed.Add(idx);
+            results.Add((byte)(success ? GrowResult.Success : GrowResult.Fail));
+        }
+        if (changed.Count > 0)
+        {
+            SendSlots(s, st, changed, false);
+            SendValues(s, role, new[] { money, grow });
+        }
+        Reply r = new Reply().Byte((byte)results.Count);
+        foreach (byte one in results)
+            r.Byte(one);
+        Send(s, (byte)SERVICE_ID.GITEM, (byte)GITEM_ID.UPGRADE, r);
+    }
+
+    readonly Random mRandom = new Random();
+
+    #endregion
+
+    #region 003-052 warrior cards
+
+    const byte CARD_NO_CARD = 2, CARD_NOT_HELD = 3, CARD_BAD_ITEM = 4, CARD_EXP_FULL = 5, CARD_BAD_COMBIN = 9, CARD_SLOT_SHUT = 10, CARD_COMBIN_WORN = 11;
+
+    static Reply CardReply(eCmd cmd)
+    {
+        return new Reply().Byte((byte)cmd);
+    }
+
+    /// <summary>
+    /// At login: the experience of each card (eSend_EatCard) and the worn combinations
+    /// (eSend_CardCombin with no slot named), when there are any.
+    /// </summary>
+    void SendCards(Session s, ItemState items)
+    {
+        if (items.CardExp.Count > 0)
+        {
+            Reply r = CardReply(eCmd.eSend_EatCard).Byte((byte)items.CardExp.Count);
+            foreach (KeyValuePair<byte, ushort> kv in items.CardExp)
+                r.Byte(kv.Key).Word(kv.Value);
+            Send(s, NetMsgRegister.MSG_ITEM, (byte)NetSubMsgType.CSMSG_WARRIORCARD, r);
+        }
+        if (items.CardEquips.Any(x => x != 0))
+            SendCardEquips(s, items, 0);
+    }
+
+    void SendCardEquips(Session s, ItemState items, byte pos)
+    {
+        Reply r = CardReply(eCmd.eSend_CardCombin).Byte(pos);
+        foreach (byte c in items.CardEquips)
+            r.Byte(c);
+        Send(s, NetMsgRegister.MSG_ITEM, (byte)NetSubMsgType.CSMSG_WARRIORCARD, r);
+    }
+
+    void CardError(Session s, byte code)
+    {
+        Send(s, NetMsgRegister.MSG_ITEM, (byte)NetSubMsgType.CSMSG_WARRIORCARD, CardReply(eCmd.eRec_Error).Byte(code));
+    }
+
+    ushort CardMaxExp(sCardType card)
+    {
+        return (ushort)card.Effects.Sum(x => x.NeedExp);
+    }
+
+    /// <summary>
+    /// 003-003 of a card item (BaseValueAy: [0] warrior and experience, [1] the card index): one
+    /// is used up and the card is the role's (its flag), told as eRec_NewCard, and each
+    /// combination it completes as eRec_CombinOpen. An experience card, or a card held, is not
+    /// usable.
+    /// </summary>
+    byte UseCard(Session s, Role role, ShopState st, sItemType type, List<ushort> taken)
+    {
+        sCardType card;
+        ItemState items = ItemsOf(role);
+        if (type.BaseValueAy.Length < 2 || type.BaseValueAy[0].UpBound == 0 || !mCards.TryGetValue(type.BaseValueAy[1].Kind, out card)
+            || items.Flags.Contains(card.Flag))
+            return NOT_USABLE;
+        TakeFromBag(st, type.ID, 1, taken);
+        items.Flags.Add(card.Flag);
+        Send(s, NetMsgRegister.MSG_ITEM, (byte)NetSubMsgType.CSMSG_WARRIORCARD, CardReply(eCmd.eRec_NewCard).Byte(card.Index));
+        foreach (sCardCombin c in mCombins.Values.Where(x => x.IDs.Contains(card.Index) && CombinDone(items, x)))
+            Send(s, NetMsgRegister.MSG_ITEM, (byte)NetSubMsgType.CSMSG_WARRIORCARD, CardReply(eCmd.eRec_CombinOpen).Byte(c.Index));
+        return OK;
+    }
+
+    bool CombinDone(ItemState items, sCardCombin c)
+    {
+        return c.IDs.Where(x => x != 0).All(x => mCards.ContainsKey((byte)x) && items.Flags.Contains(mCards[(byte)x].Flag));
+    }
+
+    /// <summary>
+    /// 003-052 [byte eCmd] then: eSend_EatCard [byte count][byte card] and count x [word bag idx]
+    /// [word item ID][byte num] of card items fed to a held card (their Exp a piece, times AddRate
+    /// /100 for the same card, up to the card's full experience); eSend_CardCombin [byte
+    /// combination][byte slot 1..3] wears a completed combination in an open slot (slot 2 and 3
+    /// need their bought flags and levels). Errors answer eRec_Error with RcsMsg_255's codes.
+    /// </summary>
+    void Card(Session s, Role role, ref ByteArray buf)
+    {
+        eCmd cmd = (eCmd)TPacket.GetBufToByte(ref buf);
+        ItemState items = ItemsOf(role);
+        if (cmd == eCmd.eSend_CardCombin)
+        {
+            byte combin = TPacket.GetBufToByte(ref buf);
+            byte pos = TPacket.GetBufToByte(ref buf);
+            sCardCombin c;
+            if (!mCombins.TryGetValue(combin, out c) || !CombinDone(items, c))
+                CardError(s, CARD_BAD_COMBIN);
+            else if (pos < 1 || pos > CardSys.Max_CardEquip || role.Lv < CardSys.EquipLvs[pos - 1]
+                || (CardSys.Combinflags[pos - 1] != 0 && !items.Flags.Contains(CardSys.Combinflags[pos - 1])))
+                CardError(s, CARD_SLOT_SHUT);
+            else if (Array.IndexOf(items.CardEquips, combin) >= 0)
+                CardError(s, CARD_COMBIN_WORN);
+            else
+            {
+                items.CardEquips[pos - 1] = combin;
+                SendCardEquips(s, items, pos);
+            }
+            return;
+        }
+        if (cmd != eCmd.eSend_EatCard)
+        {
+            CardError(s, CARD_BAD_ITEM);
+            return;
+        }
+        byte count = TPacket.GetBufToByte(ref buf);
+        byte cardIdx = TPacket.GetBufToByte(ref buf);
+        ShopState st = BagOf(role);
+        sCardType card;
+        if (!mCards.TryGetValue(cardIdx, out card))
+        {
+            CardError(s, CARD_NO_CARD);
+            return;
+        }
+        if (!items.Flags.Contains(card.Flag))
+        {
+            CardError(s, CARD_NOT_HELD);
+            return;
+        }
+        ushort exp;
+        items.CardExp.TryGetValue(cardIdx, out exp);
+        if (exp >= CardMaxExp(card))
+        {
+            CardError(s, CARD_EXP_FULL);
+            return;
+        }
+        Dictionary<ushort, byte> fed = new Dictionary<ushort, byte>();
+        int gain = 0;
+        for (int i = 0; i < count; i++)
+        {
+            ushort idx = TPacket.GetBufToWord(ref buf);
+            ushort id = TPacket.GetBufToWord(ref buf);
+            byte num = TPacket.GetBufToByte(ref buf);
+            sSaveItem it;
+            sItemType type;
+            if (fed.ContainsKey(idx) || num == 0 || !st.Bag.TryGetValue(idx, out it) || it.ID != id || num > it.NumStack
+                || !mItemTypes.TryGetValue(id, out type) || type.Kind != (byte)ItemSys.eItemKind.WarriorCard_154 || type.BaseValueAy.Length < 2)
+            {
+                CardError(s, CARD_BAD_ITEM);
+                return;
+            }
+            fed.Add(idx, num);
+            int one = num * type.BaseValueAy[0].DnBound;
+            gain += type.BaseValueAy[1].Kind == cardIdx ? one * (Math.Max(type.BaseValueAy[1].UpBound, (ushort)100) / 100) : one;
+        }
+        foreach (KeyValuePair<ushort, byte> kv in fed)
+        {
+            sSaveItem it = st.Bag[kv.Key];
+            it.NumStack -= kv.Value;
+            if (it.NumStack == 0) st.Bag.Remove(kv.Key); else st.Bag[kv.Key] = it;
+        }
+        items.CardExp[cardIdx] = (ushort)Math.Min(CardMaxExp(card), exp + gain);
+        SendSlots(s, st, fed.Keys.ToList(), false);
+        Send(s, NetMsgRegister.MSG_ITEM, (byte)NetSubMsgType.CSMSG_WARRIORCARD,
+            CardReply(eCmd.eSend_EatCard).Byte(1).Byte(cardIdx).Word(items.CardExp[cardIdx]));
+    }
+
+    #endregion
+
+    #region 004-040 magic box
+
+    const byte MAGIC_TIME = (byte)ERoleTimeCount.MagicBoxTime, MAGIC_VALUE = (byte)ERoleWordCount.MagicBoxValue,
+        MAGIC_SCENE = (byte)ERoleWordCount.MagicBoxScene;
+    /// <summary>
+    /// The value kind (BaseValueAy[0].Kind) of an add-value item that charges the magic box, like
+    /// GConst.GET_MAGIC_ITEM; the prize row one step of the box gives; seconds a step.
+    /// </summary>
+    const byte MAGIC_KIND = 51;
+    const ushort MAGIC_PRIZE = 5002;
+    const int MAGIC_STEP = 10;
+    const byte MAGIC_BAG_FULL = 3, MAGIC_NO_VALUE = 4, MAGIC_SHUT = 6;
+
+    /// <summary>
+    /// 004-040 [byte 1][byte on]: switching the box on needs magic value (word count 73); it
+    /// starts now (time count 11) in the role's scene (word count 74). [byte 2]: the steps due
+    /// since it started are paid, one magic value and one MAGIC_PRIZE each; with no value left
+    /// the box stops. Replies: [1][byte on], [2][word count] then [word item][dword num][word bag
+    /// idx] each, else the error code alone; the changed counts go first.
+    /// </summary>
+    void MagicBox(Session s, Role role, ref ByteArray buf)
+    {
+        byte cmd = TPacket.GetBufToByte(ref buf);
+        ItemState items = ItemsOf(role);
+        bool open = role.TimeCounts.ContainsKey(MAGIC_TIME) && role.TimeCounts[MAGIC_TIME] != 0;
+        ushort value;
+        role.WordCounts.TryGetValue(MAGIC_VALUE, out value);
+        if (cmd == 1)
+        {
+            bool on = TPacket.GetBufToByte(ref buf) == 1;
+            if (on && !open && value == 0)
+            {
+                Send(s, 4, 40, new Reply().Byte(MAGIC_NO_VALUE));
+                return;
+            }
+            if (on != open)
+            {
+                role.TimeCounts[MAGIC_TIME] = on ? DateTime.Now.ToOADate() : 0;
+                role.WordCounts[MAGIC_SCENE] = role.SceneID;
+                items.MagicGiven = 0;
+                SendWordCounts(s, role, MAGIC_VALUE, MAGIC_SCENE);
+                SendTimeCount(s, role, MAGIC_TIME);
+            }
+            Send(s, 4, 40, new Reply().Byte(1).Byte((byte)(on ? 1 : 0)));
+            return;
+        }
+        if (cmd != 2 || !open)
+        {
+            Send(s, 4, 40, new Reply().Byte(MAGIC_SHUT));
+            return;
+        }
+        int due = (int)((DateTime.Now - DateTime.FromOADate(role.TimeCounts[MAGIC_TIME])).TotalSeconds / MAGIC_STEP) - items.MagicGiven;
+        int steps = Math.Min(Math.Max(due, 0), value);
+        ShopState st = BagOf(role);
+        List<ushort> changed = new List<ushort>();
+        List<byte> values = new List<byte>();
+        sPrizeType prize = default(sPrizeType);
+        if (steps > 0 && (!mPrizes.TryGetValue(MAGIC_PRIZE, out prize) || !GivePrize(role, st, MAGIC_PRIZE, steps, changed, values)))
+        {
+            Send(s, 4, 40, new Reply().Byte(MAGIC_BAG_FULL));
+            return;
+        }
+        items.MagicGiven += steps;
+        role.WordCounts[MAGIC_VALUE] = (ushort)(value - steps);
+        if (changed.Count > 0)
+            SendSlots(s, st, changed, true);
+        SendValues(s, role, values);
+        SendWordCounts(s, role, MAGIC_VALUE);
+        if (value - steps == 0)
+        {
+            role.TimeCounts[MAGIC_TIME] = 0;
+            SendTimeCount(s, role, MAGIC_TIME);
+        }
+        Reply r = new Reply().Byte(2);
+        List<sPrizeReward> gains = steps > 0 ? prize.Reward.Where(x => x.ItemID != 0).ToList() : new List<sPrizeReward>();
+        r.Word((ushort)gains.Count);
+        foreach (sPrizeReward one in gains)
+        {
+            ushort idx = IsValueKind(one.ItemID) ? (ushort)0 : changed.FirstOrDefault(x => st.Bag.ContainsKey(x) && st.Bag[x].ID == one.ItemID);
+            r.Word(one.ItemID).DWord(one.Num * (uint)steps).Word(idx);
+        }
+        Send(s, 4, 40, r);
+    }
+
+    #endregion
 }
+

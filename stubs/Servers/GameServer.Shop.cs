@@ -487,14 +487,14 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 015-024 [byte 1 today / 2 the limited-time event]: the time on line since this role came on
-    /// (no card drawn yet; one login day).
+    /// (today's as the cards count it and the cards that paid, GameServer.Active; one login day).
     /// </summary>
     void OnlineTime(Session s, ShopState st, ref ByteArray buf)
     {
         byte kind = TPacket.GetBufToByte(ref buf);
-        uint seconds = (uint)(DateTime.Now - st.OnlineSince).TotalSeconds;
+        uint seconds = kind == 1 ? CardClock(s.Account.Role) : (uint)(DateTime.Now - st.OnlineSince).TotalSeconds;
         Reply r = new Reply().Byte(kind).DWord(seconds);
-        if (kind == 1) r.Byte(0); else r.Word(1);
+        if (kind == 1) r.Byte(CardsPaid(s.Account.Role)); else r.Word(1);
         Send(s, 15, 24, r);
     }
 

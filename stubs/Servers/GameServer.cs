@@ -40,6 +40,7 @@ public sealed partial class GameServer
         public HashSet<ushort> ArchReached = new HashSet<ushort>();
         public HashSet<ushort> ArchTaken = new HashSet<ushort>();
         public ushort TitleID;
+        public DateTime LastEnter;
     }
 
     sealed class Account
@@ -275,6 +276,7 @@ public sealed partial class GameServer
         if (HandleItems(s, m, sub, ref buf)) return;
         if (HandleSocial(s, m, sub, ref buf)) return;
         if (HandleWorld(s, m, sub, ref buf)) return;
+        if (HandleActive(s, m, sub, ref buf)) return;
         Console.WriteLine(string.Format("[GameServer] no rule for {0:D3}-{1:D3} ({2} bytes), no reply", m, sub, buf.Size));
     }
 
@@ -389,6 +391,12 @@ public sealed partial class GameServer
     void SendEnter(Session s)
     {
         Role r = s.Account.Role;
+        // the reset of the role's data as it enters; the week's and month's when they turned since the last entry
+        DateTime now = DateTime.Now, last = r.LastEnter;
+        bool week = now.Date.AddDays(-(((int)now.DayOfWeek + 6) % 7)) != last.Date.AddDays(-(((int)last.DayOfWeek + 6) % 7));
+        Send(s, NetMsgRegister.MSG_ACCOUNT, NetMsgRegister.SUB_FIX_PLAYER, new Reply().Byte((byte)(week ? 1 : 0)).Byte((byte)(now.Month != last.Month || now.Year != last.Year ? 1 : 0)));
+        r.LastEnter = now;
+
         Reply d = new Reply();
         d.DWord(r.ManID).Str(s.Account.Name).Str(r.Name).Str(string.Empty).Byte(r.Sex).Byte(r.Arms);
         d.Byte(0).DWord(0);                                     // vip lv, exp
@@ -403,6 +411,7 @@ public sealed partial class GameServer
         d.Word(r.SceneID).Float(r.X).Float(r.Z);
         Send(s, NetMsgRegister.MSG_ACCOUNT, NetMsgRegister.SUB_ROLE_DATA, d);
         SendBag(s);
+        ActiveEnter(s);
         SendPlayEnter(s);
         SocialEnter(s);
 
