@@ -94,6 +94,7 @@ public static partial class NetMsgRegister
         RegisterItems(procs);
         RegisterWorld(procs);
         RegisterActive(procs);
+        RegisterWarriors(procs);
     }
 
     static void Buf(TNetMessageProc[,] procs, byte msgNo, byte subNo, TBufProc proc)

@@ -250,7 +250,7 @@ public sealed partial class GameServer
         ActiveState a = ActiveOf(role);
         foreach (sActPrizeInfo card in ActPrizeOf(act.PrizeID).InfoAy.Take(ONLINE_CARDS))
         {
-            if (!HasActFlag(a, card.PrizeFlag))
+            if (card.PrizeFlag != 0 && !HasActFlag(a, card.PrizeFlag))
                 return Math.Min(seconds, card.Value * 60);
         }
         return seconds;

@@ -239,7 +239,7 @@ public sealed partial class GameServer
     /// </summary>
     bool GivePrize(Role role, ShopState st, ushort prizeID, int count, List<ushort> changed, List<byte> values)
     {
-        sPrizeType prize = default(sPrizeType);
+        sPrizeType prize;
         if (!mPrizes.TryGetValue(prizeID, out prize))
             return false;
         Dictionary<ushort, sSaveItem> before = new Dictionary<ushort, sSaveItem>(st.Bag);

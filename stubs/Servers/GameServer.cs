@@ -277,6 +277,7 @@ public sealed partial class GameServer
         if (HandleSocial(s, m, sub, ref buf)) return;
         if (HandleWorld(s, m, sub, ref buf)) return;
         if (HandleActive(s, m, sub, ref buf)) return;
+        if (HandleWarriors(s, m, sub, ref buf)) return;
         Console.WriteLine(string.Format("[GameServer] no rule for {0:D3}-{1:D3} ({2} bytes), no reply", m, sub, buf.Size));
     }
 
@@ -414,6 +415,7 @@ public sealed partial class GameServer
         ActiveEnter(s);
         SendPlayEnter(s);
         SocialEnter(s);
+        SendWarriorsEnter(s);
 
         Send(s, 2, 10, new Reply().Word(r.SceneID).Byte(1).Float(r.X).Float(r.Z).DWord(0));
     }

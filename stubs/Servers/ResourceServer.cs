@@ -42,6 +42,9 @@ public sealed class ResourceServer
         mPort = port;
     }
 
+    /// <summary>The port listened on (the one the system picked when constructed with 0).</summary>
+    public int Port { get { return mListener != null ? ((IPEndPoint)mListener.LocalEndpoint).Port : mPort; } }
+
     public void Start()
     {
         Build();
@@ -49,7 +52,7 @@ public sealed class ResourceServer
         mListener = new TcpListener(IPAddress.Loopback, mPort);
         mListener.Start();
         Task.Run(() => AcceptLoop(mStop.Token));
-        Console.WriteLine("ResourceServer: http://127.0.0.1:{0}/ ({1} files)", mPort, mFiles.Count);
+        Console.WriteLine("ResourceServer: http://127.0.0.1:{0}/ ({1} files)", Port, mFiles.Count);
     }
 
     public void Stop()

@@ -42,11 +42,20 @@ public class ItemsTests
     }
 
     /// <summary>
-    /// A server with the shipped tables, and a client logged in with a new role (its start bag
-    /// read): the bag slot of each item ID.
+    /// A server and the client's GData with the shipped tables, and a client logged in with a new
+    /// role (its start bag read).
     /// </summary>
     static GameServer LogIn(string account)
     {
+        // The shipped tables in GData, read by its own readers as its LoadData does.
+        var tables = (System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, Action<byte[]>>>)typeof(GData)
+            .GetField("mTables", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Singleton<GData>.Inst);
+        foreach (var t in tables)
+        {
+            string file = Path.Combine(AssetsDir(), "Data", t.Key + ".bytes");
+            if (File.Exists(file))
+                t.Value(File.ReadAllBytes(file));
+        }
         GameServer server = new GameServer(0);
         server.LoadShopData(AssetsDir());
         server.LoadItemData(AssetsDir());
@@ -186,4 +195,166 @@ public class ItemsTests
         }
         finally { Done(server); }
     }
+
+    static sSaveItem Item(ushort itemID)
+    {
+        return Singleton<GPlayerData>.Inst.GetBagItem((ushort)Slot(itemID));
+    }
+
+    /// <summary>
+    /// Enters the game again (001-086), so 001-073 lists the role's warriors anew.
+    /// </summary>
+    static void Reenter(Func<bool> done)
+    {
+        TPacket.PushByte(1);
+        GSocket.SendMsg(1, 86);
+        Pump(done);
+    }
+
+    static void Sell(ushort itemID, byte num)
+    {
+        Singleton<StoreSys>.Inst.SoldOutFlag = true;
+        TPacket.PushByte(1);
+        TPacket.PushWord((ushort)Slot(itemID)); TPacket.PushWord(itemID); TPacket.PushByte(num);
+        GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_SELL, true);
+        Pump(() => !GSocket.ProtocalFlag);
+    }
+
+    [Fact]
+    public void SellingToAStorePaysTheSellMoneyAndLetsTheNextSaleGo()
+    {
+        GameServer server = LogIn("items-sell");
+        try
+        {
+            uint money = Singleton<GPlayerData>.Inst.Money;
+            Sell(5004, 3);
+
+            Assert.Equal(2, Count(5004));
+            Assert.Equal(money + 6, Singleton<GPlayerData>.Inst.Money);
+            Assert.False(Singleton<StoreSys>.Inst.SoldOutFlag);
+
+            Sell(5004, 3);
+            Assert.Equal(2, Count(5004));
+            Assert.False(Singleton<StoreSys>.Inst.SoldOutFlag);
+        }
+        finally { Done(server); }
+    }
+
+    [Fact]
+    public void TheExchangeQueryFillsTheExchangeGoods()
+    {
+        GameServer server = LogIn("items-exchange");
+        try
+        {
+            Singleton<StoreSys>.Inst.ExchangeItemList.Clear();
+            Singleton<MeltingSys>.Inst.SendInquiryExcangeData();
+            Pump(() => !GSocket.ProtocalFlag);
+
+            Assert.Equal(new ushort[] { 3, 4 }, Singleton<StoreSys>.Inst.ExchangeItemList.OrderBy(x => x));
+        }
+        finally { Done(server); }
+    }
+
+    [Fact]
+    public void GrowingAHelmetWithATigerTicketRaisesItsGrowLevel()
+    {
+        GameServer server = LogIn("items-grow");
+        try
+        {
+            uint money = Singleton<GPlayerData>.Inst.Money;
+            TPacket.PushWord(5005); TPacket.PushWord((ushort)Slot(5005));
+            TPacket.PushByte((byte)GrowItemSys.eTicketKind.Tiger); TPacket.PushByte(0); TPacket.PushByte(1);
+            GSocket.SendMsg((byte)SERVICE_ID.GITEM, (byte)GITEM_ID.UPGRADE, true);
+            Pump(() => !GSocket.ProtocalFlag);
+
+            Assert.Equal(1, Item(5005).GrowLv);
+            Assert.Equal(2, Count(6521));
+            Assert.Equal(money - 10, Singleton<GPlayerData>.Inst.Money);
+        }
+        finally { Done(server); }
+    }
+
+    [Fact]
+    public void ACardItemGivesTheCardWhichEatsExperienceCardsAndIsWornInACombination()
+    {
+        GameServer server = LogIn("items-card");
+        try
+        {
+            CardSys cards = Singleton<CardSys>.Inst;
+            TPacket.PushWord(5006); TPacket.PushWord(1);
+            GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_USE_ITEM, true);
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.True(cards.IsHaveCard(1));
+            Assert.Equal(0, Count(5006));
+
+            cards.ItemDataToEatList();
+            sEatCard eat = cards.GetEatCard(0);
+            eat.Now = 2;
+            cards.SetEatCard(0, eat);
+            cards.SendMsg002(1);
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(30, cards.Get_CardExp(1));
+            Assert.Equal(0, Count(5007));
+
+            cards.SendMsg003(1, 1);
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(1, cards.CardEquips[0]);
+        }
+        finally { Done(server); }
+    }
+
+    [Fact]
+    public void TheMagicBoxChargedByItsItemSwitchesOn()
+    {
+        GameServer server = LogIn("items-magic");
+        try
+        {
+            MagicBoxSys box = Singleton<MagicBoxSys>.Inst;
+            box.ChangeSwitch();
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.False(box.IsOpen);
+
+            TPacket.PushWord(GConst.GET_MAGIC_ITEM); TPacket.PushWord(1);
+            GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_USE_ITEM, true);
+            Pump(() => !GSocket.ProtocalFlag);
+            box.ChangeSwitch();
+            Pump(() => box.IsOpen && box.MagicBoxValue == 30);
+
+            Assert.True(box.IsOpen);
+            Assert.Equal(30, box.MagicBoxValue);
+            Assert.Equal(DateTime.Now.Date, GFunction.DelphiTimeToDateTime(Singleton<RoleCountSys>.Inst.GetRoleTimeCount(11)).Date);
+        }
+        finally { Done(server); Singleton<MagicBoxSys>.Inst.Clear(); }
+    }
+
+    [Fact]
+    public void EquipmentWornByAnotherWarriorComesBackWhenTheWarriorIsMelted()
+    {
+        GameServer server = LogIn("items-warrior");
+        try
+        {
+            Assert.Equal(1, server.GiveWarrior("items-warrior", 2, 3));
+            Reenter(() => Singleton<GPlayerData>.Inst.GetWarrior(1).ID == 2);
+            Assert.Equal(2, Singleton<GPlayerData>.Inst.GetWarrior(1).ID);
+
+            TPacket.PushByte(1);
+            TPacket.PushByte(1); TPacket.PushByte(0); TPacket.PushWord((ushort)Slot(5005));
+            GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_WEAR_EQUIP, true);
+            Pump(() => !GSocket.ProtocalFlag);
+            Sell(5005, 1);
+            Assert.Equal(1, Count(5005));
+
+            TPacket.PushByte(1); TPacket.PushByte(1);
+            GSocket.SendMsg((byte)CG_CMD.MELT, (byte)CG_MELT_CMD.WARRIOR_REQ, true);
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(0, Singleton<GPlayerData>.Inst.GetWarrior(1).ID);
+            Assert.Equal(100u, Singleton<GPlayerData>.Inst.SoulStone);
+            Assert.Equal(255, Item(5005).UseIdx);
+
+            Sell(5005, 1);
+            Assert.Equal(0, Count(5005));
+        }
+        finally { Done(server); }
+    }
 }
+

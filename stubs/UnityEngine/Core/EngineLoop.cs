@@ -20,6 +20,10 @@ namespace UnityEngine
         internal static readonly Stopwatch s_Clock = Stopwatch.StartNew();
 
         /// The folders the player gives the engine: the project's Assets folder and a writable data folder.
+        /// The proxy WWW sends http(s) requests through when the host gives one (an in-process host such as a test);
+        /// null: the process's own setting (http_proxy).
+        public static System.Net.IWebProxy HttpProxy { get; set; }
+
         public static void Configure(string assetsPath, string dataPath)
         {
             Application.s_DataPath = assetsPath;

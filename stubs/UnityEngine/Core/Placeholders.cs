@@ -93,6 +93,8 @@ namespace UnityEngine
         public static void FillComponent(Component c, int depth)
         {
             if (c is Transform || depth >= MaxDepth) return;
+            // A renderer in a prefab always carries a material; a blank one stands for it.
+            if (c is Renderer r && r.sharedMaterials.Length == 0) r.sharedMaterial = new Material((Shader)null);
             FillFields(c, c, depth, 0);
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW - http(s) through HttpClient (which honours http_proxy), file:// from disk.
+// Stand-in for the Unity engine: WWW - http(s) through HttpClient (http_proxy, or the host's EngineLoop.HttpProxy), file:// from disk.
 using System;
 using System.IO;
 using System.Net;
@@ -10,7 +10,16 @@ namespace UnityEngine
 {
     public sealed class WWW : CustomYieldInstruction, IDisposable
     {
-        static readonly HttpClient s_Http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
+        static readonly HttpClient s_Http = new HttpClient(new HttpClientHandler { Proxy = new HostProxy(), UseProxy = true }) { Timeout = TimeSpan.FromSeconds(60) };
+
+        // Asked on every request: the host's proxy (EngineLoop.HttpProxy) when set, else the environment's.
+        sealed class HostProxy : IWebProxy
+        {
+            static IWebProxy Current => EngineLoop.HttpProxy ?? HttpClient.DefaultProxy;
+            public ICredentials Credentials { get; set; }
+            public Uri GetProxy(Uri destination) => Current.GetProxy(destination);
+            public bool IsBypassed(Uri host) => Current.IsBypassed(host);
+        }
 
         readonly string m_Url;
         readonly Task<(byte[] data, string error)> m_Task;

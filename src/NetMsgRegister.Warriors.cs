@@ -1,0 +1,157 @@
+using System;
+using MyIails;
+
+/// <summary>
+/// Warriors: their details, the pub, promotions and the main warrior's talents.
+/// </summary>
+public static partial class NetMsgRegister
+{
+    public const byte SUB_WARRIORS = 20;            // 003-020 warriors that changed (all of them as the role enters)
+
+    static void RegisterWarriors(TNetMessageProc[,] procs)
+    {
+        Buf(procs, 3, SUB_WARRIORS, Rec_Warriors);
+        Buf(procs, 3, 21, Rec_PubList);
+        Buf(procs, 3, 22, Rec_PubGift);
+        Buf(procs, 4, 26, Rec_Promote);
+        Buf(procs, 4, 36, Rec_LearnTalent);
+        Buf(procs, 4, 60, Rec_Talents);
+    }
+
+    /// <summary>
+    /// 003-020: [byte whole][byte count] then [byte idx][word id][byte state][byte rank][word lv]
+    /// [dword exp][byte evolution lv][byte officer] each; id 0 is a warrior gone. The whole list
+    /// comes as the role enters: the warriors' values are computed from then on.
+    /// </summary>
+    static void Rec_Warriors(ref ByteArray buf)
+    {
+        bool whole = TPacket.GetBufToByte(ref buf) != 0;
+        byte count = TPacket.GetBufToByte(ref buf);
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        for (int i = 0; i < count; i++)
+        {
+            byte idx = TPacket.GetBufToByte(ref buf);
+            ushort id = TPacket.GetBufToWord(ref buf);
+            sSaveMan man = player.GetWarrior(idx);
+            if (man.ID != id || man.SkillAy == null)
+                man = new sSaveMan(true);
+            man.ID = id;
+            man.State = TPacket.GetBufToByte(ref buf);
+            man.Rank = TPacket.GetBufToByte(ref buf);
+            man.Level.Lv = TPacket.GetBufToWord(ref buf);
+            man.Level.Exp = TPacket.GetBufToDWord(ref buf);
+            man.EvoLevel.Lv = TPacket.GetBufToByte(ref buf);
+            man.Officer = TPacket.GetBufToByte(ref buf);
+            player.SetWarrior(GConst.MainRole, idx, id == 0 ? new sSaveMan(true) : man, !whole);
+        }
+        if (whole)
+        {
+            player.SetInitFlag(true);
+            player.CountAllManTemp();
+        }
+    }
+
+    /// <summary>
+    /// 003-021: [byte count] then [byte kind][word warrior][word feeling][byte gift][double leaving
+    /// time (OLE date)] each: the pub's warriors, replacing what was kept.
+    /// </summary>
+    static void Rec_PubList(ref ByteArray buf)
+    {
+        PubSys pub = Singleton<PubSys>.Inst;
+        pub.mPubInfoAy = new sPubInfo[PubSys.TOTAL_PUB];
+        byte count = TPacket.GetBufToByte(ref buf);
+        for (int i = 0; i < count; i++)
+        {
+            sPubInfo info = new sPubInfo(true);
+            info.kind = TPacket.GetBufToByte(ref buf);
+            info.WarriorID = TPacket.GetBufToWord(ref buf);
+            info.Feeling = TPacket.GetBufToWord(ref buf);
+            info.GetGift = TPacket.GetBufToByte(ref buf) != 0;
+            info.EndingTime = DateTime.FromOADate(TPacket.GetBufToDouble(ref buf));
+            if (i < pub.mPubInfoAy.Length)
+                pub.mPubInfoAy[i] = info;
+        }
+        pub.After0321();
+    }
+
+    /// <summary>
+    /// 003-022: [byte result][word seek row][word feeling][byte n] then [word item][dword num]
+    /// each: the pub warrior's feeling after the gifts, and what the role got (the warrior itself
+    /// once the feeling is full). Result 1 given, 2 the gifts are not held, 3 refused.
+    /// </summary>
+    static void Rec_PubGift(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        sSeekWarrior seek = Singleton<GData>.Inst.GetSeekWarriorData(TPacket.GetBufToWord(ref buf));
+        ushort feeling = TPacket.GetBufToWord(ref buf);
+        sPrizeReward[] prize = new sPrizeReward[TPacket.GetBufToByte(ref buf)];
+        for (int i = 0; i < prize.Length; i++)
+        {
+            prize[i].ItemID = TPacket.GetBufToWord(ref buf);
+            prize[i].Num = TPacket.GetBufToDWord(ref buf);
+        }
+        PubSys pub = Singleton<PubSys>.Inst;
+        for (int i = 0; i < pub.mPubInfoAy.Length; i++)
+        {
+            if (pub.mPubInfoAy[i].kind == seek.Kind && pub.mPubInfoAy[i].WarriorID == seek.WarriorID)
+                pub.mPubInfoAy[i].Feeling = feeling;
+        }
+        if (result != 1)
+            Singleton<GMessage>.Inst.ShowMessage(EMessageType.Tip_Mini, GText.Get(28100));
+        if (prize.Length > 0)
+            pub.ShowRewardRes(prize);
+        pub.RefreshPubData();
+    }
+
+    /// <summary>
+    /// 004-026: [byte result] the promotion (1 done, 2 level, 3 money, 4 items, 5 wrong choice);
+    /// the warriors and bag slots it changed came before. The promotion page shows it.
+    /// </summary>
+    static void Rec_Promote(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        UI022_WarriorUpgrade ui = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.WarriorLvUp) as UI022_WarriorUpgrade;
+        if (ui != null && MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.WarriorLvUp))
+            ui.mWarriorOffice.Rcv_4_26(result);
+    }
+
+    /// <summary>
+    /// 004-060: [dword talent points][byte pages] then [byte n][n x byte level] each page.
+    /// </summary>
+    static void Rec_Talents(ref ByteArray buf)
+    {
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        player.JobSkillPoint = TPacket.GetBufToDWord(ref buf);
+        byte pages = TPacket.GetBufToByte(ref buf);
+        for (byte p = 0; p < pages; p++)
+        {
+            sJobSkillPage page = new sJobSkillPage();
+            page.lv = new byte[TPacket.GetBufToByte(ref buf)];
+            for (int i = 0; i < page.lv.Length; i++)
+                page.lv[i] = TPacket.GetBufToByte(ref buf);
+            player.SetJobSkillPage(p, page);
+        }
+    }
+
+    /// <summary>
+    /// 004-036: [byte result][word talent][byte level]: 1 the talent has its new level (the main
+    /// warrior's values are computed again and the talent page shows it), 2 points or money short,
+    /// 3 not open.
+    /// </summary>
+    static void Rec_LearnTalent(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        sOfficeTanlent talent = Singleton<GData>.Inst.GetTanlentData(TPacket.GetBufToWord(ref buf));
+        byte lv = TPacket.GetBufToByte(ref buf);
+        if (result != 1)
+        {
+            Singleton<GMessage>.Inst.ShowMessage(EMessageType.Tip_Mini, GText.Get(result == 2 ? 100126u : 20541u));
+            return;
+        }
+        Singleton<GPlayerData>.Inst.SetJobSkillLv(talent.OfficeType, (byte)(talent.PagePos - 1), lv);
+        Singleton<GPlayerData>.Inst.CountManTemp(GConst.MainRole);
+        UI033_OfficeTalent ui = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.OfficeTalent) as UI033_OfficeTalent;
+        if (ui != null && MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.OfficeTalent))
+            ui.Rcv_036();
+    }
+}
