@@ -250,8 +250,9 @@ public class GSocket
             int available = FSocket.Available;
             if (available == 0)
             {
-                // Readable with nothing to read means the server closed the connection.
-                if (FSocket.Poll(0, SelectMode.SelectRead))
+                // Readable with nothing to read means the server closed the connection. Data that
+                // came between the two looks also makes it readable: Available tells them apart.
+                if (FSocket.Poll(0, SelectMode.SelectRead) && FSocket.Available == 0)
                     LostConnection();
                 return;
             }

@@ -14,6 +14,11 @@ public static partial class NetMsgRegister
     static void RegisterActive(TNetMessageProc[,] procs)
     {
         Buf(procs, 15, SUB_ACTIVE_FLAGS, Rec_ActiveFlags);
+
+        // The sign-in and the online prize load their activities on the day's reset (001-074),
+        // which comes as the role enters: they watch for it from the start.
+        _ = Singleton<DailySignInSys>.Inst;
+        _ = Singleton<OnLinePrizzeSys>.Inst;
     }
 
     /// <summary>

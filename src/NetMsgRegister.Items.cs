@@ -17,6 +17,7 @@ public static partial class NetMsgRegister
     public const byte SUB_SELL = 4;                 // 003-004 sell bag items to a store
     public const byte SUB_WEAR_EQUIP = 5;           // 003-005 wear / take off equipment
     public const byte SUB_COMPOUND = 26;            // 003-026 compound (UI091) and open light (UI133)
+    public const byte SUB_PORTABLE = 35;            // 003-035 a portable item was used: what it opens
     public const byte SUB_COLLECTION = 60;          // 003-060 hand in collection materials
     const byte UI_EQUIP_GROW = 133;                 // EquipGrowSys sends its open light as UI 133
 
@@ -31,6 +32,7 @@ public static partial class NetMsgRegister
         Buf(procs, (byte)SERVICE_ID.GITEM, (byte)GITEM_ID.UPGRADE, Rec_GrowItem);
         Buf(procs, (byte)CG_CMD.ITEM, (byte)CG_ITEM_CMD.MELT_REQ, Rec_MeltEquip);
         Buf(procs, MSG_ITEM, SUB_SELL, Rec_Sell);
+        Buf(procs, MSG_ITEM, SUB_PORTABLE, (ref ByteArray b) => Singleton<BagSys>.Inst.ProcessPortable((BagSys.ePorableItemKind)TPacket.GetBufToByte(ref b)));
         Buf(procs, (byte)CG_CMD.ITEM, (byte)CG_ITEM_CMD.EXCHANGE_ITEM_INQUIRY_REQ, Rec_ExchangeInquiry);
         Buf(procs, (byte)CG_CMD.MELT, (byte)CG_MELT_CMD.WARRIOR_REQ, Rec_MeltWarrior);
     }

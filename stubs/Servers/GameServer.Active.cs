@@ -92,6 +92,8 @@ public sealed partial class GameServer
             result = ACT_WRONG;
 
         SendActFlags(s, flags);
+        if (id == SIGN_IN_ACT && result == ACT_OK)
+            SendByteCount(s, role, (byte)act.ValueAy[1]);
         if (slots.Count > 0)
             SendSlots(s, BagOf(role), slots, true);
         SendValues(s, role, values);
@@ -152,6 +154,17 @@ public sealed partial class GameServer
         foreach (ushort f in flags)
             r.Word(f).Byte(1);
         Send(s, 15, NetMsgRegister.SUB_ACTIVE_FLAGS, r);
+    }
+
+    /// <summary>
+    /// A role count that changed, as its query's answer: [byte 1][byte idx][byte now][byte max].
+    /// </summary>
+    void SendByteCount(Session s, Role role, byte idx)
+    {
+        byte now;
+        role.ByteCounts.TryGetValue(idx, out now);
+        Send(s, (byte)NetProto.ProtoType.PTYPE_ARCHIVE_GETONE, (byte)NetProto.ArchiveOption.CSGetRoleCount,
+            new Reply().Byte(1).Byte(idx).Byte(now).Byte(DAILY_MAX));
     }
 
     /// <summary>

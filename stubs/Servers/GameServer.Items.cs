@@ -269,8 +269,9 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 003-003 [word item ID][word num]: a value item adds its first base value (kind, UpBound a
-    /// piece); a treasure box or gift pack gives the prize its first base value's UpBound names,
-    /// once a piece. Other kinds are not used up here.
+    /// piece; the magic box's kind charges word count 73); a treasure box or gift pack gives the
+    /// prize its first base value's UpBound names, once a piece; a card item gives its card; a
+    /// portable item opens its screen (003-035). Other kinds are not used up here.
     /// </summary>
     void UseItem(Session s, Role role, ref ByteArray buf)
     {
@@ -303,6 +304,12 @@ public sealed partial class GameServer
         }
         else if (type.Kind == (byte)ItemSys.eItemKind.WarriorCard_154)
             result = UseCard(s, role, st, type, taken);
+        else if (type.Kind == (byte)ItemSys.eItemKind.PortableItem_155)
+        {
+            // One is used up and opens what its first base value names (BagSys.ePorableItemKind).
+            TakeFromBag(st, id, 1, taken);
+            Send(s, NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_PORTABLE, new Reply().Byte(type.BaseValueAy[0].Kind));
+        }
         else if (type.Kind == (byte)ItemSys.eItemKind.TreasureBox_194 || type.Kind == (byte)ItemSys.eItemKind.礼包)
         {
             Dictionary<ushort, sSaveItem> before = new Dictionary<ushort, sSaveItem>(st.Bag);

@@ -64,12 +64,14 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// After entering: every warrior's details (003-020, marked whole: the client's computing of
-    /// its warriors starts from it).
+    /// After entering: the talents the main warrior's values count (004-060), then every
+    /// warrior's details (003-020, marked whole: the client's computing of its warriors starts
+    /// from it).
     /// </summary>
     void SendWarriorsEnter(Session s)
     {
         Role role = s.Account.Role;
+        SendTalents(s, role);
         SendWarriors(s, role, new[] { (byte)GConst.MainRole }.Concat(ItemsOf(role).Warriors.Keys), true);
     }
 

@@ -8,13 +8,7 @@ public class DataTests
 {
     private static string AssetsDir()
     {
-        for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
-        {
-            string path = Path.Combine(d.FullName, "Assets");
-            if (Directory.Exists(Path.Combine(path, "Data")))
-                return path;
-        }
-        throw new DirectoryNotFoundException("Assets/Data");
+        return TestGame.Assets;
     }
 
     [Fact]

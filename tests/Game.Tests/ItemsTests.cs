@@ -12,33 +12,9 @@ using Xunit;
 /// </summary>
 public class ItemsTests
 {
-    /// <summary>
-    /// The repo's Assets: above the test binaries, or above this source file when the build
-    /// output lies elsewhere.
-    /// </summary>
-    static string AssetsDir([System.Runtime.CompilerServices.CallerFilePath] string source = "")
-    {
-        foreach (string start in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(source) })
-        {
-            for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-            {
-                string path = Path.Combine(d.FullName, "Assets");
-                if (Directory.Exists(Path.Combine(path, "Data")))
-                    return path;
-            }
-        }
-        throw new DirectoryNotFoundException("Assets/Data");
-    }
-
     static void Pump(Func<bool> done)
     {
-        Stopwatch sw = Stopwatch.StartNew();
-        while (!done() && sw.ElapsedMilliseconds < 4000)
-        {
-            GSocket.OnSocketRead();
-            TPacket.Handle_Commands(ref GSocket.Cmds);
-            Thread.Sleep(5);
-        }
+        TestGame.Pump(done);
     }
 
     /// <summary>
@@ -47,32 +23,8 @@ public class ItemsTests
     /// </summary>
     static GameServer LogIn(string account)
     {
-        // The shipped tables in GData, read by its own readers as its LoadData does.
-        var tables = (System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, Action<byte[]>>>)typeof(GData)
-            .GetField("mTables", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Singleton<GData>.Inst);
-        foreach (var t in tables)
-        {
-            string file = Path.Combine(AssetsDir(), "Data", t.Key + ".bytes");
-            if (File.Exists(file))
-                t.Value(File.ReadAllBytes(file));
-        }
-        GameServer server = new GameServer(0);
-        server.LoadShopData(AssetsDir());
-        server.LoadItemData(AssetsDir());
-        server.Start();
-        GSocket.Initialization();
-        bool? connected = null;
-        GSocket.Connect("127.0.0.1", server.Port, true, ok => connected = ok);
-        Pump(() => connected != null);
-        Assert.True(connected == true);
-
-        TPacket.PushDWord(0u); TPacket.PushByte(0); TPacket.PushByte(0);
-        TPacket.PushString(account); TPacket.PushString("pw1234"); TPacket.PushByte(1);
-        GSocket.SendMsg(1, 71);
-        TPacket.PushString(account); TPacket.PushByte(0); TPacket.PushByte(0);
-        GSocket.SendMsg(1, 72);
-        TPacket.PushByte(1);
-        GSocket.SendMsg(1, 86);
+        GameServer server = TestGame.StartServer(items: true);
+        TestGame.Enter(server.Port, account, "pw1234");
         Pump(() => Slot(5004) >= 0);
         return server;
     }
@@ -90,9 +42,7 @@ public class ItemsTests
 
     static void Done(GameServer server)
     {
-        GSocket.Disconnect(true);
-        server.Stop();
-        Singleton<GPlayerData>.Inst.ClearBag();
+        TestGame.Stop(server);
     }
 
     [Fact]

@@ -15,29 +15,18 @@ public class NetworkTests
 {
     static void Pump(Func<bool> done)
     {
-        Stopwatch sw = Stopwatch.StartNew();
-        while (!done() && sw.ElapsedMilliseconds < 5000)
-        {
-            GSocket.OnSocketRead();
-            TPacket.Handle_Commands(ref GSocket.Cmds);
-            Thread.Sleep(5);
-        }
+        TestGame.Pump(done);
     }
 
     static void ConnectTo(int port)
     {
-        GSocket.Initialization();
-        bool? connected = null;
-        GSocket.Connect("127.0.0.1", port, true, ok => connected = ok);
-        Pump(() => connected != null);
-        Assert.True(connected == true);
+        TestGame.Connect(port);
     }
 
     [Fact]
     public void PriceQueryIsAnsweredIntoUIConsumeSys()
     {
-        GameServer server = new GameServer(0);
-        server.Start();
+        GameServer server = TestGame.StartServer();
         try
         {
             ConnectTo(server.Port);
@@ -51,8 +40,7 @@ public class NetworkTests
         }
         finally
         {
-            GSocket.Disconnect(true);
-            server.Stop();
+            TestGame.Stop(server);
         }
     }
 
@@ -73,6 +61,7 @@ public class NetworkTests
     [Fact]
     public void PacketsAreCutFromTheStreamWhateverTheReads()
     {
+        TestGame.Reset();
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         try

@@ -15,39 +15,9 @@ public class PlayTests
 {
     const uint STAGE = 101011;      // rank 1, chapter 1, stage 1, normal (Assets/Data/ChapterStage)
 
-    static void Pump(Func<bool> done, int ms = 4000)
+    static void Pump(Func<bool> done)
     {
-        Stopwatch sw = Stopwatch.StartNew();
-        while (!done() && sw.ElapsedMilliseconds < ms)
-        {
-            GSocket.OnSocketRead();
-            TPacket.Handle_Commands(ref GSocket.Cmds);
-            Thread.Sleep(5);
-        }
-    }
-
-    /// <summary>
-    /// The shipped tables, read by GData's own readers as its LoadData reads what it fetched.
-    /// </summary>
-    static void LoadShippedData()
-    {
-        string dir = null;
-        foreach (string from in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
-        {
-            for (DirectoryInfo d = new DirectoryInfo(from); d != null && dir == null; d = d.Parent)
-            {
-                if (Directory.Exists(Path.Combine(d.FullName, "Assets", "Data")))
-                    dir = Path.Combine(d.FullName, "Assets", "Data");
-            }
-        }
-        var tables = (List<KeyValuePair<string, Action<byte[]>>>)typeof(GData)
-            .GetField("mTables", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Singleton<GData>.Inst);
-        foreach (var t in tables)
-        {
-            string file = Path.Combine(dir, t.Key + ".bytes");
-            if (File.Exists(file))
-                t.Value(File.ReadAllBytes(file));
-        }
+        TestGame.Pump(done);
     }
 
     /// <summary>
@@ -55,31 +25,8 @@ public class PlayTests
     /// </summary>
     static GameServer StartAndEnter(string name)
     {
-        LoadShippedData();
-        // No battle left over from an earlier test: the teardown a logout does.
-        MonoSingleton<BattleSys>.Inst.BattleClear();
-        GameServer server = new GameServer(0);
-        server.Start();
-        GSocket.Initialization();
-        bool? connected = null;
-        GSocket.Connect("127.0.0.1", server.Port, true, ok => connected = ok);
-        Pump(() => connected != null);
-        Assert.True(connected == true);
-
-        TPacket.PushDWord(1);
-        TPacket.PushByte(0);
-        TPacket.PushByte(0);
-        TPacket.PushString(name);
-        TPacket.PushString("pass1234");
-        TPacket.PushByte(1);
-        GSocket.SendMsg(1, 71);
-        Singleton<LoginManager>.Inst.IsLogin = false;
-        Singleton<LoginManager>.Inst.SendCreateRole(name, 0, 0);
-        Pump(() => Singleton<LoginManager>.Inst.IsLogin);
-        Assert.True(Singleton<LoginManager>.Inst.IsLogin);
-        // The rest of entering (the scene it starts to load) is handled before play begins.
-        Pump(() => false, 300);
-        GSocket.ProtocalFlag = false;
+        GameServer server = TestGame.StartServer();
+        TestGame.Enter(server.Port, name);
         return server;
     }
 
@@ -112,8 +59,7 @@ public class PlayTests
         }
         finally
         {
-            GSocket.Disconnect(true);
-            server.Stop();
+            TestGame.Stop(server);
         }
     }
 
@@ -149,8 +95,7 @@ public class PlayTests
         }
         finally
         {
-            GSocket.Disconnect(true);
-            server.Stop();
+            TestGame.Stop(server);
         }
     }
 }

@@ -16,29 +16,22 @@ using Xunit;
 /// </summary>
 public class SocialTests : IDisposable
 {
-    readonly GameServer mServer = new GameServer(0);
+    readonly GameServer mServer;
     static int sRoles;
 
     public SocialTests()
     {
-        mServer.Start();
+        mServer = TestGame.StartServer();
     }
 
     public void Dispose()
     {
-        GSocket.Disconnect(true);
-        mServer.Stop();
+        TestGame.Stop(mServer);
     }
 
     static void Pump(Func<bool> done)
     {
-        Stopwatch sw = Stopwatch.StartNew();
-        while (!done() && sw.ElapsedMilliseconds < 5000)
-        {
-            GSocket.OnSocketRead();
-            TPacket.Handle_Commands(ref GSocket.Cmds);
-            Thread.Sleep(5);
-        }
+        TestGame.Pump(done);
     }
 
     /// <summary>
@@ -46,23 +39,7 @@ public class SocialTests : IDisposable
     /// </summary>
     void NewRole(string name)
     {
-        GSocket.Disconnect(true);
-        GSocket.Initialization();
-        bool? connected = null;
-        GSocket.Connect("127.0.0.1", mServer.Port, true, ok => connected = ok);
-        Pump(() => connected != null);
-        Assert.True(connected == true);
-
-        int made = 0;
-        TNetMessageProc ignore = (ref TNetMsg m) => { };
-        foreach (int sub in new[] { 71, 73, 80, 86 })
-            GSocket.Cmds.NetMsgProcs[1, sub] = ignore;
-        GSocket.Cmds.NetMsgProcs[2, 10] = ignore;
-        GSocket.Cmds.NetMsgProcs[1, 72] = (ref TNetMsg m) => made++;
-        GSocket.SendMsg(1, 80);
-        Singleton<LoginManager>.Inst.SendCreateRole(name, 0, 0);
-        Pump(() => made == 1);
-        GSocket.ProtocalFlag = false;
+        TestGame.QuickRole(mServer.Port, name);
     }
 
     /// <summary>

@@ -15,49 +15,22 @@ public class WorldTests
 {
     static void Pump(Func<bool> done)
     {
-        Stopwatch sw = Stopwatch.StartNew();
-        while (!done() && sw.ElapsedMilliseconds < 4000)
-        {
-            GSocket.OnSocketRead();
-            TPacket.Handle_Commands(ref GSocket.Cmds);
-            Thread.Sleep(5);
-        }
+        TestGame.Pump(done);
     }
 
     /// <summary>
     /// A new account with a role, logged in and in the game (the requests of UI101 and UI102).
     /// </summary>
-    static GameServer StartAndEnter(string name, [CallerFilePath] string source = "")
+    static GameServer StartAndEnter(string name)
     {
-        GameServer server = new GameServer(0);
-        // the shipped tables, beside this file's tests folder
-        server.DataDir = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..", "Assets", "Data"));
-        server.Start();
-        GSocket.Initialization();
-        bool? connected = null;
-        GSocket.Connect("127.0.0.1", server.Port, true, ok => connected = ok);
-        Pump(() => connected != null);
-        Assert.True(connected == true);
-
-        TPacket.PushDWord(1);
-        TPacket.PushByte(0);
-        TPacket.PushByte(0);
-        TPacket.PushString(name);
-        TPacket.PushString("pass1234");
-        TPacket.PushByte(1);
-        GSocket.SendMsg(1, 71);
-        Singleton<LoginManager>.Inst.IsLogin = false;
-        Singleton<LoginManager>.Inst.SendCreateRole(name, 0, 0);
-        Pump(() => Singleton<LoginManager>.Inst.IsLogin);
-        GSocket.ProtocalFlag = false;
-        Assert.True(Singleton<LoginManager>.Inst.IsLogin);
+        GameServer server = TestGame.StartServer();
+        TestGame.Enter(server.Port, name);
         return server;
     }
 
     static void Stop(GameServer server)
     {
-        GSocket.Disconnect(true);
-        server.Stop();
+        TestGame.Stop(server);
     }
 
     [Fact]

@@ -15,8 +15,6 @@ namespace UnityEngine
         static readonly string[] s_Image = { ".png", ".jpg", ".jpeg" };
         static readonly Dictionary<string, Type> s_Types = new Dictionary<string, Type>();
 
-        public static bool Known(string ext) => Kind(ext) != null;
-
         static string Kind(string ext)
         {
             ext = ext.ToLowerInvariant();

@@ -107,7 +107,6 @@ namespace UnityEngine
         [NonSerialized] Vector2 m_Pivot;
         public Texture2D texture => m_Texture;
         public Rect rect => m_Rect;
-        public Rect textureRect => m_Rect;
         public Vector2 pivot => m_Pivot;
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(m_Rect.width / 100f, m_Rect.height / 100f, 0f));
 

@@ -62,6 +62,5 @@ namespace UnityEngine
         public bool isDone => m_IsDone == null || m_IsDone();
         public float progress => m_Progress != null ? m_Progress() : (isDone ? 1f : 0f);
         public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

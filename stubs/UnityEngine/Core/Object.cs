@@ -17,7 +17,6 @@ namespace UnityEngine
         internal virtual string GetName() => m_Name ?? "";
         internal virtual void SetName(string value) => m_Name = value;
 
-        public int GetInstanceID() => m_InstanceID;
         public override int GetHashCode() => m_InstanceID;
         public override bool Equals(object other)
         {

@@ -121,7 +121,7 @@ namespace UnityEngine
                     Type et = ft.GetGenericArguments()[0];
                     if (v == null) f.SetValue(target, v = Activator.CreateInstance(ft));
                     var l = (IList)v;
-                    if (l.Count == 0) for (int i = NamedCount(owner, f.Name); i > 0; i--) l.Add(null);
+                    if (l.Count == 0) for (int i = NamedCount(owner, f.Name); i > 0; i--) l.Add(et.IsValueType ? Activator.CreateInstance(et) : null);
                     for (int i = 0; i < l.Count; i++) l[i] = FillElement(owner, et, l[i], f.Name + i, depth, nest);
                 }
                 else if (!ft.IsPrimitive && !ft.IsEnum && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && ft.Assembly != typeof(Object).Assembly)

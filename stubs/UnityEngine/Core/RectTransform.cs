@@ -6,7 +6,6 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         public enum Axis { Horizontal = 0, Vertical = 1 }
-        public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
 
         [NonSerialized] internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         [NonSerialized] internal Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
@@ -73,6 +72,5 @@ namespace UnityEngine
             sd[i] = size - parentSize * (m_AnchorMax[i] - m_AnchorMin[i]);
             m_SizeDelta = sd;
         }
-
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
 
         public static float time => s_Time;
         public static float deltaTime => s_Delta;
-        public static float unscaledDeltaTime => s_UnscaledDelta;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;

@@ -10,7 +10,6 @@ namespace UnityEngine
         [SerializeField] private float m_FrameRate = 30f;
 
         public float length { get { return m_Length; } }
-        public float frameRate { get { return m_FrameRate; } set { m_FrameRate = value; } }
     }
 
     public class RuntimeAnimatorController : Object
@@ -44,9 +43,6 @@ namespace UnityEngine
         }
 
         public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_Tag; }
-        public int fullPathHash { get { return m_FullPath; } }
-        public int shortNameHash { get { return m_Name; } }
-        public int tagHash { get { return m_Tag; } }
         public float length { get { return m_Length; } }
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float speed { get { return m_Speed; } }

@@ -99,12 +99,6 @@ namespace UnityEngine
             return new Vector3(l.x / (2f * w) + 0.5f, l.y / (2f * h) + 0.5f, l.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        }
-
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
             float h = HalfHeight(position.z);

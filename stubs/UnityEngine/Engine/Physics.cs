@@ -55,8 +55,6 @@ namespace UnityEngine
         public float radius { get { return m_Radius; } set { m_Radius = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
         public Vector3 velocity { get { return m_Velocity; } }
-        public CollisionFlags collisionFlags { get { return m_Flags; } }
-        public bool isGrounded { get { return (m_Flags & CollisionFlags.Below) != 0; } }
 
         public CollisionFlags Move(Vector3 motion)
         {
@@ -76,7 +74,6 @@ namespace UnityEngine
 
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
         public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-        public float mass { get { return m_Mass; } set { m_Mass = value; } }
         public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
     }
 
@@ -90,11 +87,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return collider != null ? collider.transform : null; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider != null ? collider.attachedRigidbody : null; }
         }
     }
 

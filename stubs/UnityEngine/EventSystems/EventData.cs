@@ -13,12 +13,6 @@ namespace UnityEngine.EventSystems
         public bool used { get; private set; }
         public void Use() { used = true; }
         public void Reset() { used = false; }
-
-        public GameObject selectedObject
-        {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
-            set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
-        }
     }
 
     /// <summary>What the input module knows of one pointer press, drag and release.</summary>
@@ -48,26 +42,14 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
         public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
         public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
 
-        public Camera enterEventCamera
-        {
-            get { return pointerCurrentRaycast.eventCamera; }
-        }
-
         public Camera pressEventCamera
         {
             get { return pointerPressRaycast.eventCamera; }
-        }
-
-        public bool IsPointerMoving()
-        {
-            return delta.sqrMagnitude > 0f;
         }
     }
 
@@ -79,11 +61,8 @@ namespace UnityEngine.EventSystems
         public float distance;
         public int index;
         public int depth;
-        public int sortingLayer;
         public int sortingOrder;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
 
         public bool isValid
         {

@@ -17,8 +17,6 @@ namespace UnityEngine.EventSystems
         internal PointerEventData m_LastPointer;
 
         public int pixelDragThreshold = 10;
-        public bool sendNavigationEvents = true;
-        public GameObject firstSelectedGameObject;
 
         public static EventSystem current
         {

@@ -60,12 +60,6 @@ namespace UnityEngine.Events
             m_Calls.Clear();
         }
 
-        /// <summary>Wires a persistent call as a prefab's inspector does (UnityEditor's UnityEventTools).</summary>
-        public void AddPersistentListener(Object target, string methodName)
-        {
-            m_PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName });
-        }
-
         public int GetPersistentEventCount()
         {
             return m_PersistentCalls.Count;
@@ -74,11 +68,6 @@ namespace UnityEngine.Events
         public string GetPersistentMethodName(int index)
         {
             return index >= 0 && index < m_PersistentCalls.Count ? m_PersistentCalls[index].MethodName : string.Empty;
-        }
-
-        public Object GetPersistentTarget(int index)
-        {
-            return index >= 0 && index < m_PersistentCalls.Count ? m_PersistentCalls[index].Target : null;
         }
 
         public void SetPersistentListenerState(int index, UnityEventCallState state)

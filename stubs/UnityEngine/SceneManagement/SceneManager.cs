@@ -5,11 +5,9 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public bool isLoaded => true;
-        public int buildIndex => 0;
     }
 
     public static class SceneManager
     {
-        public static Scene GetActiveScene() => new Scene { name = "Main" };
     }
 }

@@ -96,10 +96,7 @@ namespace UnityEngine.UI
         {
             public Sprite standard;
             public Sprite background;
-            public Sprite inputField;
             public Sprite knob;
-            public Sprite checkmark;
-            public Sprite dropdown;
             public Sprite mask;
         }
 

@@ -44,12 +44,6 @@ namespace UnityEngine.UI
             set { m_EffectDistance = value; if (graphic != null) graphic.SetVerticesDirty(); }
         }
 
-        public bool useGraphicAlpha
-        {
-            get { return m_UseGraphicAlpha; }
-            set { m_UseGraphicAlpha = value; if (graphic != null) graphic.SetVerticesDirty(); }
-        }
-
         /// <summary>Copies verts[start..end) to the end of the list, offset by (x, y) and recoloured.</summary>
         protected void ApplyShadow(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
         {
@@ -106,20 +100,9 @@ namespace UnityEngine.UI
     {
         [SerializeField] private bool m_ShowMaskGraphic = true;
 
-        public bool showMaskGraphic
-        {
-            get { return m_ShowMaskGraphic; }
-            set { m_ShowMaskGraphic = value; }
-        }
-
         public RectTransform rectTransform
         {
             get { return transform as RectTransform; }
-        }
-
-        public virtual bool MaskEnabled()
-        {
-            return IsActive();
         }
     }
 }

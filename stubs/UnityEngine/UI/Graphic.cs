@@ -63,21 +63,10 @@ namespace UnityEngine.UI
             get { return null; }
         }
 
-        /// <summary>The alpha the canvas renderer draws with (CrossFadeAlpha), apart from color.</summary>
-        public float canvasAlpha
-        {
-            get { return m_Alpha; }
-        }
-
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
         {
             // No renderer to animate: the fade lands on its end value.
             m_Alpha = alpha;
-        }
-
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
-        {
-            m_Alpha = useAlpha ? targetColor.a : m_Alpha;
         }
 
         public virtual void SetAllDirty()
@@ -139,12 +128,6 @@ namespace UnityEngine.UI
     public abstract class MaskableGraphic : Graphic
     {
         [SerializeField] private bool m_Maskable = true;
-
-        public bool maskable
-        {
-            get { return m_Maskable; }
-            set { m_Maskable = value; }
-        }
     }
 
     public interface IMeshModifier

@@ -35,24 +35,6 @@ namespace UnityEngine.UI
             set { if (m_Type == value) return; m_Type = value; SetVerticesDirty(); }
         }
 
-        public bool preserveAspect
-        {
-            get { return m_PreserveAspect; }
-            set { m_PreserveAspect = value; SetVerticesDirty(); }
-        }
-
-        public bool fillCenter
-        {
-            get { return m_FillCenter; }
-            set { m_FillCenter = value; SetVerticesDirty(); }
-        }
-
-        public FillMethod fillMethod
-        {
-            get { return m_FillMethod; }
-            set { m_FillMethod = value; SetVerticesDirty(); }
-        }
-
         public float fillAmount
         {
             get { return m_FillAmount; }
@@ -63,18 +45,6 @@ namespace UnityEngine.UI
                 m_FillAmount = v;
                 SetVerticesDirty();
             }
-        }
-
-        public bool fillClockwise
-        {
-            get { return m_FillClockwise; }
-            set { m_FillClockwise = value; SetVerticesDirty(); }
-        }
-
-        public int fillOrigin
-        {
-            get { return m_FillOrigin; }
-            set { m_FillOrigin = value; SetVerticesDirty(); }
         }
 
         public override Texture mainTexture
@@ -101,12 +71,6 @@ namespace UnityEngine.UI
         {
             get { return m_Texture; }
             set { if (m_Texture == value) return; m_Texture = value; SetAllDirty(); }
-        }
-
-        public Rect uvRect
-        {
-            get { return m_UVRect; }
-            set { m_UVRect = value; SetVerticesDirty(); }
         }
 
         public override Texture mainTexture

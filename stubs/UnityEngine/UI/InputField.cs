@@ -35,9 +35,6 @@ namespace UnityEngine.UI
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
         public ContentType contentType { get { return m_ContentType; } set { m_ContentType = value; UpdateLabel(); } }
-        public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
-        public char asteriskChar { get { return m_AsteriskChar; } set { m_AsteriskChar = value; UpdateLabel(); } }
-        public bool readOnly { get { return m_ReadOnly; } set { m_ReadOnly = value; } }
         public bool multiLine { get { return m_LineType != LineType.SingleLine; } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }

@@ -28,12 +28,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public Graphic targetGraphic
-        {
-            get { return m_TargetGraphic; }
-            set { m_TargetGraphic = value; }
-        }
-
         /// <summary>The target graphic as an Image; unset, it is the Image on this object (Unity's Awake/Reset default).</summary>
         public Image image
         {

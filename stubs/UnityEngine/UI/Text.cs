@@ -66,18 +66,6 @@ namespace UnityEngine.UI
             set { if (m_LineSpacing == value) return; m_LineSpacing = value; SetAllDirty(); }
         }
 
-        public bool supportRichText
-        {
-            get { return m_RichText; }
-            set { if (m_RichText == value) return; m_RichText = value; SetAllDirty(); }
-        }
-
-        public bool resizeTextForBestFit
-        {
-            get { return m_BestFit; }
-            set { m_BestFit = value; }
-        }
-
         public override Texture mainTexture
         {
             get { return null; }

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using MyIails;
+using Xunit;
+
+/// <summary>
+/// Activities: a role enters the game server stand-in over loopback; the day's reset it gets
+/// (001-074) makes the sign-in and the online prize load their activities (015-002), and playing
+/// them goes through ActiveSys and the registered decoders into the systems' state.
+/// </summary>
+public class ActiveTests
+{
+    static void Pump(Func<bool> done, int ms = 10000)
+    {
+        TestGame.Pump(done, ms);
+    }
+
+    /// <summary>
+    /// The shipped tables in GData, a server with them, and a new role in the game.
+    /// </summary>
+    static GameServer Enter(string name)
+    {
+        GameServer server = TestGame.StartServer(items: true);
+        TestGame.Enter(server.Port, name);
+        return server;
+    }
+
+    static void Leave(GameServer server)
+    {
+        TestGame.Stop(server);
+    }
+
+    static int Count(ushort itemID)
+    {
+        return Singleton<GPlayerData>.Inst.GetBagItemAy.Where(x => x.ID == itemID).Sum(x => (int)x.NumStack);
+    }
+
+    [Fact]
+    public void SigningInTodayTakesTheFirstDaysPrizeOnce()
+    {
+        GameServer server = Enter("ActSign");
+        DailySignInSys sign = Singleton<DailySignInSys>.Inst;
+        try
+        {
+            // the month's days of Assets/Data ActPrize 1101, none signed yet
+            Pump(() => sign.DailySignInTitle != null && sign.Day > 0);
+            DateTime now = Singleton<GData>.Inst.ServerDateTime.AddHours(-6);
+            Assert.Equal(DateTime.DaysInMonth(now.Year, now.Month), sign.GetSignInDataCount());
+            Assert.False(sign.IsTodayAlreadyGet);
+            Assert.Equal(0, sign.MonthAlreadySignCount);
+            Assert.True(sign.NewestItemData.IsCurrentSignInDay);
+            Assert.Equal(5101, sign.NewestItemData.ItemID);
+
+            sign.SendTodaySignIn();
+            Pump(() => sign.MonthAlreadySignCount == 1);
+            Assert.True(sign.IsTodayAlreadyGet);
+            Assert.True(sign.GetSignInData(0).IsAlreadyGet);
+            Assert.Equal(1, Count(5101));
+
+            // a second sign-in today is refused (10, taken before) and gives nothing
+            sign.SendTodaySignIn();
+            Pump(() => !GSocket.ProtocalFlag, 1000);
+            Pump(() => false, 300);
+            Assert.Equal(1, sign.MonthAlreadySignCount);
+            Assert.Equal(1, Count(5101));
+        }
+        finally { Leave(server); }
+    }
+
+    [Fact]
+    public void TheOnlineCardOfComingOnLineTurnsAndTheNextWaitsForItsTime()
+    {
+        GameServer server = Enter("ActOnline");
+        OnLinePrizzeSys online = Singleton<OnLinePrizzeSys>.Inst;
+        try
+        {
+            Pump(() => online.RewardBoardData[0] != null && online.SpecialActionData.IsSpecialOpen);
+            Assert.Equal(OnLineRewardData.RewardBoardState.Can, online.RewardBoardData[0].BoardState);
+            Assert.Equal(OnLineRewardData.RewardBoardState.Cant, online.RewardBoardData[1].BoardState);
+            Assert.True(online.HasCanDrawCard);
+
+            // the second card's three minutes have not passed: refused, still waiting
+            online.SendDrawCard(1);
+            Pump(() => !GSocket.ProtocalFlag, 1000);
+            Assert.False(Singleton<GPlayerData>.Inst.CheckFlagAy(7012));
+
+            online.SendDrawCard(0);
+            Pump(() => online.RewardBoardData[0].BoardState > OnLineRewardData.RewardBoardState.Can);
+            Assert.True(Singleton<GPlayerData>.Inst.CheckFlagAy(7011));
+            bool paid = online.RewardBoardData[0].BoardState == OnLineRewardData.RewardBoardState.Get;
+            Assert.Equal(paid ? 1 : 0, Count(5101));
+            Assert.Equal(paid ? 1 : 0, online.DrawGetCount);
+            Assert.False(online.HasCanDrawCard);
+            Assert.Equal(OnLineRewardData.RewardBoardState.Cant, online.RewardBoardData[1].BoardState);
+        }
+        finally { Leave(server); }
+    }
+
+    [Fact]
+    public void TheLimitedTimePrizeIsTakenOnceForTheLoginDays()
+    {
+        GameServer server = Enter("ActSpecial");
+        OnLinePrizzeSys online = Singleton<OnLinePrizzeSys>.Inst;
+        try
+        {
+            Pump(() => online.SpecialActionData.IsSpecialOpen && online.SpecialActionData.maxCumulativeDay > 0);
+            // three login days or thirty minutes are asked for: one day is not enough
+            Assert.Equal(OnLinePrizzeSys.SpecialState.NotReceive, online.SpecialReceiveState);
+            online.SendSpecialReceive();
+            Pump(() => !GSocket.ProtocalFlag, 1000);
+            Pump(() => false, 200);
+            Assert.Equal(0, Count(5102));
+            Assert.False(Singleton<GPlayerData>.Inst.CheckFlagAy(7901));
+        }
+        finally { Leave(server); }
+    }
+}

@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using MyIails;
+using Xunit;
+
+/// <summary>
+/// The shop's requests (StoreSys, AuctionSys) through the game server stand-in and back into the
+/// systems by the handlers NetMsgRegister registers.
+/// </summary>
+public class ShopTests : IDisposable
+{
+    readonly GameServer mServer;
+    int mRoles;
+
+    public ShopTests()
+    {
+        mServer = TestGame.StartServer(shop: true);
+        Singleton<GPlayerData>.Inst.InitBag(50);
+    }
+
+    public void Dispose()
+    {
+        TestGame.Stop(mServer);
+    }
+
+    static void Pump(Func<bool> done)
+    {
+        TestGame.Pump(done);
+    }
+
+    /// <summary>
+    /// Connects a new quick-login account and makes its role (1000 money, 100 gold, empty bag);
+    /// the login's own replies are only counted here.
+    /// </summary>
+    void NewRole()
+    {
+        TestGame.QuickRole(mServer.Port, "shop" + mRoles++);
+        Singleton<GPlayerData>.Inst.ClearBag();
+        Singleton<GPlayerData>.Inst.Money = 1000;
+        Singleton<GPlayerData>.Inst.GoldMoney = 100;
+    }
+
+    static sStore Goods(ushort id, ushort item, byte num, ushort priceKind, int price)
+    {
+        sStore goods = new sStore(true);
+        goods.ID = id;
+        goods.ItemID = item;
+        goods.Num = num;
+        goods.PriceKind = priceKind;
+        goods.Pricing = price;
+        goods.Discount = price;
+        return goods;
+    }
+
+    [Fact]
+    public void BuyingGoodsPaysTheirPriceAndFillsTheBag()
+    {
+        NewRole();
+        StoreSys store = Singleton<StoreSys>.Inst;
+        // goods 2 of the shipped store: 5 potions (item 3) for 50 money
+        store.StoreList = new List<sStore> { Goods(2, 3, 5, 3, 50) };
+        store.NowSelectIdx = 0;
+        store.BuyNotStackItem();
+        Pump(() => Singleton<GPlayerData>.Inst.Money != 1000);
+
+        Assert.Equal(950u, Singleton<GPlayerData>.Inst.Money);
+        sSaveItem got = Singleton<GPlayerData>.Inst.GetBagItem(0);
+        Assert.Equal(3, got.ID);
+        Assert.Equal(5, got.NumStack);
+
+        // goods 1 costs 100 gold: the role has it once, not twice
+        store.StoreList = new List<sStore> { Goods(1, 1, 1, 1, 100) };
+        store.BuyNotStackItem();
+        Pump(() => Singleton<GPlayerData>.Inst.GoldMoney != 100);
+        Assert.Equal(0u, Singleton<GPlayerData>.Inst.GoldMoney);
+        Assert.Equal(1, Singleton<GPlayerData>.Inst.GetBagItem(1).ID);
+
+        Singleton<GPlayerData>.Inst.SetBagItem(1, new sSaveItem(true));
+        store.BuyNotStackItem();
+        Pump(() => !GSocket.ProtocalFlag);
+        Assert.Equal(0u, Singleton<GPlayerData>.Inst.GoldMoney);
+        Assert.Equal(0, Singleton<GPlayerData>.Inst.GetBagItem(1).ID);
+    }
+
+    [Fact]
+    public void ExchangeListIsDrawnFromTheExchangeStoreAndRefreshedFreeThreeTimes()
+    {
+        NewRole();
+        StoreSys store = Singleton<StoreSys>.Inst;
+        store.InquiryExchangeTimeFlag = false;
+        store.ExchangeItemList.Clear();
+        store.InquiryExchangeTime();
+        Pump(() => !store.InquiryExchangeTimeFlag);
+
+        // the shipped exchange store (253) has goods 3 and 4, neither bought
+        Assert.Equal(new ushort[] { 3, 4 }, store.ExchangeItemList.OrderBy(x => x).ToArray());
+        Assert.Equal(new[] { false, false }, store.ExchangeCanbuyList.ToArray());
+        Assert.Equal(3, store.FreeCount);
+
+        // a free refresh uses one of the three; buying goods 3 marks it bought
+        store.RefreshExchangeItem();
+        Pump(() => store.FreeCount == 2);
+        Assert.Equal(2, store.FreeCount);
+        store.StoreList = new List<sStore> { Goods(3, 3, 1, 3, 20) };
+        store.NowSelectIdx = 0;
+        store.BuyNotStackItem();
+        Pump(() => store.ExchangeCanbuyList.Contains(true));
+        Assert.True(store.ExchangeCanbuyList[store.ExchangeItemList.IndexOf(3)]);
+        Assert.Equal(980u, Singleton<GPlayerData>.Inst.Money);
+    }
+
+    [Fact]
+    public void GoodsPutUpForAuctionAreFoundAndBoughtByAnotherRole()
+    {
+        // the seller buys 5 potions and puts 2 up at 30 money
+        NewRole();
+        StoreSys store = Singleton<StoreSys>.Inst;
+        store.StoreList = new List<sStore> { Goods(2, 3, 5, 3, 50) };
+        store.NowSelectIdx = 0;
+        store.BuyNotStackItem();
+        Pump(() => Singleton<GPlayerData>.Inst.GetBagItem(0).ID == 3);
+
+        AuctionSys auction = Singleton<AuctionSys>.Inst;
+        auction.ClearAllLaunchDatAy();
+        auction.ItemDataList = new List<ItemInfo> { new ItemInfo(Singleton<GPlayerData>.Inst.GetBagItem(0), 0) };
+        auction.LaunchSelectIdx = 0;
+        auction.LaunchPrice = 30;
+        auction.SendLaunchItemProtocol(2);
+        Pump(() => auction.GetLaunchListCount() == 1);
+        Assert.Equal(1, auction.GetLaunchListCount());
+        Assert.Equal(3, Singleton<GPlayerData>.Inst.GetBagItem(0).NumStack);
+
+        // another role finds it among the consumables and buys it
+        NewRole();
+        auction.ClearAucionDataList();
+        auction.SendInquireItemPage(151, 254, 0);
+        Pump(() => auction.GetAuctionDataCount() == 1);
+        sAuctionData found = new sAuctionData(true);
+        Assert.True(auction.GetAuctionData(0, ref found));
+        Assert.Equal(3, found.ItemData.ID);
+        Assert.Equal(2, found.ItemData.NumStack);
+        Assert.Equal(30u, found.Price);
+
+        auction.MainSelectIdx = 0;
+        auction.SendBuyItem();
+        Pump(() => Singleton<GPlayerData>.Inst.Money != 1000);
+        Assert.Equal(970u, Singleton<GPlayerData>.Inst.Money);
+        Assert.Equal(2, Singleton<GPlayerData>.Inst.GetBagItem(0).NumStack);
+
+        // it is gone: buying it again finds nothing
+        Pump(() => auction.GetAuctionDataCount() == 0);
+        Assert.Equal(0, auction.GetAuctionDataCount());
+    }
+}
