@@ -101,21 +101,21 @@ public static partial class GFunction
     }
 
     /// <summary>
-    /// Map block number of a ground point: blocks of BLOCK_SIZE a side, BLOCK_ROW a row, numbered
-    /// from 1; 0 outside the map.
+    /// Map block number of a ground point, numbered as MergeTerrainSys builds the blocks: blocks
+    /// BLOCK_SIZE a side counted from 1 along x and z, the number x * 100 + z; 0 outside the map.
     /// </summary>
-    private const float BLOCK_SIZE = 32f;
+    private const float BLOCK_SIZE = 45f;
     private const int BLOCK_ROW = 100;
 
     public static ushort GetBlockNo(float x, float z)
     {
         if (x < 0 || z < 0)
             return 0;
-        int col = (int)(x / BLOCK_SIZE);
-        int row = (int)(z / BLOCK_SIZE);
-        if (col >= BLOCK_ROW || row >= BLOCK_ROW)
+        int noX = (int)(x / BLOCK_SIZE) + 1;
+        int noZ = (int)(z / BLOCK_SIZE) + 1;
+        if (noX >= BLOCK_ROW || noZ >= BLOCK_ROW)
             return 0;
-        return (ushort)(row * BLOCK_ROW + col + 1);
+        return (ushort)(noX * BLOCK_ROW + noZ);
     }
 
     public static string GetBlockSlotName(byte meshKind, int slotNo)

@@ -773,57 +773,120 @@ public sealed partial class GameServer
         byte ticket = TPacket.GetBufToByte(ref buf);
         bool useValue = TPacket.GetBufToByte(ref buf) == 1;
         byte tries = TPacket.GetBufToByte(ref buf);
-        ShopState st = BagOf(role);
-        GrowItemSys rules = Singleton<GrowItemSys>.Inst;
-        byte money = (byte)ItemSys.eItemValueKind.Money_3, grow = (byte)ItemSys.eItemValueKind.GrowValue_42;
-        List<ushort> changed = new List<ushort>();
         List<byte> results = new List<byte>();
         for (int i = 0; i < tries; i++)
-        {
-            sSaveItem it;
-            sItemType type;
-            sGrowItem row;
-            if (!st.Bag.TryGetValue(idx, out it) || it.ID != id || !IsEquip(id) || ticket >= rules.TICKET_ITEM_ID.Length
-                || !mItemTypes.TryGetValue(id, out type) || type.ColorLv == 0 || type.ColorLv > rules.GROW_UP_LIMIT.Length
-                || it.GrowLv >= rules.GROW_UP_LIMIT[type.ColorLv - 1] || !mGrowItems.TryGetValue((byte)(it.GrowLv + 1), out row))
-            {
-                results.Add(byte.MaxValue);
-                continue;
-            }
-            sGrowItemData cost = row.GrowDataAy[type.ColorLv - 1];
-            int tickets = row.RateAy[ticket].ItemNum;
-            if (ValueOf(role, money) < cost.MoneyCost || (useValue && ValueOf(role, grow) < cost.NeedValue)
-                || Held(st, rules.TICKET_ITEM_ID[ticket]) < tickets)
-            {
-                results.Add(byte.MaxValue);
-                continue;
-            }
-            TakeFromBag(st, rules.TICKET_ITEM_ID[ticket], tickets, changed);
-            SetValue(role, money, ValueOf(role, money) - cost.MoneyCost);
-            if (useValue)
-                SetValue(role, grow, ValueOf(role, grow) - cost.NeedValue);
-            bool success = useValue || mRandom.Next(1000) < row.RateAy[ticket].Rate;
-            it = st.Bag[idx];
-            if (success)
-                it.GrowLv++;
-            else
-                SetValue(role, grow, ValueOf(role, grow) + cost.GetValue);
-            st.Bag[idx] = it;
-            changed.Add(idx);
-            results.Add((byte)(success ? GrowResult.Success : GrowResult.Fail));
-        }
-        if (changed.Count > 0)
-        {
-            SendSlots(s, st, changed, false);
-            SendValues(s, role, new[] { money, grow });
-        }
+            results.Add(GrowTry(s, role, id, idx, ticket, useValue, false));
+        SendGrowResults(s, results);
+    }
+
+    void SendGrowResults(Session s, List<byte> results)
+    {
         Reply r = new Reply().Byte((byte)results.Count);
         foreach (byte one in results)
             r.Byte(one);
         Send(s, (byte)SERVICE_ID.GITEM, (byte)GITEM_ID.UPGRADE, r);
     }
 
+    /// <summary>
+    /// One try (its changed slot and values sent): a GrowResult, or 255. A try bought as a UI
+    /// feature (paid) takes no tickets.
+    /// </summary>
+    byte GrowTry(Session s, Role role, ushort id, ushort idx, byte ticket, bool useValue, bool paid)
+    {
+        ShopState st = BagOf(role);
+        GrowItemSys rules = Singleton<GrowItemSys>.Inst;
+        byte money = (byte)ItemSys.eItemValueKind.Money_3, grow = (byte)ItemSys.eItemValueKind.GrowValue_42;
+        sSaveItem it;
+        sItemType type;
+        sGrowItem row;
+        if (!st.Bag.TryGetValue(idx, out it) || it.ID != id || !IsEquip(id) || ticket >= rules.TICKET_ITEM_ID.Length
+            || !mItemTypes.TryGetValue(id, out type) || type.ColorLv == 0 || type.ColorLv > rules.GROW_UP_LIMIT.Length
+            || it.GrowLv >= rules.GROW_UP_LIMIT[type.ColorLv - 1] || !mGrowItems.TryGetValue((byte)(it.GrowLv + 1), out row))
+            return byte.MaxValue;
+        sGrowItemData cost = row.GrowDataAy[type.ColorLv - 1];
+        int tickets = paid ? 0 : row.RateAy[ticket].ItemNum;
+        if (ValueOf(role, money) < cost.MoneyCost || (useValue && ValueOf(role, grow) < cost.NeedValue)
+            || Held(st, rules.TICKET_ITEM_ID[ticket]) < tickets)
+            return byte.MaxValue;
+        List<ushort> changed = new List<ushort>();
+        TakeFromBag(st, rules.TICKET_ITEM_ID[ticket], tickets, changed);
+        SetValue(role, money, ValueOf(role, money) - cost.MoneyCost);
+        if (useValue)
+            SetValue(role, grow, ValueOf(role, grow) - cost.NeedValue);
+        bool success = useValue || mRandom.Next(1000) < row.RateAy[ticket].Rate;
+        it = st.Bag[idx];
+        if (success)
+            it.GrowLv++;
+        else
+            SetValue(role, grow, ValueOf(role, grow) + cost.GetValue);
+        st.Bag[idx] = it;
+        changed.Add(idx);
+        SendSlots(s, st, changed, false);
+        SendValues(s, role, new[] { money, grow });
+        return (byte)(success ? GrowResult.Success : GrowResult.Fail);
+    }
+
     readonly Random mRandom = new Random();
+
+    #endregion
+
+    #region paid UI features of items
+
+    const ushort MAGIC_BOUGHT = 30;                 // magic value a BuyMagic gives
+    const byte MAGIC_BUYS = (byte)ERoleCount.BuyMagic, EVOLUTION_MAX = 7;
+
+    /// <summary>
+    /// What a paid UI feature (PCMD_USE [byte EUISell][word universal] then its own bytes) of the
+    /// items does, before it is paid; false (nothing done, nothing paid) when it cannot be done.
+    /// BuyMagic adds magic value (role count 22 counts the buys a day); Tiger/DragonOneTime is a
+    /// grow try bought instead of tickets ([word item ID][word bag idx][byte use grow value]);
+    /// EquipEvolution1..5 uses up a twin of the equipment at universal ([word material bag idx])
+    /// for one rank. Other features are the caller's.
+    /// </summary>
+    bool UseItemsFeature(Session s, Role role, byte id, ushort universal, ref ByteArray buf)
+    {
+        EUISell feature = (EUISell)id;
+        if (feature == EUISell.BuyMagic)
+        {
+            byte buys;
+            role.ByteCounts.TryGetValue(MAGIC_BUYS, out buys);
+            ushort value;
+            role.WordCounts.TryGetValue(MAGIC_VALUE, out value);
+            if (buys >= DAILY_MAX)
+                return false;
+            role.ByteCounts[MAGIC_BUYS] = (byte)(buys + 1);
+            role.WordCounts[MAGIC_VALUE] = (ushort)Math.Min(ushort.MaxValue, value + MAGIC_BOUGHT);
+            SendWordCounts(s, role, MAGIC_VALUE);
+            return true;
+        }
+        if (feature == EUISell.TigerOneTime || feature == EUISell.DragonOneTime)
+        {
+            ushort item = TPacket.GetBufToWord(ref buf);
+            ushort idx = TPacket.GetBufToWord(ref buf);
+            bool useValue = TPacket.GetBufToByte(ref buf) == 1;
+            byte ticket = (byte)(feature == EUISell.TigerOneTime ? GrowItemSys.eTicketKind.Tiger : GrowItemSys.eTicketKind.Dragon);
+            byte result = GrowTry(s, role, item, idx, ticket, useValue, true);
+            if (result == byte.MaxValue)
+                return false;
+            SendGrowResults(s, new List<byte> { result });
+            return true;
+        }
+        if (feature >= EUISell.EquipEvolution1 && feature <= EUISell.EquipEvolution5)
+        {
+            ushort material = TPacket.GetBufToWord(ref buf);
+            ShopState st = BagOf(role);
+            sSaveItem it, twin;
+            if (material == universal || !st.Bag.TryGetValue(universal, out it) || !IsEquip(it.ID) || it.Rank >= EVOLUTION_MAX
+                || !st.Bag.TryGetValue(material, out twin) || twin.ID != it.ID || twin.UseIdx != NOT_WORN || twin.Rank != 0 || twin.GrowLv != 0)
+                return false;
+            st.Bag.Remove(material);
+            it.Rank++;
+            st.Bag[universal] = it;
+            SendSlots(s, st, new List<ushort> { material, universal }, false);
+            return true;
+        }
+        return true;
+    }
 
     #endregion
 

@@ -137,7 +137,13 @@ public sealed partial class GameServer
                 ByteArray buf = new ByteArray(payload, payload.Length);
                 lock (mLock)
                 {
-                    Handle(s, header[4], header[5], ref buf);
+                    // A request the rules fail on gets no reply and is logged; the session goes
+                    // on (a lost connection still ends it).
+                    try { Handle(s, header[4], header[5], ref buf); }
+                    catch (Exception ex) when (!(ex is IOException))
+                    {
+                        Console.WriteLine(string.Format("[GameServer] {0:D3}-{1:D3} failed, no reply: {2}", header[4], header[5], ex));
+                    }
                 }
             }
         }
@@ -528,7 +534,7 @@ public sealed partial class GameServer
         ushort universal = TPacket.GetBufToWord(ref buf);
         Role role = s.Account != null ? s.Account.Role : null;
         Reply r = new Reply();
-        if (role == null || role.Money < UI_PRICE)
+        if (role == null || role.Money < UI_PRICE || !UseItemsFeature(s, role, id, universal, ref buf))
         {
             r.Byte(255);
         }

@@ -306,5 +306,26 @@ public class ItemsTests
         }
         finally { Done(server); }
     }
+
+    [Fact]
+    public void EvolvingEquipmentUsesUpItsTwinForARank()
+    {
+        GameServer server = LogIn("items-evolve");
+        try
+        {
+            server.GiveItem("items-evolve", 5005, 1);
+            Reenter(() => Count(5005) == 2);
+            sSaveItem[] bag = Singleton<GPlayerData>.Inst.GetBagItemAy;
+            ushort item = (ushort)Array.FindIndex(bag, x => x.ID == 5005), twin = (ushort)Array.FindLastIndex(bag, x => x.ID == 5005);
+
+            TPacket.PushByte((byte)EUISell.EquipEvolution1); TPacket.PushWord(item); TPacket.PushWord(twin);
+            GSocket.SendMsg((int)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, true);
+            Pump(() => !GSocket.ProtocalFlag);
+
+            Assert.Equal(1, Count(5005));
+            Assert.Equal(1, Singleton<GPlayerData>.Inst.GetBagItem(item).Rank);
+        }
+        finally { Done(server); }
+    }
 }
 

@@ -29,8 +29,20 @@ public static class TestGame
     }
 
     /// <summary>
+    /// The start's first step (Main), done once for the process before any test: RMSGlobal fixes
+    /// its download addresses when first used, which in this process may be by any test.
+    /// </summary>
+    [ModuleInitializer]
+    internal static void SetDomain()
+    {
+        ProjectDataManager.Init();
+        CoroutineMgr.StartCoroutineEx(ProjectDataManager.ReSetDomain());
+    }
+
+    /// <summary>
     /// A fresh game: no connection, nothing queued or half pushed, no engine object or coroutine
-    /// left by an earlier test, every plain singleton made anew, and GData holding the shipped tables.
+    /// left by an earlier test, no resource load begun, every plain singleton made anew, and GData
+    /// holding the shipped tables.
     /// </summary>
     public static void Reset()
     {
@@ -38,6 +50,9 @@ public static class TestGame
         TPacket.TakeSendBuf();
         TPacket.TempBuf = default(ByteArray);
         UnityEngine.EngineLoop.Shutdown();
+        // a resource load that an earlier test's screen started (and no server answered) is forgotten
+        RMS.RD.ClearLoad();
+        RMSGlobal.ResetRMS();
         foreach (Type t in typeof(GData).Assembly.GetTypes())
         {
             if (t.IsAbstract || t.ContainsGenericParameters)
@@ -136,7 +151,8 @@ public static class TestGame
 
     /// <summary>
     /// A quick-login account makes its role with this name and enters; the login's own replies
-    /// (001-071/073/080/086, 002-010) are only counted. Returns once all of entering has come.
+    /// (001-071/073/080/086, 002-010) are only counted. Returns once all of entering has come and
+    /// every request sent meanwhile is answered.
     /// </summary>
     public static void QuickRole(int port, string name)
     {
@@ -150,16 +166,16 @@ public static class TestGame
         Func<bool> entered = WatchEntered();
         GSocket.SendMsg(1, 80);
         Singleton<LoginManager>.Inst.SendCreateRole(name, 0, 0);
-        Pump(() => made == 1 && entered());
+        Pump(() => made == 1 && entered() && !GSocket.ProtocalFlag);
         Assert.Equal(1, made);
         Assert.True(entered());
-        GSocket.ProtocalFlag = false;
+        Assert.False(GSocket.ProtocalFlag);
     }
 
     /// <summary>
     /// A new account logs in and makes its role with this name (the requests of UI101 and UI102),
-    /// through the game's own handlers. Returns once the role is in the game and all of entering
-    /// has come.
+    /// through the game's own handlers. Returns once the role is in the game, all of entering has
+    /// come and every request sent meanwhile is answered.
     /// </summary>
     public static void Enter(int port, string name, string password = "pass1234")
     {
@@ -174,9 +190,9 @@ public static class TestGame
         GSocket.SendMsg(1, 71);
         Singleton<LoginManager>.Inst.IsLogin = false;
         Singleton<LoginManager>.Inst.SendCreateRole(name, 0, 0);
-        Pump(() => Singleton<LoginManager>.Inst.IsLogin && entered());
+        Pump(() => Singleton<LoginManager>.Inst.IsLogin && entered() && !GSocket.ProtocalFlag);
         Assert.True(Singleton<LoginManager>.Inst.IsLogin);
         Assert.True(entered());
-        GSocket.ProtocalFlag = false;
+        Assert.False(GSocket.ProtocalFlag);
     }
 }

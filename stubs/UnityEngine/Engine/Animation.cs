@@ -7,7 +7,6 @@ namespace UnityEngine
     public sealed class AnimationClip : Object
     {
         [SerializeField] internal float m_Length;
-        [SerializeField] private float m_FrameRate = 30f;
 
         public float length { get { return m_Length; } }
     }

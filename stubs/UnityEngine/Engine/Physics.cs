@@ -69,7 +69,6 @@ namespace UnityEngine
     {
         [SerializeField] private bool m_IsKinematic;
         [SerializeField] private bool m_UseGravity = true;
-        [SerializeField] private float m_Mass = 1f;
         [NonSerialized] private Vector3 m_Velocity;
 
         public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }

@@ -27,7 +27,6 @@ namespace UnityEngine.UI
         [SerializeField] private LineType m_LineType = LineType.SingleLine;
         [SerializeField] private int m_CharacterLimit;
         [SerializeField] private char m_AsteriskChar = '*';
-        [SerializeField] private bool m_ReadOnly;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] protected string m_Text = string.Empty;

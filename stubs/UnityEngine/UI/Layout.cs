@@ -31,8 +31,7 @@ namespace UnityEngine.UI
     public class LayoutElement : UIBehaviour
     {
         [SerializeField] private bool m_IgnoreLayout;
-        [SerializeField] private float m_MinWidth = -1f, m_MinHeight = -1f, m_PreferredWidth = -1f, m_PreferredHeight = -1f;
-        [SerializeField] private float m_FlexibleWidth = -1f, m_FlexibleHeight = -1f;
+        [SerializeField] private float m_PreferredWidth = -1f, m_PreferredHeight = -1f;
 
         public bool ignoreLayout { get { return m_IgnoreLayout; } set { m_IgnoreLayout = value; } }
         public float preferredWidth { get { return m_PreferredWidth; } set { m_PreferredWidth = value; } }

@@ -21,10 +21,7 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_Horizontal = true;
         [SerializeField] private bool m_Vertical = true;
         [SerializeField] private MovementType m_MovementType = MovementType.Elastic;
-        [SerializeField] private float m_Elasticity = 0.1f;
         [SerializeField] private bool m_Inertia = true;
-        [SerializeField] private float m_DecelerationRate = 0.135f;
-        [SerializeField] private float m_ScrollSensitivity = 1f;
         [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private Scrollbar m_HorizontalScrollbar;
         [SerializeField] private Scrollbar m_VerticalScrollbar;

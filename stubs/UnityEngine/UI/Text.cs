@@ -19,7 +19,6 @@ namespace UnityEngine.UI
         [SerializeField] private TextAnchor m_Alignment = TextAnchor.UpperLeft;
         [SerializeField] private float m_LineSpacing = 1f;
         [SerializeField] private bool m_RichText = true;
-        [SerializeField] private bool m_BestFit;
         [SerializeField] protected string m_Text = string.Empty;
 
         public virtual string text

@@ -8,8 +8,6 @@ namespace UnityEngine.UI
     /// <summary>A click flips isOn; any change of isOn shows or hides the check graphic and raises onValueChanged.</summary>
     public class Toggle : Selectable, IPointerClickHandler
     {
-        public enum ToggleTransition { None = 0, Fade = 1 }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
