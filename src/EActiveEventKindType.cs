@@ -4,7 +4,7 @@
 public enum EActiveEventKindType
 {
     PassiveSkill = 1,
-    Rank,
-    Immortal,
+    Rank = 10,          // the arena place: RoleCountInfo's kind 10 asks 015-101 for it
+    Immortal = 3,
     SacrificeAutoMerge,
 }

@@ -5,6 +5,6 @@ public enum EActiveEventTypeFlag
 {
     Bit000 = 0,
     Bit001 = 1,
-    Immortality = 2,
+    Immortality = 10,   // RoleCountInfo reads the arena place back under 18 * 100 + 10
     Bit111 = 7,
 }

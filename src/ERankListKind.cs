@@ -3,5 +3,5 @@
 /// </summary>
 public enum ERankListKind
 {
-    Arena = 1,
+    Arena = 2,   // the arena's list, as CelebrationActiveSys and RoleCountInfo ask for it
 }

@@ -1,7 +1,7 @@
 /// <summary>
-/// Ranking request sub-commands.
+/// Ranking request sub-commands (under ECallSsjjType.Active).
 /// </summary>
 public enum ERankingOperation
 {
-    QueryMyself = 1,
+    QueryMyself = 101,   // 015-101 the role's own place on a list, as CelebrationActiveSys sends it
 }

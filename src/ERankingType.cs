@@ -3,5 +3,5 @@
 /// </summary>
 public enum ERankingType
 {
-    Arena = 1,
+    Arena = 18,  // the arena places (0x12), as CelebrationActiveSys and RoleCountInfo ask for them
 }

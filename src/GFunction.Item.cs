@@ -202,27 +202,37 @@ public static partial class GFunction
     }
 
     /// <summary>
-    /// Slot of an equipment item by its kind (weapons 101 to 109 are slot 1, then 110 helmet,
-    /// 111 armour, 112 inner armour, 113 shoes, 114 and 115 treasures).
+    /// Slot of an equipment item in sManTemp.ItemAy by its kind, as the role screens lay them out
+    /// (UI015_RoleInfo): weapons 101 to 109 slot 0, then 110 to 113 slots 1 to 4, 115 slot 5 and a
+    /// treasure (114) slot 6 (its callers put a second treasure in slot 7).
     /// </summary>
     public static byte TransEquipIdx(byte kind)
     {
         if (kind >= 101 && kind <= 109)
-            return 1;
-        if (kind >= 110 && kind <= 115)
-            return (byte)Math.Min(kind - 108, 6);
+            return 0;
+        if (kind >= 110 && kind <= 113)
+            return (byte)(kind - 109);
+        if (kind == (byte)ItemSys.eEquipKind.Mounts)
+            return 5;
+        if (kind == (byte)ItemSys.eEquipKind.Treasure)
+            return 6;
         return 0;
     }
 
     /// <summary>
-    /// Equipment kind of a slot (slot 1 weapons, 2 to 6 the rest), the inverse of TransEquipIdx.
+    /// Equipment kind of a 1-based slot, the inverse of TransEquipIdx: slot 1 weapons, 2 to 5
+    /// kinds 110 to 113, 6 kind 115, 7 and 8 treasures (114); 0 for any other slot.
     /// </summary>
     public static byte GetEquipKind(int slot)
     {
         if (slot == 1)
             return 101;
-        if (slot >= 2 && slot <= 6)
+        if (slot >= 2 && slot <= 5)
             return (byte)(slot + 108);
+        if (slot == 6)
+            return (byte)ItemSys.eEquipKind.Mounts;
+        if (slot == 7 || slot == 8)
+            return (byte)ItemSys.eEquipKind.Treasure;
         return 0;
     }
 

@@ -205,13 +205,20 @@ public static partial class GFunction
 
     #region Skill
     /// <summary>
-    /// Skill kind of the ultimate skills.
+    /// Whether a skill kind (sSkillType.Kind, an EAttackType) is the ultimate's; the battle
+    /// passes the kind of the skill an attack uses.
     /// </summary>
-    private const byte SKILL_KIND_ULTIMATE = 3;
+    public static bool CheckIsUltSkill(byte kind)
+    {
+        return kind == (byte)EAttackType.Ult;
+    }
 
+    /// <summary>
+    /// Whether the skill with this id is an ultimate (the battle's skill selection asks by id).
+    /// </summary>
     public static bool CheckIsUltSkill(ushort skillID)
     {
-        return Singleton<GData>.Inst.GetSkillData(skillID).Kind == SKILL_KIND_ULTIMATE;
+        return CheckIsUltSkill(Singleton<GData>.Inst.GetSkillData(skillID).Kind);
     }
 
     public static Sprite GetSkillIcon(ushort icon)

@@ -95,6 +95,7 @@ public static partial class NetMsgRegister
         RegisterWorld(procs);
         RegisterActive(procs);
         RegisterWarriors(procs);
+        RegisterPvp(procs);
     }
 
     static void Buf(TNetMessageProc[,] procs, byte msgNo, byte subNo, TBufProc proc)

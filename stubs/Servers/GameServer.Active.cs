@@ -13,10 +13,14 @@ using System.Linq;
 /// condition is not met, 6 not running, 10 taken before). The flags they set are sent first
 /// (015-040), with the bag slots and values they give. Flags 7001-7900 last the day (which turns
 /// at 06:00, as on the client), 7901-8000 the month; sign-in counts are the month's role counts.
+/// The event pages (acts 22 and 65, EventActivityType) take their day pages' task prizes and their
+/// final reward with 015-004; the first purchase (act 17) gives its stage prizes only for a paid
+/// stage, and nothing is paid here. 015-101 answers the role's place on a list.
 /// </summary>
 public sealed partial class GameServer
 {
-    public const ushort SIGN_IN_ACT = 1, ONLINE_CARD_ACT = 20, ONLINE_ACT = 21;
+    public const ushort SIGN_IN_ACT = 1, FIRST_PURCHASE_ACT = 17, ONLINE_CARD_ACT = 20, ONLINE_ACT = 21;
+    const byte ACT_DAY = 2;              // every activity is on its second day
     const byte ACT_OK = 1, ACT_WRONG = 2, ACT_NOT_MET = 5, ACT_CLOSED = 6, ACT_TAKEN = 10;
     const int ONLINE_CARDS = 5;
     const byte ROLE_VIP = 0;             // no VIP level is sold here
@@ -59,7 +63,7 @@ public sealed partial class GameServer
         Reply r = new Reply().Byte((byte)running.Count);
         foreach (sActData d in running)
         {
-            r.Byte((byte)d.Idx).Byte(1).Byte(2);
+            r.Byte((byte)d.Idx).Byte(1).Byte(ACT_DAY);
             foreach (DateTime t in new[] { today.AddDays(-1), today.AddDays(7), today.AddDays(-1), today.AddDays(7) })
                 r.DWord((uint)t.Ticks).DWord((uint)(t.Ticks >> 32));
             r.Byte(4).Word(3).Byte(0).Byte(0).Byte(0);
@@ -70,15 +74,26 @@ public sealed partial class GameServer
     bool HandleActive(Session s, byte m, byte sub, ref ByteArray buf)
     {
         Role role = s.Account != null ? s.Account.Role : null;
-        if (role == null || m != 15 || (sub != 3 && sub != 4))
+        if (role == null || m != (byte)ECallSsjjType.Active)
+            return false;
+        if (sub == (byte)ERankingOperation.QueryMyself)
+        {
+            RankPlace(s, role, ref buf);
+            return true;
+        }
+        if (sub != 3 && sub != 4)
             return false;
         ushort id = TPacket.GetBufToWord(ref buf);
         sActData act = ActRows.Find(x => x.ActID == (id == ONLINE_CARD_ACT ? ONLINE_ACT : id));
+        // a day page belongs to the event page that lists it, and runs while that runs
+        sActData evt = ActRows.Find(x => x.ActKind != 0 && IsEventPage(x.ActID) && x.ValueAy.Skip(3).Take(5).Contains(id));
         List<ushort> flags = new List<ushort>(), slots = new List<ushort>();
         List<byte> values = new List<byte>();
         Reply extra = new Reply();
         byte result;
-        if (act.ActKind == 0)
+        if (evt.ActKind != 0 && sub == 4)
+            result = EventTask(role, evt, act, ref buf, flags, slots, values);
+        else if (act.ActKind == 0)
             result = act.ActID == 0 ? ACT_WRONG : ACT_CLOSED;
         else if (sub == 3)
             result = id == SIGN_IN_ACT ? SignIn(role, act, flags, slots, values) : ACT_WRONG;
@@ -88,6 +103,10 @@ public sealed partial class GameServer
             result = DrawCard(role, act, TPacket.GetBufToByte(ref buf), extra, flags, slots, values);
         else if (id == ONLINE_ACT)
             result = OnlineSpecial(role, act, flags, slots, values);
+        else if (IsEventPage(id))
+            result = EventFinal(role, act, flags, slots, values);
+        else if (id == FIRST_PURCHASE_ACT)
+            result = ACT_NOT_MET;        // the role's stage (its dynamic flag) is never paid for here
         else
             result = ACT_WRONG;
 
@@ -331,6 +350,89 @@ public sealed partial class GameServer
         if (result == ACT_OK)
             SetActFlag(a, (ushort)act.ValueAy[6], flags);
         return result;
+    }
+
+    #endregion
+
+    #region event pages
+
+    static bool IsEventPage(ushort id)
+    {
+        return id == (ushort)EventActivityType.EATYPE_SCHEDULEMARK || id == (ushort)EventActivityType.EATYPE_POINTGIFTMARK;
+    }
+
+    /// <summary>
+    /// 015-004 [word day act][byte tab][byte 1][byte slot]: the task in slot tab*10+slot of the
+    /// day act's prize rows (the last row is never a task), on a day page that has come, once (its
+    /// PrizeFlag), when reached: the day act's ValueAy[tab*3] is the kind counted, the row's Value
+    /// the count asked for (a level to reach, a place to be within).
+    /// </summary>
+    byte EventTask(Role role, sActData evt, sActData day, ref ByteArray buf, List<ushort> flags, List<ushort> slots, List<byte> values)
+    {
+        byte tab = TPacket.GetBufToByte(ref buf);
+        TPacket.GetBufToByte(ref buf);
+        int slot = tab * 10 + TPacket.GetBufToByte(ref buf);
+        sActPrizeInfo[] tasks = ActPrizeOf(day.PrizeID).InfoAy;
+        if (tab >= 3 || slot >= tasks.Length - 1 || tasks[slot].PrizeID == 0)
+            return ACT_WRONG;
+        if (Array.IndexOf(evt.ValueAy, (uint)day.ActID, 3, 5) - 3 >= ACT_DAY)
+            return ACT_NOT_MET;
+        ActiveState a = ActiveOf(role);
+        if (HasActFlag(a, tasks[slot].PrizeFlag))
+            return ACT_TAKEN;
+        uint kind = day.ValueAy[tab * 3], need = tasks[slot].Value;
+        bool reached = kind == (uint)global::ProtoType.EAchievementKind.Level ? role.Lv >= need
+            : kind == (uint)EActiveEventKindType.Rank && Place(role) > 0 && Place(role) <= need;
+        if (!reached)
+            return ACT_NOT_MET;
+        byte result = GiveActPrize(role, tasks[slot].PrizeID, slots, values);
+        if (result == ACT_OK)
+            SetActFlag(a, tasks[slot].PrizeFlag, flags);
+        return result;
+    }
+
+    /// <summary>
+    /// 015-004 [word 22 or 65]: from the final-reward day (ValueAy[2]) on, each final row (the act's
+    /// prize rows) whose Value the points reach, once; the points are the day pages' tasks taken.
+    /// </summary>
+    byte EventFinal(Role role, sActData act, List<ushort> flags, List<ushort> slots, List<byte> values)
+    {
+        if (ACT_DAY < act.ValueAy[2])
+            return ACT_NOT_MET;
+        ActiveState a = ActiveOf(role);
+        int points = act.ValueAy.Skip(3).Take(5).Sum(d => ActPrizeOf(ActRows.Find(x => x.ActID == d).PrizeID).InfoAy
+            .Count(t => t.PrizeID != 0 && HasActFlag(a, t.PrizeFlag)));
+        List<sActPrizeInfo> due = ActPrizeOf(act.PrizeID).InfoAy
+            .Where(x => x.PrizeID != 0 && x.Value <= points && !HasActFlag(a, x.PrizeFlag)).ToList();
+        if (due.Count == 0)
+            return ACT_NOT_MET;
+        foreach (sActPrizeInfo x in due)
+        {
+            if (GiveActPrize(role, x.PrizeID, slots, values) != ACT_OK)
+                return ACT_NOT_MET;
+            SetActFlag(a, x.PrizeFlag, flags);
+        }
+        return ACT_OK;
+    }
+
+    /// <summary>
+    /// The role's place (from 1) among the roles by level, then by who came first, as the rank
+    /// boards here order them; every list is that one.
+    /// </summary>
+    int Place(Role role)
+    {
+        return mAccounts.Values.Where(x => x.Role != null).Select(x => x.Role)
+            .OrderByDescending(x => x.Lv).ThenBy(x => x.ManID).ToList().IndexOf(role) + 1;
+    }
+
+    /// <summary>
+    /// 015-101 [byte list kind][word type] -> [byte kind][word type][word place].
+    /// </summary>
+    void RankPlace(Session s, Role role, ref ByteArray buf)
+    {
+        byte kind = TPacket.GetBufToByte(ref buf);
+        ushort type = TPacket.GetBufToWord(ref buf);
+        Send(s, (byte)ECallSsjjType.Active, (byte)ERankingOperation.QueryMyself, new Reply().Byte(kind).Word(type).Word((ushort)Place(role)));
     }
 
     #endregion

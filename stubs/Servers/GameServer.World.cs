@@ -171,6 +171,7 @@ public sealed partial class GameServer
         {
             World(role).EventsDone[id] = choice;
             result = 1;
+            MissionEvent(s, role, id);
         }
         Send(s, (byte)bc2s.s2bEvent, sub, new Reply().DWord((uint)id).Byte(result));
     }

@@ -66,6 +66,7 @@ public sealed partial class GameServer
     TcpListener mListener;
     Thread mAcceptThread;
     volatile bool mRunning;
+    readonly Dictionary<TcpClient, Thread> mSessions = new Dictionary<TcpClient, Thread>();
     uint mNextManID = 10001;
     int mNextQuick = 1;
 
@@ -87,11 +88,24 @@ public sealed partial class GameServer
         Console.WriteLine("[GameServer] listening on " + mBind + ":" + Port);
     }
 
+    /// <summary>
+    /// Stops listening and ends every session: when it returns no request is being answered.
+    /// </summary>
     public void Stop()
     {
         mRunning = false;
         if (mListener != null)
             mListener.Stop();
+        if (mAcceptThread != null)
+            mAcceptThread.Join();
+        KeyValuePair<TcpClient, Thread>[] sessions;
+        lock (mSessions)
+            sessions = new List<KeyValuePair<TcpClient, Thread>>(mSessions).ToArray();
+        foreach (var session in sessions)
+        {
+            session.Key.Close();
+            session.Value.Join();
+        }
     }
 
     void AcceptLoop()
@@ -102,7 +116,10 @@ public sealed partial class GameServer
             try { client = mListener.AcceptTcpClient(); }
             catch (Exception) { break; }
             client.NoDelay = true;
-            new Thread(() => Serve(client)) { IsBackground = true, Name = "GameServer client" }.Start();
+            Thread thread = new Thread(() => Serve(client)) { IsBackground = true, Name = "GameServer client" };
+            lock (mSessions)
+                mSessions.Add(client, thread);
+            thread.Start();
         }
     }
 
@@ -149,7 +166,8 @@ public sealed partial class GameServer
         }
         catch (Exception ex)
         {
-            Console.WriteLine("[GameServer] connection error: " + ex.Message);
+            if (mRunning)
+                Console.WriteLine("[GameServer] connection error: " + ex.Message);
         }
         lock (mLock)
         {
@@ -157,6 +175,8 @@ public sealed partial class GameServer
                 s.Account.Online = false;
         }
         client.Close();
+        lock (mSessions)
+            mSessions.Remove(client);
     }
 
     static bool ReadFull(Stream stream, byte[] buf, int count)
@@ -284,6 +304,7 @@ public sealed partial class GameServer
         if (HandleWorld(s, m, sub, ref buf)) return;
         if (HandleActive(s, m, sub, ref buf)) return;
         if (HandleWarriors(s, m, sub, ref buf)) return;
+        if (HandlePvp(s, m, sub, ref buf)) return;
         Console.WriteLine(string.Format("[GameServer] no rule for {0:D3}-{1:D3} ({2} bytes), no reply", m, sub, buf.Size));
     }
 
@@ -422,6 +443,7 @@ public sealed partial class GameServer
         SendPlayEnter(s);
         SocialEnter(s);
         SendWarriorsEnter(s);
+        PvpEnter(s);
 
         Send(s, 2, 10, new Reply().Word(r.SceneID).Byte(1).Float(r.X).Float(r.Z).DWord(0));
     }
