@@ -28,6 +28,23 @@ public static partial class NetMsgRegister
         Buf(procs, MSG_DUNGEON, 2, Rec_DungeonLeave);
         Buf(procs, MSG_DUNGEON, 10, Rec_DungeonClean);
         Buf(procs, MSG_DUNGEON, 12, Rec_DungeonAppraisal);
+
+        // arena (TourneySys) and contest (ContestSys)
+        Buf(procs, 15, 0x15, (ref ByteArray b) => Rec_Rivals(false, ref b));
+        Buf(procs, 15, 0x16, Rec_TourneyFight);
+        Buf(procs, 5, 0x33, Rec_TourneyReports);
+        Buf(procs, 5, 0x34, Rec_TourneyReplay);
+        Buf(procs, (byte)Command.Contest, (byte)ContestCmd.GetRivals, (ref ByteArray b) => Rec_Rivals(true, ref b));
+        Buf(procs, (byte)Command.Contest, (byte)ContestCmd.Request, Rec_ContestFight);
+
+        // attack city: 015-005 [byte result] then the selected city's camps (AttackCitySys reads
+        // them); 015-029 [byte result][word city] the city the role's guild attacks (0 none)
+        Buf(procs, 15, 5, (ref ByteArray b) => Singleton<AttackCitySys>.Inst.ResultGetAttackCityList(TPacket.GetBufToByte(ref b), ref b));
+        Buf(procs, 15, 29, (ref ByteArray b) =>
+        {
+            byte result = TPacket.GetBufToByte(ref b);
+            Singleton<AttackCitySys>.Inst.ResultGetAttackNo(result, TPacket.GetBufToWord(ref b));
+        });
     }
 
     #region 001 missions
@@ -160,6 +177,145 @@ public static partial class NetMsgRegister
         UI048_Dungeon ui;
         if (MonoSingleton<UGUIManager>.Inst.TryGetUI<UI048_Dungeon>(48, out ui) && MonoSingleton<UGUIManager>.Inst.IsUIVisible(48))
             ui.Refresh();
+    }
+
+    #endregion
+
+    #region arena and contest
+
+    const int UI_TOURNEY = 130;
+    const int UI_CONTEST = 125;
+
+    /// <summary>
+    /// 015-021 (arena) and 035-002 (contest): [byte count] then each rival's [byte idx][word lv]
+    /// [word warrior][byte evoLv][dword fight][dword score][string name] (an empty slot all 0, which
+    /// the page fills with the role's own mirror). With the page open its rivals are shown and its
+    /// counts asked for.
+    /// </summary>
+    static void Rec_Rivals(bool contest, ref ByteArray buf)
+    {
+        byte count = TPacket.GetBufToByte(ref buf);
+        for (int i = 0; i < count; i++)
+        {
+            sPKRival rival = new sPKRival(true);
+            rival.Idx = TPacket.GetBufToByte(ref buf);
+            rival.Level = TPacket.GetBufToWord(ref buf);
+            rival.WarriorID = TPacket.GetBufToWord(ref buf);
+            rival.EvoLv = TPacket.GetBufToByte(ref buf);
+            rival.Fight = TPacket.GetBufToDWord(ref buf);
+            rival.ActScore = TPacket.GetBufToDWord(ref buf);
+            rival.Name = TPacket.GetBufToStr(ref buf);
+            if (contest)
+                Singleton<ContestSys>.Inst.SetRivalPlayer(rival);
+            else
+                Singleton<TourneySys>.Inst.SetRivalPlayer(rival);
+        }
+        if (!MonoSingleton<UGUIManager>.Inst.IsUIVisible(contest ? UI_CONTEST : UI_TOURNEY))
+            return;
+        if (contest)
+        {
+            Singleton<ContestSys>.Inst.SetCount();
+            CoroutineMgr.StartCoroutineEx(Singleton<ContestSys>.Inst.ReflashAllRival());
+        }
+        else
+        {
+            Singleton<TourneySys>.Inst.SetCount();
+            CoroutineMgr.StartCoroutineEx(Singleton<TourneySys>.Inst.ReflashAllRival());
+        }
+    }
+
+    /// <summary>
+    /// [dword report][byte winning camp] then the two camps' [dword manID][dword score won]
+    /// [string name], the attacker first.
+    /// </summary>
+    static void ReadReport(ref ByteArray buf, out uint id, out sPkResult result)
+    {
+        id = TPacket.GetBufToDWord(ref buf);
+        result = new sPkResult(true);
+        result.WinCamp = TPacket.GetBufToByte(ref buf);
+        for (int i = 0; i < result.CampAy.Length; i++)
+        {
+            result.CampAy[i].ManID = TPacket.GetBufToDWord(ref buf);
+            result.CampAy[i].Score = (int)TPacket.GetBufToDWord(ref buf);
+            result.CampAy[i].Name = TPacket.GetBufToStr(ref buf);
+        }
+    }
+
+    /// <summary>
+    /// 015-022: [byte] 1 the chosen rival was fought, 2 no attempt left today, 3 no such rival;
+    /// on 1 the fight's report (ReadReport). It joins the reports; with the page open its counts
+    /// and rivals are asked for again.
+    /// </summary>
+    static void Rec_TourneyFight(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        if (result != 1)
+        {
+            if (result == 2)
+                Singleton<GMessage>.Inst.ShowMessage(EMessageType.Hint, GText.Get(21345));
+            else
+                D.warn("Arena fight refused: " + result);
+            return;
+        }
+        uint id;
+        sPkResult report;
+        ReadReport(ref buf, out id, out report);
+        TourneySys tourney = Singleton<TourneySys>.Inst;
+        tourney.AddReport(id, report);
+        if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(UI_TOURNEY))
+        {
+            tourney.SetCount();
+            tourney.SendGetRivals();
+        }
+    }
+
+    /// <summary>
+    /// 005-051: [byte count] then each report (ReadReport), newest first: the role's arena fights.
+    /// </summary>
+    static void Rec_TourneyReports(ref ByteArray buf)
+    {
+        byte count = TPacket.GetBufToByte(ref buf);
+        for (int i = 0; i < count; i++)
+        {
+            uint id;
+            sPkResult report;
+            ReadReport(ref buf, out id, out report);
+            Singleton<TourneySys>.Inst.AddReport(id, report);
+        }
+    }
+
+    /// <summary>
+    /// 005-052: [dword report][byte] 0: the fight was ruled without a battle, so there is nothing
+    /// to replay.
+    /// </summary>
+    static void Rec_TourneyReplay(ref ByteArray buf)
+    {
+        uint id = TPacket.GetBufToDWord(ref buf);
+        if (TPacket.GetBufToByte(ref buf) == 0)
+            D.warn("No replay of report " + id);
+    }
+
+    /// <summary>
+    /// 035-001: [byte] 1 the chosen rival was fought, 2 no attempt left today, 3 no such rival;
+    /// on 1 [byte 1 won][word points won]. With the page open its counts (score, streak,
+    /// attempts) and rivals are asked for again.
+    /// </summary>
+    static void Rec_ContestFight(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        if (result != 1)
+        {
+            D.warn("Contest fight refused: " + result);
+            return;
+        }
+        bool won = TPacket.GetBufToByte(ref buf) == 1;
+        ushort points = TPacket.GetBufToWord(ref buf);
+        D.log("Contest fight " + (won ? "won " + points : "lost"));
+        if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(UI_CONTEST))
+        {
+            Singleton<ContestSys>.Inst.SetCount();
+            Singleton<ContestSys>.Inst.SendGetRivals();
+        }
     }
 
     #endregion

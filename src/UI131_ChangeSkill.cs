@@ -52,9 +52,31 @@ public class UI131_ChangeSkill : BaseUGUI
         SkillPoint.text = Singleton<GPlayerData>.Inst.SkillPoint.ToString();
     }
 
+    /// <summary>
+    /// pageAy[0] is the warrior's index (TrainOverviewSys opens it so); shown alone it is the
+    /// player's own character (index 0).
+    /// </summary>
+    protected override void OnShow(params int[] pageAy)
+    {
+        Open(pageAy.Length > 0 ? (byte)pageAy[0] : (byte)0);
+    }
+
     protected override void OnShow(bool isShow)
     {
         if (isShow)
-            ResetUI(false);
+            Open(0);
+    }
+
+    /// <summary>
+    /// Lists the class skills of warrior manIdx with its first skill selected, asks the server
+    /// for the skill levels (their reply redraws the page) and draws the page.
+    /// </summary>
+    void Open(byte manIdx)
+    {
+        ChangeSkillSys sys = Singleton<ChangeSkillSys>.Inst;
+        if (sys.SetSelect(manIdx) && sys.GetSkillCount() > 0)
+            sys.SetSelectSkill(0);
+        sys.Protocol_SendSkillLv();
+        ResetUI(false);
     }
 }

@@ -486,7 +486,8 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 022-001 [byte count] then [word bag idx][word item ID] each: unworn equipment is melted into
-    /// soul stones (MeltingSys's price of its kind, colour and stars) and its sell money.
+    /// grow value (the GetValue of its grow level and colour) and soul stones (MeltingSys's price
+    /// of its kind, colour and stars), the two the melting screen shows beforehand.
     /// </summary>
     void MeltEquip(Session s, Role role, ref ByteArray buf)
     {
@@ -503,7 +504,7 @@ public sealed partial class GameServer
                 result = NOT_USABLE;
             slots.Add(idx);
         }
-        uint stones = 0, money = 0;
+        uint stones = 0, grown = 0;
         Reply r = new Reply();
         if (result == OK && slots.Count > 0)
         {
@@ -512,15 +513,17 @@ public sealed partial class GameServer
                 sSaveItem it = st.Bag[idx];
                 sItemType type = mItemTypes[it.ID];
                 stones += Singleton<MeltingSys>.Inst.GetEquipSoldStone(type.Kind, type.ColorLv, it.Rank);
-                money += type.SellMoney;
+                sGrowItem row;
+                if (type.ColorLv > 0 && mGrowItems.TryGetValue(it.GrowLv, out row) && type.ColorLv <= row.GrowDataAy.Length)
+                    grown += row.GrowDataAy[type.ColorLv - 1].GetValue;
                 st.Bag.Remove(idx);
             }
-            byte stone = (byte)ItemSys.eItemValueKind.SoulStone_49, cash = (byte)ItemSys.eItemValueKind.Money_3;
+            byte stone = (byte)ItemSys.eItemValueKind.SoulStone_49, grow = (byte)ItemSys.eItemValueKind.GrowValue_42;
             SetValue(role, stone, ValueOf(role, stone) + stones);
-            SetValue(role, cash, ValueOf(role, cash) + money);
+            SetValue(role, grow, ValueOf(role, grow) + grown);
             SendSlots(s, st, slots, false);
-            SendValues(s, role, new[] { stone, cash });
-            r.Byte(OK).Byte(2).Word(stone).DWord(stones).Word(cash).DWord(money);
+            SendValues(s, role, new[] { grow, stone });
+            r.Byte(OK).Byte(2).Word(grow).DWord(grown).Word(stone).DWord(stones);
         }
         else
             r.Byte(result == OK ? NOT_USABLE : result).Byte(0);

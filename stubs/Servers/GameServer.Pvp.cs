@@ -11,7 +11,8 @@ using MyIails;
 /// flag it has (0 and 65535: none); a step moves on when the role reports the step's scene event
 /// (025) at the mission's level, and the last step ends the mission: its complete flag is set and
 /// its prize given. A dungeon takes a try of its day's count (StageAttack like the chapter stages)
-/// as the role enters; the role leaves it for where it came from.
+/// as the role enters; the role leaves it for where it came from. The arena and the contest offer
+/// the other roles nearest in level as rivals; a fight is ruled at once by the roles' fight.
 /// </summary>
 public sealed partial class GameServer
 {
@@ -25,7 +26,16 @@ public sealed partial class GameServer
         public ushort BackScene;
         public float BackX;
         public float BackZ;
+        public int RivalFrom;
+        public List<Role> Rivals = new List<Role>();
+        public List<Reply> Reports = new List<Reply>();
     }
+
+    const byte PK_BASE_POINTS = 15;
+    uint mNextReport = 1;
+    const ushort ATTACK_CITY_ACT = 58;      // AttackCitySys.AttackCityActiveID
+    readonly Dictionary<ushort, List<uint>> mSiege = new Dictionary<ushort, List<uint>>();
+    HashSet<ushort> mCities;
 
     readonly Dictionary<Role, PvpState> mPvp = new Dictionary<Role, PvpState>();
     Dictionary<ushort, sMissionStorage> mMissions;
@@ -74,6 +84,32 @@ public sealed partial class GameServer
             case NetMsgRegister.MSG_DUNGEON * 256 + 2: DungeonLeave(s, role); return true;
             case NetMsgRegister.MSG_DUNGEON * 256 + 10: DungeonClean(s, role, ref buf); return true;
             case NetMsgRegister.MSG_DUNGEON * 256 + 12: DungeonAppraisal(s, role, ref buf); return true;
+            case 15 * 256 + 0x15:
+                // [byte chosen] when the page opens, then [byte 0 open, 1 a new set of rivals]
+                if (buf.Size - buf.Index > 1)
+                    TPacket.GetBufToByte(ref buf);
+                Rivals(s, role, TPacket.GetBufToByte(ref buf) == 1, 15, 0x15);
+                return true;
+            case 15 * 256 + 0x16: TourneyFight(s, role, ref buf); return true;
+            case 5 * 256 + 0x33:
+                Reply r = new Reply().Byte((byte)Pvp(role).Reports.Count);
+                foreach (Reply one in Enumerable.Reverse(Pvp(role).Reports))
+                    foreach (byte b in one.ToArray()) r.Byte(b);
+                Send(s, 5, 0x33, r);
+                return true;
+            case 5 * 256 + 0x34:
+                // fights are ruled without a battle here: no battle log to replay
+                Send(s, 5, 0x34, new Reply().DWord(TPacket.GetBufToDWord(ref buf)).Byte(0));
+                return true;
+            case (byte)Command.Contest * 256 + (byte)ContestCmd.GetRivals:
+                Rivals(s, role, false, (byte)Command.Contest, (byte)ContestCmd.GetRivals);
+                return true;
+            case (byte)Command.Contest * 256 + (byte)ContestCmd.Request: ContestFight(s, role, ref buf); return true;
+            case 15 * 256 + 5: AttackCity(s, role, ref buf); return true;
+            case 15 * 256 + 29:
+                ushort joined = mSiege.Where(kv => kv.Value.Contains(role.ManID)).Select(kv => kv.Key).FirstOrDefault();
+                Send(s, 15, 29, new Reply().Byte(1).Word(joined));
+                return true;
         }
         return false;
     }
@@ -363,6 +399,185 @@ public sealed partial class GameServer
         List<sPrizeReward> shown = Tables.Prizes.TryGetValue(prizeID, out prize) && prize.Reward != null
             ? GiveRewards(s, role, prize.Reward) : new List<sPrizeReward>();
         Send(s, NetMsgRegister.MSG_DUNGEON, sub, PrizeReply(new Reply().Byte(1).DWord(id), shown, role));
+    }
+
+    #endregion
+
+    #region arena and contest
+
+    /// <summary>
+    /// A role's fight: its level times 100 (no warrior's strength is kept here).
+    /// </summary>
+    static uint Fight(Role r)
+    {
+        return (uint)r.Lv * 100;
+    }
+
+    ushort WordCount(Role r, ERoleWordCount idx)
+    {
+        ushort v;
+        return r.WordCounts.TryGetValue((byte)idx, out v) ? v : (ushort)0;
+    }
+
+    byte ByteCount(Role r, ERoleCount idx)
+    {
+        byte v;
+        return r.ByteCounts.TryGetValue((byte)idx, out v) ? v : (byte)0;
+    }
+
+    /// <summary>
+    /// The three rivals of a page: the other roles nearest the role's level; a new set (refresh)
+    /// takes the next three of that order. Slots with no role are sent empty.
+    /// </summary>
+    void Rivals(Session s, Role role, bool next, byte m, byte sub)
+    {
+        PvpState p = Pvp(role);
+        List<Role> all = mAccounts.Values.Where(a => a.Role != null && a.Role != role).Select(a => a.Role)
+            .OrderBy(r => Math.Abs(r.Lv - role.Lv)).ThenBy(r => r.ManID).ToList();
+        p.RivalFrom = next && all.Count > 3 ? (p.RivalFrom + 3) % all.Count : 0;
+        p.Rivals = all.Skip(p.RivalFrom).Take(3).ToList();
+        Reply r = new Reply().Byte(3);
+        for (byte i = 0; i < 3; i++)
+        {
+            Role o = i < p.Rivals.Count ? p.Rivals[i] : null;
+            if (o == null)
+                r.Byte(i).Word(0).Word(0).Byte(0).DWord(0).DWord(0).Str(string.Empty);
+            else
+                r.Byte(i).Word(o.Lv).Word(o.WarriorID).Byte(1).DWord(Fight(o)).DWord(WordCount(o, m == 15 ? ERoleWordCount.TourneyScore : ERoleWordCount.ContestScore)).Str(o.Name);
+        }
+        Send(s, m, sub, r);
+    }
+
+    /// <summary>
+    /// A fight with rival idx of the page's last list (an empty slot is the role's own mirror), an
+    /// attempt of the day's count taken; the stronger fight wins, the attacker on a tie. Null when
+    /// refused (2 no attempt left, 3 no such rival).
+    /// </summary>
+    Role PkFight(Role role, byte idx, ERoleCount count, out byte refused, out bool won)
+    {
+        PvpState p = Pvp(role);
+        won = false;
+        refused = 0;
+        if (ByteCount(role, count) >= DAILY_MAX)
+        {
+            refused = 2;
+            return null;
+        }
+        if (idx >= 3)
+        {
+            refused = 3;
+            return null;
+        }
+        Role rival = idx < p.Rivals.Count ? p.Rivals[idx] : role;
+        role.ByteCounts[(byte)count] = (byte)(ByteCount(role, count) + 1);
+        won = Fight(role) >= Fight(rival);
+        return rival;
+    }
+
+    /// <summary>
+    /// 015-022 [byte chosen]: an arena fight; a win adds the base points to the role's arena score
+    /// (word count TourneyScore). Its report goes to both roles' reports.
+    /// </summary>
+    void TourneyFight(Session s, Role role, ref ByteArray buf)
+    {
+        byte refused;
+        bool won;
+        Role rival = PkFight(role, TPacket.GetBufToByte(ref buf), ERoleCount.TourneyAtk, out refused, out won);
+        if (rival == null)
+        {
+            Send(s, 15, 0x16, new Reply().Byte(refused));
+            return;
+        }
+        ushort points = won ? PK_BASE_POINTS : (ushort)0;
+        role.WordCounts[(byte)ERoleWordCount.TourneyScore] = (ushort)(WordCount(role, ERoleWordCount.TourneyScore) + points);
+        Reply report = new Reply().DWord(mNextReport++).Byte((byte)(won ? 0 : 1));
+        report.DWord(role.ManID).DWord(points).Str(role.Name);
+        report.DWord(rival.ManID).DWord(0).Str(rival.Name);
+        Pvp(role).Reports.Add(report);
+        if (rival != role)
+            Pvp(rival).Reports.Add(report);
+        Reply r = new Reply().Byte(1);
+        foreach (byte b in report.ToArray()) r.Byte(b);
+        Send(s, 15, 0x16, r);
+    }
+
+    /// <summary>
+    /// 035-001 [byte chosen][word points shown]: a contest fight; a win adds the base points and the
+    /// win streak (byte count ContestWin) to the contest score (word count ContestScore) and
+    /// lengthens the streak, a loss ends it.
+    /// </summary>
+    void ContestFight(Session s, Role role, ref ByteArray buf)
+    {
+        byte idx = TPacket.GetBufToByte(ref buf);
+        byte refused;
+        bool won;
+        if (PkFight(role, idx, ERoleCount.ContestAtk, out refused, out won) == null)
+        {
+            Send(s, (byte)Command.Contest, (byte)ContestCmd.Request, new Reply().Byte(refused));
+            return;
+        }
+        byte streak = ByteCount(role, ERoleCount.ContestWin);
+        ushort points = won ? (ushort)(PK_BASE_POINTS + streak) : (ushort)0;
+        role.WordCounts[(byte)ERoleWordCount.ContestScore] = (ushort)(WordCount(role, ERoleWordCount.ContestScore) + points);
+        role.ByteCounts[(byte)ERoleCount.ContestWin] = won ? (byte)Math.Min(DAILY_MAX, streak + 1) : (byte)0;
+        Send(s, (byte)Command.Contest, (byte)ContestCmd.Request, new Reply().Byte(1).Byte((byte)(won ? 1 : 0)).Word(points));
+    }
+
+    #endregion
+
+    #region attack city
+
+    /// <summary>
+    /// The cities' activities: ActData 58's prize rows name them (PrizeFlag the ActData index).
+    /// </summary>
+    HashSet<ushort> Cities
+    {
+        get
+        {
+            if (mCities == null)
+            {
+                Dictionary<ushort, sActData> acts = StructReader.ReadsActDataArray(Table("ActData")).GroupBy(x => x.Idx).ToDictionary(g => g.Key, g => g.First());
+                sActData main;
+                mCities = new HashSet<ushort>();
+                if (acts.TryGetValue(ATTACK_CITY_ACT, out main))
+                {
+                    sActPrize prize = StructReader.ReadsActPrizeArray(Table("ActPrize")).FirstOrDefault(x => x.ID == main.PrizeID);
+                    sActData city;
+                    foreach (sActPrizeInfo info in prize.InfoAy ?? new sActPrizeInfo[0])
+                        if (info.Value != 0 && acts.TryGetValue(info.PrizeFlag, out city) && city.ActID != 0)
+                            mCities.Add(city.ActID);
+                }
+            }
+            return mCities;
+        }
+    }
+
+    /// <summary>
+    /// 015-005 [word city]: the role joins the siege of a city (2 it is in no guild, 3 no such
+    /// city); the answer is the city's camps: each guild with joined members, [word id][string
+    /// name][byte camp][byte most members][byte members joined].
+    /// </summary>
+    void AttackCity(Session s, Role role, ref ByteArray buf)
+    {
+        ushort city = TPacket.GetBufToWord(ref buf);
+        GuildRec guild = GuildOf(role.ManID);
+        byte result = !Cities.Contains(city) ? (byte)3 : guild == null ? (byte)2 : (byte)1;
+        if (result != 1)
+        {
+            Send(s, 15, 5, new Reply().Byte(result));
+            return;
+        }
+        foreach (List<uint> joined in mSiege.Values)
+            joined.Remove(role.ManID);
+        List<uint> list;
+        if (!mSiege.TryGetValue(city, out list))
+            mSiege.Add(city, list = new List<uint>());
+        list.Add(role.ManID);
+        List<GuildRec> camps = mGuilds.Values.Where(g => list.Any(id => g.Ranks.ContainsKey(id))).ToList();
+        Reply r = new Reply().Byte(1).Byte((byte)camps.Count);
+        foreach (GuildRec g in camps)
+            r.Word(g.ID).Str(g.Name).Byte(g.Camp).Byte(GUILD_MEMBER_MAX).Byte((byte)list.Count(id => g.Ranks.ContainsKey(id)));
+        Send(s, 15, 5, r);
     }
 
     #endregion

@@ -120,4 +120,93 @@ public class ActiveTests
         }
         finally { Leave(server); }
     }
+
+    [Fact]
+    public void TheArenaPlaceAskedByTheEventPagesReachesTheActivitySystems()
+    {
+        GameServer server = Enter("ActPlace");
+        CelebrationActiveSys active = Singleton<CelebrationActiveSys>.Inst;
+        try
+        {
+            // 015-101 (kind 2, type 18): the only role is first; both systems keep the place
+            Singleton<CelebrationEventSys>.Inst.SendArenaPlacesCheck((ushort)ERankingType.Arena, (byte)ERankListKind.Arena);
+            Pump(() => active.ArenaPlacesCount == 1);
+            Assert.Equal(1, active.ArenaPlacesCount);
+            Assert.Equal(1u, active.CheckArchProgress(ArchSys.EArchType.ArenaPlacesCheck).Count);
+            Assert.False(GSocket.ProtocalFlag);
+        }
+        finally { Leave(server); }
+    }
+
+    [Fact]
+    public void AnEventPagesReachedTaskIsTakenOnceAndOthersWait()
+    {
+        GameServer server = Enter("ActEvent");
+        CelebrationEventSys events = Singleton<CelebrationEventSys>.Inst;
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        try
+        {
+            // act 23 (day 1 of the event page 22), tab 0, slot 0: reach level 1
+            events.SendActiveEventReceive(2300);
+            Pump(() => player.CheckFlagAy(6200));
+            Assert.True(player.CheckFlagAy(6200));
+            Assert.Equal(1, Count(5101));
+
+            // taken before; level 10 not reached; day 3 (act 25) has not come: nothing more
+            foreach (ushort task in new ushort[] { 2300, 2301, 2500 })
+            {
+                events.UpdateWaitStateClear();
+                events.SendActiveEventReceive(task);
+                Pump(() => !GSocket.ProtocalFlag, 1000);
+            }
+            Pump(() => false, 200);
+            Assert.Equal(1, Count(5101));
+            Assert.False(player.CheckFlagAy(6201));
+            Assert.False(player.CheckFlagAy(6220));
+        }
+        finally { Leave(server); }
+    }
+
+    [Fact]
+    public void TheFirstPurchaseOfferShowsItsUnpaidStageAndGivesNothing()
+    {
+        GameServer server = Enter("ActFirstBuy");
+        PurchaseSys purchase = Singleton<PurchaseSys>.Inst;
+        try
+        {
+            // the offer is made once the newcomer's battle is behind the role
+            Singleton<GPlayerData>.Inst.AddFlag((ushort)ENEWHAND.HUIHEB);
+            purchase.InitData();
+            Pump(() => purchase.PurchaseActFlag && purchase.ActPurchaseTitle == "首儲大禮");
+            Assert.True(purchase.IsFirstPurchase);
+            Assert.True(purchase.CheckBtnActivte());
+            Assert.Equal("首次儲值30元即送", purchase.FirstpurchaseData.FirstPurchaseAy[0].Info);
+
+            // the stage's prize is not given for a stage not paid
+            Singleton<ActiveSys>.Inst.Send_TackActivePrize(purchase.ActID);
+            Pump(() => !GSocket.ProtocalFlag, 1000);
+            Pump(() => false, 200);
+            Assert.Equal(0, Count(5102));
+            Assert.True(purchase.IsFirstPurchase);
+        }
+        finally { Leave(server); }
+    }
+
+    [Fact]
+    public void TheStepPrizeListsTheStepsAndTheRolesOwnByItsPlace()
+    {
+        GameServer server = Enter("ActStep");
+        StepPrizeSys steps = Singleton<StepPrizeSys>.Inst;
+        try
+        {
+            // act 38's steps (within place 1, 3, 10); the role's place comes from 031-001
+            CoroutineMgr.StartCoroutineEx(Singleton<ActiveSys>.Inst.ShowPrize(38));
+            Pump(() => { UnityEngine.EngineLoop.Tick(); return steps.GetStepNum() > 0; });
+            Assert.Equal(3, steps.GetStepNum());
+            Assert.Equal(10u, steps.GetStepPrize(2).Step);
+            Assert.Equal(0, steps.GetSelfPrizeCount());
+            Assert.Equal("我的名次：1", steps.GetSelfInfo());
+        }
+        finally { Leave(server); }
+    }
 }

@@ -52,6 +52,7 @@ public class StartTests
         {
             Assert.True(Until(host, "UI101/AccInput", 40), "the login screen did not open" + Tail(host));
             host.Execute("call UI101 OnClick_KeyInAccount");
+            RejectsAShortPasswordWithARisingMessage(host);
             host.Execute("type UI101/AccInput starter01");
             host.Execute("type UI101/PwdInput 123456");
             host.Execute("call UI101 OnClick_Login");
@@ -69,6 +70,23 @@ public class StartTests
             game.Stop();
             try { Directory.Delete(root, true); } catch (IOException) { }
         }
+    }
+
+    /// A too-short password is refused with UI005's centre message, whose slot rises (a DOTween
+    /// tween the message job starts) to the screen's move position while the message still shows.
+    static void RejectsAShortPasswordWithARisingMessage(Host host)
+    {
+        host.Execute("type UI101/AccInput starter01");
+        host.Execute("type UI101/PwdInput 123");
+        host.Execute("call UI101 OnClick_Login");
+        Assert.True(Until(host, "UI005/m_rtCenterMessageAy0/m_txtCenterMessageAy0", 2), "no centre message" + Tail(host));
+        UI005_AllMessage messages = UnityEngine.Object.FindObjectOfType<UI005_AllMessage>();
+        UnityEngine.Transform slot = messages.m_rtCenterMessageAy[0];
+        Stopwatch sw = Stopwatch.StartNew();
+        while (slot.localPosition != messages.m_verCenterMsgMovePos && sw.Elapsed.TotalSeconds < 2)
+            host.Frame();
+        Assert.True(slot.localPosition == messages.m_verCenterMsgMovePos, "the message stopped at " + slot.localPosition);
+        Assert.NotEqual("", messages.m_txtCenterMessageAy[0].text);
     }
 
     /// Runs frames until `ui` shows the text (true) or the seconds are up (false).

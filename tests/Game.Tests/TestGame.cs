@@ -110,12 +110,14 @@ public static class TestGame
     }
 
     /// <summary>
-    /// Runs the client's frame work (read the socket, handle what came) until done or the time is up.
+    /// Runs the client's frame work (read the socket, handle what came) until done and no request
+    /// waits for its answer (the answer, a server's last message for a request, ends the wait), or
+    /// the time is up.
     /// </summary>
     public static void Pump(Func<bool> done, int ms = 10000)
     {
         Stopwatch sw = Stopwatch.StartNew();
-        while (!done() && sw.ElapsedMilliseconds < ms)
+        while (!(done() && !GSocket.ProtocalFlag) && sw.ElapsedMilliseconds < ms)
         {
             GSocket.OnSocketRead();
             TPacket.Handle_Commands(ref GSocket.Cmds);

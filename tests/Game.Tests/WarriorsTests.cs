@@ -92,7 +92,8 @@ public class WarriorsTests
             Assert.Empty(Singleton<GPlayerData>.Inst.GetWarrior(PUB_WARRIOR));
 
             pub.Send003_022(seek, GIFT, 1);
-            Pump(() => Singleton<GPlayerData>.Inst.GetWarrior(PUB_WARRIOR).Count == 1);
+            // the warrior (003-020) comes before the gift's answer (003-022) that updates the pub
+            Pump(() => Singleton<GPlayerData>.Inst.GetWarrior(PUB_WARRIOR).Count == 1 && pub.mPubInfoList.Count == 0);
             Assert.Single(Singleton<GPlayerData>.Inst.GetWarrior(PUB_WARRIOR));
             // Won over, he leaves the pub's list.
             Assert.Empty(pub.mPubInfoList);

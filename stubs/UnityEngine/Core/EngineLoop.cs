@@ -45,7 +45,9 @@ namespace UnityEngine
             while (Time.s_FixedTime + Time.fixedDeltaTime <= Time.time)
             {
                 Time.s_FixedTime += Time.fixedDeltaTime;
-                Send(scripts, "FixedUpdate");
+                Time.s_InFixedStep = true;
+                try { Send(scripts, "FixedUpdate"); }
+                finally { Time.s_InFixedStep = false; }
             }
             Send(scripts, "Update");
             RunInvokes();

@@ -6,9 +6,10 @@ namespace UnityEngine
         static float s_Time, s_Unscaled, s_Delta, s_UnscaledDelta, s_LastReal = -1f;
         static int s_FrameCount;
         internal static float s_FixedTime;
+        internal static bool s_InFixedStep;   // inside FixedUpdate: time is the fixed time, deltaTime the fixed step
 
-        public static float time => s_Time;
-        public static float deltaTime => s_Delta;
+        public static float time => s_InFixedStep ? s_FixedTime : s_Time;
+        public static float deltaTime => s_InFixedStep ? fixedDeltaTime : s_Delta;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;

@@ -1,0 +1,254 @@
+using System;
+using System.Linq;
+using MyIails;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Missions and dungeons: from the systems' requests (the scene events' reports, DungeonSys,
+/// UI048's sweep) through the game server stand-in to the registered handlers and the role's
+/// state on the client.
+/// </summary>
+public class PvpTests
+{
+    const ushort FIRST_MISSION = 9001;      // Assets/Data/MissionStorage: events 9601, 9602; flag 901
+    const ushort NEXT_MISSION = 9002;       // preset flag 901
+    const uint DUNGEON = 1;                 // Assets/Data/Dungeon: 3 tries a day (StageAttack 2)
+
+    static GameServer StartAndEnter(string name)
+    {
+        GameServer server = TestGame.StartServer(shop: true);
+        TestGame.Enter(server.Port, name);
+        return server;
+    }
+
+    /// <summary>
+    /// A scene event of the table, run as the event manager runs it once the scene is loaded;
+    /// returns once the server's part of it is answered.
+    /// </summary>
+    static void DoEvent(int eventID)
+    {
+        MonoSingleton<SceneSys>.Inst.IsLoadingComplete = true;
+        TSM_EventManager events = Singleton<TSM_EventManager>.Inst;
+        events.EventIDTrigEvent(new GameObject("npc"), eventID);
+        TestGame.Pump(() => !GSocket.ProtocalFlag && !events.InEvent);
+    }
+
+    [Fact]
+    public void NewRoleGetsTheFirstMainMissionAtItsFirstStep()
+    {
+        GameServer server = StartAndEnter("PvpMission");
+        try
+        {
+            sDynamicFlag dyn = Singleton<GPlayerData>.Inst.GetDynamicFlag(FIRST_MISSION);
+            Assert.Equal(FIRST_MISSION, dyn.ID);
+            Assert.Equal(1, dyn.Status);
+            Assert.False(Singleton<GPlayerData>.Inst.CheckDynamicFlag(NEXT_MISSION));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void MissionStepsMoveOnByTheirEventsAndTheLastGivesThePrizeAndTheNextMission()
+    {
+        GameServer server = StartAndEnter("PvpSteps");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            uint money = player.Money;
+
+            // the second step's event first: nothing moves
+            DoEvent(9602);
+            Assert.Equal(1, player.GetDynamicFlag(FIRST_MISSION).Status);
+
+            DoEvent(9601);
+            Assert.Equal(2, player.GetDynamicFlag(FIRST_MISSION).Status);
+
+            DoEvent(9602);
+            Pump(() => Singleton<RewardBoxSys>.Inst.Rewards.Count > 0);
+            Assert.False(player.CheckDynamicFlag(FIRST_MISSION));
+            Assert.True(player.CheckFlagAy(901));
+            Assert.Equal(1, player.GetDynamicFlag(NEXT_MISSION).Status);
+            Assert.Equal(money + 200, player.Money);
+            Assert.Contains(Singleton<RewardBoxSys>.Inst.Rewards, r => r.ItemID == 1 && r.Num == 3);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    static void Pump(Func<bool> done)
+    {
+        TestGame.Pump(done);
+    }
+
+    [Fact]
+    public void DungeonEntryTakesATryAndLeavingEndsTheRun()
+    {
+        GameServer server = StartAndEnter("PvpDungeon");
+        try
+        {
+            DungeonSys dungeon = MonoSingleton<DungeonSys>.Inst;
+            sDungeon row = Singleton<GData>.Inst.GetDungeon(DUNGEON);
+            dungeon.SetDungeonID(DUNGEON);
+            dungeon.SendDungeonSocket();
+            Pump(() => dungeon.InDungeon);
+
+            Assert.Equal(DUNGEON, dungeon.DungeonID);
+            Assert.Equal(1, Singleton<GPlayerData>.Inst.GetStageAttack(row.LimitTimesIndex, 1));
+            Assert.Equal(30, (int)Math.Round((dungeon.DungeonEndTime - dungeon.DungeonBeginTime).TotalMinutes));
+            Assert.False(dungeon.DungeonTimeUP);
+
+            dungeon.ExitDungeon();
+            Pump(() => !dungeon.InDungeon);
+            Assert.False(dungeon.InDungeon);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void DungeonEntryStopsWhenTheDaysTriesAreUsed()
+    {
+        GameServer server = StartAndEnter("PvpTries");
+        try
+        {
+            DungeonSys dungeon = MonoSingleton<DungeonSys>.Inst;
+            sDungeon row = Singleton<GData>.Inst.GetDungeon(DUNGEON);
+            for (int i = 0; i < row.LimitTimes; i++)
+            {
+                dungeon.SetDungeonID(DUNGEON);
+                dungeon.SendDungeonSocket();
+                Pump(() => dungeon.InDungeon);
+                dungeon.ExitDungeon();
+                Pump(() => !dungeon.InDungeon);
+            }
+            Assert.Equal(row.LimitTimes, Singleton<GPlayerData>.Inst.GetStageAttack(row.LimitTimesIndex, 1));
+
+            dungeon.SetDungeonID(DUNGEON);
+            dungeon.SendDungeonSocket();
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.False(dungeon.InDungeon);
+            Assert.Equal(row.LimitTimes, Singleton<GPlayerData>.Inst.GetStageAttack(row.LimitTimesIndex, 1));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
+    /// A second role on the same server, which the role entering next meets as a rival.
+    /// </summary>
+    static GameServer StartWithRival(string rival, string name)
+    {
+        GameServer server = StartAndEnter(rival);
+        GSocket.Disconnect(true);
+        TestGame.Enter(server.Port, name);
+        return server;
+    }
+
+    /// <summary>
+    /// The arena fight as the page sends it (TourneySys.SendStart): the chosen rival, then 015-022.
+    /// </summary>
+    static void TourneyFight(byte rival)
+    {
+        TourneySys tourney = Singleton<TourneySys>.Inst;
+        tourney.NowChoose = rival;
+        tourney.SendData();
+        GSocket.SendMsg(15, 0x16, true, null);
+        Pump(() => !GSocket.ProtocalFlag);
+    }
+
+    [Fact]
+    public void ArenaFightWithARivalIsReportedAndScored()
+    {
+        GameServer server = StartWithRival("PvpRivalA", "PvpArena");
+        try
+        {
+            TourneySys tourney = Singleton<TourneySys>.Inst;
+            tourney.SendGetRivals();
+            Pump(() => !GSocket.ProtocalFlag);
+
+            TourneyFight(0);
+            Assert.Equal(1, tourney.GetReportNum());
+            sPkResult result = tourney.GetReportData(0).Result;
+            Assert.Equal("PvpArena", result.CampAy[0].Name);
+            Assert.Equal("PvpRivalA", result.CampAy[1].Name);
+            Assert.Equal(0, result.WinCamp);
+            Assert.Equal(15, result.CampAy[0].Score);
+
+            // the reports asked for again: the list is made anew from the server's
+            tourney.SendReportData();
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(1, tourney.GetReportNum());
+            Assert.Equal("PvpRivalA", tourney.GetReportData(0).Result.CampAy[1].Name);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void ArenaFightsStopWhenTheDaysAttemptsAreUsed()
+    {
+        GameServer server = StartAndEnter("PvpArenaMax");
+        try
+        {
+            TourneySys tourney = Singleton<TourneySys>.Inst;
+            tourney.SendGetRivals();
+            Pump(() => !GSocket.ProtocalFlag);
+            for (int i = 0; i < 6; i++)
+                TourneyFight(1);
+            // no other role: the rival is the role's own mirror; five attempts a day
+            Assert.Equal(5, tourney.GetReportNum());
+            Assert.Equal("PvpArenaMax", tourney.GetReportData(4).Result.CampAy[1].Name);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void ContestWinsAddThePointsAndTheStreakToTheScore()
+    {
+        GameServer server = StartWithRival("PvpRivalB", "PvpContest");
+        try
+        {
+            ContestSys contest = Singleton<ContestSys>.Inst;
+            contest.NowChoose = 0;
+            contest.SendContestData();
+            contest.SendGetRivals();
+            Pump(() => !GSocket.ProtocalFlag);
+            for (int i = 0; i < 2; i++)
+            {
+                contest.SendContestData();
+                GSocket.SendMsg((byte)Command.Contest, (byte)ContestCmd.Request);
+                Pump(() => !GSocket.ProtocalFlag);
+            }
+
+            ushort score = 0;
+            bool got = false;
+            Singleton<RoleCountSys>.Inst.Send_RoleWordCountInfo((byte)ERoleWordCount.ContestScore, (ok, counts) =>
+            {
+                got = ok;
+                score = counts[(byte)ERoleWordCount.ContestScore].Now;
+            });
+            Pump(() => got);
+            // 15, then 15 + a streak of 1
+            Assert.Equal(31, score);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+}
