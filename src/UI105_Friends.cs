@@ -113,9 +113,6 @@ public class UI105_Friends : BaseUGUI
             case EFriends.Greet:
                 GetGreetList();
                 break;
-            case EFriends.Search:
-                GetSearchList();
-                break;
             case EFriends.Intro:
                 Singleton<FriendsSys>.Inst.IntroLoad();
                 break;
@@ -150,16 +147,23 @@ public class UI105_Friends : BaseUGUI
                     mFrList.AddRange(all.FindAll(x => Singleton<FriendsSys>.Inst.GetFrFlag(x.Flag, 5)));
                 break;
             case EFriends.Search:
-                var found = Singleton<FriendsSys>.Inst.SearchInfoAy;
-                if (found != null)
+                // The roles the last search found whose infos have come; while a search just
+                // answered (isSearch) lacks some, they are asked for.
+                var found = Singleton<FriendsSys>.Inst.SearchList;
+                bool missing = false;
+                for (int i = 0; i < found.Count; i++)
                 {
-                    for (int i = 0; i < found.Count; i++)
+                    if (Singleton<FriendsSys>.Inst.GetSearchInfoData(found[i]).ManID == 0)
                     {
-                        Friend f = new Friend(true);
-                        f.ManID = found[i].ManID;
-                        mFrList.Add(f);
+                        missing = true;
+                        continue;
                     }
+                    Friend f = new Friend(true);
+                    f.ManID = found[i];
+                    mFrList.Add(f);
                 }
+                if (missing && Singleton<FriendsSys>.Inst.isSearch)
+                    GetSearchList();
                 break;
         }
         FriendCountText.text = string.Format("{0}/{1}", all == null ? 0 : all.Count, Singleton<FriendsSys>.Inst.FriendsCount);

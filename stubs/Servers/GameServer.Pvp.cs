@@ -115,12 +115,21 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// After entering the game: the missions now open are given, and every mission flag and held
-    /// slot is sent (001-075).
+    /// After entering the game (before the role's scene is sent): a dungeon run left by leaving
+    /// the game is over, the role back where it entered from; the missions now open are given,
+    /// and every mission flag and held slot is sent (001-075).
     /// </summary>
     void PvpEnter(Session s)
     {
-        PvpState p = Pvp(s.Account.Role);
+        Role role = s.Account.Role;
+        PvpState p = Pvp(role);
+        if (p.DungeonID != 0)
+        {
+            p.DungeonID = 0;
+            role.SceneID = p.BackScene;
+            role.X = p.BackX;
+            role.Z = p.BackZ;
+        }
         List<byte> slots = new List<byte>();
         OfferMissions(p, slots);
         Reply r = new Reply().Byte((byte)p.Flags.Count);

@@ -251,4 +251,34 @@ public class PvpTests
             TestGame.Stop(server);
         }
     }
+
+    [Fact]
+    public void AttackCityJoinNeedsAGuildAndListsTheCitysCamps()
+    {
+        GameServer server = StartAndEnter("PvpSiege");
+        try
+        {
+            AttackCitySys city = Singleton<AttackCitySys>.Inst;
+            city.SetSelectCity(0);
+
+            // no guild yet: refused, no camp
+            city.AttackCity();
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(0, city.CityAttackCount);
+
+            Singleton<FactionSys>.Inst.SendCreateFaction("Siege", 1);
+            Pump(() => Singleton<GPlayerData>.Inst.FactionID != 0);
+            city.AttackCity();
+            Pump(() => city.CityAttackCount > 0);
+            Assert.Equal(1, city.CityAttackCount);
+
+            city.SendGetAttackNo();
+            Pump(() => city.AttackCityNo != 0);
+            Assert.Equal(city.CityActID, city.AttackCityNo);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }
