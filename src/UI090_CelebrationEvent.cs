@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using MyIails;
 
 /// <summary>
 /// Celebration event page: five day pages of three task tabs each from CelebrationEventSys, the
@@ -99,9 +100,33 @@ public class UI090_CelebrationEvent : BaseUGUI
     {
         int count = Singleton<CelebrationEventSys>.Inst.GetActiveEventDataListCount(m_NowPage, m_NowTab);
         m_ActiveEventScrollSys.CommonExpand(count);
+        // the expansion leaves only the controller's listener: the rows are filled here after it
+        m_ActiveEventScrollSys.onUpdateItem.AddListener(FillEventUnit);
         if (count > 0)
             m_ActiveEventScrollSys.MoveToSomeOneForOneUnit(Mathf.Clamp(moveTo, 0, count - 1));
         m_ActiveEventScrollSys.RefreshData();
+    }
+
+    /// <summary>
+    /// Row index of the tab: the task in that place of the page's order (claimable first), with its
+    /// prize row's text, its count, its state and its claim.
+    /// </summary>
+    void FillEventUnit(int index, GameObject go)
+    {
+        CelebrationEventSys sys = Singleton<CelebrationEventSys>.Inst;
+        sSimpleActiveEventSequence[] order = sys.GetActiveEventDataArray(m_NowPage);
+        int k = m_NowTab * 10 + index;
+        if (order == null || k >= order.Length || order[k].ID == 0 || !go.activeSelf)
+            return;
+        ActiveEventUnit unit = go.GetComponent<ActiveEventUnit>();
+        sActiveEventData data = sys.GetActiveEventData(order[k].ID);
+        sActData act = Singleton<GData>.Inst.GetFirstActDataByID(data.ID / 100);
+        uint explan = Singleton<GData>.Inst.GetActPrize(act.PrizeID).InfoAy[data.ID % 100 / 10 * 10 + data.ID % 10].Explan;
+        unit.ID = data.ID;
+        unit.Title = string.Format(GText.Get(explan), data.ProgressRate[1]);
+        unit.ProgressRate = string.Format("{0}/{1}", data.ProgressRate[0], data.ProgressRate[1]);
+        unit.ShowBtn(data.GetFlag);
+        unit.SetClickEvent(sys.ActiveEventClickEvent, data.ID);
     }
 
     /// <summary>
@@ -118,7 +143,8 @@ public class UI090_CelebrationEvent : BaseUGUI
     {
         if (isShow)
         {
-            Init();
+            // the system, made before the page was loaded, takes it (its claims refresh it)
+            Singleton<CelebrationEventSys>.Inst.CheckInit();
             SetTabTitle();
             UpdatePageRedPoint();
             UpdateActiveEventScrollSystemView(0);

@@ -7,7 +7,7 @@ namespace ProtoType
 	public enum EAchievementKind : byte
 	{
 		Stage = 6,
-		Level = 7,
+		Level = 9,          // not 7: a count whose index is 7 (EActiveEventTypeFlag.Bit111) is one no list can count
 		CollectCard = 8,
 	}
 }

@@ -12,7 +12,8 @@ using MyIails;
 /// (025) at the mission's level, and the last step ends the mission: its complete flag is set and
 /// its prize given. A dungeon takes a try of its day's count (StageAttack like the chapter stages)
 /// as the role enters; the role leaves it for where it came from. The arena and the contest offer
-/// the other roles nearest in level as rivals; a fight is ruled at once by the roles' fight.
+/// the other roles nearest in level as rivals; a fight is ruled at once by the roles' fight. A
+/// role of a guild joins the siege of a city of the attack-city activity (ActData 58).
 /// </summary>
 public sealed partial class GameServer
 {
@@ -32,6 +33,7 @@ public sealed partial class GameServer
     }
 
     const byte PK_BASE_POINTS = 15;
+    const int REPORT_MAX = 20;              // arena reports kept a role, the newest
     uint mNextReport = 1;
     const ushort ATTACK_CITY_ACT = 58;      // AttackCitySys.AttackCityActiveID
     readonly Dictionary<ushort, List<uint>> mSiege = new Dictionary<ushort, List<uint>>();
@@ -502,9 +504,13 @@ public sealed partial class GameServer
         Reply report = new Reply().DWord(mNextReport++).Byte((byte)(won ? 0 : 1));
         report.DWord(role.ManID).DWord(points).Str(role.Name);
         report.DWord(rival.ManID).DWord(0).Str(rival.Name);
-        Pvp(role).Reports.Add(report);
-        if (rival != role)
-            Pvp(rival).Reports.Add(report);
+        foreach (Role r0 in rival != role ? new[] { role, rival } : new[] { role })
+        {
+            List<Reply> reports = Pvp(r0).Reports;
+            reports.Add(report);
+            if (reports.Count > REPORT_MAX)
+                reports.RemoveAt(0);
+        }
         Reply r = new Reply().Byte(1);
         foreach (byte b in report.ToArray()) r.Byte(b);
         Send(s, 15, 0x16, r);

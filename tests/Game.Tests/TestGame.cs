@@ -50,8 +50,9 @@ public static class TestGame
         TPacket.TakeSendBuf();
         TPacket.TempBuf = default(ByteArray);
         UnityEngine.EngineLoop.Shutdown();
-        // a resource load that an earlier test's screen started (and no server answered) is forgotten
-        RMS.RD.ClearLoad();
+        // no resource load begun: an earlier test's screen may have started one (that no server
+        // answered); RMS holds it in statics, which get their first values again
+        typeof(RMS).TypeInitializer.Invoke(null, null);
         RMSGlobal.ResetRMS();
         foreach (Type t in typeof(GData).Assembly.GetTypes())
         {
