@@ -86,6 +86,28 @@ public class PvpTests
         TestGame.Pump(done);
     }
 
+    /// <summary>
+    /// Enters the dungeon as UI048 does and waits for the move into its scene (002-010).
+    /// </summary>
+    static void EnterDungeon()
+    {
+        sDungeon row = Singleton<GData>.Inst.GetDungeon(DUNGEON);
+        DungeonSys dungeon = MonoSingleton<DungeonSys>.Inst;
+        dungeon.SetDungeonID(DUNGEON);
+        dungeon.SendDungeonSocket();
+        Pump(() => dungeon.InDungeon && Singleton<GPlayerData>.Inst.Position.x == row.PosX / 1000f);
+    }
+
+    /// <summary>
+    /// Leaves the dungeon and waits for the move back to where the role stood (002-010).
+    /// </summary>
+    static void LeaveDungeon()
+    {
+        DungeonSys dungeon = MonoSingleton<DungeonSys>.Inst;
+        dungeon.ExitDungeon();
+        Pump(() => !dungeon.InDungeon && Singleton<GPlayerData>.Inst.Position.x == 0f);
+    }
+
     [Fact]
     public void DungeonEntryTakesATryAndLeavingEndsTheRun()
     {
@@ -94,18 +116,16 @@ public class PvpTests
         {
             DungeonSys dungeon = MonoSingleton<DungeonSys>.Inst;
             sDungeon row = Singleton<GData>.Inst.GetDungeon(DUNGEON);
-            dungeon.SetDungeonID(DUNGEON);
-            dungeon.SendDungeonSocket();
-            Pump(() => dungeon.InDungeon);
+            EnterDungeon();
 
             Assert.Equal(DUNGEON, dungeon.DungeonID);
             Assert.Equal(1, Singleton<GPlayerData>.Inst.GetStageAttack(row.LimitTimesIndex, 1));
             Assert.Equal(30, (int)Math.Round((dungeon.DungeonEndTime - dungeon.DungeonBeginTime).TotalMinutes));
             Assert.False(dungeon.DungeonTimeUP);
 
-            dungeon.ExitDungeon();
-            Pump(() => !dungeon.InDungeon);
+            LeaveDungeon();
             Assert.False(dungeon.InDungeon);
+            Assert.Equal(0f, Singleton<GPlayerData>.Inst.Position.z);
         }
         finally
         {
@@ -123,11 +143,8 @@ public class PvpTests
             sDungeon row = Singleton<GData>.Inst.GetDungeon(DUNGEON);
             for (int i = 0; i < row.LimitTimes; i++)
             {
-                dungeon.SetDungeonID(DUNGEON);
-                dungeon.SendDungeonSocket();
-                Pump(() => dungeon.InDungeon);
-                dungeon.ExitDungeon();
-                Pump(() => !dungeon.InDungeon);
+                EnterDungeon();
+                LeaveDungeon();
             }
             Assert.Equal(row.LimitTimes, Singleton<GPlayerData>.Inst.GetStageAttack(row.LimitTimesIndex, 1));
 
@@ -230,8 +247,10 @@ public class PvpTests
             Pump(() => !GSocket.ProtocalFlag);
             for (int i = 0; i < 2; i++)
             {
+                // as ContestSys.SendContestStart sends it
                 contest.SendContestData();
                 GSocket.SendMsg((byte)Command.Contest, (byte)ContestCmd.Request);
+                GSocket.ProtocalFlag = true;
                 Pump(() => !GSocket.ProtocalFlag);
             }
 

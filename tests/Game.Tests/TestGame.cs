@@ -52,7 +52,10 @@ public static class TestGame
         UnityEngine.EngineLoop.Shutdown();
         // no resource load begun: an earlier test's screen may have started one (that no server
         // answered); RMS holds it in statics, which get their first values again
-        typeof(RMS).TypeInitializer.Invoke(null, null);
+        const BindingFlags STATIC = BindingFlags.NonPublic | BindingFlags.Static;
+        typeof(RMS).GetField("mRMSData", STATIC).SetValue(null, new RMSData());
+        typeof(RMS).GetField("asyncLoadCount", STATIC).SetValue(null, 0);
+        ((System.Collections.IList)typeof(RMS).GetField("asyncWaitingLoad", STATIC).GetValue(null)).Clear();
         RMSGlobal.ResetRMS();
         foreach (Type t in typeof(GData).Assembly.GetTypes())
         {

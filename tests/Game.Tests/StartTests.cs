@@ -1,0 +1,148 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using Player;
+using Xunit;
+
+/// <summary>
+/// The start as a player goes through it: the game boots in the player (downloads, data, the login
+/// screen), a new account logs in on the server of the server list, a role is made on UI102, and
+/// the main screen shows that role.
+/// </summary>
+public class StartTests
+{
+    [Fact]
+    public void NewAccountMakesARoleAndEntersTheMainScreen()
+    {
+        string root = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
+        string assets = Path.Combine(root, "Assets");
+        CopyDir(FindAssets(), assets);
+
+        // The client connects at the server list's address on its fixed port: the game server gets
+        // a loopback address of its own where that port is free, and the server list names it.
+        var rnd = new Random();
+        GameServer game = null;
+        string ip = null;
+        for (int i = 0; game == null; i++)
+        {
+            ip = string.Format("127.{0}.{1}.{2}", rnd.Next(1, 255), rnd.Next(1, 255), rnd.Next(1, 255));
+            game = new GameServer(15800, IPAddress.Parse(ip));
+            try { game.Start(); }
+            catch (SocketException) when (i < 20) { game = null; }
+        }
+        game.DataDir = Path.Combine(assets, "Data");
+        File.WriteAllBytes(Path.Combine(assets, "Data", "Server.bytes"), ServerTable(ip));
+        // A fresh game (earlier tests leave the statics); the download addresses are fixed for the
+        // process by TestGame before the resource server reads them.
+        TestGame.Reset();
+        Host host = Host.Boot(Path.Combine(root, "data"), assets);
+        var resources = new ResourceServer(assets, 0);
+        resources.Start();
+        // What http_proxy gives the player, for this process only: WWW's requests and the game's
+        // own HttpWebRequest downloads go to the resource server.
+        var proxy = new WebProxy("http://127.0.0.1:" + resources.Port);
+        IWebProxy defaultProxy = WebRequest.DefaultWebProxy;
+        UnityEngine.EngineLoop.HttpProxy = proxy;
+        WebRequest.DefaultWebProxy = proxy;
+        try
+        {
+            Assert.True(Until(host, "UI101/AccInput", 40), "the login screen did not open" + Tail(host));
+            host.Execute("call UI101 OnClick_KeyInAccount");
+            RejectsAShortPasswordWithARisingMessage(host);
+            host.Execute("type UI101/AccInput starter01");
+            host.Execute("type UI101/PwdInput 123456");
+            host.Execute("call UI101 OnClick_Login");
+            Assert.True(Until(host, "UI102/PlayerName", 15), "the create-role screen did not open" + Tail(host));
+            host.Execute("type UI102/PlayerName Starter");
+            host.Execute("call UI102 OnClick_OK");
+            Assert.True(Until(host, "UI002/mNameText \"Starter\"", 20), "the main screen does not show the role" + Tail(host));
+        }
+        finally
+        {
+            host.Quit();
+            UnityEngine.EngineLoop.HttpProxy = null;
+            WebRequest.DefaultWebProxy = defaultProxy;
+            resources.Stop();
+            game.Stop();
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+    }
+
+    /// A too-short password is refused with UI005's centre message, whose slot rises (a DOTween
+    /// tween the message job starts) to the screen's move position while the message still shows.
+    static void RejectsAShortPasswordWithARisingMessage(Host host)
+    {
+        host.Execute("type UI101/AccInput starter01");
+        host.Execute("type UI101/PwdInput 123");
+        host.Execute("call UI101 OnClick_Login");
+        Assert.True(Until(host, "UI005/m_rtCenterMessageAy0/m_txtCenterMessageAy0", 2), "no centre message" + Tail(host));
+        UI005_AllMessage messages = UnityEngine.Object.FindObjectOfType<UI005_AllMessage>();
+        UnityEngine.Transform slot = messages.m_rtCenterMessageAy[0];
+        Stopwatch sw = Stopwatch.StartNew();
+        while (slot.localPosition != messages.m_verCenterMsgMovePos && sw.Elapsed.TotalSeconds < 2)
+            host.Frame();
+        Assert.True(slot.localPosition == messages.m_verCenterMsgMovePos, "the message stopped at " + slot.localPosition);
+        Assert.NotEqual("", messages.m_txtCenterMessageAy[0].text);
+    }
+
+    /// Runs frames until `ui` shows the text (true) or the seconds are up (false).
+    static bool Until(Host host, string text, double seconds)
+    {
+        Stopwatch sw = Stopwatch.StartNew();
+        while (sw.Elapsed.TotalSeconds < seconds)
+        {
+            if (host.Execute("ui").Contains(text))
+                return true;
+            host.Wait(0.2);
+        }
+        return false;
+    }
+
+    static string Tail(Host host)
+    {
+        var log = host.Log;
+        var sb = new StringBuilder("\n");
+        for (int i = Math.Max(0, log.Count - 40); i < log.Count; i++)
+            sb.AppendLine(log[i]);
+        return sb.ToString();
+    }
+
+    /// The server table (Int32 count, then [word ID][byte kind][name][ip], strings as a word byte count and UTF-16).
+    static byte[] ServerTable(string ip)
+    {
+        var ms = new MemoryStream();
+        var w = new BinaryWriter(ms);
+        w.Write(1);
+        w.Write((ushort)1);
+        w.Write((byte)0);
+        foreach (string s in new[] { "Test", ip })
+        {
+            byte[] b = Encoding.Unicode.GetBytes(s);
+            w.Write((ushort)b.Length);
+            w.Write(b);
+        }
+        return ms.ToArray();
+    }
+
+    /// The repo's Assets, found from this source file (the build's output may lie elsewhere).
+    static string FindAssets([CallerFilePath] string source = "")
+    {
+        for (var d = new DirectoryInfo(Path.GetDirectoryName(source)); d != null; d = d.Parent)
+            if (Directory.Exists(Path.Combine(d.FullName, "Assets", "Bundles")))
+                return Path.Combine(d.FullName, "Assets");
+        throw new DirectoryNotFoundException("Assets");
+    }
+
+    static void CopyDir(string from, string to)
+    {
+        foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
+            Directory.CreateDirectory(dir.Replace(from, to));
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            File.Copy(file, file.Replace(from, to));
+    }
+}
