@@ -1,0 +1,61 @@
+# Missions and dungeons rows (NET-PVP), merged into rows.TABLES by the one line at the end of rows.py.
+TEXTS = {
+    # mission panel (UI051) and its notices (MissionNavInfoSys)
+    160268: '接受任務：{0}', 160267: '完成任務：{0}', 160383: '（需要等級{0}）', 20784: '副本', 20636: '自動',
+    21478: '自動尋路中', 230231: '自動戰鬥中',
+    # the first missions
+    960001: '初入洛陽', 960002: '到城中拜見劉備。', 960003: '與劉備交談', 960004: '向劉備回報',
+    960005: '討伐山賊', 960006: '擊退城外的山賊。', 960007: '擊退山賊',
+    # the dungeon screen (UI048) and the run (DungeonSys)
+    20616: '通關', 20627: '剩餘次數：{0}', 230233: '等級限制：{0}', 20623: '副本', 20639: '武將副本',
+    20628: '進入', 20643: '挑戰', 20647: '掃蕩', 20625: '通關獎勵', 20699: '退出副本', 20637: '副本結束',
+    20621: '時間已到', 20618: '全軍覆沒', 21169: '確定要退出副本嗎？', 230196: '不符合掃蕩條件', 230339: '三星通關後可領取',
+    960101: '山賊巢穴', 960102: '城外山賊聚集的洞窟。', 960103: '無人陣亡', 960104: '三分鐘內通關',
+}
+ROWS = {
+    # main mission 9001 (the first a new role gets): talk to Liu Bei (event 9601), report back
+    # (event 9602); done it sets flag 901, which opens mission 9002 (event 9603, flag 902)
+    'MissionStorage': [
+        {'conditionData': {'FlagID': 9001, 'TitleID': 960001, 'TaskID': 960002, 'Kind': 1, 'Lv': 1, 'CompleteFlag': 901},
+         'StepCount': 2,
+         'StepAy': [{'BaseData': {'StepPrompt': 960003, 'EventID': 9601}, 'StoryNpcCount': 1,
+                     'PathFindNpcAy': [{'Prompt': 12001, 'SceneID': 1, 'X': 12500, 'Y': 8000, 'SearchKind': 1, 'SceneIndex': 1, 'Direction': 1}]},
+                    {'BaseData': {'StepPrompt': 960004, 'EventID': 9602}, 'StoryNpcCount': 1,
+                     'PathFindNpcAy': [{'Prompt': 12001, 'SceneID': 1, 'X': 12500, 'Y': 8000, 'SearchKind': 1, 'SceneIndex': 1, 'Direction': 2}]}],
+         'PrizeCount': 2, 'PrizeAy': [{'ItemID': 1, 'Num': 3}, {'ItemID': 3, 'Num': 200, 'Kind': 3}]},
+        {'conditionData': {'FlagID': 9002, 'TitleID': 960005, 'TaskID': 960006, 'Kind': 1, 'Lv': 1, 'CompleteFlag': 902, 'PresetFlag': 901},
+         'StepCount': 1, 'StepAy': [{'BaseData': {'StepPrompt': 960007, 'EventID': 9603}}],
+         'PrizeCount': 1, 'PrizeAy': [{'ItemID': 7, 'Num': 50, 'Kind': 6}]},
+    ],
+    # the missions' events: no condition (an empty range), one effect, 0, which is the server's part
+    'EventStorage': [{'EventID': e, 'OperationNum': 1,
+                      'OperationAy': [{'ConditionStart': 1, 'ConditionEnd': 0, 'ProcessStart': 0, 'ProcessEnd': 0,
+                                       'AntiProcessStart': 255, 'AntiProcessEnd': 255}],
+                      'MixProcessAy': [{'ValueAy': [0]}]} for e in (9601, 9602, 9603)],
+    # the first warrior dungeon (solo): scene 1 at (5, 5), 3 tries a day (StageAttack 2), 30 minutes;
+    # stars are stage flags 11-13, the appraisal prize's flag 14
+    'Dungeon': [
+        {'ID': 1, 'Kind': 2, 'WarriorKind': 1, 'Name': 960101, 'Contents': 960102, 'SceneID': 1, 'PosX': 5000, 'PosY': 5000,
+         'PassPrize': 1901, 'AppraisalPrize': 1902, 'AppraisalPrizeFlag': 14, 'Level': 1, 'LimitTimes': 3, 'LimitTimesIndex': 2,
+         'PassTime': 30, 'PassStarFlag': 11, 'TwoStarFlag': 12, 'TwoStarName': 960103, 'ThreeStarFlag': 13, 'ThreeStarName': 960104},
+    ],
+    'PrizeType': [{'ID': 1901, 'Reward': [{'ItemID': 1, 'Num': 2}, {'ItemID': 3, 'Num': 100}, {'ItemID': 7, 'Num': 30}]},
+                  {'ID': 1902, 'Reward': [{'ItemID': 2, 'Num': 1}]}],
+}
+def extend(tables):
+    for name, st, rows in tables:
+        if name == 'LoadText':
+            have = {r['stringID'] for r in rows}
+            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]
+        elif name in ROWS:
+            rows += ROWS[name]
+# attack city (AttackCitySys): activity 58 lists the cities; city 1 is activity 59 (ValueAy[2] prize
+# text, [5] leaderboard, [6] scene)
+TEXTS.update({960201: '洛陽城', 960202: '攻下洛陽城可得獎勵'})
+ROWS['ActData'] = [{'Idx': 58, 'ActID': 58, 'PrizeID': 1958},
+                   {'Idx': 59, 'ActID': 59, 'ValueAy': [0, 0, 960202, 0, 0, 1, 1]}]
+ROWS['ActPrize'] = [{'ID': 1958, 'InfoAy': [{'Value': 1, 'Explan': 960201, 'PrizeID': 1901, 'PrizeFlag': 59}]}]
+# the mission diary (UI044): both missions in chapter 1 (its name Bstring MissionChapter + 1)
+TEXTS.update({20368: '任務說明', 20369: '任務獎勵', 20371: '傳送', 160725: '任務日誌', 21311: '尚未接受', 960301: '第一章'})
+ROWS['Diary'] = [{'ID': 9001, 'Chapter': 1}, {'ID': 9002, 'Chapter': 1}]
+ROWS['Bstring'] = [{'Kind': 1, 'StringBaseId': 960300}]

@@ -1,0 +1,33 @@
+# Shop rows (stores, auction goods, daily missions and their boxes), merged into rows.TABLES by
+# the one line at the end of rows.py.
+TEXTS = {
+    13003: '體力藥水', 20005: '購買', 20328: '價格', 21270: '確定購買{0}嗎？', 28092: '已售完',
+    28097: '背包已滿', 980073: '錯誤代碼：{0}', 21150: '尚未開放', 20008: '{0}級',
+    20478: '請輸入搜索物品', 28101: '找不到物品', 28104: '銀兩不足', 21250: '不能購買自己的物品',
+    21248: '請選擇物品', 20494: '請輸入搜索物品', 21249: '{0} x{1}', 210616: '不滿足領獎條件',
+    110027: '活躍寶箱一', 110028: '活躍寶箱二', 16001: '每日登入', 36163: '選擇{0}', 36164: '取消{0}',
+}
+ROWS = {
+    # gold-ingot store goods (store 1, tab 1), and the exchange store's (253), paid in money
+    'Store': [
+        {'ID': 1, 'StoreNum': 1, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 1, 'Num': 1, 'PriceKind': 1, 'Pricing': 100, 'Discount': 100, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1},
+        {'ID': 2, 'StoreNum': 1, 'Kind': 1, 'Sort': 2, 'Open': 1, 'ItemID': 3, 'Num': 5, 'PriceKind': 3, 'Pricing': 50, 'Discount': 50, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1},
+        {'ID': 3, 'StoreNum': 253, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 3, 'Num': 1, 'PriceKind': 3, 'Pricing': 20, 'Discount': 20, 'LimitKind': 1, 'BuyKind': 1},
+        {'ID': 4, 'StoreNum': 253, 'Kind': 1, 'Sort': 2, 'Open': 1, 'ItemID': 1, 'Num': 2, 'PriceKind': 3, 'Pricing': 30, 'Discount': 30, 'LimitKind': 1, 'BuyKind': 1},
+    ],
+    # a consumable the auction house trades: a potion (152), not a formation book (151, which
+    # needs its FormationType row)
+    'ItemType': [{'ID': 3, 'Name': 13003, 'Kind': 152, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 5}],
+    # one daily mission worth 20 activity points, and the daily activity boxes (act prize 6)
+    'DayMission': [{'ID': 1, 'Type': 1, 'ActiveReward': 20, 'Sign': 3001, 'Name': 16001}],
+    'ActPrize': [{'ID': 6, 'InfoAy': [{'Value': 20, 'PrizeID': 1, 'PrizeFlag': 3101}, {'Value': 40, 'PrizeID': 1, 'PrizeFlag': 3102}]}],
+}
+def extend(tables):
+    for name, st, rows in tables:
+        if name == 'LoadText':
+            have = {r['stringID'] for r in rows}
+            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]
+        elif name == 'Store':
+            rows[:] = ROWS['Store']
+        elif name in ROWS:
+            rows += ROWS[name]

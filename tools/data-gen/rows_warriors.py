@@ -1,0 +1,40 @@
+# Warriors rows: a pub warrior (kind 101) won over with gifts, the gift, the first two ranks of
+# promotion and two talents of the first talent page; merged into rows.TABLES by the one line at
+# the end of rows.py.
+TEXTS = {
+    12021: '趙雲', 13601: '美食', 13602: '虎符', 13701: '校尉', 13702: '都尉', 13801: '武勇',
+    13901: '趙雲喜歡美食', 13902: '趙雲送你一份禮物', 14201: '強攻', 14202: '堅守',
+    28100: '收下失敗', 100126: '點數不足', 20117: '酒館',
+}
+ROWS = {
+    'WarriorType': [
+        {'ID': 21, 'Name': 12021, 'Sex': 1, 'Arms': 1, 'Job': 2, 'Rarity': 2, 'SkillAy': [1, 2],
+         'BaseProp': {'STR': 26, 'INT': 14, 'LED': 18, 'POL': 12, 'SEP': 18}}],
+    # the skills the talents raise
+    'SkillType': [{'ID': 201, 'Name': 14201, 'Rank': 1, 'Kind': 3, 'UseType': 1, 'Target': 1, 'Range': 1},
+                  {'ID': 202, 'Name': 14202, 'Rank': 1, 'Kind': 3, 'UseType': 1, 'Target': 1, 'Range': 1}],
+    # pub 101: the area row (no warrior, no flag) and Zhao Yun, who likes food (need 1) and joins at 30
+    'SeekWarrior': [{'ID': 1, 'Kind': 101},
+                    {'ID': 2, 'Kind': 101, 'WarriorID': 21, 'LimitValue': 30, 'Lv': 1, 'Time': 1, 'Need': 1,
+                     'giftHint': 13901, 'giftGet': 13902}],
+    # 5201 a gift of food (kind 162) worth 10 feeling; 5202 the tally promotions take
+    'ItemType': [{'ID': 5201, 'Name': 13601, 'Kind': 162, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 1,
+                  'BaseValueAy': [{'Kind': 1, 'UpBound': 10, 'DnBound': 10}]},
+                 {'ID': 5202, 'Name': 13602, 'Kind': 158, 'ColorLv': 2, 'NumStack': 99, 'SellMoney': 5}],
+    # rank 1 takes a tally; rank 2 two tallies and a twin of the warrior (65535)
+    'RankType': [{'ID': 1, 'OfficeType': 1, 'OfficeLevel': 1, 'StringNum': 13701, 'Prop': [{'Kind': 1, 'Value': 5}],
+                  'Item': [{'ID': 5202, 'Num': 1}], 'Lvlimit': 1},
+                 {'ID': 2, 'OfficeType': 1, 'OfficeLevel': 2, 'StringNum': 13702, 'Prop': [{'Kind': 1, 'Value': 10}],
+                  'Item': [{'ID': 5202, 'Num': 2}, {'ID': 65535, 'Num': 1}], 'Lvlimit': 2}],
+    # talent page 0: 0 at place 1, 1 at place 2 asking place 1 at level 1
+    'OfficeTanlent': [{'ID': 0, 'OfficeID': 1, 'OfficeType': 0, 'PageName': 13801, 'PagePos': 1, 'SkillID': 201},
+                      {'ID': 1, 'OfficeID': 1, 'OfficeType': 0, 'PageName': 13801, 'PagePos': 2, 'SkillID': 202,
+                       'Require': [{'Id': 1, 'Lv': 1}]}],
+}
+def extend(tables):
+    for name, st, rows in tables:
+        if name == 'LoadText':
+            have = {r['stringID'] for r in rows}
+            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]
+        elif name in ROWS:
+            rows += ROWS[name]
