@@ -73,18 +73,22 @@ namespace UnityEngine
             return n;
         }
 
+        // The nearest such object: under the owner first, then under each parent up to the top of the placeholder tree
+        // (so toggles under Sex/ and under Arms/ each find their own `m_Group`).
         static GameObject FindNamed(Component owner, string name)
         {
-            Transform top = owner.transform;
-            while (top.m_Parent != null && top.m_Parent.m_GameObject.m_Placeholder) top = top.m_Parent;
-            var stack = new Stack<Transform>();
-            stack.Push(top);
-            while (stack.Count > 0)
+            for (Transform from = owner.transform; from != null; from = from.m_Parent)
             {
-                Transform t = stack.Pop();
-                if (!Object.IsAlive(t) || t.m_GameObject.m_PlaceholderDepth != 0) continue;   // blank objects made here aren't wiring
-                if (t.name == name) return t.m_GameObject;
-                for (int i = t.m_Children.Count - 1; i >= 0; i--) stack.Push(t.m_Children[i]);
+                var stack = new Stack<Transform>();
+                stack.Push(from);
+                while (stack.Count > 0)
+                {
+                    Transform t = stack.Pop();
+                    if (!Object.IsAlive(t) || t.m_GameObject.m_PlaceholderDepth != 0 && t != from) continue;   // blank objects made here aren't wiring
+                    if (t.name == name && t.m_GameObject.m_PlaceholderDepth == 0) return t.m_GameObject;
+                    for (int i = t.m_Children.Count - 1; i >= 0; i--) stack.Push(t.m_Children[i]);
+                }
+                if (from.m_Parent == null || !from.m_Parent.m_GameObject.m_Placeholder) break;
             }
             return null;
         }
@@ -107,7 +111,7 @@ namespace UnityEngine
                 object v = f.GetValue(target);
                 if (CanFill(ft))
                 {
-                    if (v == null || v is Object o && !Object.IsAlive(o)) f.SetValue(target, Named(owner, ft, f.Name) ?? Make(owner, ft, f.Name, depth));
+                    if (v == null || v is Object o && !Object.IsAlive(o)) f.SetValue(target, Named(owner, ft, f.Name) ?? (ft == typeof(UI.ToggleGroup) ? null : Make(owner, ft, f.Name, depth)));   // a toggle in no group is common: only a group the file names is wired
                 }
                 else if (ft.IsArray)
                 {
