@@ -215,13 +215,15 @@ public static partial class NetMsgRegister
     static void Rec_MeltEquip(ref ByteArray buf)
     {
         byte result = TPacket.GetBufToByte(ref buf);
-        byte count = TPacket.GetBufToByte(ref buf);
-        sPrizeReward[] rewards = new sPrizeReward[count];
-        for (int i = 0; i < count; i++)
-        {
-            rewards[i].ItemID = TPacket.GetBufToWord(ref buf);
-            rewards[i].Num = TPacket.GetBufToDWord(ref buf);
-        }
+        ShowMelted(result, ReadPrize(ref buf).ToArray());
+    }
+
+    /// <summary>
+    /// What a melting gave (equipment or warriors): shown on 1, with the effect while the
+    /// melting screen is up; else the item error.
+    /// </summary>
+    static void ShowMelted(byte result, sPrizeReward[] rewards)
+    {
         if (result != 1)
         {
             ShowItemError(result);
@@ -289,25 +291,7 @@ public static partial class NetMsgRegister
         GPlayerData player = Singleton<GPlayerData>.Inst;
         for (int i = 0; i < count; i++)
             player.SetWarrior(GConst.MainRole, TPacket.GetBufToByte(ref buf), new sSaveMan(true));
-        byte gains = TPacket.GetBufToByte(ref buf);
-        sPrizeReward[] rewards = new sPrizeReward[gains];
-        for (int i = 0; i < gains; i++)
-        {
-            rewards[i].ItemID = TPacket.GetBufToWord(ref buf);
-            rewards[i].Num = TPacket.GetBufToDWord(ref buf);
-        }
-        if (result != 1)
-        {
-            ShowItemError(result);
-            return;
-        }
-        MeltingSys melting = Singleton<MeltingSys>.Inst;
-        melting.ShowItemDisplay(rewards);
-        if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.WarriorMulti))
-        {
-            melting.PlayEffect();
-            melting.MeltingUI.UISwitch.RefreshData();
-        }
+        ShowMelted(result, ReadPrize(ref buf).ToArray());
     }
 
     /// <summary>

@@ -43,15 +43,8 @@ public static partial class NetMsgRegister
     /// </summary>
     static void Rec_BattleStart(ref ByteArray buf)
     {
-        byte result = TPacket.GetBufToByte(ref buf);
-        if (result != 1)
-        {
-            if (result == 2)
-                Singleton<PowerSys>.Inst.AddPowerFunction();
-            else
-                D.warn("Battle refused: " + result);
+        if (Refused(ref buf, "Battle"))
             return;
-        }
 
         BattleSys battle = MonoSingleton<BattleSys>.Inst;
         EBattleKind kind = (EBattleKind)TPacket.GetBufToByte(ref buf);
@@ -166,15 +159,8 @@ public static partial class NetMsgRegister
     /// </summary>
     static void Rec_StageClean(ref ByteArray buf)
     {
-        byte result = TPacket.GetBufToByte(ref buf);
-        if (result != 1)
-        {
-            if (result == 2)
-                Singleton<PowerSys>.Inst.AddPowerFunction();
-            else
-                D.warn("Clear refused: " + result);
+        if (Refused(ref buf, "Clear"))
             return;
-        }
         uint stageID = TPacket.GetBufToDWord(ref buf);
         byte times = TPacket.GetBufToByte(ref buf);
         List<sPrizeReward> prize = ReadPrize(ref buf);
@@ -234,6 +220,22 @@ public static partial class NetMsgRegister
         player.Exp = TPacket.GetBufToDWord(ref buf);
         player.Money = TPacket.GetBufToDWord(ref buf);
         Singleton<NotifyManager>.Inst.Notify(player.Level);
+    }
+
+    /// <summary>
+    /// [byte] 1 goes on (false); 2 too little stamina (the buy-stamina offer shows), else the
+    /// refusal is logged.
+    /// </summary>
+    static bool Refused(ref ByteArray buf, string what)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        if (result == 1)
+            return false;
+        if (result == 2)
+            Singleton<PowerSys>.Inst.AddPowerFunction();
+        else
+            D.warn(what + " refused: " + result);
+        return true;
     }
 
     static List<sPrizeReward> ReadPrize(ref ByteArray buf)

@@ -26,8 +26,8 @@ public static partial class NetMsgRegister
         // 019 dungeons
         Buf(procs, MSG_DUNGEON, 1, Rec_DungeonEnter);
         Buf(procs, MSG_DUNGEON, 2, Rec_DungeonLeave);
-        Buf(procs, MSG_DUNGEON, 10, Rec_DungeonClean);
-        Buf(procs, MSG_DUNGEON, 12, Rec_DungeonAppraisal);
+        Buf(procs, MSG_DUNGEON, 10, (ref ByteArray b) => Rec_DungeonPrize(ref b, 230196));
+        Buf(procs, MSG_DUNGEON, 12, (ref ByteArray b) => Rec_DungeonPrize(ref b, 230339));
 
         // arena (TourneySys) and contest (ContestSys)
         Buf(procs, 15, 0x15, (ref ByteArray b) => Rec_Rivals(false, ref b));
@@ -57,16 +57,8 @@ public static partial class NetMsgRegister
     /// </summary>
     static void Rec_MissionFlags(ref ByteArray buf)
     {
+        Rec_ActiveFlags(ref buf);
         GPlayerData player = Singleton<GPlayerData>.Inst;
-        byte n = TPacket.GetBufToByte(ref buf);
-        for (int i = 0; i < n; i++)
-        {
-            ushort flag = TPacket.GetBufToWord(ref buf);
-            if (TPacket.GetBufToByte(ref buf) == 1)
-                player.AddFlag(flag);
-            else
-                player.DelFlag(flag);
-        }
         byte m = TPacket.GetBufToByte(ref buf);
         for (int i = 0; i < m; i++)
         {
@@ -136,42 +128,21 @@ public static partial class NetMsgRegister
     }
 
     /// <summary>
-    /// 019-010: [byte] 1 the dungeon is swept, else it may not be (not three stars, level, tries);
-    /// on 1: [dword dungeon][byte count][word item][dword num] each and the role's [word lv][dword
-    /// exp][dword money]. The try came before (006-002); the prize is shown in the reward box.
+    /// 019-010 (sweep) and 019-012 (the appraisal prize of a three-star dungeon, its flag came
+    /// before in 006-002): [byte] 1 done, else it may not be (the refusal text is shown); on 1:
+    /// [dword dungeon][byte count][word item][dword num] each and the role's [word lv][dword
+    /// exp][dword money]. A sweep's try came before (006-002); the prize is shown in the reward box.
     /// </summary>
-    static void Rec_DungeonClean(ref ByteArray buf)
+    static void Rec_DungeonPrize(ref ByteArray buf, int refusal)
     {
         if (TPacket.GetBufToByte(ref buf) != 1)
         {
-            Singleton<GMessage>.Inst.ShowMessage(EMessageType.eMsg_TeamNotice, GText.Get(230196));
+            Singleton<GMessage>.Inst.ShowMessage(EMessageType.eMsg_TeamNotice, GText.Get(refusal));
             return;
         }
         uint id = TPacket.GetBufToDWord(ref buf);
         List<sPrizeReward> prize = ReadPrize(ref buf);
         ReadRoleGrowth(ref buf);
-        ShowDungeonPrize(id, prize);
-    }
-
-    /// <summary>
-    /// 019-012: [byte] 1 the appraisal prize of a three-star dungeon is taken (its flag came
-    /// before, 006-002), else it may not be; on 1 as 019-010.
-    /// </summary>
-    static void Rec_DungeonAppraisal(ref ByteArray buf)
-    {
-        if (TPacket.GetBufToByte(ref buf) != 1)
-        {
-            Singleton<GMessage>.Inst.ShowMessage(EMessageType.eMsg_TeamNotice, GText.Get(230339));
-            return;
-        }
-        uint id = TPacket.GetBufToDWord(ref buf);
-        List<sPrizeReward> prize = ReadPrize(ref buf);
-        ReadRoleGrowth(ref buf);
-        ShowDungeonPrize(id, prize);
-    }
-
-    static void ShowDungeonPrize(uint id, List<sPrizeReward> prize)
-    {
         Singleton<RewardBoxSys>.Inst.SetRewards(prize);
         Singleton<RewardBoxSys>.Inst.OpenRewardBox(GText.Get(Singleton<GData>.Inst.GetDungeon(id).Name));
         UI048_Dungeon ui;

@@ -231,14 +231,8 @@ public static partial class NetMsgRegister
         switch (kind)
         {
             case 0:
-                {
-                    byte count = TPacket.GetBufToByte(ref buf);
-                    Friend[] friends = new Friend[count];
-                    for (int i = 0; i < count; i++)
-                        TPacket.GetBufToType(ref buf, ref friends[i]);
-                    fs.SetFriendsData(friends);
-                    break;
-                }
+                fs.SetFriendsData(ReadArray<Friend>(ref buf));
+                break;
             case 1:
                 {
                     uint manID = TPacket.GetBufToDWord(ref buf);
@@ -261,14 +255,8 @@ public static partial class NetMsgRegister
                 fs.UpdateFriendsData(TPacket.GetBufToDWord(ref buf));
                 break;
             case 4:
-                {
-                    byte count = TPacket.GetBufToByte(ref buf);
-                    FriendInfo[] infos = new FriendInfo[count];
-                    for (int i = 0; i < count; i++)
-                        TPacket.GetBufToType(ref buf, ref infos[i]);
-                    fs.SetFriendInfo(infos);
-                    break;
-                }
+                fs.SetFriendInfo(ReadArray<FriendInfo>(ref buf));
+                break;
             case 12:
                 {
                     byte count = TPacket.GetBufToByte(ref buf);
@@ -281,6 +269,17 @@ public static partial class NetMsgRegister
                 D.warn("008-012: no reading for kind " + kind);
                 break;
         }
+    }
+
+    /// <summary>
+    /// [byte count] then count structs of T.
+    /// </summary>
+    static T[] ReadArray<T>(ref ByteArray buf)
+    {
+        T[] ay = new T[TPacket.GetBufToByte(ref buf)];
+        for (int i = 0; i < ay.Length; i++)
+            TPacket.GetBufToType(ref buf, ref ay[i]);
+        return ay;
     }
 
     /// <summary>

@@ -84,12 +84,7 @@ public static partial class NetMsgRegister
         byte result = TPacket.GetBufToByte(ref buf);
         sSeekWarrior seek = Singleton<GData>.Inst.GetSeekWarriorData(TPacket.GetBufToWord(ref buf));
         ushort feeling = TPacket.GetBufToWord(ref buf);
-        sPrizeReward[] prize = new sPrizeReward[TPacket.GetBufToByte(ref buf)];
-        for (int i = 0; i < prize.Length; i++)
-        {
-            prize[i].ItemID = TPacket.GetBufToWord(ref buf);
-            prize[i].Num = TPacket.GetBufToDWord(ref buf);
-        }
+        sPrizeReward[] prize = ReadPrize(ref buf).ToArray();
         PubSys pub = Singleton<PubSys>.Inst;
         for (int i = 0; i < pub.mPubInfoAy.Length; i++)
         {

@@ -47,13 +47,7 @@ public sealed partial class GameServer
         }
     }
 
-    ActiveState ActiveOf(Role role)
-    {
-        ActiveState a;
-        if (!mActive.TryGetValue(role, out a))
-            mActive.Add(role, a = new ActiveState());
-        return a;
-    }
+    ActiveState ActiveOf(Role role) => StateOf(mActive, role);
 
     void ActiveQuery(Session s, byte sub, ref ByteArray buf)
     {
@@ -210,6 +204,17 @@ public sealed partial class GameServer
         return prizeID == 0 || GivePrize(role, BagOf(role), prizeID, 1, slots, values) ? ACT_OK : ACT_NOT_MET;
     }
 
+    /// <summary>
+    /// The prize, and on ACT_OK the flag that marks it taken.
+    /// </summary>
+    byte GiveActPrize(Role role, ushort prizeID, ActiveState a, ushort flag, List<ushort> flags, List<ushort> slots, List<byte> values)
+    {
+        byte result = GiveActPrize(role, prizeID, slots, values);
+        if (result == ACT_OK)
+            SetActFlag(a, flag, flags);
+        return result;
+    }
+
     #endregion
 
     #region sign-in
@@ -235,12 +240,10 @@ public sealed partial class GameServer
             return ACT_TAKEN;
         if (count >= days.Count)
             return ACT_NOT_MET;
-        byte result = GiveActPrize(role, days[count].PrizeID, slots, values);
-        if (result != ACT_OK)
-            return result;
-        SetActFlag(a, (ushort)act.ValueAy[0], flags);
-        role.ByteCounts[countIdx] = (byte)(count + 1);
-        return ACT_OK;
+        byte result = GiveActPrize(role, days[count].PrizeID, a, (ushort)act.ValueAy[0], flags, slots, values);
+        if (result == ACT_OK)
+            role.ByteCounts[countIdx] = (byte)(count + 1);
+        return result;
     }
 
     /// <summary>
@@ -261,10 +264,7 @@ public sealed partial class GameServer
             return ACT_TAKEN;
         if (ROLE_VIP < all[day].Value)
             return ACT_NOT_MET;
-        byte result = GiveActPrize(role, all[day].PrizeID, slots, values);
-        if (result == ACT_OK)
-            SetActFlag(a, all[day].PrizeFlag, flags);
-        return result;
+        return GiveActPrize(role, all[day].PrizeID, a, all[day].PrizeFlag, flags, slots, values);
     }
 
     #endregion
@@ -346,10 +346,7 @@ public sealed partial class GameServer
             return ACT_TAKEN;
         if ((DateTime.Now - BagOf(role).OnlineSince).TotalSeconds < act.ValueAy[4] * 60 && LOGIN_DAYS < act.ValueAy[3])
             return ACT_NOT_MET;
-        byte result = GiveActPrize(role, (ushort)act.ValueAy[0], slots, values);
-        if (result == ACT_OK)
-            SetActFlag(a, (ushort)act.ValueAy[6], flags);
-        return result;
+        return GiveActPrize(role, (ushort)act.ValueAy[0], a, (ushort)act.ValueAy[6], flags, slots, values);
     }
 
     #endregion
@@ -385,10 +382,7 @@ public sealed partial class GameServer
             : kind == (uint)EActiveEventKindType.Rank && Place(role) > 0 && Place(role) <= need;
         if (!reached)
             return ACT_NOT_MET;
-        byte result = GiveActPrize(role, tasks[slot].PrizeID, slots, values);
-        if (result == ACT_OK)
-            SetActFlag(a, tasks[slot].PrizeFlag, flags);
-        return result;
+        return GiveActPrize(role, tasks[slot].PrizeID, a, tasks[slot].PrizeFlag, flags, slots, values);
     }
 
     /// <summary>

@@ -83,21 +83,20 @@ public sealed partial class GameServer
         }
     }
 
-    ShopState BagOf(Role role)
+    /// <summary>
+    /// The role's record in one of the per-role tables, made on first use.
+    /// </summary>
+    static T StateOf<T>(Dictionary<Role, T> states, Role role) where T : new()
     {
-        ShopState st;
-        if (!mShop.TryGetValue(role, out st))
-            mShop.Add(role, st = new ShopState());
+        T st;
+        if (!states.TryGetValue(role, out st))
+            states.Add(role, st = new T());
         return st;
     }
 
-    ItemState ItemsOf(Role role)
-    {
-        ItemState st;
-        if (!mItemState.TryGetValue(role, out st))
-            mItemState.Add(role, st = new ItemState());
-        return st;
-    }
+    ShopState BagOf(Role role) => StateOf(mShop, role);
+
+    ItemState ItemsOf(Role role) => StateOf(mItemState, role);
 
     bool HandleItems(Session s, byte m, byte sub, ref ByteArray buf)
     {
@@ -150,14 +149,7 @@ public sealed partial class GameServer
     {
         List<ushort> slots = changed.Distinct().ToList();
         Reply r = new Reply().Byte((byte)(gained ? 1 : 0)).Word((ushort)slots.Count);
-        foreach (ushort idx in slots)
-        {
-            sSaveItem it;
-            if (!st.Bag.TryGetValue(idx, out it))
-                it = new sSaveItem(true);
-            r.Word(idx);
-            Write(r, it);
-        }
+        WriteSlots(r, st, slots);
         Send(s, NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_BAG_ITEMS, r);
     }
 

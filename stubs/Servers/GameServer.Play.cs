@@ -226,10 +226,15 @@ public sealed partial class GameServer
 
     static Reply PrizeReply(Reply r, List<sPrizeReward> prize, Role role)
     {
+        return PrizeList(r, prize).Word(role.Lv).DWord(role.Exp).DWord(role.Money);
+    }
+
+    static Reply PrizeList(Reply r, List<sPrizeReward> prize)
+    {
         r.Byte((byte)prize.Count);
         foreach (sPrizeReward p in prize)
             r.Word(p.ItemID).DWord(p.Num);
-        return r.Word(role.Lv).DWord(role.Exp).DWord(role.Money);
+        return r;
     }
 
     byte Stamina(Role role)
@@ -385,10 +390,7 @@ public sealed partial class GameServer
         }
         List<sPrizeReward> prize = new List<sPrizeReward>();
         GivePrize(role, st.PrizedID, 1, prize);
-        Reply r = new Reply().Byte(1).DWord(stageID).Byte((byte)prize.Count);
-        foreach (sPrizeReward one in prize)
-            r.Word(one.ItemID).DWord(one.Num);
-        Send(s, 6, 5, r);
+        Send(s, 6, 5, PrizeList(new Reply().Byte(1).DWord(stageID), prize));
     }
 
     /// <summary>

@@ -43,13 +43,7 @@ public sealed partial class GameServer
     Dictionary<ushort, sMissionStorage> mMissions;
     Dictionary<uint, sDungeon> mDungeons;
 
-    PvpState Pvp(Role r)
-    {
-        PvpState p;
-        if (!mPvp.TryGetValue(r, out p))
-            mPvp.Add(r, p = new PvpState());
-        return p;
-    }
+    PvpState Pvp(Role r) => StateOf(mPvp, r);
 
     Dictionary<ushort, sMissionStorage> Missions
     {

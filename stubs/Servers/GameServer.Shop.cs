@@ -70,9 +70,7 @@ public sealed partial class GameServer
         Role role = s.Account != null ? s.Account.Role : null;
         if (role == null)
             return false;
-        ShopState st;
-        if (!mShop.TryGetValue(role, out st))
-            mShop.Add(role, st = new ShopState());
+        ShopState st = BagOf(role);
         if (st.Session != s)
         {
             st.Session = s;
@@ -164,7 +162,15 @@ public sealed partial class GameServer
     void BagSlots(Reply r, ShopState st, List<ushort> changed)
     {
         r.Byte((byte)changed.Count);
-        foreach (ushort idx in changed)
+        WriteSlots(r, st, changed);
+    }
+
+    /// <summary>
+    /// [word idx][sSaveItem] for each slot (an empty item where the slot is empty).
+    /// </summary>
+    void WriteSlots(Reply r, ShopState st, List<ushort> slots)
+    {
+        foreach (ushort idx in slots)
         {
             sSaveItem it;
             if (!st.Bag.TryGetValue(idx, out it))
@@ -282,12 +288,18 @@ public sealed partial class GameServer
 
     #region 009 auction
 
-    void Launches(Reply r, Role role)
+    /// <summary>
+    /// 009-001/002 reply: [byte result], the bag slots that changed, then the role's own goods on sale.
+    /// </summary>
+    void SendLaunches(Session s, byte sub, Role role, ShopState st, byte result, List<ushort> changed)
     {
+        Reply r = new Reply().Byte(result);
+        BagSlots(r, st, changed);
         List<Listing> mine = mListings.Where(x => x.Seller == role.ManID).ToList();
         r.Byte((byte)mine.Count);
         foreach (Listing l in mine)
             Auction(r, l);
+        Send(s, 9, sub, r);
     }
 
     static void Auction(Reply r, Listing l)
@@ -324,10 +336,7 @@ public sealed partial class GameServer
             mListings.Add(new Listing { Serial = mNextSerial++, Seller = role.ManID, Item = sold, Price = price, Until = DateTime.Now.AddDays(2) });
             result = 1;
         }
-        Reply r = new Reply().Byte(result);
-        BagSlots(r, st, changed);
-        Launches(r, role);
-        Send(s, 9, 1, r);
+        SendLaunches(s, 1, role, st, result, changed);
     }
 
     /// <summary>
@@ -348,10 +357,7 @@ public sealed partial class GameServer
             mListings.Remove(l);
             result = 1;
         }
-        Reply r = new Reply().Byte(result);
-        BagSlots(r, st, changed);
-        Launches(r, role);
-        Send(s, 9, 2, r);
+        SendLaunches(s, 2, role, st, result, changed);
     }
 
     /// <summary>
@@ -374,9 +380,9 @@ public sealed partial class GameServer
         else
         {
             role.Money -= l.Price;
-            Account seller = mAccounts.Values.FirstOrDefault(a => a.Role != null && a.Role.ManID == l.Seller);
+            Role seller = RoleByID(l.Seller);
             if (seller != null)
-                seller.Role.Money += l.Price;
+                seller.Money += l.Price;
             mListings.Remove(l);
             result = 1;
         }

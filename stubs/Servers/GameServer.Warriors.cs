@@ -39,13 +39,7 @@ public sealed partial class GameServer
 
     readonly Dictionary<Role, WarriorState> mWarriorState = new Dictionary<Role, WarriorState>();
 
-    WarriorState WarriorsOf(Role r)
-    {
-        WarriorState w;
-        if (!mWarriorState.TryGetValue(r, out w))
-            mWarriorState.Add(r, w = new WarriorState());
-        return w;
-    }
+    WarriorState WarriorsOf(Role r) => StateOf(mWarriorState, r);
 
     bool HandleWarriors(Session s, byte m, byte sub, ref ByteArray buf)
     {
