@@ -40,6 +40,9 @@ namespace _HotfixScripts
         protected override void InitBtnFunc()
         {
             BtnClose.onClick.AddListener(() => MonoSingleton<UGUIManager>.Inst.LastPage());
+            // LeaderboardSys shows this button only for a board with a prize: the board's ActPrize
+            // steps with the player's own rank, on UI107.
+            PrizeBtn.onClick.AddListener(() => Singleton<StepPrizeSys>.Inst.SetActPrize(Singleton<LeaderboardSys>.Inst.CurrentLeader.ActPrize, Singleton<LeaderboardSys>.Inst.SelfPlayer.Rank, true));
         }
 
         /// <summary>
