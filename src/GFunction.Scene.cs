@@ -10,33 +10,34 @@ using MyIails;
 public static partial class GFunction
 {
     #region Text IDs
-    // First IDs of the text table's runs of names; a name is its run's first ID plus its number.
-    private const uint TEXT_PROPERTY_BASE = 20100;
-    private const uint TEXT_JOB_BASE = 20140;
-    private const uint TEXT_NATION_BASE = 20160;
-    private const uint TEXT_TWO_NATION_BASE = 20170;
-    private const uint TEXT_ARMS_BASE = 20180;
-    private const uint TEXT_WEAPON_BASE = 20190;
-    private const uint TEXT_STATE_BASE = 20200;
-    private const uint TEXT_RANK_LV_BASE = 20210;
-    private const uint TEXT_RANK_KIND_BASE = 20240;
-    private const uint TEXT_FORMATION_APT_BASE = 20250;
-    private const uint TEXT_FORMATION_APT2_BASE = 20255;
-    private const uint TEXT_GUILD_RANK_BASE = 20260;
-    private const uint TEXT_SKILL_KIND_BASE = 20270;
-    private const uint TEXT_CHANNEL_BASE = 20380;
+    // First IDs of the text table's runs of names; a name is its run's first ID plus its number. The
+    // code gives no ids for these runs (only the camps', InfoSys), so they sit in a range of their own.
+    private const uint TEXT_PROPERTY_BASE = 990100;
+    private const uint TEXT_JOB_BASE = 990140;
+    private const uint TEXT_NATION_BASE = 990160;
+    private const uint TEXT_TWO_NATION_BASE = 990170;
+    private const uint TEXT_ARMS_BASE = 990180;
+    private const uint TEXT_WEAPON_BASE = 990190;
+    private const uint TEXT_STATE_BASE = 990200;
+    private const uint TEXT_RANK_LV_BASE = 990210;
+    private const uint TEXT_RANK_KIND_BASE = 990240;
+    private const uint TEXT_FORMATION_APT_BASE = 990250;
+    private const uint TEXT_FORMATION_APT2_BASE = 990255;
+    private const uint TEXT_GUILD_RANK_BASE = 990260;
+    private const uint TEXT_SKILL_KIND_BASE = 990270;
+    private const uint TEXT_CHANNEL_BASE = 990380;
     private const uint TEXT_CAMP_BASE = 20947;
-    private const uint TEXT_VIP_NAME_BASE = 20390;
-    private const uint TEXT_VIP_INFO_BASE = 20410;
-    private const uint TEXT_VIP_MESSAGE_BASE = 20430;
-    private const uint TEXT_WEEKDAY_BASE = 20450;
-    private const uint TEXT_DAYS_LEFT = 20460;
-    private const uint TEXT_NOT_ENOUGH = 20461;
-    private const uint TEXT_GET_ITEM = 20462;
-    private const uint TEXT_FUNCTION_LOCKED = 20463;
-    private const uint TEXT_ACTIVE_LV_LIMIT = 20464;
-    private const uint TEXT_ACTIVE_VIP_LIMIT = 20465;
-    private const uint TEXT_BRANCH = 20466;
+    private const uint TEXT_VIP_NAME_BASE = 990390;
+    private const uint TEXT_VIP_INFO_BASE = 990410;
+    private const uint TEXT_VIP_MESSAGE_BASE = 990430;
+    private const uint TEXT_WEEKDAY_BASE = 990450;
+    private const uint TEXT_DAYS_LEFT = 990460;
+    private const uint TEXT_NOT_ENOUGH = 990461;
+    private const uint TEXT_GET_ITEM = 990462;
+    private const uint TEXT_FUNCTION_LOCKED = 990463;
+    private const uint TEXT_ACTIVE_LV_LIMIT = 990464;
+    private const uint TEXT_ACTIVE_VIP_LIMIT = 990465;
+    private const uint TEXT_BRANCH = 990466;
     #endregion
 
     #region Scene
