@@ -137,6 +137,7 @@ public class GData : Singleton<GData>
 	private Dictionary<ushort, sMapBlockType> mMapBlockDic = new Dictionary<ushort, sMapBlockType>();
 	private Dictionary<ushort, sSceneObjType> mSceneObjDic = new Dictionary<ushort, sSceneObjType>();
 	private Dictionary<int, sAniDataInfo> mAniInfoDic = new Dictionary<int, sAniDataInfo>();
+	private Dictionary<uint, sTalk> mTalkDic = new Dictionary<uint, sTalk>();
 
 	/// <summary>
 	/// Name of each table on the data server and how its bytes are read, in load order. The text
@@ -217,6 +218,7 @@ public class GData : Singleton<GData>
 		Table("PickingType", b => mPickingDic = ToDic(StructReader.ReadsPickingTypeArray(b), x => x.Index));
 		Table("BingoItemType", b => mBingoDic = ToDic(StructReader.ReadsBingoItemTypeArray(b), x => x.Idx));
 		Table("EventStorage", ReadEvent);
+		Table("Talk", b => mTalkDic = ToDic(StructReader.ReadsTalkArray(b), x => x.ID));
 		Table("MapBlockType", b => mMapBlockDic = ToDic(StructReader.ReadsMapBlockTypeArray(b), x => x.BlockNo));
 		Table("SceneObjType", b => mSceneObjDic = ToDic(StructReader.ReadsSceneObjTypeArray(b), x => x.ID));
 	}
@@ -493,6 +495,7 @@ public class GData : Singleton<GData>
 	public sPickingType GetPicking(ushort index) { return Find(mPickingDic, index); }
 	public sBingoItemType GetBingoData(byte idx) { return Find(mBingoDic, idx); }
 	public sEvent GetEvent(int eventID) { return Find(mEventDic, eventID); }
+	public sTalk GetTalk(uint id) { return Find(mTalkDic, id); }
 	public sMapBlockType GetMapBlockData(ushort blockNo) { return Find(mMapBlockDic, blockNo); }
 	public Dictionary<ushort, sMapBlockType> GetMapBlockList() { return mMapBlockDic; }
 	public Dictionary<ushort, sSceneObjType> GetSceneObjList() { return mSceneObjDic; }

@@ -256,6 +256,9 @@ public static partial class NetMsgRegister
                 break;
             case 4:
                 fs.SetFriendInfo(ReadArray<FriendInfo>(ref buf));
+                // the sworn page (UI113) shows these infos too
+                if (Singleton<SwornSys>.Inst.isSwornUI)
+                    Singleton<SwornSys>.Inst.swornUI.Refresh();
                 break;
             case 12:
                 {
@@ -269,6 +272,18 @@ public static partial class NetMsgRegister
                 D.warn("008-012: no reading for kind " + kind);
                 break;
         }
+        RefreshRemind();
+    }
+
+    /// <summary>
+    /// The reminder page (UI115), when shown, lists the requests and their askers' infos again.
+    /// </summary>
+    static void RefreshRemind()
+    {
+        UI115_Remind remind;
+        if (MonoSingleton<UGUIManager>.Inst.IsUIVisible((int)GData.eUI.UI115_Remind)
+            && MonoSingleton<UGUIManager>.Inst.TryGetUI((int)GData.eUI.UI115_Remind, out remind))
+            remind.Refresh();
     }
 
     /// <summary>
@@ -295,6 +310,7 @@ public static partial class NetMsgRegister
             return;
         }
         Singleton<FriendsSys>.Inst.UpdateDelFriendsData(manID);
+        RefreshRemind();
     }
 
     #endregion

@@ -46,6 +46,20 @@ public abstract class PKRivalPage : BaseUGUI
     protected abstract void ShowSelf();
     /// <summary>Asks the server for the page's data and the rivals on opening.</summary>
     protected abstract void SendOpen();
+    /// <summary>
+    /// on (the page opens): the system hears LeaderboardSys' notices of the player's own rank row;
+    /// off (it closes): it stops.
+    /// </summary>
+    protected abstract void Watch(bool on);
+
+    /// <summary>
+    /// Asks for the player's own row of an activity's board (LeaderboardSys kind 2, as
+    /// ActiveSys.ShowPrize asks it); its notice reaches the system that Watch registered.
+    /// </summary>
+    protected static void SendGetOwnRank(ushort actID)
+    {
+        Singleton<LeaderboardSys>.Inst.SendGetSelfData(2, actID);
+    }
 
     protected override void InitBtnFunc()
     {
@@ -110,6 +124,7 @@ public abstract class PKRivalPage : BaseUGUI
 
     protected override void OnShow(bool isShow)
     {
+        Watch(isShow);
         if (!isShow)
             return;
         ChooseRival(NOTCHOOSE);
@@ -117,5 +132,14 @@ public abstract class PKRivalPage : BaseUGUI
         SelfFight.text = Singleton<GPlayerData>.Inst.GetTotalBattlePoint().ToString();
         ShowAtkCount(AtkCountString);
         SendOpen();
+    }
+
+    /// <summary>
+    /// Opened with a page (a link of the daily missions, UI109, gives its parameter): the page has
+    /// one view, so it opens as it does without one.
+    /// </summary>
+    protected override void OnShow(params int[] pageAy)
+    {
+        OnShow(true);
     }
 }

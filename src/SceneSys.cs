@@ -1231,6 +1231,8 @@ public class SceneSys : MonoSingleton<SceneSys>, IWatcher<ESceneStatus>
             case ESceneStatus.EnterEvent:
                 PlayerManager.Inst.Self.StopMove();
                 break;
+            // NpcManager reports its NPCs built (the last model, or an empty list) as EnterScene.
+            case ESceneStatus.EnterScene:
             case ESceneStatus.FinishLoadingNpc:
                 NpcLoadingComplete();
                 break;

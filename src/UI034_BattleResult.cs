@@ -66,10 +66,14 @@ public class UI034_BattleResult : BaseUGUI
         StarRequireText.text = Singleton<BattleResultSys>.Inst.StarRequireStr;
     }
 
+    /// <summary>
+    /// Leaves the result as OpenBattleResult leaves a battle without one: the scene kind from
+    /// before the battle, then the result closes back to the page under it.
+    /// </summary>
     public void Exit()
     {
-        Singleton<BattleResultSys>.Inst.CanOpenResult = false;
-        MonoSingleton<UGUIManager>.Inst.CloseUI(UINum, true);
+        MonoSingleton<SceneSys>.Inst.SetBeforeSceneType();
+        Singleton<BattleResultSys>.Inst.CloseResult();
     }
 
     protected override void OnShow(bool isShow)

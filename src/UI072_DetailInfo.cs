@@ -218,7 +218,7 @@ public class UI072_DetailInfo : BaseUGUI
 
     public void CloseUI()
     {
-        // A screen opened through NET goes back to the previous page. Any other open kind just
+        // A screen opened as NextPage goes back to the previous page. Any other open kind just
         // closes this UI.
         if (Singleton<DetailInfoSys>.Inst.NowOpenKind == DetailInfoSys.eOpenKind.NextPage)
         {

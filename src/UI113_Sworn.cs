@@ -60,10 +60,11 @@ public class UI113_Sworn : BaseUGUI
         Friend friend = mSwornList[idx];
         FriendInfo info = Singleton<FriendsSys>.Inst.GetFrInfoData(friend.ManID);
         unit.roleName.text = info.manName;
-        unit.roleWrName.text = GFunction.GetWarName(info.WarriorID);
+        // a role's own leading warrior carries the role's name (GetWarName would give this player's)
+        unit.roleWrName.text = GFunction.CheckIsPlayer(info.WarriorID) ? info.manName : GFunction.GetWarName(info.WarriorID);
         unit.roleLv.text = string.Format(GText.Get(20008), info.Lv);
         unit.DearValue.text = friend.DearValue.ToString();
-        unit.TimeValue.text = info.IsOnline ? string.Empty : GFunction.DelphiTimeToDateTime(info.LogoutTime).ToString("yyyy/MM/dd HH:mm");
+        unit.TimeValue.text = info.IsOnline || info.LogoutTime == 0 ? string.Empty : GFunction.DelphiTimeToDateTime(info.LogoutTime).ToString("yyyy/MM/dd HH:mm");
         unit.rolePic.overrideSprite = GFunction.GetWarriorIcon(info.WarriorID);
         uint manID = friend.ManID;
         unit.Status1B01.onClick.RemoveAllListeners();
@@ -78,11 +79,31 @@ public class UI113_Sworn : BaseUGUI
         OnShow(true);
     }
 
+    /// <summary>
+    /// Lists the friends and asks the server for their infos (name, level, warrior: 008-012 kind
+    /// 4, as the mail page does for its friends); Refresh draws them again when they come.
+    /// </summary>
     protected override void OnShow(bool isShow)
     {
         if (!isShow)
             return;
         Singleton<SwornSys>.Inst.isSwornUI = true;
+        Refresh();
+        if (mSwornList.Count > 0)
+        {
+            System.Collections.ArrayList ids = new System.Collections.ArrayList();
+            foreach (Friend friend in mSwornList)
+                ids.Add(friend.ManID);
+            Singleton<FriendsSys>.Inst.SendFriendsHandler(4, ids);
+        }
+        Singleton<SwornSys>.Inst.CheckMainRedDoc();
+    }
+
+    /// <summary>
+    /// Rebuilds the rows from FriendsSys' friends and their infos.
+    /// </summary>
+    public void Refresh()
+    {
         mSwornList.Clear();
         var all = Singleton<FriendsSys>.Inst.FriendsInfoDicAy;
         if (all != null)
@@ -91,6 +112,5 @@ public class UI113_Sworn : BaseUGUI
         mLastCount = -1;
         SwornScrollSys.CommonExpand((mSwornList.Count + 1) / 2);
         SwornScrollSys.RefreshData();
-        Singleton<SwornSys>.Inst.CheckMainRedDoc();
     }
 }

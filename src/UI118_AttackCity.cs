@@ -71,12 +71,32 @@ public class UI118_AttackCity : BaseUGUI
         CampScrollSys.RefreshData();
     }
 
+    /// <summary>
+    /// Opened as a page (a daily mission's link: NextPage(118, param)): the same page.
+    /// </summary>
+    protected override void OnShow(params int[] pageAy)
+    {
+        OnShow(true);
+    }
+
+    /// <summary>
+    /// Shows the cities and asks the server which city the role's guild attacks (015-029); its
+    /// answer selects that city (the first when none) and draws it (AttackCitySys.ResultGetAttackNo).
+    /// </summary>
     protected override void OnShow(bool isShow)
     {
-        if (isShow)
+        if (!isShow)
+            return;
+        CampListObj.SetActive(false);
+        if (Singleton<AttackCitySys>.Inst.SelectIdx >= 0)
         {
-            CampListObj.SetActive(false);
             ResetUI();
         }
+        else
+        {
+            CityScrollSys.CommonExpand(Singleton<AttackCitySys>.Inst.MaxCity);
+            CityScrollSys.RefreshData();
+        }
+        Singleton<AttackCitySys>.Inst.SendGetAttackNo();
     }
 }

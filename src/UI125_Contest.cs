@@ -62,8 +62,20 @@ public class UI125_Contest : PKRivalPage
         SelfPoint.text = Singleton<ContestSys>.Inst.Score.ToString();
     }
 
+    /// <summary>The contest's activity (ContestSys reads its FirstActData 4; the activity door's tile 4).</summary>
+    const ushort CONTEST_ACT = 4;
+
+    protected override void Watch(bool on)
+    {
+        if (on)
+            Singleton<ContestSys>.Inst.ResgisterNotify();
+        else
+            Singleton<ContestSys>.Inst.UnResgisterNotify();
+    }
+
     protected override void SendOpen()
     {
+        SendGetOwnRank(CONTEST_ACT);
         Singleton<ContestSys>.Inst.SendContestData();
         Singleton<ContestSys>.Inst.SendGetRivals();
     }

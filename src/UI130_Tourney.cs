@@ -37,9 +37,23 @@ public class UI130_Tourney : PKRivalPage
         SelfPKExp.text = Singleton<TourneySys>.Inst.SelfPkExp.ToString();
     }
 
+    /// <summary>The arena's activity (TourneySys.TourneyACTID).</summary>
+    const ushort TOURNEY_ACT = 18;
+
+    protected override void Watch(bool on)
+    {
+        if (on)
+            Singleton<TourneySys>.Inst.RegisterNotify();
+        else
+            Singleton<TourneySys>.Inst.UnRegisterNotify();
+    }
+
+    /// <summary>
+    /// The player's own row of the arena's board: its notice (TourneySys.OnStateChange) shows the
+    /// rank and asks for the rivals.
+    /// </summary>
     protected override void SendOpen()
     {
-        Singleton<TourneySys>.Inst.SendData();
-        Singleton<TourneySys>.Inst.SendGetRivals();
+        SendGetOwnRank(TOURNEY_ACT);
     }
 }

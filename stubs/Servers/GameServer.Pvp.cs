@@ -418,6 +418,22 @@ public sealed partial class GameServer
         return (uint)r.Lv * 100;
     }
 
+    const byte ACT_BOARD = 2;               // the activities' boards (LeaderboardSys kind 2, sub the activity)
+    const ushort CONTEST_ACT = 4, TOURNEY_ACT = 18;
+
+    /// <summary>
+    /// A role's points on a rank board: its score on the contest's and the arena's boards, its
+    /// level on the others.
+    /// </summary>
+    uint RankPoints(Role r, byte kind, ushort sub)
+    {
+        if (kind == ACT_BOARD && sub == CONTEST_ACT)
+            return WordCount(r, ERoleWordCount.ContestScore);
+        if (kind == ACT_BOARD && sub == TOURNEY_ACT)
+            return WordCount(r, ERoleWordCount.TourneyScore);
+        return r.Lv;
+    }
+
     ushort WordCount(Role r, ERoleWordCount idx)
     {
         ushort v;
@@ -455,8 +471,8 @@ public sealed partial class GameServer
 
     /// <summary>
     /// A fight with rival idx of the page's last list (an empty slot is the role's own mirror), an
-    /// attempt of the day's count taken; the stronger fight wins, the attacker on a tie. Null when
-    /// refused (2 no attempt left, 3 no such rival).
+    /// attempt of the day's count taken (of the bought ones' count when bought); the stronger fight
+    /// wins, the attacker on a tie. Null when refused (2 no attempt left, 3 no such rival).
     /// </summary>
     Role PkFight(Role role, byte idx, ERoleCount count, out byte refused, out bool won)
     {
@@ -481,13 +497,14 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 015-022 [byte chosen]: an arena fight; a win adds the base points to the role's arena score
-    /// (word count TourneyScore). Its report goes to both roles' reports.
+    /// (word count TourneyScore). Its report goes to both roles' reports. The changed counts are
+    /// pushed before the answer (the client keeps what it was told).
     /// </summary>
-    void TourneyFight(Session s, Role role, ref ByteArray buf)
+    void TourneyFight(Session s, Role role, ref ByteArray buf, bool bought = false)
     {
         byte refused;
         bool won;
-        Role rival = PkFight(role, TPacket.GetBufToByte(ref buf), ERoleCount.TourneyAtk, out refused, out won);
+        Role rival = PkFight(role, TPacket.GetBufToByte(ref buf), bought ? ERoleCount.TourneyBuy : ERoleCount.TourneyAtk, out refused, out won);
         if (rival == null)
         {
             Send(s, 15, 0x16, new Reply().Byte(refused));
@@ -495,6 +512,8 @@ public sealed partial class GameServer
         }
         ushort points = won ? PK_BASE_POINTS : (ushort)0;
         role.WordCounts[(byte)ERoleWordCount.TourneyScore] = (ushort)(WordCount(role, ERoleWordCount.TourneyScore) + points);
+        SendByteCount(s, role, (byte)(bought ? ERoleCount.TourneyBuy : ERoleCount.TourneyAtk));
+        SendWordCounts(s, role, (byte)ERoleWordCount.TourneyScore);
         Reply report = new Reply().DWord(mNextReport++).Byte((byte)(won ? 0 : 1));
         report.DWord(role.ManID).DWord(points).Str(role.Name);
         report.DWord(rival.ManID).DWord(0).Str(rival.Name);
@@ -513,14 +532,14 @@ public sealed partial class GameServer
     /// <summary>
     /// 035-001 [byte chosen][word points shown]: a contest fight; a win adds the base points and the
     /// win streak (byte count ContestWin) to the contest score (word count ContestScore) and
-    /// lengthens the streak, a loss ends it.
+    /// lengthens the streak, a loss ends it. The changed counts are pushed before the answer.
     /// </summary>
-    void ContestFight(Session s, Role role, ref ByteArray buf)
+    void ContestFight(Session s, Role role, ref ByteArray buf, bool bought = false)
     {
         byte idx = TPacket.GetBufToByte(ref buf);
         byte refused;
         bool won;
-        if (PkFight(role, idx, ERoleCount.ContestAtk, out refused, out won) == null)
+        if (PkFight(role, idx, bought ? ERoleCount.ContestAtkEx : ERoleCount.ContestAtk, out refused, out won) == null)
         {
             Send(s, (byte)Command.Contest, (byte)ContestCmd.Request, new Reply().Byte(refused));
             return;
@@ -529,7 +548,53 @@ public sealed partial class GameServer
         ushort points = won ? (ushort)(PK_BASE_POINTS + streak) : (ushort)0;
         role.WordCounts[(byte)ERoleWordCount.ContestScore] = (ushort)(WordCount(role, ERoleWordCount.ContestScore) + points);
         role.ByteCounts[(byte)ERoleCount.ContestWin] = won ? (byte)Math.Min(DAILY_MAX, streak + 1) : (byte)0;
+        SendByteCount(s, role, (byte)(bought ? ERoleCount.ContestAtkEx : ERoleCount.ContestAtk));
+        SendByteCount(s, role, (byte)ERoleCount.ContestWin);
+        SendWordCounts(s, role, (byte)ERoleWordCount.ContestScore);
         Send(s, (byte)Command.Contest, (byte)ContestCmd.Request, new Reply().Byte(1).Byte((byte)(won ? 1 : 0)).Word(points));
+    }
+
+    const byte CONTEST_FREE_REFRESH = 5;    // ContestSys.REFRESH_FREE_NUM
+
+    /// <summary>
+    /// The price of a paid UI feature: the contest's first refreshes of the day are free.
+    /// </summary>
+    uint UIPrice(Role role, byte id)
+    {
+        if ((EUISell)id == EUISell.ContestReFresh && role != null && ByteCount(role, ERoleCount.ContestReFresh) < CONTEST_FREE_REFRESH)
+            return 0;
+        return UI_PRICE;
+    }
+
+    /// <summary>
+    /// The rival pages' paid features, before they are paid (UIUse; false: nothing done, nothing
+    /// paid). ContestReFresh: the next set of contest rivals (035-002), the day's refreshes counted
+    /// (ContestReFresh). ContestAtk and TourneyBuy: an attempt bought past the day's, spent at once
+    /// on the fight the purchase carries ([byte chosen][word points] as ContestSys.SendContestData
+    /// writes it, [byte chosen] as TourneySys.SendData), counted in ContestAtkEx / TourneyBuy; no
+    /// rival chosen or the day's buys used: refused.
+    /// </summary>
+    bool UsePvpFeature(Session s, Role role, EUISell feature, ref ByteArray buf)
+    {
+        switch (feature)
+        {
+            case EUISell.ContestReFresh:
+                role.ByteCounts[(byte)ERoleCount.ContestReFresh] = (byte)Math.Min(byte.MaxValue, ByteCount(role, ERoleCount.ContestReFresh) + 1);
+                SendByteCount(s, role, (byte)ERoleCount.ContestReFresh);
+                Rivals(s, role, true, (byte)Command.Contest, (byte)ContestCmd.GetRivals);
+                return true;
+            case EUISell.ContestAtk:
+            case EUISell.TourneyBuy:
+                bool contest = feature == EUISell.ContestAtk;
+                if (buf.Size - buf.Index < 1 || buf.Data[buf.Index] >= 3 || ByteCount(role, contest ? ERoleCount.ContestAtkEx : ERoleCount.TourneyBuy) >= DAILY_MAX)
+                    return false;
+                if (contest)
+                    ContestFight(s, role, ref buf, true);
+                else
+                    TourneyFight(s, role, ref buf, true);
+                return true;
+        }
+        return true;
     }
 
     #endregion

@@ -108,6 +108,22 @@ public sealed partial class GameServer
         return 0;
     }
 
+    /// <summary>
+    /// Sets a role's gold, the bought currency (a role starts with none), as a paid purchase would;
+    /// false when the account has no role.
+    /// </summary>
+    public bool SetGold(string account, uint gold)
+    {
+        lock (mLock)
+        {
+            Account a;
+            if (!mAccounts.TryGetValue(account, out a) || a.Role == null)
+                return false;
+            a.Role.GoldMoney = gold;
+            return true;
+        }
+    }
+
     static void Pay(Role role, ushort kind, uint price)
     {
         if (kind == 1) role.GoldMoney -= price;

@@ -622,17 +622,18 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 031-001 [byte kind][word sub] and 031-002 [byte kind][word sub][word from rank]: every
-    /// board ranks the roles by level (then by who came first); the points are the level.
+    /// board ranks the roles by its points (RankPoints: the level but on the rival pages' boards),
+    /// then by who came first.
     /// </summary>
     void Rank(Session s, Role me, byte sub, ref ByteArray buf)
     {
-        TPacket.GetBufToByte(ref buf);
-        TPacket.GetBufToWord(ref buf);
+        byte kind = TPacket.GetBufToByte(ref buf);
+        ushort board0 = TPacket.GetBufToWord(ref buf);
         List<Role> board = mAccounts.Values.Where(a => a.Role != null).Select(a => a.Role)
-            .OrderByDescending(x => x.Lv).ThenBy(x => x.ManID).ToList();
+            .OrderByDescending(x => RankPoints(x, kind, board0)).ThenBy(x => x.ManID).ToList();
         if (sub == (byte)ReqGRank.GetRankSelf)
         {
-            Send(s, (byte)ReqSubGType.Rank, sub, new Reply().Word((ushort)(board.IndexOf(me) + 1)).DWord(me.Lv));
+            Send(s, (byte)ReqSubGType.Rank, sub, new Reply().Word((ushort)(board.IndexOf(me) + 1)).DWord(RankPoints(me, kind, board0)));
             return;
         }
         int start = Math.Max(1, (int)TPacket.GetBufToWord(ref buf));
@@ -645,7 +646,7 @@ public sealed partial class GameServer
             p.Rank = (ushort)(start + i);
             p.Lv = page[i].Lv;
             p.WarriorID = page[i].WarriorID;
-            p.Score1 = page[i].Lv;
+            p.Score1 = RankPoints(page[i], kind, board0);
             p.Name = page[i].Name;
             Put(r, p, null);
         }
@@ -856,6 +857,16 @@ public sealed partial class GameServer
             if (g.Ranks.ContainsKey(id))
                 return g;
         return null;
+    }
+
+    /// <summary>
+    /// 001-073's [word guild id][byte guild kind]: the guild the role is in and its camp, so a
+    /// role taken into a guild while away has it at its next entry (0, 0 for none).
+    /// </summary>
+    Reply PutRoleGuild(Reply d, Role r)
+    {
+        GuildRec g = GuildOf(r.ManID);
+        return g == null ? d.Word(0).Byte(0) : d.Word(g.ID).Byte(g.Camp);
     }
 
     void PutGuildMenu(Reply r, GuildRec g, uint asker)

@@ -29,6 +29,7 @@ public sealed partial class GameServer
     readonly Dictionary<Role, WorldState> mWorld = new Dictionary<Role, WorldState>();
     Dictionary<ushort, sPortalStorage> mPortals;
     HashSet<int> mEvents;
+    List<sClientGrow> mSceneNpcs;
 
     WorldState World(Role r)
     {
@@ -203,6 +204,21 @@ public sealed partial class GameServer
             w.LossTalk = loss;
         }
         Send(s, 4, 132, new Reply().Byte((byte)(ok ? 1 : 0)).Str(w.WinTalk).Str(w.LossTalk));
+    }
+
+    /// <summary>
+    /// 002-002 the scene's NPCs as the NPC table (ClientGrow) places them, those open (0):
+    /// [word count] then [word NpcBasic][word scene index][byte state idle][float x][float z].
+    /// </summary>
+    Reply SceneNpcs(ushort sceneID)
+    {
+        if (mSceneNpcs == null)
+            mSceneNpcs = new List<sClientGrow>(StructReader.ReadsClientGrowArray(Table("ClientGrow")));
+        List<sClientGrow> here = mSceneNpcs.FindAll(g => g.SceneID == sceneID && g.Open == 0);
+        Reply r = new Reply().Word((ushort)here.Count);
+        foreach (sClientGrow g in here)
+            r.Word(g.NpcID).Word(g.SceneIndex).Byte((byte)ENpcState.Idle).Float(g.InitPos.X / 1000f).Float(g.InitPos.Y / 1000f);
+        return r;
     }
 
     #endregion

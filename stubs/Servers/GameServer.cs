@@ -28,7 +28,7 @@ public sealed partial class GameServer
         public ushort Lv = 1;
         public uint Exp;
         public uint Money = 1000;
-        public uint GoldMoney = 100;
+        public uint GoldMoney;
         public ushort BagNum = 50;
         public ushort SceneID;
         public float X;
@@ -432,7 +432,7 @@ public sealed partial class GameServer
         d.DWord(r.Money).DWord(r.GoldMoney).DWord(0);           // money, gold, fake money
         d.DWord(0).DWord(0).DWord(0);                           // bonus, grow item value, exp pool
         d.DWord(0).DWord(0).DWord(0).DWord(0).DWord(0);         // pk, honor, activity coins, soul stone, skill point
-        d.Word(0).Byte(0).DWord(0).DWord(0).DWord(0).Word(0);   // guild id, kind, money, camp value, guild war value, kills
+        PutRoleGuild(d, r).DWord(0).DWord(0).DWord(0).Word(0);  // guild id, kind, money, camp value, guild war value, kills
         d.Double(DateTime.Now.ToOADate());
         WriteWarriors(d, r);
         d.Word(r.BagNum);
@@ -469,7 +469,7 @@ public sealed partial class GameServer
     #region 002 scene
 
     /// <summary>
-    /// The client has loaded the scene: its NPCs (none are placed by this server) and the players
+    /// The client has loaded the scene: its NPCs (SceneNpcs) and the players
     /// in it (those on line in the same scene, the role itself first).
     /// </summary>
     void SceneLoaded(Session s)
@@ -477,7 +477,7 @@ public sealed partial class GameServer
         if (s.Account == null || s.Account.Role == null)
             return;
         Role me = s.Account.Role;
-        Send(s, 2, 2, new Reply().Word(0));
+        Send(s, 2, 2, SceneNpcs(me.SceneID));
 
         List<Role> here = new List<Role> { me };
         foreach (Account a in mAccounts.Values)
@@ -536,7 +536,7 @@ public sealed partial class GameServer
         {
             byte id = TPacket.GetBufToByte(ref buf);
             ushort universal = TPacket.GetBufToWord(ref buf);
-            r.Byte(id).Word(universal).Byte(1).DWord(UI_PRICE);
+            r.Byte(id).Word(universal).Byte(1).DWord(UIPrice(s.Account != null ? s.Account.Role : null, id));
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
             r.Byte(0).Double(0).DWord(0);
@@ -556,14 +556,15 @@ public sealed partial class GameServer
         ushort universal = TPacket.GetBufToWord(ref buf);
         Role role = s.Account != null ? s.Account.Role : null;
         Reply r = new Reply();
-        if (role == null || role.Money < UI_PRICE || !UseItemsFeature(s, role, id, universal, ref buf))
+        uint price = UIPrice(role, id);
+        if (role == null || role.Money < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf))
         {
             r.Byte(255);
         }
         else
         {
-            role.Money -= UI_PRICE;
-            r.Byte(1).Byte(id).Word(universal).Byte(1).DWord(UI_PRICE);
+            role.Money -= price;
+            r.Byte(1).Byte(id).Word(universal).Byte(1).DWord(UIPrice(role, id));
         }
         Send(s, (byte)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, r);
     }

@@ -23,14 +23,17 @@ public class PvpTests
     }
 
     /// <summary>
-    /// A scene event of the table, run as the event manager runs it once the scene is loaded;
-    /// returns once the server's part of it is answered.
+    /// A scene event of the table, run as the event manager runs it once the scene is loaded (a
+    /// talk it plays is clicked through on the loaded talk page); returns once the server's part
+    /// of it is answered.
     /// </summary>
-    static void DoEvent(int eventID)
+    static void DoEvent(int eventID, UI046_Talk talk = null)
     {
         MonoSingleton<SceneSys>.Inst.IsLoadingComplete = true;
         TSM_EventManager events = Singleton<TSM_EventManager>.Inst;
         events.EventIDTrigEvent(new GameObject("npc"), eventID);
+        for (int i = 0; talk != null && talk.Visible && i < sTalk.MAX_SPEAK; i++)
+            talk.BtnNext.onClick.Invoke();
         TestGame.Pump(() => !GSocket.ProtocalFlag && !events.InEvent);
     }
 
@@ -59,12 +62,13 @@ public class PvpTests
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
             uint money = player.Money;
+            UI046_Talk talk = LoadPage<UI046_Talk>(46);
 
             // the second step's event first: nothing moves
             DoEvent(9602);
             Assert.Equal(1, player.GetDynamicFlag(FIRST_MISSION).Status);
 
-            DoEvent(9601);
+            DoEvent(9601, talk);
             Assert.Equal(2, player.GetDynamicFlag(FIRST_MISSION).Status);
 
             DoEvent(9602);
@@ -84,6 +88,43 @@ public class PvpTests
     static void Pump(Func<bool> done)
     {
         TestGame.Pump(done);
+    }
+
+    /// <summary>
+    /// Talking to Liu Bei runs event 9601: it opens the talk page (UI046) on talk 9601's first
+    /// line and waits; each click shows the next line with its speaker's name, and the click after
+    /// the last closes the page, so the event goes on to its report, which moves the mission on.
+    /// </summary>
+    [Fact]
+    public void MissionNpcsTalkPlaysOnTheTalkPageAndTheMissionMovesOnWhenItCloses()
+    {
+        GameServer server = StartAndEnter("PvpTalk");
+        try
+        {
+            UI046_Talk talk = LoadPage<UI046_Talk>(46);
+            MonoSingleton<SceneSys>.Inst.IsLoadingComplete = true;
+            Singleton<TSM_EventManager>.Inst.EventIDTrigEvent(new GameObject("npc"), 9601);
+            Assert.True(talk.Visible);
+            Assert.Equal("你來了，洛陽近來不太平。", talk.TalkText.text);
+            Assert.Equal("劉備", talk.RightName.text);
+            Assert.True(Singleton<TSM_EventManager>.Inst.InEvent);
+
+            talk.BtnNext.onClick.Invoke();
+            Assert.Equal("願為主公效力。", talk.TalkText.text);
+            Assert.Equal("PvpTalk", talk.LeftName.text);
+            talk.BtnNext.onClick.Invoke();
+            Assert.Equal("好！先去城外看看山賊的動靜。", talk.TalkText.text);
+            Assert.Equal(1, Singleton<GPlayerData>.Inst.GetDynamicFlag(FIRST_MISSION).Status);
+
+            talk.BtnNext.onClick.Invoke();
+            Assert.False(talk.Visible);
+            Pump(() => !Singleton<TSM_EventManager>.Inst.InEvent);
+            Assert.Equal(2, Singleton<GPlayerData>.Inst.GetDynamicFlag(FIRST_MISSION).Status);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
     }
 
     /// <summary>
@@ -294,6 +335,108 @@ public class PvpTests
             city.SendGetAttackNo();
             Pump(() => city.AttackCityNo != 0);
             Assert.Equal(city.CityActID, city.AttackCityNo);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
+    /// The siege page (UI118, a daily mission's link) lists the cities of activity 58's prize rows
+    /// and asks which city the role's guild attacks (015-029); the answer (none yet) selects the
+    /// first, whose name, prize text and holder (none) the page shows.
+    /// </summary>
+    [Fact]
+    public void AttackCityPageListsTheCitiesAndShowsTheSelectedOnesData()
+    {
+        GameServer server = StartAndEnter("PvpCities");
+        try
+        {
+            AttackCitySys city = Singleton<AttackCitySys>.Inst;
+            Assert.Equal(1, city.MaxCity);
+            Assert.Equal("洛陽城", city.GetCityName(1));
+            city.SendGetAttackNo();
+            Pump(() => true);
+            Assert.Equal(0, city.AttackCityNo);
+            city.SetSelectCity(0);
+            Assert.Equal("攻下洛陽城可得獎勵", city.CityPrizeMsg);
+            Assert.Equal("無", city.CityGetGuild);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
+    /// A rival page as UGUIManager.LoadUI makes it (the shipped prefab of the ui bundle,
+    /// instantiated, set up, kept under its number), opened by a daily mission's link as
+    /// DailyEventUnit.OnClick follows it (ClickUINavigate UI with the row's page 0).
+    /// </summary>
+    static T OpenRivalPage<T>(int num) where T : PKRivalPage
+    {
+        T page = LoadPage<T>(num);
+        GFunction.ClickUINavigate(InstructionType.UI, (uint)num, 0);
+        return page;
+    }
+
+    /// <summary>
+    /// A page as UGUIManager.LoadUI makes it: the shipped prefab of the ui bundle, instantiated,
+    /// set up and kept under its number (hidden until opened).
+    /// </summary>
+    static T LoadPage<T>(int num) where T : BaseUGUI
+    {
+        string name = "UI" + num.ToString("000");
+        var zip = new System.IO.MemoryStream();
+        using (var a = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
+            System.IO.Compression.ZipFileExtensions.CreateEntryFromFile(a, System.IO.Path.Combine(TestGame.Assets, "Bundles", "ui", name + ".prefab"), name + ".prefab");
+        GameObject go = (GameObject)UnityEngine.Object.Instantiate(AssetBundle.LoadFromMemory(zip.ToArray()).LoadAsset(name));
+        T page = go.GetComponent<T>();
+        page.ReSetTransform();
+        var loaded = (System.Collections.Generic.Dictionary<int, BaseUGUI>)typeof(UGUIManager)
+            .GetField("mComAy", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(MonoSingleton<UGUIManager>.Inst);
+        loaded.Add(page.UINum, page);
+        return page;
+    }
+
+    /// <summary>
+    /// The contest page opened from its link asks for its rivals and the role's own row of the
+    /// contest's board: the other role is the first rival (an empty slot the role's mirror), and
+    /// the role, with no more points, ranks after it.
+    /// </summary>
+    [Fact]
+    public void ContestPageShowsTheOtherRoleAsARivalAndTheRolesRank()
+    {
+        GameServer server = StartWithRival("PvpPageRivalA", "PvpPageContest");
+        try
+        {
+            UI125_Contest page = OpenRivalPage<UI125_Contest>(125);
+            Pump(() => { EngineLoop.Tick(); return page.RivalAy[0].Name.text == "PvpPageRivalA" && page.SelfRank.text != ""; });
+            Assert.Equal("PvpPageRivalA", page.RivalAy[0].Name.text);
+            Assert.Equal(Singleton<GPlayerData>.Inst.GetTotalBattlePoint().ToString(), page.RivalAy[1].Fight.text);
+            Assert.Equal("2", page.SelfRank.text);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
+    /// The arena page opened from its link asks for the role's own row of the arena's board; its
+    /// notice (TourneySys.OnStateChange) shows the rank and brings the rivals: the other role first.
+    /// </summary>
+    [Fact]
+    public void TourneyPageShowsTheRolesRankThenTheOtherRoleAsARival()
+    {
+        GameServer server = StartWithRival("PvpPageRivalB", "PvpPageTourney");
+        try
+        {
+            UI130_Tourney page = OpenRivalPage<UI130_Tourney>(130);
+            Pump(() => { EngineLoop.Tick(); return page.RivalAy[0].Name.text == "PvpPageRivalB"; });
+            Assert.Equal("PvpPageRivalB", page.RivalAy[0].Name.text);
+            Assert.Equal("2", page.SelfRank.text);
         }
         finally
         {

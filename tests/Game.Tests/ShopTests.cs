@@ -34,7 +34,7 @@ public class ShopTests : IDisposable
     }
 
     /// <summary>
-    /// Connects a new quick-login account and makes its role (1000 money, 100 gold, empty bag);
+    /// Connects a new quick-login account and makes its role (1000 money, no gold, empty bag);
     /// the login's own replies are only counted here.
     /// </summary>
     void NewRole()
@@ -42,7 +42,7 @@ public class ShopTests : IDisposable
         TestGame.QuickRole(mServer.Port, "shop" + mRoles++);
         Singleton<GPlayerData>.Inst.ClearBag();
         Singleton<GPlayerData>.Inst.Money = 1000;
-        Singleton<GPlayerData>.Inst.GoldMoney = 100;
+        Singleton<GPlayerData>.Inst.GoldMoney = 0;
     }
 
     static sStore Goods(ushort id, ushort item, byte num, ushort priceKind, int price)
@@ -60,7 +60,12 @@ public class ShopTests : IDisposable
     [Fact]
     public void BuyingGoodsPaysTheirPriceAndFillsTheBag()
     {
-        NewRole();
+        // a new role has no gold; the server is given 100 as a paid purchase would
+        TestGame.Enter(mServer.Port, "shopgold");
+        Assert.Equal(0u, Singleton<GPlayerData>.Inst.GoldMoney);
+        Assert.True(mServer.SetGold("shopgold", 100));
+        Singleton<GPlayerData>.Inst.ClearBag();
+        Singleton<GPlayerData>.Inst.GoldMoney = 100;
         StoreSys store = Singleton<StoreSys>.Inst;
         // goods 2 of the shipped store: 5 potions (item 3) for 50 money
         store.StoreList = new List<sStore> { Goods(2, 3, 5, 3, 50) };

@@ -163,6 +163,56 @@ public class SocialTests : IDisposable
         Assert.Equal(1u, first.Score1);
     }
 
+    /// <summary>
+    /// The board the leaderboard screen opens on (a common one) has a prize: LeaderboardSys.SubClick
+    /// shows UI106's PrizeBtn for it, and the button lists the board's ActPrize steps on UI107 with
+    /// the role's own step by its place.
+    /// </summary>
+    [Fact]
+    public void TheLevelBoardsPrizeListsItsStepsWithTheRolesOwnByItsPlace()
+    {
+        NewRole("Prize" + sRoles++);
+        sLeaderType shown = Singleton<GData>.Inst.GetLeaderList().First(x => x.IsComon);
+        Assert.True(shown.HasPrize);
+        LeaderboardSys board = Singleton<LeaderboardSys>.Inst;
+        board.Clear();
+        board.SetCurrentLeader(shown.ID, 1);
+        board.SendGetSelfData(board.CurrentLeader.Kind, board.CurrentLeader.SubKind);
+        Pump(() => board.IsReFreshSelf);
+        Assert.Equal(1, board.SelfPlayer.Rank);
+
+        StepPrizeSys steps = Singleton<StepPrizeSys>.Inst;
+        steps.SetActPrize(board.CurrentLeader.ActPrize, board.SelfPlayer.Rank);
+        Assert.Equal(new uint[] { 1, 3, 10 }, Enumerable.Range(0, steps.GetStepNum()).Select(i => (uint)steps.GetStepPrize(i).Step));
+        Assert.Equal(0, steps.GetSelfPrizeCount());
+        Assert.Equal(5102, steps.GetPrizeReward(0, 0).ItemID);
+        Assert.Equal("我的名次：1", steps.GetSelfInfo());
+    }
+
+    /// <summary>
+    /// The reminder page (UI115, the daily page's friend-reminder link) lists the requests the role
+    /// received (status 2); its refuse button (DelFriendsHandler status 2) ends the request on both
+    /// sides.
+    /// </summary>
+    [Fact]
+    public void ARequestReceivedIsRemindedUntilTheRoleRefusesIt()
+    {
+        TestGame.Enter(mServer.Port, "Remind" + sRoles++);
+        FriendsSys fs = Singleton<FriendsSys>.Inst;
+        using (OtherPlayer other = new OtherPlayer(mServer.Port, "Asker" + sRoles))
+        {
+            other.Send(8, 12, new byte[] { 1 }, BitConverter.GetBytes(Singleton<GPlayerData>.Inst.ManID));
+            Pump(() => fs.FriendsInfoDicAy.Count > 0);
+            Assert.Equal(new[] { other.ID }, fs.FriendsInfoDicAy.FindAll(x => x.TFriendStatus == UI115_Remind.ASKED_STATUS).Select(x => x.ManID));
+            Assert.Empty(fs.FriendsApplyAy);
+
+            fs.DelFriendsHandler(2, other.ID);
+            Pump(() => fs.FriendsInfoDicAy.Count == 0);
+            Assert.Empty(fs.FriendsInfoDicAy);
+            Assert.Equal(new byte[] { 0 }.Concat(BitConverter.GetBytes(Singleton<GPlayerData>.Inst.ManID)), other.Wait(8, 13));
+        }
+    }
+
     [Fact]
     public void BlockedRolesAreKeptByTheServerAndTheirInfoFetched()
     {
@@ -192,6 +242,66 @@ public class SocialTests : IDisposable
             chat.DelBlockPerson((int)otherID);
             Pump(() => !chat.IsBlockPerson(otherID));
             Assert.False(chat.IsBlockPerson(otherID));
+        }
+    }
+
+    /// <summary>
+    /// A role whose join request a guild's leader takes has the guild at its next entry (001-073),
+    /// and the guild button's call (UI002.OnFactionClickEvent -> FactionSys.ObtainFactionData)
+    /// fetches the guild and its members, which UI137 shows. The join is the button of the
+    /// guild's inquiry box (FactionSys.InquiryResults); the leader is another player.
+    /// </summary>
+    [Fact]
+    public void RoleTakenIntoAGuildHasItAtItsNextEntryWithTheGuildsData()
+    {
+        string me = "Joiner" + sRoles++;
+        using (OtherPlayer lead = new OtherPlayer(mServer.Port, "Leader" + sRoles++))
+        {
+            lead.Send(20, 1, OtherPlayer.Str("Iron" + sRoles), new byte[] { 1 });
+            byte[] made = lead.Wait(20, 1);
+            Assert.Equal(0, made[0]);
+            ushort guild = BitConverter.ToUInt16(made, 1);
+
+            TestGame.Enter(mServer.Port, me);
+            FactionSys fs = Singleton<FactionSys>.Inst;
+            fs.JoinFactionClickEvent(null, guild);
+            Pump(() => true);
+            lead.Send(20, 17, BitConverter.GetBytes(Singleton<GPlayerData>.Inst.ManID));
+            Assert.Equal(new byte[] { 1 }, lead.Wait(20, 17));
+            Assert.Equal(0, Singleton<GPlayerData>.Inst.FactionID);
+
+            GSocket.Disconnect(true);
+            TestGame.Enter(mServer.Port, me);
+            Assert.Equal(guild, Singleton<GPlayerData>.Inst.FactionID);
+            fs.ObtainFactionData(true);
+            Pump(() => fs.MembersCount == 2);
+            Assert.Equal("Iron" + sRoles, fs.MyFaction.Name);
+            Assert.Equal(new[] { "Leader", me }, new[] { fs.GetMemberData(0).Name.Substring(0, 6), fs.GetMemberData(1).Name });
+        }
+    }
+
+    /// <summary>
+    /// The sworn page (UI113, UI002's sworn button) lists the friends both sides took (status 3)
+    /// with the infos it asks for (008-012 kind 4). Another player asks; the role takes the ask
+    /// with the call UI108's add-friend button makes for an ask received (SendFrHandler kind 3).
+    /// </summary>
+    [Fact]
+    public void SwornPageListsTheFriendTheRoleTookWithItsInfo()
+    {
+        TestGame.Enter(mServer.Port, "Liu" + sRoles++);
+        FriendsSys fs = Singleton<FriendsSys>.Inst;
+        using (OtherPlayer other = new OtherPlayer(mServer.Port, "Guan" + sRoles))
+        {
+            other.Send(8, 12, new byte[] { 1 }, BitConverter.GetBytes(Singleton<GPlayerData>.Inst.ManID));
+            Pump(() => fs.GetMenuData(other.ID).TFriendStatus == 2);
+            fs.SendFrHandler(3, other.ID);
+            Pump(() => fs.GetMenuData(other.ID).TFriendStatus == UI113_Sworn.FRIEND_STATUS);
+            Assert.Equal(new[] { other.ID }, fs.FriendsInfoDicAy.FindAll(x => x.TFriendStatus == UI113_Sworn.FRIEND_STATUS).Select(x => x.ManID));
+
+            fs.SendFriendsHandler(4, new System.Collections.ArrayList { other.ID });
+            Pump(() => fs.GetFrInfoData(other.ID).ManID != 0);
+            Assert.Equal("Guan" + sRoles, fs.GetFrInfoData(other.ID).manName);
+            Assert.Equal(1, fs.GetFrInfoData(other.ID).Lv);
         }
     }
 }

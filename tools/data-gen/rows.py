@@ -24,7 +24,7 @@ TEXTS = {
     17001: '登入一次', 17002: '每日任務',
     # table names
     10001: '本機伺服器', 11001: '洛陽', 12001: '劉備', 12002: '關羽', 12003: '張飛', 12004: '山賊',
-    13001: '小還丹', 13002: '木劍', 14001: '普通攻擊', 14002: '突擊', 14003: '待機', 15001: '序章', 15002: '初陣',
+    13001: '小還丹', 13002: '木劍', 14001: '普通攻擊', 14002: '突擊', 14003: '待機', 15001: '序章', 15002: '初陣', 15003: '第一卷',
 }
 
 TABLES = [
@@ -64,7 +64,11 @@ TABLES = [
                                                      'NpcAy': [{}, {}, {}, {}, {'ID': 1, 'NpcValueID': 1}]}]),
     ('PortalStorage', 'sPortalStorage', []),
     ('MissionStorage', 'sMissionStorage', []),
-    ('ChapterBase', 'sChapterBase', [{'ID': 1, 'Rank': 1, 'Chapter': 1, 'Stage': 0, 'Name': 15001, 'Difficult': 1},
+    # rank 1 (Chapter and Stage 0) first: the chapter select (UI042) arranges chapters under their rank
+    # (keys rank*10 + difficulty, looked up for i*10 + difficulty with i below their count: a rank
+    # with two difficulties is found); IDs run from 1 (UI042.Setting reads ChapterBaseAy[1..Count])
+    ('ChapterBase', 'sChapterBase', [{'ID': 3, 'Rank': 1, 'Chapter': 0, 'Stage': 0, 'Name': 15003, 'Difficult': 2},
+                                     {'ID': 1, 'Rank': 1, 'Chapter': 1, 'Stage': 0, 'Name': 15001, 'Difficult': 1},
                                      {'ID': 2, 'Rank': 1, 'Chapter': 1, 'Stage': 1, 'Name': 15002, 'Difficult': 1}]),
     # stage ids: rank*100000 + chapter*1000 + stage*10 + difficulty
     ('ChapterStage', 'sChapterStage', [{'ID': 101011, 'StageName': 15002, 'Type': 1, 'Kind': 1, 'Power': 1, 'BattleNumber': 1,
@@ -98,14 +102,15 @@ TABLES = [
     ('TrainingWarrior', 'sTrainingWarrior', []), ('OfficeTanlent', 'sOfficeTanlent', []),
     ('ActTime', 'sActTime', []), ('WorldMapTown', 'sWorldMapTown', []), ('TeachInfo', 'sTeachInfo', []),
     ('TeachStepInfo', 'sTeachStepInfo', []), ('LeaderType', 'sLeaderType', [
-        # one common board (CheckNo flag 2) of type 1: the roles by level (rank kind 1)
-        {'ID': 1, 'Type': 1, 'NameNo': 16001, 'Kind': 1, 'SubKind': 0, 'ScoreNo1': 16002, 'CheckNo': 2}]),
+        # one common board (CheckNo flag 2) of type 1: the roles by level (rank kind 1); it has a
+        # prize (flag 1): the step prizes of ActPrize 1150 by the role's place (UI106 PrizeBtn -> UI107)
+        {'ID': 1, 'Type': 1, 'NameNo': 16001, 'Kind': 1, 'SubKind': 0, 'ScoreNo1': 16002, 'CheckNo': 3, 'ActPrize': 1150}]),
     ('FormationType', 'sFormationType', []), ('EquipmentSet', 'sEquipmentSet', []), ('TipType', 'sTipType', []),
     ('LvUpGuideType', 'sLvUpGuideType', []), ('Collection', 'sCollection', []), ('MainBtnType', 'sMainBtnType', []),
     ('ClassSkill', 'sClassSkill', []), ('CardType', 'sCardType', []), ('CardCombin', 'sCardCombin', []),
     ('CardSocre', 'sCardSocre', []), ('WarriorStar', 'sWarriorStar', []), ('WarriorSupport', 'sWarriorSupport', []),
     ('CashFlowData', 'sCashFlowData', []), ('PickingType', 'sPickingType', []), ('BingoItemType', 'sBingoItemType', []),
-    ('EventStorage', 'sEventStorage', []), ('MapBlockType', 'sMapBlockType', []), ('SceneObjType', 'sSceneObjType', []),
+    ('EventStorage', 'sEventStorage', []), ('Talk', 'sTalk', []), ('MapBlockType', 'sMapBlockType', []), ('SceneObjType', 'sSceneObjType', []),
 ]
 NOTICE = [{'Language': 0, 'QuickLogin': True, 'MSG': '歡迎來到本機測試伺服器。'}]
 import rows_shop; rows_shop.extend(TABLES)

@@ -32,6 +32,15 @@ ROWS = {
                       'OperationAy': [{'ConditionStart': 1, 'ConditionEnd': 0, 'ProcessStart': 0, 'ProcessEnd': 0,
                                        'AntiProcessStart': 255, 'AntiProcessEnd': 255}],
                       'MixProcessAy': [{'ValueAy': [0]}]} for e in (9601, 9602, 9603)],
+    # Liu Bei (NpcBasic 2) stands in scene 1 as its NPC 1 (ClientGrow), where the first step's
+    # path-finding leads; talking to him runs event 9601
+    'NpcBasic': [{'NpcID': 2, 'NpcNameNo': 12001, 'ActGroup': 1, 'ModelAppear': 1, 'ModelSize': 100}],
+    'ClientGrow': [{'SceneIndex': 1, 'NpcID': 2, 'EventID': 9601, 'SceneID': 1, 'InitPos': {'X': 12500, 'Y': 8000},
+                    'NpcNameID': 12001, 'ScalePercent': 100}],
+    # talk 9601: Liu Bei (NPC_1, right) and the player (left), three lines
+    'Talk': [{'ID': 9601, 'Speak': [{'Speaker': 3, 'Location': 1, 'TextID': [960401]},
+                                    {'Speaker': 1, 'Location': 0, 'TextID': [960402]},
+                                    {'Speaker': 3, 'Location': 1, 'TextID': [960403]}]}],
     # the first warrior dungeon (solo): scene 1 at (5, 5), 3 tries a day (StageAttack 2), 30 minutes;
     # stars are stage flags 11-13, the appraisal prize's flag 14
     'Dungeon': [
@@ -51,7 +60,15 @@ def extend(tables):
             rows += ROWS[name]
 # attack city (AttackCitySys): activity 58 lists the cities; city 1 is activity 59 (ValueAy[2] prize
 # text, [5] leaderboard, [6] scene)
-TEXTS.update({960201: '洛陽城', 960202: '攻下洛陽城可得獎勵'})
+TEXTS.update({960401: '你來了，洛陽近來不太平。', 960402: '願為主公效力。', 960403: '好！先去城外看看山賊的動靜。'})
+# event 9601, run by talking to Liu Bei (trigger type 2, input), plays talk 9601 first (effect
+# 201: [1] talk, [2] unset = the page is opened here, [3] the NpcBasic of NPC_1), then reports to
+# the server (effect 0)
+NULL = 2147483647
+ROWS['EventStorage'][0].update({'TriggerType': 2, 'OperationAy': [{'ConditionStart': 1, 'ConditionEnd': 0, 'ProcessStart': 0, 'ProcessEnd': 1,
+                                                 'AntiProcessStart': 255, 'AntiProcessEnd': 255}],
+                                'MixProcessAy': [{'ValueAy': [201, 9601, NULL, 2] + [NULL] * 27}, {'ValueAy': [0]}]})
+TEXTS.update({960201: '洛陽城', 960202: '攻下洛陽城可得獎勵', 21461: '無', 210613: '尚未加入公會'})
 ROWS['ActData'] = [{'Idx': 58, 'ActID': 58, 'PrizeID': 1958},
                    {'Idx': 59, 'ActID': 59, 'ValueAy': [0, 0, 960202, 0, 0, 1, 1]}]
 ROWS['ActPrize'] = [{'ID': 1958, 'InfoAy': [{'Value': 1, 'Explan': 960201, 'PrizeID': 1901, 'PrizeFlag': 59}]}]

@@ -4,6 +4,8 @@
 TEXTS = {
     16100: '排行榜', 16101: '等級排行',
     16110: '比武挑戰', 16111: '擂台爭霸', 16112: '攻城掠地',
+    # RemindUnit's rows: 提醒樣板 (reminder), 好友姓名 (friend's name)
+    16113: '好友提醒',
 }
 # a mission of the day (Type 1) counted by a role byte count (Times: width 1, count 200, once)
 # with a UI link (Movement 1) to the screen MovementID
@@ -13,7 +15,8 @@ def LINK(i, ui, name):
 ROWS = {
     # board type 1's title: LeaderboardSys reads text StringBaseId + type
     'Bstring': [{'Kind': 7, 'StringBaseId': 16100}],
-    'DayMission': [LINK(11, 125, 16110), LINK(12, 130, 16111), LINK(13, 118, 16112)],
+    # ... and one whose link opens the friend reminders (UI115)
+    'DayMission': [LINK(11, 125, 16110), LINK(12, 130, 16111), LINK(13, 118, 16112), LINK(14, 115, 16113)],
     # each job's class skills (the skill page, UI131): the two skills the warriors of rows.py hold
     'ClassSkill': [{'Idx': job * 10 + n, 'ClassKind': job, 'Sort': n, 'SkillKind': 1, 'SkillNo': n, 'SkillMaxLv': 10,
                     'LockLv': 1, 'SpendAy': list(range(1, 10))} for job in (1, 2, 3) for n in (1, 2)],

@@ -8,7 +8,9 @@ using System.Text;
 namespace UnityEngine
 {
     /// .bytes .txt .json .xml .csv -> TextAsset; .prefab -> a template GameObject whose root carries the components
-    /// the file names (one type name a line; `child/path: Types` lines add children); .png .jpg -> a blank Texture2D or Sprite of the picture's size.
+    /// the file names (one type name a line; `child/path: Types` lines add children); .png .jpg -> a blank Texture2D or Sprite of the picture's size;
+    /// .asset -> a ScriptableObject of the type the file names, its serialized fields as the serializer leaves them (no array null);
+    /// .wav -> an AudioClip of the file's length, channels and rate.
     internal static class AssetFiles
     {
         static readonly string[] s_Text = { ".bytes", ".txt", ".json", ".xml", ".csv" };
@@ -20,7 +22,7 @@ namespace UnityEngine
             ext = ext.ToLowerInvariant();
             if (Array.IndexOf(s_Text, ext) >= 0) return "text";
             if (Array.IndexOf(s_Image, ext) >= 0) return "image";
-            return ext == ".prefab" ? "prefab" : null;
+            return ext == ".prefab" ? "prefab" : ext == ".asset" ? "asset" : ext == ".wav" ? "audio" : null;
         }
 
         /// Whether a file of this type can give an object of the wanted type.
@@ -31,6 +33,8 @@ namespace UnityEngine
                 case "text": return wanted.IsAssignableFrom(typeof(TextAsset));
                 case "prefab": return wanted.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(wanted);
                 case "image": return wanted.IsAssignableFrom(typeof(Texture2D)) || wanted == typeof(Sprite);
+                case "asset": return wanted.IsAssignableFrom(typeof(ScriptableObject)) || typeof(ScriptableObject).IsAssignableFrom(wanted);
+                case "audio": return wanted.IsAssignableFrom(typeof(AudioClip));
                 default: return false;
             }
         }
@@ -46,6 +50,10 @@ namespace UnityEngine
                     return new TextAsset(name, data);
                 case "prefab":
                     return LoadPrefab(name, DecodeText(data));
+                case "asset":
+                    return LoadScriptable(name, DecodeText(data));
+                case "audio":
+                    return LoadWav(name, data);
                 default:
                     int w = 0, h = 0;
                     if (data.Length >= 24 && data[0] == 137 && data[1] == 'P')
@@ -66,13 +74,22 @@ namespace UnityEngine
 
         /// A line `Type` puts a component on the root; `path/to/child: Type Type` makes that child (inactive when the path
         /// ends in `!`) and puts the components on it. Serialized fields find such objects by name (see Placeholders).
+        /// A line `path/to/child.event => path/to/other/Type.Method` wires a persistent call as the inspector does: the
+        /// child's component's event (e.g. onValueChanged) calls Method on the other object's Type (no path: the root).
         static GameObject LoadPrefab(string name, string text)
         {
             var go = new GameObject(name, true, true);
+            var wires = new List<string[]>();
             foreach (string raw in text.Split('\n'))
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//")) continue;
+                int arrow = line.IndexOf("=>");
+                if (arrow >= 0)
+                {
+                    wires.Add(new[] { line.Substring(0, arrow).Trim(), line.Substring(arrow + 2).Trim() });
+                    continue;
+                }
                 GameObject target = go;
                 int colon = line.IndexOf(':');
                 if (colon >= 0)
@@ -87,8 +104,71 @@ namespace UnityEngine
                     else target.AddComponent(t);
                 }
             }
+            foreach (string[] w in wires) Wire(name, go, w[0], w[1]);
             foreach (GameObject g in go.Walk(true)) g.m_Placeholder = true;
             return go;
+        }
+
+        /// The first line that is not a comment names the type; a line `field: name name ...` fills an array of engine
+        /// objects (sprites, meshes, textures...) with blank ones of those names, as the asset's references would.
+        static Object LoadScriptable(string name, string text)
+        {
+            ScriptableObject so = null;
+            foreach (string raw in text.Split('\n'))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//")) continue;
+                int colon = line.IndexOf(':');
+                if (so == null)
+                {
+                    Type t = ResolveType(line);
+                    if (t == null || !typeof(ScriptableObject).IsAssignableFrom(t)) { Debug.LogWarning("Asset '" + name + "': no ScriptableObject type '" + line + "'"); return null; }
+                    so = ScriptableObject.CreateInstance(t);
+                    Cloner.InitSerialized(so);
+                    so.name = name;
+                    continue;
+                }
+                var f = colon < 0 ? null : Cloner.SerializedFields(so.GetType()).Find(x => x.Name == line.Substring(0, colon).Trim());
+                Type et = f?.FieldType.GetElementType();
+                if (et == null || !f.FieldType.IsArray || !typeof(Object).IsAssignableFrom(et)) { Debug.LogWarning("Asset '" + name + "': no array of objects '" + line + "'"); continue; }
+                string[] names = line.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                var a = Array.CreateInstance(et, names.Length);
+                for (int i = 0; i < names.Length; i++)
+                {
+                    var o = et == typeof(Sprite) ? Sprite.Create(new Texture2D(0, 0) { name = names[i] }, new Rect(0, 0, 0, 0), new Vector2(0.5f, 0.5f))
+                        : et == typeof(Texture2D) || et == typeof(Texture) ? new Texture2D(0, 0) : (Object)Activator.CreateInstance(et, true);
+                    o.name = names[i];
+                    a.SetValue(o, i);
+                }
+                f.SetValue(so, a);
+            }
+            return so;
+        }
+
+        /// A PCM WAV file: channels at byte 22, rate at 24, bits per sample at 34, the data chunk's size at 40.
+        static Object LoadWav(string name, byte[] d)
+        {
+            if (d.Length < 44) { Debug.LogWarning("Audio '" + name + "': not a WAV file"); return null; }
+            int channels = BitConverter.ToInt16(d, 22), rate = BitConverter.ToInt32(d, 24), bytes = Math.Max(1, BitConverter.ToInt16(d, 34) / 8);
+            return AudioClip.Create(name, BitConverter.ToInt32(d, 40) / (bytes * Math.Max(1, channels)), channels, rate, false);
+        }
+
+        static void Wire(string name, GameObject root, string from, string to)
+        {
+            int dot = from.LastIndexOf('.'), call = to.LastIndexOf('.');
+            int slash = call < 0 ? -1 : to.LastIndexOf('/', call);
+            string field = from.Substring(dot + 1);
+            Events.UnityEventBase ev = null;
+            if (dot > 0)
+                foreach (Component c in Child(root, from.Substring(0, dot)).m_Components)
+                {
+                    object v = c.GetType().GetProperty(field)?.GetValue(c) ?? c.GetType().GetField(field)?.GetValue(c);
+                    if ((ev = v as Events.UnityEventBase) != null) break;
+                }
+            Type t = call < 0 ? null : ResolveType(to.Substring(slash + 1, call - slash - 1));
+            Component target = t == null ? null : Child(root, slash < 0 ? "" : to.Substring(0, slash)).FindComponent(t);
+            if (ev == null || target == null) Debug.LogWarning("Prefab '" + name + "': cannot wire '" + from + " => " + to + "'");
+            else ev.AddPersistentCall(target, to.Substring(call + 1));
         }
 
         static GameObject Child(GameObject root, string path)

@@ -60,6 +60,12 @@ namespace UnityEngine.Events
             m_Calls.Clear();
         }
 
+        // What the inspector's wiring of a prefab adds (the prefab file loader).
+        internal void AddPersistentCall(Object target, string methodName)
+        {
+            m_PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName });
+        }
+
         public int GetPersistentEventCount()
         {
             return m_PersistentCalls.Count;
