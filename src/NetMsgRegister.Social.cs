@@ -325,6 +325,7 @@ public static partial class NetMsgRegister
         ushort rank = TPacket.GetBufToWord(ref buf);
         uint points = TPacket.GetBufToDWord(ref buf);
         Singleton<LeaderboardSys>.Inst.SetSelfLeaderData(rank, points);
+        Singleton<LeaderboardSys>.Inst.ReflashLeaderboard();
     }
 
     /// <summary>

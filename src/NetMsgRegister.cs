@@ -308,8 +308,8 @@ public static partial class NetMsgRegister
                 break;
             npcs.Add(npc);
         }
+        // NpcManager announces the NPCs built (EnterScene) once their models are made.
         MonoSingleton<NpcManager>.Inst.AddNpc(npcs.ToArray());
-        Singleton<NotifyManager>.Inst.Notify(ESceneStatus.FinishLoadingNpc);
     }
 
     /// <summary>
