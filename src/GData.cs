@@ -711,6 +711,8 @@ public class GData : Singleton<GData>
 	public List<sDayMission> GetDayMissionList() { return mDayMissionList.Where(x => x.Type == 1).ToList(); }
 	public List<sDayMission> GetWeekMissionList() { return mDayMissionList.Where(x => x.Type == 2).ToList(); }
 	public List<sDayMission> GetMonthMissionList() { return mDayMissionList.Where(x => x.Type == 3).ToList(); }
+	// A mission row of any type by its ID (a link's target: Movement, MovementID, Parameter).
+	public sDayMission GetDayMission(ushort id) { return mDayMissionList.FirstOrDefault(x => x.ID == id); }
 
 	/// <summary>
 	/// Star data of a warrior's rank, and of the next rank.

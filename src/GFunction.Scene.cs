@@ -349,11 +349,13 @@ public static partial class GFunction
     }
 
     /// <summary>
-    /// Follows an activity's link by its mission ID: the mission's move kind goes to the caller.
+    /// Follows an activity's link: the DayMission row of that ID gives it (Movement, MovementID,
+    /// Parameter), as a daily mission's link is followed (DailyEventUnit.OnClick).
     /// </summary>
     public static void ClickUINavigateForActive(uint missionID, Action<byte> callback)
     {
-        ClickUINavigate(InstructionType.Move, missionID, (int)(missionID / 10000), callback);
+        sDayMission link = Singleton<GData>.Inst.GetDayMission((ushort)missionID);
+        ClickUINavigate((InstructionType)link.Movement, link.MovementID, link.Parameter, callback);
     }
 
     /// <summary>

@@ -122,13 +122,16 @@ public sealed partial class GameServer
 
     /// <summary>
     /// After entering: the flags of the activities that still hold (after the day's reset of
-    /// 001-074), and the month's counts restarted when the month turned.
+    /// 001-074), and the month's counts restarted when the month turned. Then 015-002, the
+    /// activity rows the server changed from the shipped data ([byte count], none here): after it
+    /// the client sorts its activities into the activity door (ActiveDoorSys.SetData).
     /// </summary>
     void ActiveEnter(Session s)
     {
         ActiveState a = ActiveOf(s.Account.Role);
         MonthTurn(s.Account.Role, a);
         SendActFlags(s, a.Flags.Keys.Where(f => HasActFlag(a, f)).ToList());
+        Send(s, 15, 2, new Reply().Byte(0));
     }
 
     #region flags and counts

@@ -209,4 +209,36 @@ public class ActiveTests
         }
         finally { Leave(server); }
     }
+    /// <summary>
+    /// The activity door (UI140, opened by UI002.OpenActiveDoor): entering fills ActiveDoorSys
+    /// (015-002) with the ActData rows of UIID 2; the sports tab draws the contest and the arena,
+    /// and the arena's tile follows its link (DayMission 12) to the arena page (UI130).
+    /// </summary>
+    [Fact]
+    public void TheActiveDoorsSportsTabShowsItsTilesAndATileOpensItsLinksPage()
+    {
+        GameServer server = Enter("ActDoor");
+        ActiveDoorSys door = Singleton<ActiveDoorSys>.Inst;
+        try
+        {
+            Pump(() => door.GetCount(EActiveDoorKind.Sports) > 0);
+            Assert.Equal(new[] { 1, 1, 2 }, new[] { door.GetCount(0), door.GetCount(1), door.GetCount(2) });
+            UI140_ActiveDoor page = PvpTests.LoadPage<UI140_ActiveDoor>(140);
+            UI130_Tourney arena = PvpTests.LoadPage<UI130_Tourney>(130);
+            new UnityEngine.GameObject("UI002").AddComponent<UI002_Main>().OpenActiveDoor();
+            Assert.True(page.Visible);
+
+            page.mTabBtn[2].onClick.Invoke();
+            Assert.Equal(EActiveDoorKind.Sports, door.ActiveDoorKind);
+            UnityEngine.Transform contest = page.mScrollSys.mItemList[0].Find("mItem0/Self"), tourney = page.mScrollSys.mItemList[1].Find("mItem0/Self");
+            Assert.Equal("比武挑戰", contest.Find("Title").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("擂台爭霸", tourney.Find("Title").GetComponent<UnityEngine.UI.Text>().text);
+
+            tourney.Find("Click").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(arena.Visible);
+            Assert.False(page.Visible);
+            Pump(() => true);
+        }
+        finally { Leave(server); }
+    }
 }

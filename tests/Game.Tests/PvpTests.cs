@@ -385,7 +385,7 @@ public class PvpTests
     /// A page as UGUIManager.LoadUI makes it: the shipped prefab of the ui bundle, instantiated,
     /// set up and kept under its number (hidden until opened).
     /// </summary>
-    static T LoadPage<T>(int num) where T : BaseUGUI
+    internal static T LoadPage<T>(int num) where T : BaseUGUI
     {
         string name = "UI" + num.ToString("000");
         var zip = new System.IO.MemoryStream();

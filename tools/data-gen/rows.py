@@ -72,7 +72,7 @@ TABLES = [
                                      {'ID': 2, 'Rank': 1, 'Chapter': 1, 'Stage': 1, 'Name': 15002, 'Difficult': 1}]),
     # stage ids: rank*100000 + chapter*1000 + stage*10 + difficulty
     ('ChapterStage', 'sChapterStage', [{'ID': 101011, 'StageName': 15002, 'Type': 1, 'Kind': 1, 'Power': 1, 'BattleNumber': 1,
-                                        'PrizedID': 1, 'Level': 1, 'Challenge': 1, 'ChallengeTime': 5,
+                                        'PrizedID': 1, 'Level': 1, 'Challenge': 1, 'ChallengeTime': 5, 'StageIcon': 1,
                                         'PassFlag': 1, 'TwoStarFlag': 2, 'ThreeStarFlag': 3}]),
     ('CleanChapterPrize', 'sCleanChapterPrize', [{'ID': 101, 'NormalPrize': 1, 'NormalPrizeFlagID': 501}]),
     ('NpcValue', 'sNpcValue', [{'ID': 1, 'Job': 1, 'Level': 1, 'AttrID': 1, 'ExtraAttr': 1, 'ComonAtk': 1}]),
@@ -120,4 +120,5 @@ import rows_active; rows_active.extend(TABLES)
 import rows_warriors; rows_warriors.extend(TABLES)
 import rows_pvp; rows_pvp.extend(TABLES)
 import rows_screens; rows_screens.extend(TABLES)
+import rows_door; rows_door.extend(TABLES)
 import rows_texts; rows_texts.extend(TABLES)

@@ -56,9 +56,9 @@ namespace UnityEngine
         }
 
         // The object the prefab file made under that name (a field's wiring), searched from the top of the placeholder tree.
-        static object Named(Component owner, Type t, string name)
+        static object Named(Component owner, Type t, string name, Transform start = null)
         {
-            GameObject go = FindNamed(owner, name);
+            GameObject go = FindNamed(owner, name, start);
             if (go == null) return null;
             if (t == typeof(GameObject)) return go;
             if (t == typeof(Transform)) return go.transform;
@@ -74,10 +74,10 @@ namespace UnityEngine
         }
 
         // The nearest such object: under the owner first, then under each parent up to the top of the placeholder tree
-        // (so toggles under Sex/ and under Arms/ each find their own `m_Group`).
-        static GameObject FindNamed(Component owner, string name)
+        // (so toggles under Sex/ and under Arms/ each find their own `m_Group`); from start instead when given.
+        static GameObject FindNamed(Component owner, string name, Transform start = null)
         {
-            for (Transform from = owner.transform; from != null; from = from.m_Parent)
+            for (Transform from = start ?? owner.transform; from != null; from = from.m_Parent)
             {
                 var stack = new Stack<Transform>();
                 stack.Push(from);
@@ -102,7 +102,8 @@ namespace UnityEngine
             FillFields(c, c, depth, 0);
         }
 
-        static void FillFields(Component owner, object target, int depth, int nest)
+        // start: where the fields' objects are looked for first (an array element's own object, `field0`, ...)
+        static void FillFields(Component owner, object target, int depth, int nest, Transform start = null)
         {
             if (nest > 3) return;
             foreach (FieldInfo f in Cloner.SerializedFields(target.GetType()))
@@ -111,7 +112,7 @@ namespace UnityEngine
                 object v = f.GetValue(target);
                 if (CanFill(ft))
                 {
-                    if (v == null || v is Object o && !Object.IsAlive(o)) f.SetValue(target, Named(owner, ft, f.Name) ?? (ft == typeof(UI.ToggleGroup) ? null : Make(owner, ft, f.Name, depth)));   // a toggle in no group is common: only a group the file names is wired
+                    if (v == null || v is Object o && !Object.IsAlive(o)) f.SetValue(target, Named(owner, ft, f.Name, start) ?? (ft == typeof(UI.ToggleGroup) ? null : Make(owner, ft, f.Name, depth)));   // a toggle in no group is common: only a group the file names is wired
                 }
                 else if (ft.IsArray)
                 {
@@ -151,7 +152,8 @@ namespace UnityEngine
                 // Unity's serializer never leaves an element of a serializable class null
                 if (e == null && !et.IsValueType && et.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                     e = Activator.CreateInstance(et, true);
-                if (e != null) FillFields(owner, e, depth, nest + 1);
+                GameObject own = FindNamed(owner, name);
+                if (e != null) FillFields(owner, e, depth, nest + 1, own != null ? own.transform : null);
             }
             return e;
         }
