@@ -38,7 +38,7 @@ public class CompoundItemSys : Singleton<CompoundItemSys>
     public enum eUIKind : int
     {
         Compound = 0,
-        Main = 1,
+        Main = Compound,    // UI091 names the compound page it opens "Main"
     };
 
     #endregion

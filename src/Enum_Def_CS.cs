@@ -569,15 +569,14 @@ public enum EMail : byte
     RePly = 5,
 }
 
+// UI002_Main.ResetMainUIBtn walks Enum.GetValues of this enum, one pass per place (its index picks
+// the place's parent and base position), so each value has one name only.
 public enum EMainBtnPlaceKind : byte
 {
     Top = 0,
-    TopRight = 1,
-    Right = 2,
-    Down = 3,
-    EMBPK_G_Top_Right = TopRight,
-    EMBPK_G_Right = Right,
-    EMBPK_G_Down = Down,
+    EMBPK_G_Top_Right = 1,
+    EMBPK_G_Right = 2,
+    EMBPK_G_Down = 3,
     EMBPK_G_MINI_Other = 4,
 }
 

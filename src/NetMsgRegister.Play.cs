@@ -29,7 +29,13 @@ public static partial class NetMsgRegister
         Buf(procs, MSG_STAGE_RECORD, SUB_STAGE_RECORD_ALL, Rec_StageRecordAll);
         Buf(procs, MSG_STAGE_RECORD, SUB_STAGE_RECORD_CHANGE, Rec_StageRecordChange);
         Buf(procs, 6, 5, Rec_StageDoubleReward);
+        Buf(procs, 6, 7, Rec_StageTriesPrice);
+        Buf(procs, 6, 8, Rec_StageTriesBought);
         Buf(procs, 6, 9, Rec_StageClean);
+        // 004-110 (PowerSys.SendGetPower, its stamina clock ran out): the stamina count and the
+        // next point's time come first as role counts; the stamina is read again from them and
+        // the main screen redrawn.
+        Buf(procs, 4, 110, (ref ByteArray b) => Singleton<PowerSys>.Inst.ReSetPowerInfo());
         Buf(procs, (byte)EServerMessage.ChapterCmd, (byte)EChapterProto.InfoReq, Rec_ChapterPrize);
     }
 
@@ -131,7 +137,8 @@ public static partial class NetMsgRegister
 
     /// <summary>
     /// 006-002: [byte n] then [byte 1 set / 2 clear][word flag] each, [byte m] then [word index]
-    /// [byte tries] each; the stars change with the flags.
+    /// [byte tries] each; the stars change with the flags, an open stage screen shows its tries
+    /// again.
     /// </summary>
     static void Rec_StageRecordChange(ref ByteArray buf)
     {
@@ -149,6 +156,9 @@ public static partial class NetMsgRegister
             player.SetStageAttck(idx, TPacket.GetBufToByte(ref buf));
         }
         player.UpdateChapterStarSum();
+        UI045_ChapterLevel ui;
+        if (MonoSingleton<UGUIManager>.Inst.TryGetUI<UI045_ChapterLevel>(45, out ui) && MonoSingleton<UGUIManager>.Inst.IsUIVisible(45))
+            ui.Refresh();
     }
 
     /// <summary>
@@ -168,6 +178,43 @@ public static partial class NetMsgRegister
 
         Singleton<RewardBoxSys>.Inst.SetRewards(prize);
         Singleton<RewardBoxSys>.Inst.OpenRewardBox(GText.Get(Singleton<GData>.Inst.GetsChapterStage(stageID).StageName), "x" + times);
+    }
+
+    /// <summary>
+    /// 006-007 (BuyTimeSys.LevelInquireCostSocket, a stage's tries are used up): [byte] 1, then
+    /// [byte money kind][dword price][byte bought today][byte most a day] for BuyTimeSys; the day's
+    /// buys used turn to the vip offer, too little money to its hint, else the buy is offered
+    /// (its OK sends 006-008).
+    /// </summary>
+    static void Rec_StageTriesPrice(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        if (result != 1)
+        {
+            D.warn("Tries price refused: " + result);
+            return;
+        }
+        BuyTimeSys buy = Singleton<BuyTimeSys>.Inst;
+        byte kind = TPacket.GetBufToByte(ref buf);
+        uint price = TPacket.GetBufToDWord(ref buf);
+        byte bought = TPacket.GetBufToByte(ref buf);
+        buy.SetBuyInfo(kind, price, bought, TPacket.GetBufToByte(ref buf));
+        if (buy.CheckMaxBuyTime())
+            buy.UpVipLvMsg();
+        else if (buy.CheckMoneyEnough())
+            buy.BuyTimeMsg();
+    }
+
+    /// <summary>
+    /// 006-008 (BuyTimeSys.BuyLevelTimeSocket): [byte] 1 a try is bought ([dword stage]; the
+    /// stage's record, 006-002, and the money came before it), else refused (2 money, 3 nothing
+    /// to buy, 4 the day's buys used).
+    /// </summary>
+    static void Rec_StageTriesBought(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        if (result != 1)
+            D.warn("Tries buy refused: " + result);
     }
 
     /// <summary>
@@ -210,16 +257,19 @@ public static partial class NetMsgRegister
     }
 
     /// <summary>
-    /// [word lv][dword exp][dword money] of the role after a prize; those watching the level
-    /// (stamina, level-up guides, missions) are told.
+    /// [word lv][dword exp][dword money] of the role after a prize; when the level changed, those
+    /// watching the level (stamina, level-up guides, missions) are told: LvUpGuideSys queues a
+    /// level-up screen for each notice.
     /// </summary>
     static void ReadRoleGrowth(ref ByteArray buf)
     {
         GPlayerData player = Singleton<GPlayerData>.Inst;
+        ushort lv = player.Lv;
         player.Lv = TPacket.GetBufToWord(ref buf);
         player.Exp = TPacket.GetBufToDWord(ref buf);
         player.Money = TPacket.GetBufToDWord(ref buf);
-        Singleton<NotifyManager>.Inst.Notify(player.Level);
+        if (player.Lv != lv)
+            Singleton<NotifyManager>.Inst.Notify(player.Level);
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ using _HotfixScripts;
 /// <summary>
 /// The social side of the table: chat (008-001, 008-054), other players' simple info (001-005),
 /// friends (008-012, 008-013), mail sending (008-010), the rank boards (031-001, 031-002), teams
-/// (039-...) and guilds (020-..., 021-001, 022-001). Each reply carries the numbers of its
+/// (007-...) and guilds (020-..., 021-001, 022-001). Each reply carries the numbers of its
 /// request; what the server sends unasked uses the same numbers (a chat line said by another
 /// player, a friend request made by another player, the friend list at login...).
 /// </summary>
@@ -31,7 +31,7 @@ public static partial class NetMsgRegister
         Buf(procs, (byte)ReqSubGType.Rank, (byte)ReqGRank.GetRankSelf, Rec_RankSelf);
         Buf(procs, (byte)ReqSubGType.Rank, (byte)ReqGRank.GetRankPlayer, Rec_RankPlayer);
 
-        // 039 team
+        // 007 team
         for (int sub = (int)eNetTeam.InviteAnswer; sub <= (int)eNetTeam.SpecializeTrain; sub++)
         {
             byte s = (byte)sub;
@@ -346,18 +346,18 @@ public static partial class NetMsgRegister
 
     #endregion
 
-    #region 039 team
+    #region 007 team
 
     /// <summary>
-    /// 039-...: the team's answers and news, by the number of the request.
+    /// 007-...: the team's answers and news, by the number of the request.
     /// 001 [byte code][dword target] the invitation (0 sent, else an eNetTeam code);
     /// 002 [byte op] 0 [byte count] then each member [dword id][byte slot][string name][word scene]
     ///     [word lv][word warrior][byte online] (slot 0 the leader), 1 [dword id] that member left,
     ///     2 the team is no more;
-    /// 003 [byte kind 0 set][byte limit]; 004 [byte menu][byte count] SimpleTeamData each;
-    /// 005 [dword money] what finding the leader costs; 006 [byte code] the join request
+    /// 003 [byte kind 0 set][byte limit]; 004 [byte code] the join request
     ///     (0 sent, else an eNetTeam code), or from the server [byte 255][dword role][string name]:
-    ///     a role asks to join (or invites), to answer with 039-007;
+    ///     a role asks to join (or invites), to answer with 007-007;
+    /// 005 [dword money] what finding the leader costs; 006 [byte menu][byte count] SimpleTeamData each;
     /// 007 [byte answer] (1 taken, 2 refused, 3.. TeamMemberSys' codes);
     /// 009 [byte team kind].
     /// </summary>

@@ -1,8 +1,9 @@
 /// <summary>
-/// Simple team menu states (TeamMemberSys.SimpleTeamType).
+/// Simple team menu states (TeamMemberSys.SimpleTeamType), the same menus as eSimpleTeamMenu:
+/// the chiefs to join (NoneTeam) and the members to invite (Recruit).
 /// </summary>
 public enum TeamMenu
 {
-    TeamMenu_Member = 1,
-    TeamMenu_Chief = 2,
+    TeamMenu_Chief = 1,
+    TeamMenu_Member = 2,
 }

@@ -1,14 +1,16 @@
 /// <summary>
-/// Sub numbers under eNetGroup.Team, and the answer codes of team requests.
+/// Sub numbers under eNetGroup.Team, and the answer codes of team requests. SimpleTeamRequest is 6:
+/// the main screen's team button sends it as 007-006 with one byte, the menu (SendSimpleTeamMenu's
+/// form), for a role without a team.
 /// </summary>
 public enum eNetTeam
 {
     InviteAnswer = 1,
     TeamMemberUpdate = 2,
     ChangeConditionReqest = 3,
-    SimpleTeamRequest = 4,
+    SimpleTeamAdd = 4,
     SearchLeaderPosition = 5,
-    SimpleTeamAdd = 6,
+    SimpleTeamRequest = 6,
     RequestAnswer = 7,
     ChangeLeaderRequest = 8,
     SpecializeTrain = 9,

@@ -102,8 +102,12 @@ public sealed partial class GameServer
                 if (sub == 1) { BattleStart(s, role, ref buf); return true; }
                 if (sub == 2 || sub == 5 || sub == 6) { BattleEnd(s, role, sub, ref buf); return true; }
                 break;
+            case 4:
+                if (sub == 110) { StaminaTick(s, role); return true; }
+                break;
             case 6:
                 if (sub == 5) { StageBonus(s, role, ref buf); return true; }
+                if (sub == 7 || sub == 8) { StageTriesBuy(s, role, sub, ref buf); return true; }
                 if (sub == 9) { StageClean(s, role, ref buf); return true; }
                 break;
             case (byte)EServerMessage.ChapterCmd:
@@ -249,7 +253,8 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 005-001 [dword stage]: the stage must exist, be open, have tries left today and the role
-    /// the stamina it takes (taken now); its waves are its battle and the ones linked after it.
+    /// the stamina it takes (taken now, its count pushed); its waves are its battle and the ones
+    /// linked after it.
     /// </summary>
     void BattleStart(Session s, Role role, ref ByteArray buf)
     {
@@ -279,6 +284,7 @@ public sealed partial class GameServer
         }
 
         role.ByteCounts[STAMINA_COUNT] = (byte)(Stamina(role) - st.Power);
+        SendByteCount(s, role, STAMINA_COUNT);
         p.BattleStage = stageID;
         p.BattleWaves = waves.Count;
         p.BattleWave = 0;
@@ -341,6 +347,85 @@ public sealed partial class GameServer
 
     #endregion
 
+    #region 004-110 stamina, 006-007/008 tries bought
+
+    public const byte STAMINA_TIME = 4;         // role time count: when the next stamina point comes (OLE date, 0 = none due)
+    public TimeSpan StaminaPeriod = TimeSpan.FromMinutes(5);
+    const byte TRIES_BUY_MAX = 3;               // tries a challenge group may be bought a day
+    const uint TRIES_PRICE = 20;                // gold the first bought try costs; each next one costs that much more
+
+    /// <summary>
+    /// 004-110: the client's stamina clock ran out. Below the full count (DAILY_MAX) a point comes
+    /// every StaminaPeriod, counted from the first ask after the stamina fell; the count and the
+    /// next point's time are pushed (012-001, 012-003) before the empty answer.
+    /// </summary>
+    void StaminaTick(Session s, Role role)
+    {
+        double next;
+        role.TimeCounts.TryGetValue(STAMINA_TIME, out next);
+        DateTime now = DateTime.Now;
+        DateTime due = next == 0 ? now + StaminaPeriod : DateTime.FromOADate(next);
+        byte stamina = Stamina(role);
+        for (; due <= now && stamina < DAILY_MAX; due += StaminaPeriod)
+            stamina++;
+        role.ByteCounts[STAMINA_COUNT] = stamina;
+        role.TimeCounts[STAMINA_TIME] = stamina < DAILY_MAX ? due.ToOADate() : 0;
+        SendByteCount(s, role, STAMINA_COUNT);
+        SendTimeCount(s, role, STAMINA_TIME);
+        Send(s, 4, 110, new Reply());
+    }
+
+    /// <summary>
+    /// The gold the next try of the stage's challenge group costs today: the price the 006-007
+    /// answer shows and the one 006-008 takes.
+    /// </summary>
+    static uint TriesPrice(PlayState p, sChapterStage st)
+    {
+        return TRIES_PRICE * (uint)((p.StageAttack[st.Challenge - 1] >> 4) + 1);
+    }
+
+    /// <summary>
+    /// 006-007 [dword stage]: the price of one more try today, [byte 1][byte 1 gold][dword price]
+    /// [byte tries bought today][byte most a day] (the client turns to the vip offer when they are
+    /// equal, to its not-enough hint when its gold is short). 006-008 [dword stage]: one try is
+    /// bought with gold: the day's used tries (low half of the group's StageAttack byte) one
+    /// fewer, the bought ones (high half) one more; the record (006-002) and the gold (003-002)
+    /// are pushed before [byte 1][dword stage]. Refused: [byte] 2 too little gold, 3 no try to buy
+    /// (no such stage, no day's limit, none used), 4 the day's buys used.
+    /// </summary>
+    void StageTriesBuy(Session s, Role role, byte sub, ref ByteArray buf)
+    {
+        uint stageID = TPacket.GetBufToDWord(ref buf);
+        PlayState p = Play(role);
+        sChapterStage st;
+        byte result = 1;
+        if (!Tables.Stages.TryGetValue(stageID, out st) || st.Challenge == 0 || st.ChallengeTime == 0 || TriesUsed(p, st) == 0)
+            result = 3;
+        else if (sub == 8 && p.StageAttack[st.Challenge - 1] >> 4 >= TRIES_BUY_MAX)
+            result = 4;
+        else if (sub == 8 && role.GoldMoney < TriesPrice(p, st))
+            result = 2;
+        if (result != 1)
+        {
+            Send(s, 6, sub, new Reply().Byte(result));
+            return;
+        }
+        int idx = st.Challenge - 1;
+        if (sub == 7)
+        {
+            Send(s, 6, 7, new Reply().Byte(1).Byte(1).DWord(TriesPrice(p, st)).Byte((byte)(p.StageAttack[idx] >> 4)).Byte(TRIES_BUY_MAX));
+            return;
+        }
+        Pay(role, (ushort)ItemSys.eItemValueKind.GoldMoney_1, TriesPrice(p, st));
+        p.StageAttack[idx] = (byte)(p.StageAttack[idx] + 0x10 - 1);
+        Send(s, NetMsgRegister.MSG_STAGE_RECORD, NetMsgRegister.SUB_STAGE_RECORD_CHANGE,
+            new Reply().Byte(0).Byte(1).Word((ushort)idx).Byte(p.StageAttack[idx]));
+        SendValues(s, role, new[] { (byte)ItemSys.eItemValueKind.GoldMoney_1 });
+        Send(s, 6, 8, new Reply().Byte(1).DWord(stageID));
+    }
+
+    #endregion
+
     #region 006 stage clears, 033 chapter prize
 
     /// <summary>
@@ -366,6 +451,7 @@ public sealed partial class GameServer
             return;
         }
         role.ByteCounts[STAMINA_COUNT] = (byte)(Stamina(role) - st.Power * times);
+        SendByteCount(s, role, STAMINA_COUNT);
         RecordStage(s, p, st, 0, times);
         List<sPrizeReward> prize = new List<sPrizeReward>();
         GivePrize(role, st.PrizedID, times, prize);

@@ -443,6 +443,7 @@ public sealed partial class GameServer
                     GetMailData d = new GetMailData(true);
                     d.ID = x.ID;
                     d.MailData.RecManID = me.ManID;
+                    d.MailData.Msg.Kind = 1;   // written by a player: UI104 shows the sender and the text
                     d.MailData.MailDate = x.Date;
                     d.MailData.MailText = x.Text;
                     d.SendName = x.From;
@@ -655,10 +656,10 @@ public sealed partial class GameServer
 
     #endregion
 
-    #region 039 team
+    #region 007 team
 
     /// <summary>
-    /// Every member gets the team as it is now (039-002 op 0), the leader in slot 0.
+    /// Every member gets the team as it is now (007-002 op 0), the leader in slot 0.
     /// </summary>
     void SendTeam(TeamRec team)
     {
@@ -674,12 +675,14 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// 039-001 invite [dword role] and 039-006 ask to join [dword captain]: the other role is
-    /// asked (039-006 [255][dword asker][string name]) and answers with 039-007 [byte 1 yes, 0 no]
+    /// 007-001 invite [dword role] and 007-004 ask to join [dword captain]: the other role is
+    /// asked (007-004 [255][dword asker][string name]) and answers with 007-007 [byte 1 yes, 0 no]
     /// [dword asker]; yes puts the invited one in the inviter's team (made if need be), or the
-    /// asker in the captain's. 039-002 [byte 1 self, 2 other][dword role] leaves (a leader may put
-    /// others out); a team of one is no more. 003 the join limit, 004 the teams to join (menu 0)
-    /// or the roles to invite (3), 005 finding a captain (free), 008 a new leader, 009 the kind.
+    /// asker in the captain's. 007-002 [byte 1 self, 2 other][dword role] leaves (a leader may put
+    /// others out); a team of one is no more. 003 the join limit, 005 finding a captain (free),
+    /// 006 [byte menu] the list: the teams to join, a lone role's being one to make with it
+    /// (NoneTeam, what the main screen's team button asks for when the role has no team), or the
+    /// roles to invite (Recruit); 008 a new leader, 009 the kind.
     /// </summary>
     bool Team(Session s, Role me, eNetTeam sub, ref ByteArray buf)
     {
@@ -800,7 +803,7 @@ public sealed partial class GameServer
                         d.WarriorID = role.WarriorID;
                         d.SceneID = role.SceneID;
                         TeamRec t = TeamOfOrNull(role.ManID);
-                        d.Status = (byte)(t != null ? t.Members.Count : 1);
+                        d.Status = (byte)(t != null && t.Members.Count >= TEAM_MAX ? 2 : 1);
                         Put(r, d, null);
                     }
                     Send(s, m, (byte)sub, r);

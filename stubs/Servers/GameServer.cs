@@ -266,8 +266,11 @@ public sealed partial class GameServer
             case (byte)PacketCMDType.PCMD_TYPE_OTHER:
                 if (sub == (byte)PacketCMD.PCMD_OTHER_VIP_RANGE)
                 {
-                    // No vip levels are sold here: an empty range.
-                    Send(s, m, sub, new Reply().Byte(0));
+                    // The vip levels 1..20 (VipSys reads all 20) with the paid gold each is reached at, 100 n^2;
+                    // no vip is sold here, so every role stays at level 0.
+                    Reply range = new Reply().Byte(20);
+                    for (uint lv = 1; lv <= 20; lv++) range.Byte((byte)lv).DWord(100 * lv * lv);
+                    Send(s, m, sub, range);
                     return;
                 }
                 break;

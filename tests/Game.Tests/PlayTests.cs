@@ -98,4 +98,118 @@ public class PlayTests
             TestGame.Stop(server);
         }
     }
+    [Fact]
+    public void StageTriesAreBoughtWithGoldAtThePriceShown()
+    {
+        GameServer server = StartAndEnter("PlayTries");
+        try
+        {
+            sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            // one fight won with three stars and four clears use the day's five tries
+            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
+            Pump(() => !GSocket.ProtocalFlag);
+            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
+            Pump(() => player.CheckStageAchieve(stage.ThreeStarFlag));
+            Singleton<ChapterLevelSys>.Inst.CleanLevelSocket(stage, 4);
+            Pump(() => player.GetStageAttack(stage.Challenge, 1) == stage.ChallengeTime);
+            Assert.Equal(stage.ChallengeTime, player.GetStageAttack(stage.Challenge, 1));
+
+            // Challenge with no try left asks the price (ChapterLevelSys.Button_ChallengeOnClickCheck)
+            BuyTimeSys buy = Singleton<BuyTimeSys>.Inst;
+            buy.SetLevelID(0, STAGE);
+            buy.LevelInquireCostSocket();
+            Pump(() => !GSocket.ProtocalFlag);
+            // a new role has no gold: not enough, and the server sells nothing without it
+            Assert.False(buy.CheckMoneyEnough());
+            buy.BuyTime(null, 0);
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(stage.ChallengeTime, player.GetStageAttack(stage.Challenge, 1));
+
+            // the price shown is 20 gold; the role is given 100
+            Assert.True(server.SetGold("PlayTries", 100));
+            player.GoldMoney = 19;
+            Assert.False(buy.CheckMoneyEnough());
+            player.GoldMoney = 100;
+            Assert.True(buy.CheckMoneyEnough());
+            buy.BuyTime(null, 0);
+            Pump(() => player.GoldMoney != 100);
+            Assert.Equal(80u, player.GoldMoney);
+            Assert.Equal(stage.ChallengeTime - 1, player.GetStageAttack(stage.Challenge, 1));
+            Assert.Equal(1, player.GetStageAttack(stage.Challenge, 2));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void StaminaComesBackWhenItsClockRunsOut()
+    {
+        GameServer server = TestGame.StartServer();
+        server.StaminaPeriod = TimeSpan.FromMilliseconds(200);
+        TestGame.Enter(server.Port, "PlayStamina");
+        try
+        {
+            PowerSys power = Singleton<PowerSys>.Inst;
+            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
+            Pump(() => power.NowPower != 0);
+            Assert.Equal(4, power.NowPower);
+
+            // the main screen's clock (UI002 Update): no time yet, so the server starts it (004-110)
+            UnityEngine.UI.Text clock = new UnityEngine.GameObject().AddComponent<UnityEngine.UI.Text>();
+            power.CheckPowerTime(clock);
+            Pump(() => Singleton<RoleCountSys>.Inst.GetRoleTimeCount(GameServer.STAMINA_TIME) != 0);
+            Assert.Equal(4, power.NowPower);
+
+            // when it runs out, a point has come and the stamina is full again
+            Thread.Sleep(250);
+            Singleton<GData>.Inst.UpdateServerTime();
+            power.CheckPowerTime(clock);
+            Pump(() => power.NowPower == 5);
+            Assert.Equal(5, power.NowPower);
+            Assert.True(power.IsFull);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
+    /// The level-up guide (LvUpGuideSys, screen UI010): a fight that brings no level queues no
+    /// level-up screen, and the main screen's next function is the button the level-1 row names;
+    /// the level the clears bring queues one, and the next function is then the level-2 row's.
+    /// </summary>
+    [Fact]
+    public void LevelUpQueuesTheGuideAndTheNextFunctionMovesOn()
+    {
+        GameServer server = StartAndEnter("PlayLvUp");
+        try
+        {
+            sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
+            LvUpGuideSys guide = Singleton<LvUpGuideSys>.Inst;
+            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
+            Pump(() => !GSocket.ProtocalFlag);
+            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
+            Pump(() => Singleton<GPlayerData>.Inst.CheckStageAchieve(stage.ThreeStarFlag));
+            Assert.Equal(1, Singleton<GPlayerData>.Inst.Lv);
+            Assert.Equal(0, guide.LvUpDataListCount);
+            sMainBtnType next = guide.GetNextFunction();
+            Assert.Equal(3, next.Idx);
+            Assert.Equal(2, next.OpenLv);
+
+            Singleton<ChapterLevelSys>.Inst.CleanLevelSocket(stage, 2);
+            Pump(() => Singleton<GPlayerData>.Inst.Lv == 2);
+            Assert.Equal(1, guide.LvUpDataListCount);
+            next = guide.GetNextFunction();
+            Assert.Equal(4, next.Idx);
+            Assert.Equal(3, next.OpenLv);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }

@@ -11,8 +11,8 @@ using Xunit;
 /// </summary>
 public class PvpTests
 {
-    const ushort FIRST_MISSION = 9001;      // Assets/Data/MissionStorage: events 9601, 9602; flag 901
-    const ushort NEXT_MISSION = 9002;       // preset flag 901
+    const ushort FIRST_MISSION = 9001;      // Assets/Data/MissionStorage: both steps Liu Bei's event 9601; flag 901
+    const ushort NEXT_MISSION = 9002;       // preset flag 901; the bandit's event 9603
     const uint DUNGEON = 1;                 // Assets/Data/Dungeon: 3 tries a day (StageAttack 2)
 
     static GameServer StartAndEnter(string name)
@@ -64,14 +64,17 @@ public class PvpTests
             uint money = player.Money;
             UI046_Talk talk = LoadPage<UI046_Talk>(46);
 
-            // the second step's event first: nothing moves
-            DoEvent(9602);
+            // the bandit's event first: its operation waits for mission 9002, so nothing moves
+            DoEvent(9603);
             Assert.Equal(1, player.GetDynamicFlag(FIRST_MISSION).Status);
 
+            // Liu Bei's event: at step 1 its first operation plays the talk and reports
             DoEvent(9601, talk);
             Assert.Equal(2, player.GetDynamicFlag(FIRST_MISSION).Status);
 
-            DoEvent(9602);
+            // at step 2 it goes on to its second operation: a report without the talk (a talk
+            // would keep the event waiting)
+            DoEvent(9601);
             Pump(() => Singleton<RewardBoxSys>.Inst.Rewards.Count > 0);
             Assert.False(player.CheckDynamicFlag(FIRST_MISSION));
             Assert.True(player.CheckFlagAy(901));

@@ -2,7 +2,7 @@
 TEXTS = {
     # mission panel (UI051) and its notices (MissionNavInfoSys)
     160268: '接受任務：{0}', 160267: '完成任務：{0}', 160383: '（需要等級{0}）', 20784: '副本', 20636: '自動',
-    21478: '自動尋路中', 230231: '自動戰鬥中',
+    21478: '自動尋路中', 230231: '自動戰鬥中', 980093: '目前沒有任務',
     # the first missions
     960001: '初入洛陽', 960002: '到城中拜見劉備。', 960003: '與劉備交談', 960004: '向劉備回報',
     960005: '討伐山賊', 960006: '擊退城外的山賊。', 960007: '擊退山賊',
@@ -13,30 +13,30 @@ TEXTS = {
     960101: '山賊巢穴', 960102: '城外山賊聚集的洞窟。', 960103: '無人陣亡', 960104: '三分鐘內通關',
 }
 ROWS = {
-    # main mission 9001 (the first a new role gets): talk to Liu Bei (event 9601), report back
-    # (event 9602); done it sets flag 901, which opens mission 9002 (event 9603, flag 902)
+    # main mission 9001 (the first a new role gets): talk to Liu Bei, then report back to him; both
+    # steps wait for his event 9601 (an NPC has one event; its operations follow the mission's
+    # status). Done, it sets flag 901, which opens mission 9002: beat the bandit (event 9603, flag 902)
     'MissionStorage': [
         {'conditionData': {'FlagID': 9001, 'TitleID': 960001, 'TaskID': 960002, 'Kind': 1, 'Lv': 1, 'CompleteFlag': 901},
          'StepCount': 2,
          'StepAy': [{'BaseData': {'StepPrompt': 960003, 'EventID': 9601}, 'StoryNpcCount': 1,
                      'PathFindNpcAy': [{'Prompt': 12001, 'SceneID': 1, 'X': 12500, 'Y': 8000, 'SearchKind': 1, 'SceneIndex': 1, 'Direction': 1}]},
-                    {'BaseData': {'StepPrompt': 960004, 'EventID': 9602}, 'StoryNpcCount': 1,
+                    {'BaseData': {'StepPrompt': 960004, 'EventID': 9601}, 'StoryNpcCount': 1,
                      'PathFindNpcAy': [{'Prompt': 12001, 'SceneID': 1, 'X': 12500, 'Y': 8000, 'SearchKind': 1, 'SceneIndex': 1, 'Direction': 2}]}],
          'PrizeCount': 2, 'PrizeAy': [{'ItemID': 1, 'Num': 3}, {'ItemID': 3, 'Num': 200, 'Kind': 3}]},
         {'conditionData': {'FlagID': 9002, 'TitleID': 960005, 'TaskID': 960006, 'Kind': 1, 'Lv': 1, 'CompleteFlag': 902, 'PresetFlag': 901},
-         'StepCount': 1, 'StepAy': [{'BaseData': {'StepPrompt': 960007, 'EventID': 9603}}],
+         'StepCount': 1, 'StepAy': [{'BaseData': {'StepPrompt': 960007, 'EventID': 9603}, 'StoryNpcCount': 1,
+                     'PathFindNpcAy': [{'Prompt': 12004, 'SceneID': 1, 'X': 17500, 'Y': 8000, 'SearchKind': 1, 'SceneIndex': 2, 'Direction': 1}]}],
          'PrizeCount': 1, 'PrizeAy': [{'ItemID': 7, 'Num': 50, 'Kind': 6}]},
     ],
-    # the missions' events: no condition (an empty range), one effect, 0, which is the server's part
-    'EventStorage': [{'EventID': e, 'OperationNum': 1,
-                      'OperationAy': [{'ConditionStart': 1, 'ConditionEnd': 0, 'ProcessStart': 0, 'ProcessEnd': 0,
-                                       'AntiProcessStart': 255, 'AntiProcessEnd': 255}],
-                      'MixProcessAy': [{'ValueAy': [0]}]} for e in (9601, 9602, 9603)],
-    # Liu Bei (NpcBasic 2) stands in scene 1 as its NPC 1 (ClientGrow), where the first step's
-    # path-finding leads; talking to him runs event 9601
+    # Liu Bei (NpcBasic 2) stands in scene 1 as its NPC 1 (ClientGrow), where mission 9001's
+    # path-finding leads; talking to him runs event 9601. The bandit (NpcBasic 1) is its NPC 2,
+    # where mission 9002's leads; it runs event 9603
     'NpcBasic': [{'NpcID': 2, 'NpcNameNo': 12001, 'ActGroup': 1, 'ModelAppear': 1, 'ModelSize': 100}],
     'ClientGrow': [{'SceneIndex': 1, 'NpcID': 2, 'EventID': 9601, 'SceneID': 1, 'InitPos': {'X': 12500, 'Y': 8000},
-                    'NpcNameID': 12001, 'ScalePercent': 100}],
+                    'NpcNameID': 12001, 'ScalePercent': 100},
+                   {'SceneIndex': 2, 'NpcID': 1, 'EventID': 9603, 'SceneID': 1, 'InitPos': {'X': 17500, 'Y': 8000},
+                    'NpcNameID': 12004, 'ScalePercent': 100}],
     # talk 9601: Liu Bei (NPC_1, right) and the player (left), three lines
     'Talk': [{'ID': 9601, 'Speak': [{'Speaker': 3, 'Location': 1, 'TextID': [960401]},
                                     {'Speaker': 1, 'Location': 0, 'TextID': [960402]},
@@ -61,13 +61,28 @@ def extend(tables):
 # attack city (AttackCitySys): activity 58 lists the cities; city 1 is activity 59 (ValueAy[2] prize
 # text, [5] leaderboard, [6] scene)
 TEXTS.update({960401: '你來了，洛陽近來不太平。', 960402: '願為主公效力。', 960403: '好！先去城外看看山賊的動靜。'})
-# event 9601, run by talking to Liu Bei (trigger type 2, input), plays talk 9601 first (effect
-# 201: [1] talk, [2] unset = the page is opened here, [3] the NpcBasic of NPC_1), then reports to
-# the server (effect 0)
+# the NPCs' events (trigger type 2, input). An operation's conditions (ConditionAy range) pick its
+# Process or AntiProcess effects (MixProcessAy range; 255 none). Condition 115: [1] 1, [2] 2 (==),
+# [6] dynamic flag, [11] its status. Effects: 201 talk ([1] talk, [2] unset = opened here, [3] the
+# NpcBasic of NPC_1), 0 the server's part (the event is reported), 3 go to operation [1].
 NULL = 2147483647
-ROWS['EventStorage'][0].update({'TriggerType': 2, 'OperationAy': [{'ConditionStart': 1, 'ConditionEnd': 0, 'ProcessStart': 0, 'ProcessEnd': 1,
-                                                 'AntiProcessStart': 255, 'AntiProcessEnd': 255}],
-                                'MixProcessAy': [{'ValueAy': [201, 9601, NULL, 2] + [NULL] * 27}, {'ValueAy': [0]}]})
+def V(*vals):
+    return {'ValueAy': list(vals) + [NULL] * (31 - len(vals))}
+def OP(cond, proc, anti=(255, 255)):
+    return {'ConditionStart': cond[0], 'ConditionEnd': cond[1], 'ProcessStart': proc[0], 'ProcessEnd': proc[1],
+            'AntiProcessStart': anti[0], 'AntiProcessEnd': anti[1]}
+def DYN(flag, status):
+    return V(115, 1, 2, NULL, NULL, NULL, flag, NULL, NULL, NULL, NULL, status)
+ROWS['EventStorage'] = [
+    # Liu Bei: mission 9001 at step 1 plays talk 9601 and reports; else at step 2 it reports
+    {'EventID': 9601, 'TriggerType': 2, 'OperationNum': 2, 'CondNum': 2, 'ProcessNum': 3,
+     'OperationAy': [OP((0, 0), (0, 1), (2, 2)), OP((1, 1), (1, 1))],
+     'ConditionAy': [DYN(9001, 1), DYN(9001, 2)],
+     'MixProcessAy': [V(201, 9601, NULL, 2), V(0), V(3, 1)]},
+    # the bandit: mission 9002 at step 1 reports
+    {'EventID': 9603, 'TriggerType': 2, 'OperationNum': 1, 'CondNum': 1, 'ProcessNum': 1,
+     'OperationAy': [OP((0, 0), (0, 0))], 'ConditionAy': [DYN(9002, 1)], 'MixProcessAy': [V(0)]},
+]
 TEXTS.update({960201: '洛陽城', 960202: '攻下洛陽城可得獎勵', 21461: '無', 210613: '尚未加入公會'})
 ROWS['ActData'] = [{'Idx': 58, 'ActID': 58, 'PrizeID': 1958},
                    {'Idx': 59, 'ActID': 59, 'ValueAy': [0, 0, 960202, 0, 0, 1, 1]}]
@@ -76,3 +91,6 @@ ROWS['ActPrize'] = [{'ID': 1958, 'InfoAy': [{'Value': 1, 'Explan': 960201, 'Priz
 TEXTS.update({20368: '任務說明', 20369: '任務獎勵', 20371: '傳送', 160725: '任務日誌', 21311: '尚未接受', 960301: '第一章'})
 ROWS['Diary'] = [{'ID': 9001, 'Chapter': 1}, {'ID': 9002, 'Chapter': 1}]
 ROWS['Bstring'] = [{'Kind': 1, 'StringBaseId': 960300}]
+# experience (value item 7, BattleResultSys.EXP_ITEM_ID) as a prize box shows it
+TEXTS[13007] = '經驗'
+ROWS['ItemType'] = [{'ID': 7, 'Name': 13007, 'ColorLv': 1}]

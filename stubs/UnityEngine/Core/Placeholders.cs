@@ -137,7 +137,8 @@ namespace UnityEngine
                         if (ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null && !ft.IsValueType) continue;
                         v = Activator.CreateInstance(ft, true);
                     }
-                    FillFields(owner, v, depth, nest + 1);
+                    GameObject own = FindNamed(owner, f.Name, start);   // its fields' objects under the object named after it first
+                    FillFields(owner, v, depth, nest + 1, own != null ? own.transform : start);
                     f.SetValue(target, v);
                 }
             }
