@@ -432,7 +432,12 @@ public class GData : Singleton<GData>
 	public sItemType GetItemType(int id) { return Find(mItemDic, (ushort)id); }
 	public bool TryGetItemType(int id, out sItemType itemType) { return mItemDic.TryGetValue((ushort)id, out itemType); }
 	public List<sItemType> GetItemTypeList() { return mItemDic.Values.ToList(); }
-	public sPrizeType GetPrize(ushort id) { return Find(mPrizeDic, id); }
+	public sPrizeType GetPrize(ushort id)
+	{
+		// An unused prize slot (id 0, or no row) is a prize of blank rewards: callers read its Reward array.
+		sPrizeType prize;
+		return mPrizeDic.TryGetValue(id, out prize) ? prize : new sPrizeType(true);
+	}
 	public sNpcBasic GetNpcBasicData(ushort id) { return Find(mNpcBasicDic, id); }
 	public sClientGrow GetNpcGrowData(ushort sceneIndex) { return Find(mNpcGrowDic, sceneIndex); }
 	public sSimpleAppearanceData GetSimpleAppearanceData(ushort id) { return Find(mAppearanceDic, id); }

@@ -46,6 +46,7 @@ public static partial class NetMsgRegister
         }
         if (whole)
         {
+            player.InitTiesOpenFlag();
             player.SetInitFlag(true);
             player.CountAllManTemp();
         }

@@ -28,7 +28,7 @@ public sealed partial class GameServer
         public List<uint> Applicants = new List<uint>();
     }
 
-    const int TEAM_MAX = 4;
+    const int TEAM_MAX = (int)eTeamMemberNumber.TMN_Other;
     const int MAIL_TEXT_MAX = 100;
     const int GUILD_NAME_MAX = 8;
     const int GUILD_MEMBER_MAX = 30;

@@ -87,7 +87,7 @@ public class PlayTests
             Singleton<ChapterLevelSys>.Inst.CleanLevelSocket(stage, 2);
             Pump(() => box.Rewards.Count != 0);
             Assert.Equal(3, Singleton<GPlayerData>.Inst.GetStageAttack(stage.Challenge, 1));
-            Assert.Contains(box.Rewards, r => r.ItemID == 1 && r.Num == 10);
+            Assert.Contains(box.Rewards, r => r.ItemID == 6501 && r.Num == 10);
             Assert.Contains(box.Rewards, r => r.ItemID == BattleResultSys.EXP_ITEM_ID && r.Num == 120);
             // 60 from the fight and 120 from the clears: level 2 takes 100.
             Assert.Equal(2, Singleton<GPlayerData>.Inst.Lv);

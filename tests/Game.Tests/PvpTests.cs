@@ -61,7 +61,7 @@ public class PvpTests
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
-            uint money = player.Money;
+            uint money = player.Money, gold = player.GoldMoney;
             UI046_Talk talk = LoadPage<UI046_Talk>(46);
 
             // the bandit's event first: its operation waits for mission 9002, so nothing moves
@@ -80,7 +80,11 @@ public class PvpTests
             Assert.True(player.CheckFlagAy(901));
             Assert.Equal(1, player.GetDynamicFlag(NEXT_MISSION).Status);
             Assert.Equal(money + 200, player.Money);
-            Assert.Contains(Singleton<RewardBoxSys>.Inst.Rewards, r => r.ItemID == 1 && r.Num == 3);
+            Assert.Contains(Singleton<RewardBoxSys>.Inst.Rewards, r => r.ItemID == 6501 && r.Num == 3);
+            // the potions the box shows are in the bag; no gold is given
+            Pump(() => GFunction.GetBagItemTotalNum(6501) == 3);
+            Assert.Equal(3, GFunction.GetBagItemTotalNum(6501));
+            Assert.Equal(gold, player.GoldMoney);
         }
         finally
         {

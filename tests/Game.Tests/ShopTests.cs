@@ -67,23 +67,23 @@ public class ShopTests : IDisposable
         Singleton<GPlayerData>.Inst.ClearBag();
         Singleton<GPlayerData>.Inst.GoldMoney = 100;
         StoreSys store = Singleton<StoreSys>.Inst;
-        // goods 2 of the shipped store: 5 potions (item 3) for 50 money
-        store.StoreList = new List<sStore> { Goods(2, 3, 5, 3, 50) };
+        // goods 2 of the shipped store: 5 potions (item 6502) for 50 money
+        store.StoreList = new List<sStore> { Goods(2, 6502, 5, 3, 50) };
         store.NowSelectIdx = 0;
         store.BuyNotStackItem();
         Pump(() => Singleton<GPlayerData>.Inst.Money != 1000);
 
         Assert.Equal(950u, Singleton<GPlayerData>.Inst.Money);
         sSaveItem got = Singleton<GPlayerData>.Inst.GetBagItem(0);
-        Assert.Equal(3, got.ID);
+        Assert.Equal(6502, got.ID);
         Assert.Equal(5, got.NumStack);
 
         // goods 1 costs 100 gold: the role has it once, not twice
-        store.StoreList = new List<sStore> { Goods(1, 1, 1, 1, 100) };
+        store.StoreList = new List<sStore> { Goods(1, 6501, 1, 1, 100) };
         store.BuyNotStackItem();
         Pump(() => Singleton<GPlayerData>.Inst.GoldMoney != 100);
         Assert.Equal(0u, Singleton<GPlayerData>.Inst.GoldMoney);
-        Assert.Equal(1, Singleton<GPlayerData>.Inst.GetBagItem(1).ID);
+        Assert.Equal(6501, Singleton<GPlayerData>.Inst.GetBagItem(1).ID);
 
         Singleton<GPlayerData>.Inst.SetBagItem(1, new sSaveItem(true));
         store.BuyNotStackItem();
@@ -111,7 +111,7 @@ public class ShopTests : IDisposable
         store.RefreshExchangeItem();
         Pump(() => store.FreeCount == 2);
         Assert.Equal(2, store.FreeCount);
-        store.StoreList = new List<sStore> { Goods(3, 3, 1, 3, 20) };
+        store.StoreList = new List<sStore> { Goods(3, 6502, 1, 3, 20) };
         store.NowSelectIdx = 0;
         store.BuyNotStackItem();
         Pump(() => store.ExchangeCanbuyList.Contains(true));
@@ -125,10 +125,10 @@ public class ShopTests : IDisposable
         // the seller buys 5 potions and puts 2 up at 30 money
         NewRole();
         StoreSys store = Singleton<StoreSys>.Inst;
-        store.StoreList = new List<sStore> { Goods(2, 3, 5, 3, 50) };
+        store.StoreList = new List<sStore> { Goods(2, 6502, 5, 3, 50) };
         store.NowSelectIdx = 0;
         store.BuyNotStackItem();
-        Pump(() => Singleton<GPlayerData>.Inst.GetBagItem(0).ID == 3);
+        Pump(() => Singleton<GPlayerData>.Inst.GetBagItem(0).ID == 6502);
 
         AuctionSys auction = Singleton<AuctionSys>.Inst;
         auction.ClearAllLaunchDatAy();
@@ -147,7 +147,7 @@ public class ShopTests : IDisposable
         Pump(() => auction.GetAuctionDataCount() == 1);
         sAuctionData found = new sAuctionData(true);
         Assert.True(auction.GetAuctionData(0, ref found));
-        Assert.Equal(3, found.ItemData.ID);
+        Assert.Equal(6502, found.ItemData.ID);
         Assert.Equal(2, found.ItemData.NumStack);
         Assert.Equal(30u, found.Price);
 

@@ -304,4 +304,34 @@ public class SocialTests : IDisposable
             Assert.Equal(1, fs.GetFrInfoData(other.ID).Lv);
         }
     }
+
+    /// <summary>
+    /// The main screen's team button (UI002.OnTeamInformationClickEvent) of a role without a team
+    /// asks for the teams it may join (007-006, menu 1 NoneTeam); the answer opens the team screen
+    /// (UI035) on that list, and a row's button asks the team's leader to take the role (007-004),
+    /// which the leader, another player, does (007-007): the role is in the leader's team.
+    /// </summary>
+    [Fact]
+    public void TeamButtonOfARoleWithoutATeamListsTheTeamsToJoinAndARowJoinsOne()
+    {
+        TestGame.Enter(mServer.Port, "Seeker" + sRoles++);
+        uint me = Singleton<GPlayerData>.Inst.ManID;
+        UI035_TeamMember page = PvpTests.LoadPage<UI035_TeamMember>(35);
+        TeamMemberSys team = Singleton<TeamMemberSys>.Inst;
+        using (OtherPlayer chief = new OtherPlayer(mServer.Port, "Chief" + sRoles))
+        {
+            new UnityEngine.GameObject("UI002").AddComponent<UI002_Main>().OnTeamInformationClickEvent();
+            Pump(() => team.GetSimpleTeamMenuData(0).CaptainID != 0);
+            Assert.Equal((int)eSimpleTeamMenu.NoneTeam, team.SimpleTeamType);
+            Assert.True(page.Visible);
+            UnityEngine.Transform row = page.m_isSTMenuScrollSys.mItemList[0];
+            Assert.Equal("Chief" + sRoles, row.Find("txtHeroName").GetComponent<UnityEngine.UI.Text>().text);
+
+            row.Find("m_MultiGroupManager/btnWant").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(me, BitConverter.ToUInt32(chief.Wait(7, 4), 1));
+            chief.Send(7, 7, new byte[] { 1 }, BitConverter.GetBytes(me));
+            Pump(() => team.HaveTeam);
+            Assert.Equal(new[] { chief.ID, me }, new[] { team.GetMemberData(0).ID, team.GetMemberData(1).ID });
+        }
+    }
 }

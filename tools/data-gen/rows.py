@@ -24,7 +24,7 @@ TEXTS = {
     17001: '登入一次', 17002: '每日任務',
     # table names
     10001: '本機伺服器', 11001: '洛陽', 12001: '劉備', 12002: '關羽', 12003: '張飛', 12004: '山賊',
-    13001: '小還丹', 13002: '木劍', 14001: '普通攻擊', 14002: '突擊', 14003: '待機', 15001: '序章', 15002: '初陣', 15003: '第一卷',
+    13001: '小還丹', 13002: '木劍', 13021: '金元寶', 13023: '銀兩', 14001: '普通攻擊', 14002: '突擊', 14003: '待機', 15001: '序章', 15002: '初陣', 15003: '第一卷',
 }
 
 TABLES = [
@@ -55,9 +55,16 @@ TABLES = [
                                  # the idle skill every fighter holds in battle
                                  {'ID': 128, 'Name': 14003, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1}]),
     ('ShareEffect', 'sShareEffect', []),
-    ('ItemType', 'sItemType', [{'ID': 1, 'Name': 13001, 'Kind': 1, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 10},
+    # item ids below the bag's are the role's values (ItemSys.eItemValueKind, BattleResultSys.EXP_ITEM_ID...):
+    # a value's row has its value kind as Kind (CelebrationActiveSys.6 checks ValueID's Kind == Money_3)
+    # and names it in reward boxes. Names: 金元寶 (GoldMoney: StoreSys.eStoreUI.GoldIngot "金元寶商店"),
+    # 銀兩 (Money: GrowItemSys.GetGrowItemCost "消耗的銀兩", checked against GPlayerData.Money).
+    # Consumables sit with the first commit's own (6451, 6511, 6521, 6566): the potion 6501
+    ('ItemType', 'sItemType', [{'ID': 1, 'Name': 13021, 'Kind': 1, 'ColorLv': 1},
+                               {'ID': 3, 'Name': 13023, 'Kind': 3, 'ColorLv': 1},
+                               {'ID': 6501, 'Name': 13001, 'Kind': 152, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 10},
                                {'ID': 2, 'Name': 13002, 'Kind': 2, 'ColorLv': 1, 'NumStack': 1, 'SellMoney': 50}]),
-    ('PrizeType', 'sPrizeType', [{'ID': 1, 'Reward': [{'ItemID': 1, 'Num': 5}, {'ItemID': 2, 'Num': 1}, {'ItemID': 7, 'Num': 60}]}]),
+    ('PrizeType', 'sPrizeType', [{'ID': 1, 'Reward': [{'ItemID': 6501, 'Num': 5}, {'ItemID': 2, 'Num': 1}, {'ItemID': 7, 'Num': 60}]}]),
     # play: the one rival of stage 1-1-1 (battle 1), a bandit of level 1
     ('NpcBasic', 'sNpcBasic', [{'NpcID': 1, 'NpcNameNo': 12004, 'ActGroup': 1, 'ModelAppear': 1, 'ModelSize': 100}]), ('ClientGrow', 'sClientGrow', []),
     ('SimpleAppearanceData', 'sSimpleAppearanceData', []), ('BattleStageType', 'sBattleStageType', [{'ID': 1, 'Kind': 1, 'NameNo': 15002, 'MeshKind': 1, 'TextureKind': 1, 'Team': 1,
@@ -84,7 +91,7 @@ TABLES = [
     ('Bstring', 'sBstring', []), ('Diary', 'DiaryStorage', []),
     ('BattleOrder', 'sBattleOrder', []), ('BattleNpcAI', 'sBattleNpcAI', []),
     ('ShowEffect', 'sShowEffect', []), ('RandomValue', 'sRandomValue', []),
-    ('Store', 'sStore', [{'ID': 1, 'StoreNum': 1, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 1, 'Num': 1, 'PriceKind': 1, 'Pricing': 100}]),
+    ('Store', 'sStore', [{'ID': 1, 'StoreNum': 1, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 6501, 'Num': 1, 'PriceKind': 1, 'Pricing': 100}]),
     ('DirtyWord', 'sDirtyWord', []), ('Achievement', 'sAchievement', []),
     ('TweenPlay', 'sTweendPlayStorage', []), ('GrowItem', 'sGrowItem', []), ('Dungeon', 'sDungeon', []),
     ('CelebrationType', 'sCelebrationType', []), ('RankType', 'sRankType', []), ('BuffType', 'sBuffType', []),
@@ -123,3 +130,5 @@ import rows_screens; rows_screens.extend(TABLES)
 import rows_door; rows_door.extend(TABLES)
 import rows_levelup; rows_levelup.extend(TABLES)
 import rows_texts; rows_texts.extend(TABLES)
+import rows_seekvip; rows_seekvip.extend(TABLES)
+import rows_arch; rows_arch.extend(TABLES)

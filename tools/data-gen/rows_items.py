@@ -41,11 +41,12 @@ ROWS = {
          'BaseValueAy': [{'Kind': 1}]},
     ],
     # 5000: what a new role's bag starts with; 5001: the treasure box's and the collection's prize
+    # (a helmet and 50 money: item 3 is the value Money_3)
     'PrizeType': [
         {'ID': 5000, 'Reward': [{'ItemID': 5002, 'Num': 2}, {'ItemID': 5003, 'Num': 1}, {'ItemID': 5004, 'Num': 5},
                                 {'ItemID': 5005, 'Num': 1}, {'ItemID': 6521, 'Num': 3}, {'ItemID': 5006, 'Num': 1},
                                 {'ItemID': 5007, 'Num': 2}, {'ItemID': 10001, 'Num': 1}, {'ItemID': 6566, 'Num': 1}]},
-        # one step of the magic box
+        # one step of the magic box: 5 money and an iron ore
         {'ID': 5002, 'Reward': [{'ItemID': 3, 'Num': 5}, {'ItemID': 5004, 'Num': 1}]},
         {'ID': 5001, 'Reward': [{'ItemID': 5001, 'Num': 1}, {'ItemID': 3, 'Num': 50}]},
     ],

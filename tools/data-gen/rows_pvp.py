@@ -23,7 +23,7 @@ ROWS = {
                      'PathFindNpcAy': [{'Prompt': 12001, 'SceneID': 1, 'X': 12500, 'Y': 8000, 'SearchKind': 1, 'SceneIndex': 1, 'Direction': 1}]},
                     {'BaseData': {'StepPrompt': 960004, 'EventID': 9601}, 'StoryNpcCount': 1,
                      'PathFindNpcAy': [{'Prompt': 12001, 'SceneID': 1, 'X': 12500, 'Y': 8000, 'SearchKind': 1, 'SceneIndex': 1, 'Direction': 2}]}],
-         'PrizeCount': 2, 'PrizeAy': [{'ItemID': 1, 'Num': 3}, {'ItemID': 3, 'Num': 200, 'Kind': 3}]},
+         'PrizeCount': 2, 'PrizeAy': [{'ItemID': 6501, 'Num': 3}, {'ItemID': 3, 'Num': 200, 'Kind': 3}]},
         {'conditionData': {'FlagID': 9002, 'TitleID': 960005, 'TaskID': 960006, 'Kind': 1, 'Lv': 1, 'CompleteFlag': 902, 'PresetFlag': 901},
          'StepCount': 1, 'StepAy': [{'BaseData': {'StepPrompt': 960007, 'EventID': 9603}, 'StoryNpcCount': 1,
                      'PathFindNpcAy': [{'Prompt': 12004, 'SceneID': 1, 'X': 17500, 'Y': 8000, 'SearchKind': 1, 'SceneIndex': 2, 'Direction': 1}]}],
@@ -48,7 +48,7 @@ ROWS = {
          'PassPrize': 1901, 'AppraisalPrize': 1902, 'AppraisalPrizeFlag': 14, 'Level': 1, 'LimitTimes': 3, 'LimitTimesIndex': 2,
          'PassTime': 30, 'PassStarFlag': 11, 'TwoStarFlag': 12, 'TwoStarName': 960103, 'ThreeStarFlag': 13, 'ThreeStarName': 960104},
     ],
-    'PrizeType': [{'ID': 1901, 'Reward': [{'ItemID': 1, 'Num': 2}, {'ItemID': 3, 'Num': 100}, {'ItemID': 7, 'Num': 30}]},
+    'PrizeType': [{'ID': 1901, 'Reward': [{'ItemID': 6501, 'Num': 2}, {'ItemID': 3, 'Num': 100}, {'ItemID': 7, 'Num': 30}]},
                   {'ID': 1902, 'Reward': [{'ItemID': 2, 'Num': 1}]}],
 }
 def extend(tables):

@@ -10,14 +10,14 @@ TEXTS = {
 ROWS = {
     # gold-ingot store goods (store 1, tab 1), and the exchange store's (253), paid in money
     'Store': [
-        {'ID': 1, 'StoreNum': 1, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 1, 'Num': 1, 'PriceKind': 1, 'Pricing': 100, 'Discount': 100, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1},
-        {'ID': 2, 'StoreNum': 1, 'Kind': 1, 'Sort': 2, 'Open': 1, 'ItemID': 3, 'Num': 5, 'PriceKind': 3, 'Pricing': 50, 'Discount': 50, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1},
-        {'ID': 3, 'StoreNum': 253, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 3, 'Num': 1, 'PriceKind': 3, 'Pricing': 20, 'Discount': 20, 'LimitKind': 1, 'BuyKind': 1},
-        {'ID': 4, 'StoreNum': 253, 'Kind': 1, 'Sort': 2, 'Open': 1, 'ItemID': 1, 'Num': 2, 'PriceKind': 3, 'Pricing': 30, 'Discount': 30, 'LimitKind': 1, 'BuyKind': 1},
+        {'ID': 1, 'StoreNum': 1, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 6501, 'Num': 1, 'PriceKind': 1, 'Pricing': 100, 'Discount': 100, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1},
+        {'ID': 2, 'StoreNum': 1, 'Kind': 1, 'Sort': 2, 'Open': 1, 'ItemID': 6502, 'Num': 5, 'PriceKind': 3, 'Pricing': 50, 'Discount': 50, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1},
+        {'ID': 3, 'StoreNum': 253, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 6502, 'Num': 1, 'PriceKind': 3, 'Pricing': 20, 'Discount': 20, 'LimitKind': 1, 'BuyKind': 1},
+        {'ID': 4, 'StoreNum': 253, 'Kind': 1, 'Sort': 2, 'Open': 1, 'ItemID': 6501, 'Num': 2, 'PriceKind': 3, 'Pricing': 30, 'Discount': 30, 'LimitKind': 1, 'BuyKind': 1},
     ],
     # a consumable the auction house trades: a potion (152), not a formation book (151, which
-    # needs its FormationType row)
-    'ItemType': [{'ID': 3, 'Name': 13003, 'Kind': 152, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 5}],
+    # needs its FormationType row), beside the potion 6501 of rows.py (ids 1 and 3 are gold and money)
+    'ItemType': [{'ID': 6502, 'Name': 13003, 'Kind': 152, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 5}],
     # one daily mission worth 20 activity points, and the daily activity boxes (act prize 6)
     'DayMission': [{'ID': 1, 'Type': 1, 'ActiveReward': 20, 'Sign': 3001, 'Name': 16001}],
     'ActPrize': [{'ID': 6, 'InfoAy': [{'Value': 20, 'PrizeID': 1, 'PrizeFlag': 3101}, {'Value': 40, 'PrizeID': 1, 'PrizeFlag': 3102}]}],

@@ -76,18 +76,26 @@ namespace UnityEngine
         /// ends in `!`) and puts the components on it. Serialized fields find such objects by name (see Placeholders).
         /// A line `path/to/child.event => path/to/other/Type.Method` wires a persistent call as the inspector does: the
         /// child's component's event (e.g. onValueChanged) calls Method on the other object's Type (no path: the root).
+        /// A line `path/to/child.field[.field] = path/to/other` links a serialized field (also one inside a struct/class
+        /// field) to the other object, as the inspector does for an object whose name is not the field's.
         static GameObject LoadPrefab(string name, string text)
         {
             var go = new GameObject(name, true, true);
             var wires = new List<string[]>();
+            var refs = new List<string[]>();
             foreach (string raw in text.Split('\n'))
             {
                 string line = raw.Trim();
                 if (line.Length == 0 || line.StartsWith("#") || line.StartsWith("//")) continue;
-                int arrow = line.IndexOf("=>");
+                int arrow = line.IndexOf("=>"), eq = line.IndexOf(" = ");
                 if (arrow >= 0)
                 {
                     wires.Add(new[] { line.Substring(0, arrow).Trim(), line.Substring(arrow + 2).Trim() });
+                    continue;
+                }
+                if (eq >= 0)
+                {
+                    refs.Add(new[] { line.Substring(0, eq).Trim(), line.Substring(eq + 3).Trim() });
                     continue;
                 }
                 GameObject target = go;
@@ -105,6 +113,7 @@ namespace UnityEngine
                 }
             }
             foreach (string[] w in wires) Wire(name, go, w[0], w[1]);
+            foreach (string[] r in refs) Refer(name, go, r[0], r[1]);
             foreach (GameObject g in go.Walk(true)) g.m_Placeholder = true;
             return go;
         }
@@ -169,6 +178,33 @@ namespace UnityEngine
             Component target = t == null ? null : Child(root, slash < 0 ? "" : to.Substring(0, slash)).FindComponent(t);
             if (ev == null || target == null) Debug.LogWarning("Prefab '" + name + "': cannot wire '" + from + " => " + to + "'");
             else ev.AddPersistentCall(target, to.Substring(call + 1));
+        }
+
+        static void Refer(string name, GameObject root, string from, string to)
+        {
+            string[] fields = from.Split('.');
+            GameObject other = Child(root, to);
+            foreach (Component c in Child(root, fields[0]).m_Components)
+                if (SetRef(c, fields, 1, other)) return;
+            Debug.LogWarning("Prefab '" + name + "': cannot link '" + from + " = " + to + "'");
+        }
+
+        // Sets fields[i] of target (through struct/class fields down to the last name) to the other object as its type.
+        static bool SetRef(object target, string[] fields, int i, GameObject other)
+        {
+            FieldInfo f = i < fields.Length ? target.GetType().GetField(fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+            if (f == null) return false;
+            Type t = f.FieldType;
+            if (i == fields.Length - 1)
+            {
+                object v = t == typeof(GameObject) ? other : t == typeof(Transform) ? other.transform : typeof(Component).IsAssignableFrom(t) ? other.FindComponent(t) : null;
+                if (v != null) f.SetValue(target, v);
+                return v != null;
+            }
+            object inner = f.GetValue(target) ?? Activator.CreateInstance(t, true);
+            if (!SetRef(inner, fields, i + 1, other)) return false;
+            f.SetValue(target, inner);   // a struct is a copy: put it back
+            return true;
         }
 
         static GameObject Child(GameObject root, string path)

@@ -66,10 +66,10 @@ namespace UnityEngine
         }
 
         // Arrays and lists: as many elements as the prefab names name0, name1, ...
-        static int NamedCount(Component owner, string name)
+        static int NamedCount(Component owner, string name, Transform start = null)
         {
             int n = 0;
-            while (FindNamed(owner, name + n) != null) n++;
+            while (FindNamed(owner, name + n, start) != null) n++;
             return n;
         }
 
@@ -117,17 +117,17 @@ namespace UnityEngine
                 else if (ft.IsArray)
                 {
                     Type et = ft.GetElementType();
-                    if (v == null || ((Array)v).Length == 0) f.SetValue(target, v = Array.CreateInstance(et, NamedCount(owner, f.Name)));
+                    if (v == null || ((Array)v).Length == 0) f.SetValue(target, v = Array.CreateInstance(et, NamedCount(owner, f.Name, start)));
                     var a = (Array)v;
-                    for (int i = 0; i < a.Length; i++) a.SetValue(FillElement(owner, et, a.GetValue(i), f.Name + i, depth, nest), i);
+                    for (int i = 0; i < a.Length; i++) a.SetValue(FillElement(owner, et, a.GetValue(i), f.Name + i, depth, nest, start), i);
                 }
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
                 {
                     Type et = ft.GetGenericArguments()[0];
                     if (v == null) f.SetValue(target, v = Activator.CreateInstance(ft));
                     var l = (IList)v;
-                    if (l.Count == 0) for (int i = NamedCount(owner, f.Name); i > 0; i--) l.Add(et.IsValueType ? Activator.CreateInstance(et) : null);
-                    for (int i = 0; i < l.Count; i++) l[i] = FillElement(owner, et, l[i], f.Name + i, depth, nest);
+                    if (l.Count == 0) for (int i = NamedCount(owner, f.Name, start); i > 0; i--) l.Add(et.IsValueType ? Activator.CreateInstance(et) : null);
+                    for (int i = 0; i < l.Count; i++) l[i] = FillElement(owner, et, l[i], f.Name + i, depth, nest, start);
                 }
                 else if (!ft.IsPrimitive && !ft.IsEnum && ft != typeof(string) && !typeof(Object).IsAssignableFrom(ft) && ft.Assembly != typeof(Object).Assembly)
                 {
@@ -144,17 +144,18 @@ namespace UnityEngine
             }
         }
 
-        static object FillElement(Component owner, Type et, object e, string name, int depth, int nest)
+        // start: an enclosing element's object, under which an array of its own is looked for first
+        static object FillElement(Component owner, Type et, object e, string name, int depth, int nest, Transform start = null)
         {
             if (CanFill(et))
-                return e == null || e is Object o && !Object.IsAlive(o) ? Named(owner, et, name) ?? Make(owner, et, name, depth) : e;
+                return e == null || e is Object o && !Object.IsAlive(o) ? Named(owner, et, name, start) ?? Make(owner, et, name, depth) : e;
             if (!et.IsPrimitive && !et.IsEnum && et != typeof(string) && !typeof(Object).IsAssignableFrom(et) && et.Assembly != typeof(Object).Assembly && Cloner.Serializable(et))
             {
                 // Unity's serializer never leaves an element of a serializable class null
                 if (e == null && !et.IsValueType && et.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                     e = Activator.CreateInstance(et, true);
-                GameObject own = FindNamed(owner, name);
-                if (e != null) FillFields(owner, e, depth, nest + 1, own != null ? own.transform : null);
+                GameObject own = FindNamed(owner, name, start);
+                if (e != null) FillFields(owner, e, depth, nest + 1, own != null ? own.transform : start);
             }
             return e;
         }
