@@ -102,6 +102,10 @@ public static partial class NetMsgRegister
                 default: D.warn("Role value kind not kept: " + kind); break;
             }
         }
+        // the main screen's money labels are redrawn as the systems that change values do (MagicBoxSys, PowerSys)
+        UI002_Main main = MonoSingleton<UGUIManager>.Inst.GetUIComponent(2) as UI002_Main;
+        if (main)
+            main.RefreshMainUIShowInfo(false);
     }
 
     /// <summary>

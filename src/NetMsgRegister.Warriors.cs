@@ -48,6 +48,8 @@ public static partial class NetMsgRegister
         {
             player.InitTiesOpenFlag();
             player.SetInitFlag(true);
+            // each warrior's worn equipment from the bag first (as SetFormation does), then the values
+            player.InitAllManTemp();
             player.CountAllManTemp();
         }
     }

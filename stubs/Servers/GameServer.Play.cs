@@ -192,28 +192,23 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// Adds a prize to the role (experience raises its level by the PrestigeExpType table) and
-    /// to the list shown; items of the bag are listed as the prize gives them.
+    /// Gives a prize row times over through GiveRewards (experience by the PrestigeExpType table,
+    /// values to the role, items to the bag, the bag's slots and the values pushed) and adds what
+    /// was given to the list shown.
     /// </summary>
-    void GivePrize(Role role, ushort prizeID, int times, List<sPrizeReward> shown)
+    void GivePrize(Session s, Role role, ushort prizeID, int times, List<sPrizeReward> shown)
     {
         sPrizeType prize;
         if (prizeID == 0 || !Tables.Prizes.TryGetValue(prizeID, out prize) || prize.Reward == null)
             return;
+        List<sPrizeReward> rows = new List<sPrizeReward>();
         foreach (sPrizeReward one in prize.Reward)
         {
-            if (one.ItemID == 0 || one.Num == 0)
-                continue;
             sPrizeReward got = one;
             got.Num = (uint)(one.Num * times);
-            if (one.ItemID == BattleResultSys.EXP_ITEM_ID || one.ItemID == BattleResultSys.EXP_FORMULA)
-                AddExp(role, got.Num);
-            int at = shown.FindIndex(x => x.ItemID == got.ItemID);
-            if (at >= 0)
-                shown[at] = new sPrizeReward { ItemID = got.ItemID, Num = shown[at].Num + got.Num };
-            else
-                shown.Add(got);
+            rows.Add(got);
         }
+        shown.AddRange(GiveRewards(s, role, rows));
     }
 
     void AddExp(Role role, uint exp)
@@ -341,7 +336,7 @@ public sealed partial class GameServer
         p.BattleStage = 0;
         int stars = sub == 5 ? 1 : 1 + (seconds <= 120 ? 1 : 0) + (seconds <= 60 ? 1 : 0);
         RecordStage(s, p, st, stars, 1);
-        GivePrize(role, st.PrizedID, 1, prize);
+        GivePrize(s, role, st.PrizedID, 1, prize);
         Send(s, 5, sub, PrizeReply(r.Byte((byte)EBattleResult.Win).Byte((byte)stars), prize, role));
     }
 
@@ -454,7 +449,7 @@ public sealed partial class GameServer
         SendByteCount(s, role, STAMINA_COUNT);
         RecordStage(s, p, st, 0, times);
         List<sPrizeReward> prize = new List<sPrizeReward>();
-        GivePrize(role, st.PrizedID, times, prize);
+        GivePrize(s, role, st.PrizedID, times, prize);
         Send(s, 6, 9, PrizeReply(new Reply().Byte(1).DWord(stageID).Byte(times), prize, role));
     }
 
@@ -475,7 +470,7 @@ public sealed partial class GameServer
             return;
         }
         List<sPrizeReward> prize = new List<sPrizeReward>();
-        GivePrize(role, st.PrizedID, 1, prize);
+        GivePrize(s, role, st.PrizedID, 1, prize);
         Send(s, 6, 5, PrizeList(new Reply().Byte(1).DWord(stageID), prize));
     }
 
@@ -508,7 +503,7 @@ public sealed partial class GameServer
         else if (!p.Flags.Add(flag))
             result = 3;
         if (result == 1)
-            GivePrize(role, prizeID, 1, new List<sPrizeReward>());
+            GivePrize(s, role, prizeID, 1, new List<sPrizeReward>());
         Send(s, (byte)EServerMessage.ChapterCmd, (byte)EChapterProto.InfoReq, new Reply().Byte(result).DWord(cleanID).Byte(diff));
     }
 

@@ -190,7 +190,10 @@ public sealed partial class GameServer
         SendSlots(s, st, changed, false);
         slot.Feeling = (ushort)Math.Min(row.LimitValue, slot.Feeling + gift.BaseValueAy[0].UpBound * count);
         r.Word(slot.Feeling);
-        int idx = slot.Feeling >= row.LimitValue ? GiveWarrior(s.Account.Name, row.WarriorID, 0) : -1;
+        // the warrior joins at its table star (WarriorType.Rank, as UI086 shows it)
+        sWarriorType type;
+        mWarriorTypes.TryGetValue(row.WarriorID, out type);
+        int idx = slot.Feeling >= row.LimitValue ? GiveWarrior(s.Account.Name, row.WarriorID, type.Rank) : -1;
         if (idx < 0)
         {
             Send(s, 3, 22, r.Byte(0));

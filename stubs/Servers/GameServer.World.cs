@@ -1,4 +1,4 @@
-// Stand-in for the game's server: world requests (scene lines, town portals, scene events, tutorial flags, battle quotes).
+// Stand-in for the game's server: world requests (the new-hand part's end, scene lines, town portals, scene events, tutorial flags, battle quotes).
 using System;
 using System.Collections.Generic;
 using MyIails;
@@ -24,6 +24,7 @@ public sealed partial class GameServer
         public Dictionary<int, byte> EventsDone = new Dictionary<int, byte>();
         public string WinTalk = string.Empty;
         public string LossTalk = string.Empty;
+        public bool NewHandDone;
     }
 
     readonly Dictionary<Role, WorldState> mWorld = new Dictionary<Role, WorldState>();
@@ -50,8 +51,7 @@ public sealed partial class GameServer
         switch (m)
         {
             case 1:
-                // Skipping the first battle's story needs no answer.
-                if (sub == 68) return true;
+                if (sub == 68) { EndNewHand(s, role); return true; }
                 break;
             case 2:
                 if (sub == 17) { ChangeBranch(s, role, ref buf); return true; }
@@ -72,6 +72,43 @@ public sealed partial class GameServer
         }
         return false;
     }
+
+    #region the new-hand part
+
+    /// <summary>
+    /// Where a new role starts: the new-hand training ground (NewHandBattle), left for the town
+    /// (StartSceneID) once its show ends.
+    /// </summary>
+    public ushort NewHandSceneID = NewHandBattle.NewHandBattleSceneID;
+
+    /// <summary>
+    /// 001-068 (SceneSys.SkipNewHandBattleScene: the new-hand show ended or was skipped; the client
+    /// dropped its flags): a role in the training ground is no longer new and enters the town,
+    /// sent whole again (its flags with the new-hand one, NewHandEnter). No answer otherwise.
+    /// </summary>
+    void EndNewHand(Session s, Role role)
+    {
+        WorldState w = World(role);
+        if (w.NewHandDone || role.SceneID != NewHandSceneID)
+            return;
+        w.NewHandDone = true;
+        w.Branch = 1;
+        role.SceneID = StartSceneID;
+        role.X = StartX;
+        role.Z = StartZ;
+        SendEnter(s);
+    }
+
+    /// <summary>
+    /// At entry, before the scene: 015-040 the new-hand flag (ENEWHAND) of a role no longer new.
+    /// </summary>
+    void NewHandEnter(Session s)
+    {
+        if (World(s.Account.Role).NewHandDone)
+            SendActFlags(s, new List<ushort> { (ushort)ENEWHAND.HUIHEB });
+    }
+
+    #endregion
 
     #region scene lines, portals
 

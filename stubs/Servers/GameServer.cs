@@ -384,13 +384,16 @@ public sealed partial class GameServer
                 Sex = sex,
                 Arms = arms,
                 WarriorID = MainWarriorID(sex, arms),
-                SceneID = StartSceneID,
+                SceneID = NewHandSceneID,
                 X = StartX,
                 Z = StartZ,
             };
             result = 1;
             Console.WriteLine(string.Format("[GameServer] {0} made role {1} ({2})", s.Account.Name, name, s.Account.Role.ManID));
         }
+        if (result != 1)
+            Console.WriteLine(string.Format("[GameServer] {0} may not make role {1}: {2} (2 name taken, 3 has a role, 4 bad choice)",
+                s.Account != null ? s.Account.Name : "(no login)", name, result));
         Send(s, 1, 72, new Reply().Byte(result));
     }
 
@@ -447,6 +450,7 @@ public sealed partial class GameServer
         SocialEnter(s);
         SendWarriorsEnter(s);
         PvpEnter(s);
+        NewHandEnter(s);
 
         Send(s, 2, 10, new Reply().Word(r.SceneID).Byte(1).Float(r.X).Float(r.Z).DWord(0));
     }

@@ -56,6 +56,11 @@ public class PlayTests
             Assert.Equal(3, Singleton<GPlayerData>.Inst.GetStageStar(STAGE).Star);
             Assert.Equal(60u, Singleton<BattleResultSys>.Inst.ExpValue);
             Assert.Equal(60u, Singleton<GPlayerData>.Inst.Exp);
+            // the prize's items are in the bag (003-001 came before the result): 5 potions and
+            // the wooden sword, a weapon by its kind
+            Assert.Equal(5, GFunction.GetBagItemTotalNum(6501));
+            Assert.Contains(GFunction.GetBagItemRangeKindAy((byte)ItemSys.eItemKindRange.WeaponRangeStart_101,
+                (byte)ItemSys.eItemKindRange.WeaponRangeEnd_109), it => it.ID == 2);
         }
         finally
         {

@@ -153,4 +153,28 @@ public class WarriorsTests
         }
         finally { LogOut(server); }
     }
+    /// <summary>
+    /// The star page (UI022 page 2, as TrainOverviewSys opens it): the main warrior's battle
+    /// values come from its job's rates, base attributes and star 1 (HP 60 + (LED 18 + 50 a level)
+    /// x 100%), its base values from the warrior's row and level growth (STR 20 + 1), and the next
+    /// star's preview from star 2's 110% (STR 23).
+    /// </summary>
+    [Fact]
+    public void StarPageShowsTheMainWarriorsValuesAndTheNextStars()
+    {
+        GameServer server = LogIn("WarStar");
+        try
+        {
+            UI022_WarriorUpgrade page = PvpTests.LoadPage<UI022_WarriorUpgrade>(22);
+            Singleton<TrainOverviewSys>.Inst.GetPageInfor();
+            Singleton<TrainOverviewSys>.Inst.OpenUIPage(TrainOverviewSys.eUIPage.WarriorStar, true);
+            Assert.True(page.Visible);
+            Assert.Equal(UI022_WarriorUpgrade.eUIType.Star, page.UIState);
+            Assert.Equal("128", page.mLValueTextAy[0].Value.text);
+            Assert.Equal("34", page.mLValueTextAy[1].Value.text);
+            Assert.Equal("21", page.mWarriorStarUI.LValue[0].Value.text);
+            Assert.Equal("23", page.mWarriorStarUI.RValue[0].Value.text);
+        }
+        finally { LogOut(server); }
+    }
 }

@@ -103,4 +103,38 @@ public class WorldTests
             Stop(server);
         }
     }
+
+    /// <summary>
+    /// A new role enters the new-hand training ground (scene 999) and counts as new: the purchase
+    /// system skips its data. The show's end (SceneSys.SkipNewHandBattleScene, event 20026's effect
+    /// 100) asks 001-068: the role enters the town, no longer new, and the first-purchase offer
+    /// (activity 17) loads.
+    /// </summary>
+    [Fact]
+    public void NewHandShowsEndTakesTheRoleToTownAndOpensThePurchaseOffer()
+    {
+        GameServer server = StartAndEnter("WorldNewHand");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            PurchaseSys purchase = Singleton<PurchaseSys>.Inst;
+            Assert.Equal(NewHandBattle.NewHandBattleSceneID, player.LocalSceneID);
+            Assert.True(NewHandBattle.isNewHand);
+            purchase.InitData();
+            Assert.False(GSocket.ProtocalFlag);
+
+            MonoSingleton<SceneSys>.Inst.SkipNewHandBattleScene();
+            Pump(() => player.LocalSceneID == 1 && !NewHandBattle.isNewHand);
+            Assert.Equal(1, player.LocalSceneID);
+            Assert.False(NewHandBattle.isNewHand);
+
+            purchase.InitData();
+            Pump(() => purchase.ActPurchaseTitle != string.Empty);
+            Assert.Equal("首儲大禮", purchase.ActPurchaseTitle);
+        }
+        finally
+        {
+            Stop(server);
+        }
+    }
 }

@@ -38,18 +38,19 @@ TABLES = [
     ('SceneLimit', 'sSceneLimit', [{'ID': 1, 'LimitLv': 0, 'LimitFlag': 0, 'CopyPeopleNum': 0}]),
     ('Floor', 'sFloor', [{'SceneID': 1, 'SceneIndex': 1, 'Open': 1, 'LT': {'X': -50000, 'Y': 50000},
                           'RB': {'X': 50000, 'Y': -50000}, 'NameID': 11001, 'defaultVisible': 1}]),
-    # the starting warriors, one per sex and arm (the server's main warrior is 1 + sex*3 + arms)
+    # the starting warriors, one per sex and arm (the server's main warrior is 1 + sex*3 + arms); star
+    # rank 1 (WarriorStar 1), level growth GrowProp (+GrowProp/20 a level below 10), base attributes AttrValue 1
     ('WarriorType', 'sWarriorType', [
         {'ID': 1, 'Name': 12001, 'Sex': 0, 'Arms': 0, 'Job': 1, 'Rarity': 1, 'SkillAy': [1, 2],
-         'BaseProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}},
+         'BaseProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowKind': 1, 'Rank': 1},
         {'ID': 2, 'Name': 12002, 'Sex': 0, 'Arms': 1, 'Job': 2, 'Rarity': 1, 'SkillAy': [1, 2],
-         'BaseProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}},
+         'BaseProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowKind': 1, 'Rank': 1},
         {'ID': 3, 'Name': 12003, 'Sex': 0, 'Arms': 2, 'Job': 3, 'Rarity': 1, 'SkillAy': [1, 2],
-         'BaseProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}}]
+         'BaseProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowKind': 1, 'Rank': 1}]
         + [dict(w, ID=w['ID'] + 3, Sex=1) for w in [
-        {'ID': 1, 'Name': 12001, 'Arms': 0, 'Job': 1, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}},
-        {'ID': 2, 'Name': 12002, 'Arms': 1, 'Job': 2, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}},
-        {'ID': 3, 'Name': 12003, 'Arms': 2, 'Job': 3, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}}]]),
+        {'ID': 1, 'Name': 12001, 'Arms': 0, 'Job': 1, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowKind': 1, 'Rank': 1},
+        {'ID': 2, 'Name': 12002, 'Arms': 1, 'Job': 2, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowKind': 1, 'Rank': 1},
+        {'ID': 3, 'Name': 12003, 'Arms': 2, 'Job': 3, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowKind': 1, 'Rank': 1}]]),
     ('SkillType', 'sSkillType', [{'ID': 1, 'Name': 14001, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1},
                                  {'ID': 2, 'Name': 14002, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1, 'SpExpend': 10},
                                  # the idle skill every fighter holds in battle
@@ -59,11 +60,12 @@ TABLES = [
     # a value's row has its value kind as Kind (CelebrationActiveSys.6 checks ValueID's Kind == Money_3)
     # and names it in reward boxes. Names: 金元寶 (GoldMoney: StoreSys.eStoreUI.GoldIngot "金元寶商店"),
     # 銀兩 (Money: GrowItemSys.GetGrowItemCost "消耗的銀兩", checked against GPlayerData.Money).
-    # Consumables sit with the first commit's own (6451, 6511, 6521, 6566): the potion 6501
+    # Consumables sit with the first commit's own (6451, 6511, 6521, 6566): the potion 6501;
+    # the wooden sword 2 is a sword (ItemSys.eWeaponKind.Sword 102, in eItemKindRange 101-109)
     ('ItemType', 'sItemType', [{'ID': 1, 'Name': 13021, 'Kind': 1, 'ColorLv': 1},
                                {'ID': 3, 'Name': 13023, 'Kind': 3, 'ColorLv': 1},
                                {'ID': 6501, 'Name': 13001, 'Kind': 152, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 10},
-                               {'ID': 2, 'Name': 13002, 'Kind': 2, 'ColorLv': 1, 'NumStack': 1, 'SellMoney': 50}]),
+                               {'ID': 2, 'Name': 13002, 'Kind': 102, 'ColorLv': 1, 'NumStack': 1, 'SellMoney': 50}]),
     ('PrizeType', 'sPrizeType', [{'ID': 1, 'Reward': [{'ItemID': 6501, 'Num': 5}, {'ItemID': 2, 'Num': 1}, {'ItemID': 7, 'Num': 60}]}]),
     # play: the one rival of stage 1-1-1 (battle 1), a bandit of level 1
     ('NpcBasic', 'sNpcBasic', [{'NpcID': 1, 'NpcNameNo': 12004, 'ActGroup': 1, 'ModelAppear': 1, 'ModelSize': 100}]), ('ClientGrow', 'sClientGrow', []),
@@ -132,3 +134,4 @@ import rows_levelup; rows_levelup.extend(TABLES)
 import rows_texts; rows_texts.extend(TABLES)
 import rows_seekvip; rows_seekvip.extend(TABLES)
 import rows_arch; rows_arch.extend(TABLES)
+import rows_newhand; rows_newhand.extend(TABLES)

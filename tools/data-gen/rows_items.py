@@ -33,7 +33,7 @@ ROWS = {
         {'ID': 5007, 'BitAy': 24, 'Name': 13510, 'Kind': 154, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 1,
          'BaseValueAy': [{'Kind': 0, 'UpBound': 0, 'DnBound': 15}, {'Kind': 0, 'UpBound': 100}]},
         # the magic box's value (value kind 51, named for the use hint) and GConst.GET_MAGIC_ITEM
-        {'ID': 51, 'Name': 13511, 'Kind': 1, 'ColorLv': 1, 'NumStack': 1},
+        {'ID': 51, 'Name': 13511, 'Kind': 51, 'ColorLv': 1, 'NumStack': 1},
         {'ID': 10001, 'BitAy': 24, 'Name': 13512, 'Kind': 166, 'ColorLv': 2, 'MosaicNum': 1, 'NumStack': 99, 'SellMoney': 1,
          'BaseValueAy': [{'Kind': 51, 'UpBound': 30}]},
         # the portable shop (BagSys: 6566; base value 0 kind 1 = ePorableItemKind.Store)

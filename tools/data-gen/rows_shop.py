@@ -8,10 +8,14 @@ TEXTS = {
     110027: '活躍寶箱一', 110028: '活躍寶箱二', 16001: '每日登入', 36163: '選擇{0}', 36164: '取消{0}',
 }
 ROWS = {
-    # gold-ingot store goods (store 1, tab 1), and the exchange store's (253), paid in money
+    # gold-ingot store goods (store 1, kind 0: every opener of it passes store kind 0), and the exchange store's (253), paid in money
     'Store': [
-        {'ID': 1, 'StoreNum': 1, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 6501, 'Num': 1, 'PriceKind': 1, 'Pricing': 100, 'Discount': 100, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1},
-        {'ID': 2, 'StoreNum': 1, 'Kind': 1, 'Sort': 2, 'Open': 1, 'ItemID': 6502, 'Num': 5, 'PriceKind': 3, 'Pricing': 50, 'Discount': 50, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1},
+        {'ID': 1, 'StoreNum': 1, 'Kind': 0, 'Sort': 1, 'Open': 1, 'ItemID': 6501, 'Num': 1, 'PriceKind': 1, 'Pricing': 100, 'Discount': 100, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1},
+        {'ID': 2, 'StoreNum': 1, 'Kind': 0, 'Sort': 2, 'Open': 1, 'ItemID': 6502, 'Num': 5, 'PriceKind': 3, 'Pricing': 50, 'Discount': 50, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1},
+        # the merit tab of the complex store (store 21), paid in activity coin (value 5)
+        {'ID': 5, 'StoreNum': 21, 'Kind': 0, 'Sort': 1, 'Open': 1, 'ItemID': 6501, 'Num': 1, 'PriceKind': 5, 'Pricing': 10, 'Discount': 10, 'LimitKind': 1, 'BuyKind': 1},
+        # the portable shop's Buy page (store 31), kind = the city of the scene it is used in (scene 1: city 1)
+        {'ID': 6, 'StoreNum': 31, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 6502, 'Num': 1, 'PriceKind': 3, 'Pricing': 20, 'Discount': 20, 'LimitKind': 1, 'BuyKind': 1},
         {'ID': 3, 'StoreNum': 253, 'Kind': 1, 'Sort': 1, 'Open': 1, 'ItemID': 6502, 'Num': 1, 'PriceKind': 3, 'Pricing': 20, 'Discount': 20, 'LimitKind': 1, 'BuyKind': 1},
         {'ID': 4, 'StoreNum': 253, 'Kind': 1, 'Sort': 2, 'Open': 1, 'ItemID': 6501, 'Num': 2, 'PriceKind': 3, 'Pricing': 30, 'Discount': 30, 'LimitKind': 1, 'BuyKind': 1},
     ],

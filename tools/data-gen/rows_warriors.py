@@ -9,7 +9,25 @@ TEXTS = {
 ROWS = {
     'WarriorType': [
         {'ID': 21, 'Name': 12021, 'Sex': 1, 'Arms': 1, 'Job': 2, 'Rarity': 2, 'SkillAy': [1, 2],
-         'BaseProp': {'STR': 26, 'INT': 14, 'LED': 18, 'POL': 12, 'SEP': 18}}],
+         'BaseProp': {'STR': 26, 'INT': 14, 'LED': 18, 'POL': 12, 'SEP': 18},
+         'GrowProp': {'STR': 26, 'INT': 14, 'LED': 18, 'POL': 12, 'SEP': 18}, 'GrowKind': 1, 'Rank': 1}],
+    # the jobs' rates (percent) turning the five base values into the battle values
+    # (GCalculate.CountManAddTemp): 1 a balanced fighter, 2 an attacker, 3 a quick one
+    'ClassRate': [{'ID': 1, 'Hp1': 100, 'Hp2': 100, 'Atk1': 100, 'Atk2': 20, 'Matk1': 100, 'Matk2': 20, 'Def': 50,
+                   'Heal': 30, 'Spd': 100, 'Hit': 100, 'Dodge': 100, 'AtkBack': 10, 'Guard': 5, 'GuardValue': 100,
+                   'BuffHit': 10, 'BuffDodge': 10, 'SpAdd': 100, 'BreakAdd': 10, 'ArmorDec': 10},
+                  {'ID': 2, 'Hp1': 90, 'Hp2': 100, 'Atk1': 120, 'Atk2': 20, 'Matk1': 60, 'Matk2': 10, 'Def': 40,
+                   'Heal': 20, 'Spd': 100, 'Hit': 110, 'Dodge': 90, 'AtkBack': 15, 'Guard': 3, 'GuardValue': 90,
+                   'BuffHit': 10, 'BuffDodge': 5, 'SpAdd': 100, 'BreakAdd': 20, 'ArmorDec': 10},
+                  {'ID': 3, 'Hp1': 80, 'Hp2': 100, 'Atk1': 110, 'Atk2': 10, 'Matk1': 60, 'Matk2': 10, 'Def': 35,
+                   'Heal': 20, 'Spd': 120, 'Hit': 120, 'Dodge': 120, 'AtkBack': 10, 'Guard': 2, 'GuardValue': 80,
+                   'BuffHit': 15, 'BuffDodge': 10, 'SpAdd': 110, 'BreakAdd': 10, 'ArmorDec': 20}],
+    # stars 1..7 (the warrior's Rank; 7 the top): Addition the base values' percent; Item what the
+    # next star takes: 0 a spare twin of the warrior (the n-th 0 n twins), 65535 nothing, else a bag item
+    'WarriorStar': [{'ID': n, 'Addition': 100 + 10 * (n - 1),
+                     'Item': [{'ID': 0, 'Num': 1}] * min(n - 1, 3) + [{'ID': 5202, 'Num': n - 1}] * (n > 1)
+                             + [{'ID': 65535, 'Num': 0}] * (4 - min(n - 1, 3) - (n > 1))}
+                    for n in range(1, 8)],
     # the skills the talents raise
     'SkillType': [{'ID': 201, 'Name': 14201, 'Rank': 1, 'Kind': 3, 'UseType': 1, 'Target': 1, 'Range': 1},
                   {'ID': 202, 'Name': 14202, 'Rank': 1, 'Kind': 3, 'UseType': 1, 'Target': 1, 'Range': 1}],

@@ -119,7 +119,8 @@ namespace UnityEngine
         }
 
         /// The first line that is not a comment names the type; a line `field: name name ...` fills an array of engine
-        /// objects (sprites, meshes, textures...) with blank ones of those names, as the asset's references would.
+        /// objects (sprites, meshes, textures...) with blank ones of those names, as the asset's references would;
+        /// `field: name [Component ...]` sets a single object field (a GameObject gets those components).
         static Object LoadScriptable(string name, string text)
         {
             ScriptableObject so = null;
@@ -138,20 +139,40 @@ namespace UnityEngine
                     continue;
                 }
                 var f = colon < 0 ? null : Cloner.SerializedFields(so.GetType()).Find(x => x.Name == line.Substring(0, colon).Trim());
+                string[] names = line.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (f != null && typeof(Object).IsAssignableFrom(f.FieldType) && names.Length > 0)
+                {
+                    f.SetValue(so, Blank(name, f.FieldType, names[0], names));   // one object: `field: name [Component ...]`
+                    continue;
+                }
                 Type et = f?.FieldType.GetElementType();
                 if (et == null || !f.FieldType.IsArray || !typeof(Object).IsAssignableFrom(et)) { Debug.LogWarning("Asset '" + name + "': no array of objects '" + line + "'"); continue; }
-                string[] names = line.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries);
                 var a = Array.CreateInstance(et, names.Length);
-                for (int i = 0; i < names.Length; i++)
-                {
-                    var o = et == typeof(Sprite) ? Sprite.Create(new Texture2D(0, 0) { name = names[i] }, new Rect(0, 0, 0, 0), new Vector2(0.5f, 0.5f))
-                        : et == typeof(Texture2D) || et == typeof(Texture) ? new Texture2D(0, 0) : (Object)Activator.CreateInstance(et, true);
-                    o.name = names[i];
-                    a.SetValue(o, i);
-                }
+                for (int i = 0; i < names.Length; i++) a.SetValue(Blank(name, et, names[i], null), i);
                 f.SetValue(so, a);
             }
             return so;
+        }
+
+        /// A blank engine object of that type and name, as an asset's reference would give; a GameObject is a prefab
+        /// template carrying the components named after its name (e.g. an effect's ParticleSystem).
+        static Object Blank(string asset, Type t, string name, string[] parts)
+        {
+            if (t == typeof(GameObject))
+            {
+                var go = new GameObject(name, true);
+                for (int i = 1; parts != null && i < parts.Length; i++)
+                {
+                    Type c = ResolveType(parts[i]);
+                    if (c == null) Debug.LogWarning("Asset '" + asset + "': no component type '" + parts[i] + "'");
+                    else go.AddComponent(c);
+                }
+                return go;
+            }
+            var o = t == typeof(Sprite) ? Sprite.Create(new Texture2D(0, 0) { name = name }, new Rect(0, 0, 0, 0), new Vector2(0.5f, 0.5f))
+                : t == typeof(Texture2D) || t == typeof(Texture) ? new Texture2D(0, 0) : (Object)Activator.CreateInstance(t, true);
+            o.name = name;
+            return o;
         }
 
         /// A PCM WAV file: channels at byte 22, rate at 24, bits per sample at 34, the data chunk's size at 40.
