@@ -181,10 +181,11 @@ public static partial class NetMsgRegister
     }
 
     /// <summary>
-    /// 006-007 (BuyTimeSys.LevelInquireCostSocket, a stage's tries are used up): [byte] 1, then
+    /// 006-007 (BuyTimeSys.LevelInquireCostSocket, a stage's tries are used up; and 019-008,
+    /// DungeonInquireCostSocket, a dungeon's): [byte] 1, then
     /// [byte money kind][dword price][byte bought today][byte most a day] for BuyTimeSys; the day's
     /// buys used turn to the vip offer, too little money to its hint, else the buy is offered
-    /// (its OK sends 006-008).
+    /// (its OK sends 006-008, or 019-009 for a dungeon).
     /// </summary>
     static void Rec_StageTriesPrice(ref ByteArray buf)
     {
@@ -270,6 +271,10 @@ public static partial class NetMsgRegister
         player.Money = TPacket.GetBufToDWord(ref buf);
         if (player.Lv != lv)
             Singleton<NotifyManager>.Inst.Notify(player.Level);
+        // the main screen's labels are redrawn as for the role's values (003-002), the battle point too on a new level
+        UI002_Main main = MonoSingleton<UGUIManager>.Inst.GetUIComponent(2) as UI002_Main;
+        if (main)
+            main.RefreshMainUIShowInfo(player.Lv != lv);
     }
 
     /// <summary>
