@@ -849,7 +849,9 @@ public enum EPassengerType
     DatePlayer = 1,
     Npc = 2,
     SelfWarrior = 3,
-    Player = 4,
+    // The passenger of a player's own role (PlayerData makes it TeamFightPlayer); PlayerData returns
+    // that role itself, so Passenger.Clear must not return it too (a second return destroyed a pooled role).
+    Player = TeamFightPlayer,
 }
 
 public enum EPathFindState : byte

@@ -26,6 +26,8 @@ public static partial class NetMsgRegister
         // 019 dungeons
         Buf(procs, MSG_DUNGEON, 1, Rec_DungeonEnter);
         Buf(procs, MSG_DUNGEON, 2, Rec_DungeonLeave);
+        Buf(procs, MSG_DUNGEON, 8, Rec_StageTriesPrice);       // BuyTimeSys, as the stages' 006-007
+        Buf(procs, MSG_DUNGEON, 9, Rec_DungeonTriesBought);
         Buf(procs, MSG_DUNGEON, 10, (ref ByteArray b) => Rec_DungeonPrize(ref b, 230196));
         Buf(procs, MSG_DUNGEON, 12, (ref ByteArray b) => Rec_DungeonPrize(ref b, 230339));
 
@@ -145,6 +147,27 @@ public static partial class NetMsgRegister
         ReadRoleGrowth(ref buf);
         Singleton<RewardBoxSys>.Inst.SetRewards(prize);
         Singleton<RewardBoxSys>.Inst.OpenRewardBox(GText.Get(Singleton<GData>.Inst.GetDungeon(id).Name));
+        RefreshDungeonPage();
+    }
+
+    /// <summary>
+    /// 019-009 (BuyTimeSys.DungeonBuytimeSocket): [byte] 1 a try of the dungeon is bought ([dword
+    /// dungeon]; its record, 006-002, and the gold came before: the open page shows the tries),
+    /// else refused as 006-008 (2 gold, 3 nothing to buy, 4 the day's buys used).
+    /// </summary>
+    static void Rec_DungeonTriesBought(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        if (result != 1)
+        {
+            D.warn("Dungeon tries buy refused: " + result);
+            return;
+        }
+        RefreshDungeonPage();
+    }
+
+    static void RefreshDungeonPage()
+    {
         UI048_Dungeon ui;
         if (MonoSingleton<UGUIManager>.Inst.TryGetUI<UI048_Dungeon>(48, out ui) && MonoSingleton<UGUIManager>.Inst.IsUIVisible(48))
             ui.Refresh();

@@ -70,15 +70,21 @@ public sealed partial class GameServer
 
     /// <summary>
     /// Puts num of an item in a role's bag, as a gain the client marks new (for tests and other
-    /// parts that give items).
+    /// parts that give items); a value kind (activity coin, honor...) is added to the role's value,
+    /// as a prize pays it, but gold is never given (false).
     /// </summary>
     public bool GiveItem(string account, ushort itemID, int num)
     {
         lock (mLock)
         {
             Account a;
-            if (!mAccounts.TryGetValue(account, out a) || a.Role == null)
+            if (!mAccounts.TryGetValue(account, out a) || a.Role == null || itemID == (ushort)ItemSys.eItemValueKind.GoldMoney_1)
                 return false;
+            if (IsValueKind(itemID))
+            {
+                SetValue(a.Role, (byte)itemID, ValueOf(a.Role, (byte)itemID) + (uint)num);
+                return true;
+            }
             return AddToBag(a.Role, BagOf(a.Role), itemID, num, new List<ushort>());
         }
     }

@@ -371,12 +371,13 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// The gold the next try of the stage's challenge group costs today: the price the 006-007
-    /// answer shows and the one 006-008 takes.
+    /// The gold the next try of a challenge group (1-based, a stage's Challenge or a dungeon's
+    /// LimitTimesIndex) costs today: the price the 006-007/019-008 answer shows and the one
+    /// 006-008/019-009 takes.
     /// </summary>
-    static uint TriesPrice(PlayState p, sChapterStage st)
+    static uint TriesPrice(PlayState p, int group)
     {
-        return TRIES_PRICE * (uint)((p.StageAttack[st.Challenge - 1] >> 4) + 1);
+        return TRIES_PRICE * (uint)((p.StageAttack[group - 1] >> 4) + 1);
     }
 
     /// <summary>
@@ -391,32 +392,42 @@ public sealed partial class GameServer
     void StageTriesBuy(Session s, Role role, byte sub, ref ByteArray buf)
     {
         uint stageID = TPacket.GetBufToDWord(ref buf);
-        PlayState p = Play(role);
         sChapterStage st;
+        int group = Tables.Stages.TryGetValue(stageID, out st) && st.ChallengeTime != 0 ? st.Challenge : 0;
+        TriesBuy(s, role, 6, sub, sub == 8, stageID, group);
+    }
+
+    /// <summary>
+    /// Answers a price query (buy false) or a purchase of one try of a challenge group (0: none)
+    /// for the stage or dungeon id, in the layouts StageTriesBuy tells.
+    /// </summary>
+    void TriesBuy(Session s, Role role, byte m, byte sub, bool buy, uint id, int group)
+    {
+        PlayState p = Play(role);
+        int idx = group - 1;
         byte result = 1;
-        if (!Tables.Stages.TryGetValue(stageID, out st) || st.Challenge == 0 || st.ChallengeTime == 0 || TriesUsed(p, st) == 0)
+        if (group == 0 || (p.StageAttack[idx] & 0x0F) == 0)
             result = 3;
-        else if (sub == 8 && p.StageAttack[st.Challenge - 1] >> 4 >= TRIES_BUY_MAX)
+        else if (buy && p.StageAttack[idx] >> 4 >= TRIES_BUY_MAX)
             result = 4;
-        else if (sub == 8 && role.GoldMoney < TriesPrice(p, st))
+        else if (buy && role.GoldMoney < TriesPrice(p, group))
             result = 2;
         if (result != 1)
         {
-            Send(s, 6, sub, new Reply().Byte(result));
+            Send(s, m, sub, new Reply().Byte(result));
             return;
         }
-        int idx = st.Challenge - 1;
-        if (sub == 7)
+        if (!buy)
         {
-            Send(s, 6, 7, new Reply().Byte(1).Byte(1).DWord(TriesPrice(p, st)).Byte((byte)(p.StageAttack[idx] >> 4)).Byte(TRIES_BUY_MAX));
+            Send(s, m, sub, new Reply().Byte(1).Byte(1).DWord(TriesPrice(p, group)).Byte((byte)(p.StageAttack[idx] >> 4)).Byte(TRIES_BUY_MAX));
             return;
         }
-        Pay(role, (ushort)ItemSys.eItemValueKind.GoldMoney_1, TriesPrice(p, st));
+        Pay(role, (ushort)ItemSys.eItemValueKind.GoldMoney_1, TriesPrice(p, group));
         p.StageAttack[idx] = (byte)(p.StageAttack[idx] + 0x10 - 1);
         Send(s, NetMsgRegister.MSG_STAGE_RECORD, NetMsgRegister.SUB_STAGE_RECORD_CHANGE,
             new Reply().Byte(0).Byte(1).Word((ushort)idx).Byte(p.StageAttack[idx]));
         SendValues(s, role, new[] { (byte)ItemSys.eItemValueKind.GoldMoney_1 });
-        Send(s, 6, 8, new Reply().Byte(1).DWord(stageID));
+        Send(s, m, sub, new Reply().Byte(1).DWord(id));
     }
 
     #endregion

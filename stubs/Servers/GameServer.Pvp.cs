@@ -78,6 +78,8 @@ public sealed partial class GameServer
         {
             case NetMsgRegister.MSG_DUNGEON * 256 + 1: DungeonEnter(s, role, ref buf); return true;
             case NetMsgRegister.MSG_DUNGEON * 256 + 2: DungeonLeave(s, role); return true;
+            case NetMsgRegister.MSG_DUNGEON * 256 + 8:
+            case NetMsgRegister.MSG_DUNGEON * 256 + 9: DungeonTriesBuy(s, role, sub, ref buf); return true;
             case NetMsgRegister.MSG_DUNGEON * 256 + 10: DungeonClean(s, role, ref buf); return true;
             case NetMsgRegister.MSG_DUNGEON * 256 + 12: DungeonAppraisal(s, role, ref buf); return true;
             case 15 * 256 + 0x15:
@@ -334,6 +336,18 @@ public sealed partial class GameServer
         role.X = d.PosX / 1000f;
         role.Z = d.PosY / 1000f;
         Send(s, 2, 10, new Reply().Word(role.SceneID).Byte(1).Float(role.X).Float(role.Z).DWord(0));
+    }
+
+    /// <summary>
+    /// 019-008 [dword dungeon] (BuyTimeSys.DungeonInquireCostSocket, its tries used up): the price
+    /// of one more try today, 019-009 [dword dungeon]: one bought with gold; in the layouts and by
+    /// the rules of the stages' 006-007/006-008 (TriesBuy), on the dungeon's StageAttack group.
+    /// </summary>
+    void DungeonTriesBuy(Session s, Role role, byte sub, ref ByteArray buf)
+    {
+        uint id = TPacket.GetBufToDWord(ref buf);
+        sDungeon d;
+        TriesBuy(s, role, NetMsgRegister.MSG_DUNGEON, sub, sub == 9, id, Dungeons.TryGetValue(id, out d) ? d.LimitTimesIndex : 0);
     }
 
     /// <summary>

@@ -96,16 +96,12 @@ public sealed partial class GameServer
     #region money and bag
 
     /// <summary>
-    /// The role's balance of a value kind; the kinds this server keeps no count of are 0.
+    /// The role's balance of a price's kind: its value of that ItemSys.eItemValueKind (gold, money,
+    /// activity coin, honor...); a kind that is no value kind is 0.
     /// </summary>
-    static uint Balance(Role role, ushort kind)
+    uint Balance(Role role, ushort kind)
     {
-        switch (kind)
-        {
-            case 1: return role.GoldMoney;
-            case 3: return role.Money;
-        }
-        return 0;
+        return IsValueKind(kind) ? ValueOf(role, (byte)kind) : 0;
     }
 
     /// <summary>
@@ -124,10 +120,12 @@ public sealed partial class GameServer
         }
     }
 
-    static void Pay(Role role, ushort kind, uint price)
+    /// <summary>
+    /// Takes an affordable price (Balance) from the role's value of its kind.
+    /// </summary>
+    void Pay(Role role, ushort kind, uint price)
     {
-        if (kind == 1) role.GoldMoney -= price;
-        else if (kind == 3) role.Money -= price;
+        SetValue(role, (byte)kind, Balance(role, kind) - price);
     }
 
     int StackOf(ushort itemID)

@@ -209,6 +209,51 @@ public class PvpTests
     }
 
     /// <summary>
+    /// With the day's tries used, UI048 asks the price of one more (BuyTimeSys, 019-008) and its
+    /// OK buys it (019-009): refused without gold, then paid in gold at the price shown, and the
+    /// dungeon can be entered again.
+    /// </summary>
+    [Fact]
+    public void DungeonTriesAreBoughtWithGoldAtThePriceShown()
+    {
+        GameServer server = StartAndEnter("PvpBuyTries");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            sDungeon row = Singleton<GData>.Inst.GetDungeon(DUNGEON);
+            for (int i = 0; i < row.LimitTimes; i++)
+            {
+                EnterDungeon();
+                LeaveDungeon();
+            }
+            BuyTimeSys buy = Singleton<BuyTimeSys>.Inst;
+            buy.SetLevelID(1, DUNGEON);
+            buy.DungeonInquireCostSocket();
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.False(buy.CheckMoneyEnough());
+            buy.BuyTime(null, 0);
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(row.LimitTimes, player.GetStageAttack(row.LimitTimesIndex, 1));
+
+            Assert.True(server.SetGold("PvpBuyTries", 100));
+            player.GoldMoney = 19;
+            Assert.False(buy.CheckMoneyEnough());
+            player.GoldMoney = 100;
+            buy.BuyTime(null, 0);
+            Pump(() => player.GoldMoney != 100);
+            Assert.Equal(80u, player.GoldMoney);
+            Assert.Equal(row.LimitTimes - 1, player.GetStageAttack(row.LimitTimesIndex, 1));
+            Assert.Equal(1, player.GetStageAttack(row.LimitTimesIndex, 2));
+            EnterDungeon();
+            Assert.Equal(DUNGEON, MonoSingleton<DungeonSys>.Inst.DungeonID);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
     /// A second role on the same server, which the role entering next meets as a rival.
     /// </summary>
     static GameServer StartWithRival(string rival, string name)

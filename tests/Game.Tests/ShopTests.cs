@@ -93,6 +93,28 @@ public class ShopTests : IDisposable
     }
 
     [Fact]
+    public void GoodsPricedInActivityCoinArePaidFromTheRolesCoin()
+    {
+        TestGame.Enter(mServer.Port, "shopcoin");
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        player.ClearBag();
+        StoreSys store = Singleton<StoreSys>.Inst;
+        // goods 5 of the merit store: a potion (6501) for 10 activity coin (value kind 5)
+        store.StoreList = new List<sStore> { Goods(5, 6501, 1, 5, 10) };
+        store.NowSelectIdx = 0;
+        store.BuyNotStackItem();
+        Pump(() => !GSocket.ProtocalFlag);
+        Assert.Equal(0, player.GetBagItem(0).ID);
+
+        Assert.True(mServer.GiveItem("shopcoin", (ushort)ItemSys.eItemValueKind.ActivityCoin_5, 30));
+        player.ActivityCoin = 30;
+        store.BuyNotStackItem();
+        Pump(() => player.ActivityCoin != 30);
+        Assert.Equal(20u, player.ActivityCoin);
+        Assert.Equal(6501, player.GetBagItem(0).ID);
+    }
+
+    [Fact]
     public void ExchangeListIsDrawnFromTheExchangeStoreAndRefreshedFreeThreeTimes()
     {
         NewRole();

@@ -137,4 +137,31 @@ public class WorldTests
             Stop(server);
         }
     }
+
+    /// <summary>
+    /// Leaving a scene (PlayerData.Clear) hands the player's passenger back first, then the
+    /// player's role: the passenger of a player's own role (PlayerData makes it TeamFightPlayer)
+    /// leaves that role to the player, so the factory gets it once and the next roles it gives
+    /// (the next scene's NPCs) are live and distinct, not the role a second return destroyed.
+    /// </summary>
+    [Fact]
+    public void PlayersRoleGoesBackToTheFactoryOnce()
+    {
+        TestGame.Reset();
+        RoleFactory factory = MonoSingleton<RoleFactory>.Inst;
+        RoleController role = factory.CreateRole(eCreateType.Player, new Appearance(), Vector3.zero, Quaternion.identity);
+        Passenger passenger = role.gameObject.AddComponent<Passenger>();
+        passenger.SetPassenger(EPassengerType.TeamFightPlayer, role, -1);
+        MonoSingleton<PassengerManager>.Inst.Register(passenger);
+
+        MonoSingleton<PassengerManager>.Inst.ReturnPassengers(passenger);
+        Assert.True(role.gameObject.activeSelf);
+        factory.Return(role);
+        EngineLoop.Tick();
+
+        RoleController first = factory.CreateRole(eCreateType.NPC, new Appearance(), Vector3.zero, Quaternion.identity);
+        RoleController second = factory.CreateRole(eCreateType.NPC, new Appearance(), Vector3.zero, Quaternion.identity);
+        Assert.True(first != null && second != null);
+        Assert.NotSame(first, second);
+    }
 }

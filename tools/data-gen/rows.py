@@ -40,17 +40,18 @@ TABLES = [
                           'RB': {'X': 50000, 'Y': -50000}, 'NameID': 11001, 'defaultVisible': 1}]),
     # the starting warriors, one per sex and arm (the server's main warrior is 1 + sex*3 + arms); star
     # rank 1 (WarriorStar 1), level growth GrowProp (+GrowProp/20 a level below 10), base attributes AttrValue 1
+    # body: model 1 (C00001, animator A00001) at every evolution stage
     ('WarriorType', 'sWarriorType', [
         {'ID': 1, 'Name': 12001, 'Sex': 0, 'Arms': 0, 'Job': 1, 'Rarity': 1, 'SkillAy': [1, 2],
-         'BaseProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowKind': 1, 'Rank': 1},
+         'BaseProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowKind': 1, 'Rank': 1, 'EvoModule': [1, 1, 1], 'Skeleton': 1},
         {'ID': 2, 'Name': 12002, 'Sex': 0, 'Arms': 1, 'Job': 2, 'Rarity': 1, 'SkillAy': [1, 2],
-         'BaseProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowKind': 1, 'Rank': 1},
+         'BaseProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowKind': 1, 'Rank': 1, 'EvoModule': [1, 1, 1], 'Skeleton': 1},
         {'ID': 3, 'Name': 12003, 'Sex': 0, 'Arms': 2, 'Job': 3, 'Rarity': 1, 'SkillAy': [1, 2],
-         'BaseProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowKind': 1, 'Rank': 1}]
+         'BaseProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowKind': 1, 'Rank': 1, 'EvoModule': [1, 1, 1], 'Skeleton': 1}]
         + [dict(w, ID=w['ID'] + 3, Sex=1) for w in [
-        {'ID': 1, 'Name': 12001, 'Arms': 0, 'Job': 1, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowKind': 1, 'Rank': 1},
-        {'ID': 2, 'Name': 12002, 'Arms': 1, 'Job': 2, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowKind': 1, 'Rank': 1},
-        {'ID': 3, 'Name': 12003, 'Arms': 2, 'Job': 3, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowKind': 1, 'Rank': 1}]]),
+        {'ID': 1, 'Name': 12001, 'Arms': 0, 'Job': 1, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowProp': {'STR': 20, 'INT': 15, 'LED': 18, 'POL': 16, 'SEP': 12}, 'GrowKind': 1, 'Rank': 1, 'EvoModule': [1, 1, 1], 'Skeleton': 1},
+        {'ID': 2, 'Name': 12002, 'Arms': 1, 'Job': 2, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowProp': {'STR': 24, 'INT': 12, 'LED': 16, 'POL': 10, 'SEP': 14}, 'GrowKind': 1, 'Rank': 1, 'EvoModule': [1, 1, 1], 'Skeleton': 1},
+        {'ID': 3, 'Name': 12003, 'Arms': 2, 'Job': 3, 'Rarity': 1, 'SkillAy': [1, 2], 'BaseProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowProp': {'STR': 22, 'INT': 10, 'LED': 14, 'POL': 8, 'SEP': 16}, 'GrowKind': 1, 'Rank': 1, 'EvoModule': [1, 1, 1], 'Skeleton': 1}]]),
     ('SkillType', 'sSkillType', [{'ID': 1, 'Name': 14001, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1},
                                  {'ID': 2, 'Name': 14002, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1, 'SpExpend': 10},
                                  # the idle skill every fighter holds in battle

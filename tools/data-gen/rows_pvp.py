@@ -48,6 +48,9 @@ ROWS = {
          'PassPrize': 1901, 'AppraisalPrize': 1902, 'AppraisalPrizeFlag': 14, 'Level': 1, 'LimitTimes': 3, 'LimitTimesIndex': 2,
          'PassTime': 30, 'PassStarFlag': 11, 'TwoStarFlag': 12, 'TwoStarName': 960103, 'ThreeStarFlag': 13, 'ThreeStarName': 960104},
     ],
+    # a mission of the day whose link opens the warrior dungeons (UI048 page 1), as rows_screens.LINK
+    'DayMission': [{'ID': 16, 'Type': 1, 'ActiveReward': 10, 'ConditionType': 16, 'Conditions': [1, 200, 1],
+                    'Sign': 3236, 'Movement': 1, 'MovementID': 48, 'Parameter': 1, 'Name': 20639}],
     'PrizeType': [{'ID': 1901, 'Reward': [{'ItemID': 6501, 'Num': 2}, {'ItemID': 3, 'Num': 100}, {'ItemID': 7, 'Num': 30}]},
                   {'ID': 1902, 'Reward': [{'ItemID': 2, 'Num': 1}]}],
 }
