@@ -705,7 +705,9 @@ public enum EMessageType : byte
     UI_Information = 65,
     Unknow = 66,
     WarnMsg = 67,
-    Warning = 68,
+    // The not-enough / locked notices: a centre message, the channel FriendsSys passes as (EMessageType)7
+    // for the same text (220007) that ChatRoomSys shows as a Warning.
+    Warning = Central,
     Window = 69,
     eBoxTip = 70,
     eMsg_TeamNotice = 71,

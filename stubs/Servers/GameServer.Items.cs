@@ -232,8 +232,8 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// Gives what a prize row holds, times count: value kinds to the role, items to the bag. False
-    /// (nothing given) when the items do not fit.
+    /// Gives what a prize row holds, times count: experience (as GiveRewards) and value kinds to the
+    /// role, items to the bag. False (nothing given) when the items do not fit.
     /// </summary>
     bool GivePrize(Role role, ShopState st, ushort prizeID, int count, List<ushort> changed, List<byte> values)
     {
@@ -242,7 +242,7 @@ public sealed partial class GameServer
             return false;
         Dictionary<ushort, sSaveItem> before = new Dictionary<ushort, sSaveItem>(st.Bag);
         List<ushort> put = new List<ushort>();
-        foreach (sPrizeReward one in prize.Reward.Where(x => x.ItemID != 0 && !IsValueKind(x.ItemID)))
+        foreach (sPrizeReward one in prize.Reward.Where(x => x.ItemID != 0 && !IsValueKind(x.ItemID) && !IsExp(x.ItemID)))
         {
             if (!AddToBag(role, st, one.ItemID, (int)one.Num * count, put))
             {
@@ -257,8 +257,15 @@ public sealed partial class GameServer
             SetValue(role, (byte)one.ItemID, ValueOf(role, (byte)one.ItemID) + one.Num * (uint)count);
             values.Add((byte)one.ItemID);
         }
+        foreach (sPrizeReward one in prize.Reward.Where(x => IsExp(x.ItemID)))
+            AddExp(role, one.Num * (uint)count);
         changed.AddRange(put);
         return true;
+    }
+
+    static bool IsExp(ushort itemID)
+    {
+        return itemID == BattleResultSys.EXP_ITEM_ID || itemID == BattleResultSys.EXP_FORMULA;
     }
 
     #endregion

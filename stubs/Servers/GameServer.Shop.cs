@@ -471,7 +471,9 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 004-019 [byte box]: a box of the daily activity prize is given once, when the activity points
-    /// of the missions done reach its limit; its prize goes to the bag.
+    /// of the missions done reach its limit; its prize is given by GiveRewards (experience and value
+    /// kinds to the role, items to the bag, pushed in 003-001/003-002 before the reply, whose slot
+    /// list is then empty).
     /// </summary>
     void DailyBox(Session s, Role role, ShopState st, ref ByteArray buf)
     {
@@ -480,7 +482,6 @@ public sealed partial class GameServer
         int points = mDayMissions.Where(x => st.Missions.Contains(x.ID)).Sum(x => x.ActiveReward);
         byte result;
         sActPrizeInfo info = default(sActPrizeInfo);
-        List<ushort> changed = new List<ushort>();
         if (prize.InfoAy == null || box >= prize.InfoAy.Length || prize.InfoAy[box].Value == 0 || points < prize.InfoAy[box].Value)
             result = 2;
         else if (st.Boxes.Contains(box))
@@ -489,15 +490,12 @@ public sealed partial class GameServer
         {
             info = prize.InfoAy[box];
             st.Boxes.Add(box);
-            sPrizeType got;
-            if (mPrizes.TryGetValue(info.PrizeID, out got))
-                foreach (sPrizeReward one in got.Reward.Where(x => x.ItemID != 0))
-                    AddToBag(role, st, one.ItemID, (int)one.Num, changed);
+            GivePrize(s, role, info.PrizeID, 1, new List<sPrizeReward>());
             result = 1;
         }
         Reply r = new Reply().Byte(result).Byte(box).Word(info.PrizeFlag);
         if (result == 1)
-            BagSlots(r, st, changed);
+            BagSlots(r, st, new List<ushort>());
         Send(s, 4, 19, r);
     }
 

@@ -25,6 +25,9 @@ public sealed partial class GameServer
         public string WinTalk = string.Empty;
         public string LossTalk = string.Empty;
         public bool NewHandDone;
+        // the town was sent at the new-hand show's end (EndNewHand) and the client has not loaded
+        // it yet (002-002): the moves it sends till then were walked in the training ground
+        public bool TownSent;
     }
 
     readonly Dictionary<Role, WorldState> mWorld = new Dictionary<Role, WorldState>();
@@ -85,6 +88,8 @@ public sealed partial class GameServer
     /// 001-068 (SceneSys.SkipNewHandBattleScene: the new-hand show ended or was skipped; the client
     /// dropped its flags): a role in the training ground is no longer new and enters the town,
     /// sent whole again (its flags with the new-hand one, NewHandEnter). No answer otherwise.
+    /// Till the client has loaded the town, the places it reports (002-006, Main.FixedUpdate) are
+    /// still the training ground's and do not move the role in the town (Move).
     /// </summary>
     void EndNewHand(Session s, Role role)
     {
@@ -92,6 +97,7 @@ public sealed partial class GameServer
         if (w.NewHandDone || role.SceneID != NewHandSceneID)
             return;
         w.NewHandDone = true;
+        w.TownSent = true;
         w.Branch = 1;
         role.SceneID = StartSceneID;
         role.X = StartX;

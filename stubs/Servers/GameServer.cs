@@ -485,6 +485,7 @@ public sealed partial class GameServer
         if (s.Account == null || s.Account.Role == null)
             return;
         Role me = s.Account.Role;
+        World(me).TownSent = false;
         Send(s, 2, 2, SceneNpcs(me.SceneID));
 
         List<Role> here = new List<Role> { me };
@@ -508,8 +509,12 @@ public sealed partial class GameServer
         float z = TPacket.GetBufToFloat(ref buf);
         if (s.Account == null || s.Account.Role == null)
             return;
-        s.Account.Role.X = x;
-        s.Account.Role.Z = z;
+        // a place in the training ground, reported before the town sent at its end was loaded
+        if (!World(s.Account.Role).TownSent)
+        {
+            s.Account.Role.X = x;
+            s.Account.Role.Z = z;
+        }
         Send(s, 2, 6, null);
     }
 
@@ -532,8 +537,8 @@ public sealed partial class GameServer
     #region UI consume, role counts
 
     /// <summary>
-    /// Prices and use counts of paid UI features: every feature costs 10 money and has not been
-    /// used today (money kind 1).
+    /// Prices and use counts of paid UI features: every feature costs 10 gold (UI_PRICE_KIND) and
+    /// has not been used today.
     /// </summary>
     void UIQuery(Session s, ref ByteArray buf)
     {
@@ -544,7 +549,7 @@ public sealed partial class GameServer
         {
             byte id = TPacket.GetBufToByte(ref buf);
             ushort universal = TPacket.GetBufToWord(ref buf);
-            r.Byte(id).Word(universal).Byte(1).DWord(UIPrice(s.Account != null ? s.Account.Role : null, id));
+            r.Byte(id).Word(universal).Byte(UI_PRICE_KIND).DWord(UIPrice(s.Account != null ? s.Account.Role : null, id));
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
             r.Byte(0).Double(0).DWord(0);
@@ -553,10 +558,11 @@ public sealed partial class GameServer
     }
 
     const uint UI_PRICE = 10;
+    const byte UI_PRICE_KIND = (byte)ItemSys.eItemValueKind.GoldMoney_1;
 
     /// <summary>
-    /// Pays for a UI feature from the role's money: state 1 and the next price, or the generic
-    /// failure when the money is short.
+    /// Pays for a UI feature in the kind UIQuery reports: state 1 and the next price (the balance
+    /// pushed, 003-002), or the generic failure when it is short.
     /// </summary>
     void UIUse(Session s, ref ByteArray buf)
     {
@@ -565,14 +571,15 @@ public sealed partial class GameServer
         Role role = s.Account != null ? s.Account.Role : null;
         Reply r = new Reply();
         uint price = UIPrice(role, id);
-        if (role == null || role.Money < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf))
+        if (role == null || Balance(role, UI_PRICE_KIND) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf))
         {
             r.Byte(255);
         }
         else
         {
-            role.Money -= price;
-            r.Byte(1).Byte(id).Word(universal).Byte(1).DWord(UIPrice(role, id));
+            Pay(role, UI_PRICE_KIND, price);
+            SendValues(s, role, new[] { UI_PRICE_KIND });
+            r.Byte(1).Byte(id).Word(universal).Byte(UI_PRICE_KIND).DWord(UIPrice(role, id));
         }
         Send(s, (byte)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, r);
     }

@@ -192,6 +192,33 @@ public class ActiveTests
         finally { Leave(server); }
     }
 
+    /// <summary>
+    /// The first daily activity box (UI109_DailyEvent.ClickBox, 004-019), once mission 1 (004-018)
+    /// gave its 20 points: its prize (PrizeType 1601) pays the money to the role, the potions to
+    /// the bag, and neither the money nor the experience becomes a bag item.
+    /// </summary>
+    [Fact]
+    public void TheDailyActivityBoxPaysItsValuesToTheRoleAndItsItemsToTheBag()
+    {
+        GameServer server = Enter("ActDailyBox");
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        try
+        {
+            uint money = player.Money;
+            TPacket.PushWord(1);
+            GSocket.SendMsg(4, 18, true);
+            Pump(() => player.CheckFlagAy(3001));
+            TPacket.PushByte(0);
+            GSocket.SendMsg(4, 19, true, null);
+            Pump(() => player.CheckFlagAy(3101));
+            Assert.True(player.CheckFlagAy(3101));
+            Assert.Equal(money + 50, player.Money);
+            Assert.Equal(2, Count(6502));
+            Assert.Equal(0, Count(3) + Count(7));
+        }
+        finally { Leave(server); }
+    }
+
     [Fact]
     public void TheStepPrizeListsTheStepsAndTheRolesOwnByItsPlace()
     {

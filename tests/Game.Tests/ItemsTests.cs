@@ -314,16 +314,22 @@ public class ItemsTests
         try
         {
             server.GiveItem("items-evolve", 5005, 1);
-            Reenter(() => Count(5005) == 2);
-            sSaveItem[] bag = Singleton<GPlayerData>.Inst.GetBagItemAy;
+            server.SetGold("items-evolve", 100);
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            Reenter(() => Count(5005) == 2 && player.GoldMoney == 100);
+            sSaveItem[] bag = player.GetBagItemAy;
             ushort item = (ushort)Array.FindIndex(bag, x => x.ID == 5005), twin = (ushort)Array.FindLastIndex(bag, x => x.ID == 5005);
+            uint money = player.Money;
 
             TPacket.PushByte((byte)EUISell.EquipEvolution1); TPacket.PushWord(item); TPacket.PushWord(twin);
             GSocket.SendMsg((int)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, true);
             Pump(() => !GSocket.ProtocalFlag);
 
             Assert.Equal(1, Count(5005));
-            Assert.Equal(1, Singleton<GPlayerData>.Inst.GetBagItem(item).Rank);
+            Assert.Equal(1, player.GetBagItem(item).Rank);
+            // charged the price and kind UIQuery reports (10 gold), not money
+            Assert.Equal(90u, player.GoldMoney);
+            Assert.Equal(money, player.Money);
         }
         finally { Done(server); }
     }

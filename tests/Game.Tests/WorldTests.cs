@@ -123,10 +123,20 @@ public class WorldTests
             purchase.InitData();
             Assert.False(GSocket.ProtocalFlag);
 
-            MonoSingleton<SceneSys>.Inst.SkipNewHandBattleScene();
+            SceneSys scene = MonoSingleton<SceneSys>.Inst;
+            scene.SkipNewHandBattleScene();
+            // still in the training ground, the client reports its place there (Main.FixedUpdate)
+            scene.SendMove(NewHandBattle.BornPosition);
             Pump(() => player.LocalSceneID == 1 && !NewHandBattle.isNewHand);
             Assert.Equal(1, player.LocalSceneID);
             Assert.False(NewHandBattle.isNewHand);
+            // the role stands at the town's start, not at the ground's place: a line change says where
+            scene.SetBranchNo(0, null);
+            scene.SendGetBranchInfo();
+            Pump(() => scene.BranchNo != 0);
+            scene.SendChangeBranch(2);
+            Pump(() => scene.Branch == 2);
+            Assert.Equal(Vector3.zero, player.Position);
 
             purchase.InitData();
             Pump(() => purchase.ActPurchaseTitle != string.Empty);

@@ -4,7 +4,7 @@ TEXTS = {
     13003: '體力藥水', 20005: '購買', 20328: '價格', 21270: '確定購買{0}嗎？', 28092: '已售完',
     28097: '背包已滿', 980073: '錯誤代碼：{0}', 21150: '尚未開放', 20008: '{0}級',
     20478: '請輸入搜索物品', 28101: '找不到物品', 28104: '銀兩不足', 21250: '不能購買自己的物品',
-    21248: '請選擇物品', 990461: '{0}不足', 20494: '請輸入搜索物品', 21249: '{0} x{1}', 210616: '不滿足領獎條件',
+    13025: '活動幣', 21248: '請選擇物品', 990461: '{0}不足', 20494: '請輸入搜索物品', 21249: '{0} x{1}', 210616: '不滿足領獎條件',
     110027: '活躍寶箱一', 110028: '活躍寶箱二', 16001: '每日登入', 36163: '選擇{0}', 36164: '取消{0}',
 }
 ROWS = {
@@ -21,10 +21,14 @@ ROWS = {
     ],
     # a consumable the auction house trades: a potion (152), not a formation book (151, which
     # needs its FormationType row), beside the potion 6501 of rows.py (ids 1 and 3 are gold and money)
-    'ItemType': [{'ID': 6502, 'Name': 13003, 'Kind': 152, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 5}],
-    # one daily mission worth 20 activity points, and the daily activity boxes (act prize 6)
+    # and the activity coin (value 5) the merit tab is paid in, named in its not-enough hint
+    'ItemType': [{'ID': 6502, 'Name': 13003, 'Kind': 152, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 5},
+                 {'ID': 5, 'Name': 13025, 'Kind': 5, 'ColorLv': 1}],
+    # one daily mission worth 20 activity points, and the daily activity boxes (act prize 6); the
+    # first box pays 2 potions, 50 money and 20 experience
     'DayMission': [{'ID': 1, 'Type': 1, 'ActiveReward': 20, 'Sign': 3001, 'Name': 16001}],
-    'ActPrize': [{'ID': 6, 'InfoAy': [{'Value': 20, 'PrizeID': 1, 'PrizeFlag': 3101}, {'Value': 40, 'PrizeID': 1, 'PrizeFlag': 3102}]}],
+    'ActPrize': [{'ID': 6, 'InfoAy': [{'Value': 20, 'PrizeID': 1601, 'PrizeFlag': 3101}, {'Value': 40, 'PrizeID': 1, 'PrizeFlag': 3102}]}],
+    'PrizeType': [{'ID': 1601, 'Reward': [{'ItemID': 6502, 'Num': 2}, {'ItemID': 3, 'Num': 50}, {'ItemID': 7, 'Num': 20}]}],
 }
 def extend(tables):
     for name, st, rows in tables:
