@@ -140,7 +140,7 @@ public static class GText
         if (ok && !HasDirtyWord(realName))
             return true;
 
-        Singleton<GMessage>.Inst.ShowMessage(EMessageType.Tip, Get(TEXT_INPUT_REJECTED));
+        Singleton<GMessage>.Inst.ShowMessage(EMessageType.Warning, Get(TEXT_INPUT_REJECTED));
         return false;
     }
 

@@ -14,7 +14,8 @@ ROWS = {
     # sports: the contest (act 4, as ActiveDoorUnit and ContestSys know it; link 11) and the arena (act 18; link 12)
     'ActData': [DOOR(141, 141, 1, 17002, 961401, 15), DOOR(142, 142, 2, 16112, 961402, 13),
                 DOOR(143, 4, 3, 16110, 961403, 11, (12000, 1)), DOOR(144, 18, 3, 16111, 961404, 12)],
-    'DayMission': [{'ID': 15, 'Type': 0, 'Movement': 1, 'MovementID': 109, 'Name': 17002}],
+    'DayMission': [{'ID': 15, 'Type': 0, 'Movement': 1, 'MovementID': 109, 'Name': 17002,
+                    'PicturePrefix': 16120, 'PictureID': 109}],
 }
 def extend(tables):
     for name, st, rows in tables:

@@ -42,15 +42,16 @@ ROWS = {
                                     {'Speaker': 1, 'Location': 0, 'TextID': [960402]},
                                     {'Speaker': 3, 'Location': 1, 'TextID': [960403]}]}],
     # the first warrior dungeon (solo): scene 1 at (5, 5), 3 tries a day (StageAttack 2), 30 minutes;
-    # stars are stage flags 11-13, the appraisal prize's flag 14
+    # stars are stage flags 11-13, the appraisal prize's flag 14; the warrior page (UI048 page 1) lists it by WarriorName
     'Dungeon': [
         {'ID': 1, 'Kind': 2, 'WarriorKind': 1, 'Name': 960101, 'Contents': 960102, 'SceneID': 1, 'PosX': 5000, 'PosY': 5000,
-         'PassPrize': 1901, 'AppraisalPrize': 1902, 'AppraisalPrizeFlag': 14, 'Level': 1, 'LimitTimes': 3, 'LimitTimesIndex': 2,
+         'WarriorName': 960101, 'PassPrize': 1901, 'AppraisalPrize': 1902, 'AppraisalPrizeFlag': 14, 'Level': 1, 'LimitTimes': 3, 'LimitTimesIndex': 2,
          'PassTime': 30, 'PassStarFlag': 11, 'TwoStarFlag': 12, 'TwoStarName': 960103, 'ThreeStarFlag': 13, 'ThreeStarName': 960104},
     ],
     # a mission of the day whose link opens the warrior dungeons (UI048 page 1), as rows_screens.LINK
     'DayMission': [{'ID': 16, 'Type': 1, 'ActiveReward': 10, 'ConditionType': 16, 'Conditions': [1, 200, 1],
-                    'Sign': 3236, 'Movement': 1, 'MovementID': 48, 'Parameter': 1, 'Name': 20639}],
+                    'Sign': 3236, 'Movement': 1, 'MovementID': 48, 'Parameter': 1, 'Name': 20639,
+                    'PicturePrefix': 16120, 'PictureID': 109}],
     'PrizeType': [{'ID': 1901, 'Reward': [{'ItemID': 6501, 'Num': 2}, {'ItemID': 3, 'Num': 100}, {'ItemID': 7, 'Num': 30}]},
                   {'ID': 1902, 'Reward': [{'ItemID': 2, 'Num': 1}]}],
 }

@@ -6,12 +6,15 @@ TEXTS = {
     16110: '比武挑戰', 16111: '擂台爭霸', 16112: '攻城掠地',
     # RemindUnit's rows: 提醒樣板 (reminder), 好友姓名 (friend's name)
     16113: '好友提醒',
+    # the daily page's row picture (DailyEvent.Picture): this text formats the row's PictureID
+    16120: 'bk{0:000}',
 }
 # a mission of the day (Type 1) counted by a role byte count (Times: width 1, count 200, once)
-# with a UI link (Movement 1) to the screen MovementID
+# with a UI link (Movement 1) to the screen MovementID, pictured bk109 (PIC)
+PIC = {'PicturePrefix': 16120, 'PictureID': 109}
 def LINK(i, ui, name):
     return {'ID': i, 'Type': 1, 'ActiveReward': 10, 'ConditionType': 16, 'Conditions': [1, 200, 1],
-            'Sign': 3220 + i, 'Movement': 1, 'MovementID': ui, 'Name': name}
+            'Sign': 3220 + i, 'Movement': 1, 'MovementID': ui, 'Name': name, **PIC}
 ROWS = {
     # board type 1's title: LeaderboardSys reads text StringBaseId + type
     'Bstring': [{'Kind': 7, 'StringBaseId': 16100}],

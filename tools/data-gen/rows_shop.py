@@ -26,7 +26,8 @@ ROWS = {
                  {'ID': 5, 'Name': 13025, 'Kind': 5, 'ColorLv': 1}],
     # one daily mission worth 20 activity points, and the daily activity boxes (act prize 6); the
     # first box pays 2 potions, 50 money and 20 experience
-    'DayMission': [{'ID': 1, 'Type': 1, 'ActiveReward': 20, 'Sign': 3001, 'Name': 16001}],
+    'DayMission': [{'ID': 1, 'Type': 1, 'ActiveReward': 20, 'Sign': 3001, 'Name': 16001,
+                    'PicturePrefix': 16120, 'PictureID': 109}],
     'ActPrize': [{'ID': 6, 'InfoAy': [{'Value': 20, 'PrizeID': 1601, 'PrizeFlag': 3101}, {'Value': 40, 'PrizeID': 1, 'PrizeFlag': 3102}]}],
     'PrizeType': [{'ID': 1601, 'Reward': [{'ItemID': 6502, 'Num': 2}, {'ItemID': 3, 'Num': 50}, {'ItemID': 7, 'Num': 20}]}],
 }
