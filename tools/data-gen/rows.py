@@ -123,16 +123,26 @@ TABLES = [
     ('EventStorage', 'sEventStorage', []), ('Talk', 'sTalk', []), ('MapBlockType', 'sMapBlockType', []), ('SceneObjType', 'sSceneObjType', []),
 ]
 NOTICE = [{'Language': 0, 'QuickLogin': True, 'MSG': '歡迎來到本機測試伺服器。'}]
+def merge(m):
+    """The plain way a rows file adds to TABLES: its TEXTS (an id a file before it set keeps that
+    text), then its ROWS. Files that also change shipped rows have an extend(tables) of their own."""
+    texts, more = getattr(m, 'TEXTS', {}), getattr(m, 'ROWS', {})
+    for name, st, rows in TABLES:
+        if name == 'LoadText':
+            have = {r['stringID'] for r in rows}
+            rows += [{'stringID': k, 'Text': v} for k, v in sorted(texts.items()) if k not in have]
+        elif name in more:
+            rows += more[name]
 import rows_shop; rows_shop.extend(TABLES)
-import rows_items; rows_items.extend(TABLES)
+import rows_items; merge(rows_items)
 import rows_world; rows_world.extend(TABLES)
 import rows_active; rows_active.extend(TABLES)
-import rows_warriors; rows_warriors.extend(TABLES)
-import rows_pvp; rows_pvp.extend(TABLES)
+import rows_warriors; merge(rows_warriors)
+import rows_pvp; merge(rows_pvp)
 import rows_screens; rows_screens.extend(TABLES)
 import rows_door; rows_door.extend(TABLES)
-import rows_levelup; rows_levelup.extend(TABLES)
-import rows_texts; rows_texts.extend(TABLES)
-import rows_seekvip; rows_seekvip.extend(TABLES)
-import rows_arch; rows_arch.extend(TABLES)
-import rows_newhand; rows_newhand.extend(TABLES)
+import rows_levelup; merge(rows_levelup)
+import rows_texts; merge(rows_texts)
+import rows_seekvip; merge(rows_seekvip)
+import rows_arch; merge(rows_arch)
+import rows_newhand; merge(rows_newhand)

@@ -28,12 +28,3 @@ ROWS = {
                 {'Kind': 4, 'StringBaseId': 16240}, {'Kind': 5, 'StringBaseId': 16250},
                 {'Kind': 6, 'StringBaseId': 16260}],
 }
-
-
-def extend(tables):
-    for name, st, rows in tables:
-        if name == 'LoadText':
-            have = {r['stringID'] for r in rows}
-            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]
-        elif name in ROWS:
-            rows += ROWS[name]

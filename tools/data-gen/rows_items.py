@@ -68,10 +68,3 @@ ROWS = {
     'CardCombin': [{'Index': 1, 'SortIdx': 1, 'Name': 13513, 'Icon': 1, 'IDs': [1], 'Country': 0,
                     'Attrs': [{'Kind': 1, 'Value': 10}]}],
 }
-def extend(tables):
-    for name, st, rows in tables:
-        if name == 'LoadText':
-            have = {r['stringID'] for r in rows}
-            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]
-        elif name in ROWS:
-            rows += ROWS[name]

@@ -22,9 +22,3 @@ ROWS = {
     'ActData': [{'Idx': 13, 'ActID': 13, 'PrizeID': 1160}],
     'ActPrize': [{'ID': 1160}],
 }
-
-
-def extend(tables):
-    for name, st, rows in tables:
-        if name in ROWS:
-            rows += ROWS[name]

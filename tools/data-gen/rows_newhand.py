@@ -14,10 +14,3 @@ ROWS = {
     'EventStorage': [{'EventID': 20026, 'TriggerType': 0, 'OperationNum': 1, 'CondNum': 1, 'ProcessNum': 1,
                       'OperationAy': [OP((0, 0), (0, 0))], 'ConditionAy': [V(1)], 'MixProcessAy': [V(100)]}],
 }
-def extend(tables):
-    for name, st, rows in tables:
-        if name == 'LoadText':
-            have = {r['stringID'] for r in rows}
-            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]
-        elif name in ROWS:
-            rows += ROWS[name]

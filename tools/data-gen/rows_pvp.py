@@ -55,13 +55,6 @@ ROWS = {
     'PrizeType': [{'ID': 1901, 'Reward': [{'ItemID': 6501, 'Num': 2}, {'ItemID': 3, 'Num': 100}, {'ItemID': 7, 'Num': 30}]},
                   {'ID': 1902, 'Reward': [{'ItemID': 2, 'Num': 1}]}],
 }
-def extend(tables):
-    for name, st, rows in tables:
-        if name == 'LoadText':
-            have = {r['stringID'] for r in rows}
-            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]
-        elif name in ROWS:
-            rows += ROWS[name]
 # attack city (AttackCitySys): activity 58 lists the cities; city 1 is activity 59 (ValueAy[2] prize
 # text, [5] leaderboard, [6] scene)
 TEXTS.update({960401: '你來了，洛陽近來不太平。', 960402: '願為主公效力。', 960403: '好！先去城外看看山賊的動靜。'})

@@ -13,10 +13,3 @@ ROWS = {
                'Pricing': 100 * lv, 'Discount': 50 * lv, 'LimitKind': 1, 'BuyKind': 2, 'BuySign': 3400 + lv}
               for lv in range(1, 21)],
 }
-def extend(tables):
-    for name, st, rows in tables:
-        if name == 'LoadText':
-            have = {r['stringID'] for r in rows}
-            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]
-        elif name in ROWS:
-            rows += ROWS[name]

@@ -1,7 +1,7 @@
 # Texts of ids that the main screens ask for (login, main, HUD, chat, bag, store, cards, grow,
 # player info, sign-in, online prize, magic box, warrior melting...), each taken from the game's
 # own first-commit source, merged into rows.TABLES by the one line at the end of rows.py. An id
-# that another rows file already sets keeps that text (extend skips it). Ids the screens show
+# that another rows file already sets keeps that text (rows.merge skips it). Ids the screens show
 # but whose text no source in the code gives are left out (they show as "[id]").
 TEXTS = {
     # comments beside the GText.Get call or the id
@@ -23,10 +23,3 @@ TEXTS = {
     # names them in its comments (Mounts, 20200, has none)
     20194: '武器', 20195: '頭盔', 20196: '盔甲', 20197: '內甲', 20198: '鞋子', 20199: '塵寶',
 }
-
-
-def extend(tables):
-    for name, st, rows in tables:
-        if name == 'LoadText':
-            have = {r['stringID'] for r in rows}
-            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]

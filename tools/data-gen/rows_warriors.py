@@ -49,10 +49,3 @@ ROWS = {
                       {'ID': 1, 'OfficeID': 1, 'OfficeType': 0, 'PageName': 13801, 'PagePos': 2, 'SkillID': 202,
                        'Require': [{'Id': 1, 'Lv': 1}]}],
 }
-def extend(tables):
-    for name, st, rows in tables:
-        if name == 'LoadText':
-            have = {r['stringID'] for r in rows}
-            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]
-        elif name in ROWS:
-            rows += ROWS[name]
