@@ -26,9 +26,7 @@ public class ActiveTests
     /// </summary>
     static GameServer Enter(string name)
     {
-        GameServer server = TestGame.StartServer(items: true);
-        TestGame.Enter(server.Port, name);
-        return server;
+        return TestGame.StartAndEnter(name, items: true);
     }
 
     static void Leave(GameServer server)

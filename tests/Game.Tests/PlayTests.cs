@@ -20,20 +20,10 @@ public class PlayTests
         TestGame.Pump(done);
     }
 
-    /// <summary>
-    /// A new account with a role, logged in and in the game (the requests of UI101 and UI102).
-    /// </summary>
-    static GameServer StartAndEnter(string name)
-    {
-        GameServer server = TestGame.StartServer();
-        TestGame.Enter(server.Port, name);
-        return server;
-    }
-
     [Fact]
     public void StageBattleWonSetsStarsTriesAndGivesThePrize()
     {
-        GameServer server = StartAndEnter("PlayWin");
+        GameServer server = TestGame.StartAndEnter("PlayWin");
         try
         {
             sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
@@ -71,7 +61,7 @@ public class PlayTests
     [Fact]
     public void StageClearNeedsThreeStarsAndGivesThePrizeForEachClear()
     {
-        GameServer server = StartAndEnter("PlayClean");
+        GameServer server = TestGame.StartAndEnter("PlayClean");
         try
         {
             sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
@@ -106,7 +96,7 @@ public class PlayTests
     [Fact]
     public void StageTriesAreBoughtWithGoldAtThePriceShown()
     {
-        GameServer server = StartAndEnter("PlayTries");
+        GameServer server = TestGame.StartAndEnter("PlayTries");
         try
         {
             sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
@@ -190,7 +180,7 @@ public class PlayTests
     [Fact]
     public void LevelUpQueuesTheGuideAndTheNextFunctionMovesOn()
     {
-        GameServer server = StartAndEnter("PlayLvUp");
+        GameServer server = TestGame.StartAndEnter("PlayLvUp");
         try
         {
             sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);

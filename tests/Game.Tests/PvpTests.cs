@@ -15,13 +15,6 @@ public class PvpTests
     const ushort NEXT_MISSION = 9002;       // preset flag 901; the bandit's event 9603
     const uint DUNGEON = 1;                 // Assets/Data/Dungeon: 3 tries a day (StageAttack 2)
 
-    static GameServer StartAndEnter(string name)
-    {
-        GameServer server = TestGame.StartServer(shop: true);
-        TestGame.Enter(server.Port, name);
-        return server;
-    }
-
     /// <summary>
     /// A scene event of the table, run as the event manager runs it once the scene is loaded (a
     /// talk it plays is clicked through on the loaded talk page); returns once the server's part
@@ -40,7 +33,7 @@ public class PvpTests
     [Fact]
     public void NewRoleGetsTheFirstMainMissionAtItsFirstStep()
     {
-        GameServer server = StartAndEnter("PvpMission");
+        GameServer server = TestGame.StartAndEnter("PvpMission", shop: true);
         try
         {
             sDynamicFlag dyn = Singleton<GPlayerData>.Inst.GetDynamicFlag(FIRST_MISSION);
@@ -57,7 +50,7 @@ public class PvpTests
     [Fact]
     public void MissionStepsMoveOnByTheirEventsAndTheLastGivesThePrizeAndTheNextMission()
     {
-        GameServer server = StartAndEnter("PvpSteps");
+        GameServer server = TestGame.StartAndEnter("PvpSteps", shop: true);
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
@@ -105,7 +98,7 @@ public class PvpTests
     [Fact]
     public void MissionNpcsTalkPlaysOnTheTalkPageAndTheMissionMovesOnWhenItCloses()
     {
-        GameServer server = StartAndEnter("PvpTalk");
+        GameServer server = TestGame.StartAndEnter("PvpTalk", shop: true);
         try
         {
             UI046_Talk talk = LoadPage<UI046_Talk>(46);
@@ -156,10 +149,22 @@ public class PvpTests
         Pump(() => !dungeon.InDungeon && Singleton<GPlayerData>.Inst.Position.x == 0f);
     }
 
+    /// <summary>
+    /// Enters and leaves the dungeon as often as a day allows.
+    /// </summary>
+    static void UseTheDaysTries(sDungeon row)
+    {
+        for (int i = 0; i < row.LimitTimes; i++)
+        {
+            EnterDungeon();
+            LeaveDungeon();
+        }
+    }
+
     [Fact]
     public void DungeonEntryTakesATryAndLeavingEndsTheRun()
     {
-        GameServer server = StartAndEnter("PvpDungeon");
+        GameServer server = TestGame.StartAndEnter("PvpDungeon", shop: true);
         try
         {
             DungeonSys dungeon = MonoSingleton<DungeonSys>.Inst;
@@ -184,16 +189,12 @@ public class PvpTests
     [Fact]
     public void DungeonEntryStopsWhenTheDaysTriesAreUsed()
     {
-        GameServer server = StartAndEnter("PvpTries");
+        GameServer server = TestGame.StartAndEnter("PvpTries", shop: true);
         try
         {
             DungeonSys dungeon = MonoSingleton<DungeonSys>.Inst;
             sDungeon row = Singleton<GData>.Inst.GetDungeon(DUNGEON);
-            for (int i = 0; i < row.LimitTimes; i++)
-            {
-                EnterDungeon();
-                LeaveDungeon();
-            }
+            UseTheDaysTries(row);
             Assert.Equal(row.LimitTimes, Singleton<GPlayerData>.Inst.GetStageAttack(row.LimitTimesIndex, 1));
 
             dungeon.SetDungeonID(DUNGEON);
@@ -216,16 +217,12 @@ public class PvpTests
     [Fact]
     public void DungeonTriesAreBoughtWithGoldAtThePriceShown()
     {
-        GameServer server = StartAndEnter("PvpBuyTries");
+        GameServer server = TestGame.StartAndEnter("PvpBuyTries", shop: true);
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
             sDungeon row = Singleton<GData>.Inst.GetDungeon(DUNGEON);
-            for (int i = 0; i < row.LimitTimes; i++)
-            {
-                EnterDungeon();
-                LeaveDungeon();
-            }
+            UseTheDaysTries(row);
             BuyTimeSys buy = Singleton<BuyTimeSys>.Inst;
             buy.SetLevelID(1, DUNGEON);
             buy.DungeonInquireCostSocket();
@@ -258,7 +255,7 @@ public class PvpTests
     /// </summary>
     static GameServer StartWithRival(string rival, string name)
     {
-        GameServer server = StartAndEnter(rival);
+        GameServer server = TestGame.StartAndEnter(rival, shop: true);
         GSocket.Disconnect(true);
         TestGame.Enter(server.Port, name);
         return server;
@@ -309,7 +306,7 @@ public class PvpTests
     [Fact]
     public void ArenaFightsStopWhenTheDaysAttemptsAreUsed()
     {
-        GameServer server = StartAndEnter("PvpArenaMax");
+        GameServer server = TestGame.StartAndEnter("PvpArenaMax", shop: true);
         try
         {
             TourneySys tourney = Singleton<TourneySys>.Inst;
@@ -367,7 +364,7 @@ public class PvpTests
     [Fact]
     public void AttackCityJoinNeedsAGuildAndListsTheCitysCamps()
     {
-        GameServer server = StartAndEnter("PvpSiege");
+        GameServer server = TestGame.StartAndEnter("PvpSiege", shop: true);
         try
         {
             AttackCitySys city = Singleton<AttackCitySys>.Inst;
@@ -402,7 +399,7 @@ public class PvpTests
     [Fact]
     public void AttackCityPageListsTheCitiesAndShowsTheSelectedOnesData()
     {
-        GameServer server = StartAndEnter("PvpCities");
+        GameServer server = TestGame.StartAndEnter("PvpCities", shop: true);
         try
         {
             AttackCitySys city = Singleton<AttackCitySys>.Inst;

@@ -105,6 +105,17 @@ public static class TestGame
     }
 
     /// <summary>
+    /// A started server (as StartServer) and a new account with a role, logged in and in the game
+    /// (the requests of UI101 and UI102).
+    /// </summary>
+    public static GameServer StartAndEnter(string name, bool shop = false, bool items = false)
+    {
+        GameServer server = StartServer(shop, items);
+        Enter(server.Port, name);
+        return server;
+    }
+
+    /// <summary>
     /// Drops the connection and stops the server; what the test left is cleared by the next Reset.
     /// </summary>
     public static void Stop(GameServer server)

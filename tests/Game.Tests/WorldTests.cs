@@ -18,16 +18,6 @@ public class WorldTests
         TestGame.Pump(done);
     }
 
-    /// <summary>
-    /// A new account with a role, logged in and in the game (the requests of UI101 and UI102).
-    /// </summary>
-    static GameServer StartAndEnter(string name)
-    {
-        GameServer server = TestGame.StartServer();
-        TestGame.Enter(server.Port, name);
-        return server;
-    }
-
     static void Stop(GameServer server)
     {
         TestGame.Stop(server);
@@ -36,7 +26,7 @@ public class WorldTests
     [Fact]
     public void TownPortalTakesTheRoleToThePortalsPlace()
     {
-        GameServer server = StartAndEnter("WorldPortal");
+        GameServer server = TestGame.StartAndEnter("WorldPortal");
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
@@ -56,7 +46,7 @@ public class WorldTests
     [Fact]
     public void PaidOrUnknownPortalMovesNobody()
     {
-        GameServer server = StartAndEnter("WorldPaidPortal");
+        GameServer server = TestGame.StartAndEnter("WorldPaidPortal");
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
@@ -84,7 +74,7 @@ public class WorldTests
     [Fact]
     public void LineListGivesTheScenesLines()
     {
-        GameServer server = StartAndEnter("WorldLines");
+        GameServer server = TestGame.StartAndEnter("WorldLines");
         try
         {
             SceneSys scene = MonoSingleton<SceneSys>.Inst;
@@ -113,7 +103,7 @@ public class WorldTests
     [Fact]
     public void NewHandShowsEndTakesTheRoleToTownAndOpensThePurchaseOffer()
     {
-        GameServer server = StartAndEnter("WorldNewHand");
+        GameServer server = TestGame.StartAndEnter("WorldNewHand");
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
