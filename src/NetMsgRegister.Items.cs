@@ -102,10 +102,18 @@ public static partial class NetMsgRegister
                 default: D.warn("Role value kind not kept: " + kind); break;
             }
         }
-        // the main screen's money labels are redrawn as the systems that change values do (MagicBoxSys, PowerSys)
+        RedrawMainScreen(false);
+    }
+
+    /// <summary>
+    /// The main screen's labels redrawn (when it is loaded) as the systems that change the role's
+    /// values do (MagicBoxSys, PowerSys); recount: the battle point is counted again too.
+    /// </summary>
+    static void RedrawMainScreen(bool recount)
+    {
         UI002_Main main = MonoSingleton<UGUIManager>.Inst.GetUIComponent(2) as UI002_Main;
         if (main)
-            main.RefreshMainUIShowInfo(false);
+            main.RefreshMainUIShowInfo(recount);
     }
 
     /// <summary>

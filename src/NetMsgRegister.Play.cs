@@ -271,10 +271,7 @@ public static partial class NetMsgRegister
         player.Money = TPacket.GetBufToDWord(ref buf);
         if (player.Lv != lv)
             Singleton<NotifyManager>.Inst.Notify(player.Level);
-        // the main screen's labels are redrawn as for the role's values (003-002), the battle point too on a new level
-        UI002_Main main = MonoSingleton<UGUIManager>.Inst.GetUIComponent(2) as UI002_Main;
-        if (main)
-            main.RefreshMainUIShowInfo(player.Lv != lv);
+        RedrawMainScreen(player.Lv != lv);
     }
 
     /// <summary>
