@@ -248,7 +248,7 @@ public sealed partial class GameServer
         {
             if (one.ItemID == 0 || one.Num == 0)
                 continue;
-            if (one.ItemID == BattleResultSys.EXP_ITEM_ID || one.ItemID == BattleResultSys.EXP_FORMULA)
+            if (IsExp(one.ItemID))
                 AddExp(role, one.Num);
             else if (IsValueKind(one.ItemID))
             {
