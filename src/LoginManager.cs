@@ -211,6 +211,8 @@ public class LoginManager : Singleton<LoginManager>
         Singleton<SettingSys>.Inst.isSend001_080 = false;
         Singleton<SettingSys>.Inst.bindSuccess = false;
         SendLogout();
+        // The login flag and account go as at a logout from UI101, so the next login is sent.
+        DoLogout(false);
 
         CoroutineMgr.StopAllCoroutineEx();
         MonoSingleton<UGUIManager>.Inst.ReturnToLogoin();
