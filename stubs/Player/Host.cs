@@ -317,9 +317,10 @@ namespace Player
                 foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance))
                 {
                     ParameterInfo[] ps = m.GetParameters();
-                    if (m.Name != method || ps.Length != args.Length) continue;
+                    bool rest = ps.Length > 0 && ps[^1].IsDefined(typeof(ParamArrayAttribute), false);   // `params`: the words left over
+                    if (m.Name != method || !(ps.Length == args.Length || rest && args.Length >= ps.Length - 1)) continue;
                     object[] values;
-                    try { values = ps.Select((p, i) => Convert(args[i], p.ParameterType)).ToArray(); }
+                    try { values = ps.Select((p, i) => rest && i == ps.Length - 1 ? Rest(args.Skip(i).ToArray(), p.ParameterType.GetElementType()) : Convert(args[i], p.ParameterType)).ToArray(); }
                     catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is OverflowException || ex is InvalidCastException) { continue; }
                     object r = null;
                     try { r = m.Invoke(c, values); }
@@ -328,6 +329,13 @@ namespace Player
                     return;
                 }
             throw new CommandException("no public method " + method + " taking " + args.Length + " argument(s) on " + PathOf(go.transform, null));
+        }
+
+        static Array Rest(string[] words, Type element)
+        {
+            Array a = Array.CreateInstance(element, words.Length);
+            for (int i = 0; i < words.Length; i++) a.SetValue(Convert(words[i], element), i);
+            return a;
         }
 
         static object Convert(string s, Type t)

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: how an asset file becomes an engine object, by its file type.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
@@ -75,7 +76,8 @@ namespace UnityEngine
         /// A line `Type` puts a component on the root; `path/to/child: Type Type` makes that child (inactive when the path
         /// ends in `!`) and puts the components on it. Serialized fields find such objects by name (see Placeholders).
         /// A line `path/to/child.event => path/to/other/Type.Method` wires a persistent call as the inspector does: the
-        /// child's component's event (e.g. onValueChanged) calls Method on the other object's Type (no path: the root).
+        /// child's component's event (e.g. onValueChanged) calls Method on the other object's Type (no path: the root);
+        /// `Type.Method(arg)` passes the inspector's constant instead (3, 1.5, true, "text", or path/to/an/object).
         /// A line `path/to/child.field[.field] = path/to/other` links a serialized field (also one inside a struct/class
         /// field) to the other object, as the inspector does for an object whose name is not the field's.
         static GameObject LoadPrefab(string name, string text)
@@ -185,6 +187,13 @@ namespace UnityEngine
 
         static void Wire(string name, GameObject root, string from, string to)
         {
+            string arg = null;
+            int open = to.IndexOf('(');
+            if (open > 0 && to.EndsWith(")"))
+            {
+                arg = to.Substring(open + 1, to.Length - open - 2).Trim();
+                to = to.Substring(0, open).Trim();
+            }
             int dot = from.LastIndexOf('.'), call = to.LastIndexOf('.');
             int slash = call < 0 ? -1 : to.LastIndexOf('/', call);
             string field = from.Substring(dot + 1);
@@ -197,8 +206,34 @@ namespace UnityEngine
                 }
             Type t = call < 0 ? null : ResolveType(to.Substring(slash + 1, call - slash - 1));
             Component target = t == null ? null : Child(root, slash < 0 ? "" : to.Substring(0, slash)).FindComponent(t);
-            if (ev == null || target == null) Debug.LogWarning("Prefab '" + name + "': cannot wire '" + from + " => " + to + "'");
-            else ev.AddPersistentCall(target, to.Substring(call + 1));
+            string method = to.Substring(call + 1);
+            object constant = arg == null || target == null ? null : Argument(root, target.GetType(), method, arg);
+            if (ev == null || target == null || arg != null && constant == null) Debug.LogWarning("Prefab '" + name + "': cannot wire '" + from + " => " + to + "'");
+            else ev.AddPersistentCall(target, method, constant);
+        }
+
+        /// The constant `(arg)` of a wired call as the method's one parameter takes it: a number, true/false, "text", or the
+        /// path of an object of the prefab (the object, or its component of the parameter's type); null if no method takes it.
+        static object Argument(GameObject root, Type type, string method, string arg)
+        {
+            var ps = new List<Type>();
+            for (Type t = type; t != null; t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == method && m.GetParameters().Length == 1) ps.Add(m.GetParameters()[0].ParameterType);
+            ps.Sort((a, b) => typeof(Object).IsAssignableFrom(a).CompareTo(typeof(Object).IsAssignableFrom(b)));   // constants before paths
+            bool quoted = arg.Length >= 2 && arg.StartsWith("\"") && arg.EndsWith("\"");
+            foreach (Type p in ps)
+            {
+                if (p == typeof(string)) return quoted ? arg.Substring(1, arg.Length - 2) : arg;
+                if (quoted) continue;
+                if (p == typeof(int) && int.TryParse(arg, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) return i;
+                if (p == typeof(float) && float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) return f;
+                if (p == typeof(bool) && bool.TryParse(arg, out bool b)) return b;
+                if (p == typeof(GameObject)) return Child(root, arg);
+                if (p == typeof(Transform)) return Child(root, arg).transform;
+                if (typeof(Component).IsAssignableFrom(p)) return Child(root, arg).FindComponent(p);
+            }
+            return null;
         }
 
         static void Refer(string name, GameObject root, string from, string to)

@@ -18,10 +18,22 @@ namespace UnityEngine.Events
         RuntimeOnly = 2,
     }
 
+    /// <summary>How a persistent call gets its argument: the event's own (EventDefined), none, or a constant of the inspector.</summary>
+    public enum PersistentListenerMode
+    {
+        EventDefined = 0,
+        Object = 2,
+        Int = 3,
+        Float = 4,
+        String = 5,
+        Bool = 6,
+    }
+
     /// <summary>
     /// Holds the runtime listeners (AddListener) and the persistent calls (the calls a prefab's
-    /// inspector wires: a target object and a method name). Invoke runs the persistent calls that
-    /// are not Off, then the runtime listeners, each over a copy of the list taken at the call.
+    /// inspector wires: a target object, a method name and, as the inspector may give, one constant
+    /// argument). Invoke runs the persistent calls that are not Off, then the runtime listeners,
+    /// each over a copy of the list taken at the call.
     /// </summary>
     [Serializable]
     public abstract class UnityEventBase
@@ -32,6 +44,24 @@ namespace UnityEngine.Events
             public Object Target;
             public string MethodName;
             public UnityEventCallState CallState = UnityEventCallState.RuntimeOnly;
+            public PersistentListenerMode Mode;
+            public Object ObjectArgument;   // the constant of Mode (Instantiate remaps an object inside the copy)
+            public int IntArgument;
+            public float FloatArgument;
+            public string StringArgument;
+            public bool BoolArgument;
+
+            public object Argument()
+            {
+                switch (Mode)
+                {
+                    case PersistentListenerMode.Object: return ObjectArgument;
+                    case PersistentListenerMode.Int: return IntArgument;
+                    case PersistentListenerMode.Float: return FloatArgument;
+                    case PersistentListenerMode.String: return StringArgument;
+                    default: return BoolArgument;
+                }
+            }
         }
 
         // Persistent calls are serialized (Instantiate copies them); runtime listeners are not.
@@ -61,9 +91,21 @@ namespace UnityEngine.Events
         }
 
         // What the inspector's wiring of a prefab adds (the prefab file loader).
-        internal void AddPersistentCall(Object target, string methodName)
+        // A constant argument (int, float, string, bool or an engine object) makes the call pass it instead of the event's.
+        internal void AddPersistentCall(Object target, string methodName, object argument = null)
         {
-            m_PersistentCalls.Add(new PersistentCall { Target = target, MethodName = methodName });
+            var pc = new PersistentCall { Target = target, MethodName = methodName };
+            switch (argument)
+            {
+                case null: break;
+                case Object o: pc.Mode = PersistentListenerMode.Object; pc.ObjectArgument = o; break;
+                case int i: pc.Mode = PersistentListenerMode.Int; pc.IntArgument = i; break;
+                case float f: pc.Mode = PersistentListenerMode.Float; pc.FloatArgument = f; break;
+                case string t: pc.Mode = PersistentListenerMode.String; pc.StringArgument = t; break;
+                case bool b: pc.Mode = PersistentListenerMode.Bool; pc.BoolArgument = b; break;
+                default: throw new ArgumentException("a persistent call takes no argument of type " + argument.GetType());
+            }
+            m_PersistentCalls.Add(pc);
         }
 
         public int GetPersistentEventCount()
@@ -92,7 +134,8 @@ namespace UnityEngine.Events
                     continue;
                 try
                 {
-                    InvokePersistent(pc.Target, pc.MethodName, args);
+                    bool constant = pc.Mode != PersistentListenerMode.EventDefined;
+                    InvokePersistent(pc.Target, pc.MethodName, constant ? new[] { pc.Argument() } : args, constant);
                 }
                 catch (TargetInvocationException e) when (e.InnerException != null)
                 {
@@ -102,9 +145,16 @@ namespace UnityEngine.Events
             return listeners;
         }
 
-        private static void InvokePersistent(object target, string methodName, object[] args)
+        private static bool Fits(Type parameter, object arg)
+        {
+            return arg == null ? !parameter.IsValueType : parameter.IsInstanceOfType(arg);
+        }
+
+        // The method taking the arguments (a constant's method takes it alone), else, for the event's own arguments, one taking none.
+        private static void InvokePersistent(object target, string methodName, object[] args, bool constant)
         {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            MethodInfo none = null;
             for (var type = target.GetType(); type != null; type = type.BaseType)
             {
                 foreach (var m in type.GetMethods(flags | BindingFlags.DeclaredOnly))
@@ -112,18 +162,16 @@ namespace UnityEngine.Events
                     if (m.Name != methodName)
                         continue;
                     var ps = m.GetParameters();
-                    if (ps.Length == args.Length)
+                    if (ps.Length == args.Length && Array.TrueForAll(ps, p => Fits(p.ParameterType, args[p.Position])))
                     {
                         m.Invoke(target, args);
                         return;
                     }
-                    if (ps.Length == 0)
-                    {
-                        m.Invoke(target, null);
-                        return;
-                    }
+                    if (ps.Length == 0 && !constant && none == null)
+                        none = m;
                 }
             }
+            none?.Invoke(target, null);
         }
     }
 
