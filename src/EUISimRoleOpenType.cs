@@ -1,8 +1,9 @@
 /// <summary>
-/// How the simple role info page (UI017) opens; the values are its UIState (Simple, Detail).
+/// How the simple role info page (UI017) opens; the values are its UIState: by a warrior id alone
+/// (PlayerInfo, Simple 0) or with a given warrior's values and equipment (PlayerInfoSimple, Detail 1).
 /// </summary>
 public enum EUISimRoleOpenType
 {
-    PlayerInfoSimple = 0,
-    PlayerInfo = 1,
+    PlayerInfo = 0,
+    PlayerInfoSimple = 1,
 }

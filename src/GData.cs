@@ -204,7 +204,7 @@ public class GData : Singleton<GData>
 		Table("LeaderType", b => mLeaderDic = ToDic(StructReader.ReadsLeaderTypeArray(b), x => x.ID));
 		Table("FormationType", b => mFormationDic = ToDic(StructReader.ReadsFormationTypeArray(b), x => x.ID));
 		Table("EquipmentSet", b => mEquipmentSetDic = ToDic(StructReader.ReadsEquipmentSetArray(b), x => x.ID));
-		Table("TipType", b => mTipDic = ToDic(StructReader.ReadsTipTypeArray(b), x => x.ID));
+		Table("TipType", b => { mTipDic = ToDic(StructReader.ReadsTipTypeArray(b), x => x.ID); Singleton<NewHandBookSys>.Inst.SetTipsData(mTipDic); });
 		Table("LvUpGuideType", b => mLvUpGuideDic = ToDic(StructReader.ReadsLvUpGuideTypeArray(b), x => x.Lv));
 		Table("Collection", ReadCollection);
 		Table("MainBtnType", b => mMainBtnDic = ToDic(StructReader.ReadsMainBtnTypeArray(b), x => x.Idx));
@@ -221,6 +221,7 @@ public class GData : Singleton<GData>
 		Table("Talk", b => mTalkDic = ToDic(StructReader.ReadsTalkArray(b), x => x.ID));
 		Table("MapBlockType", b => mMapBlockDic = ToDic(StructReader.ReadsMapBlockTypeArray(b), x => x.BlockNo));
 		Table("SceneObjType", b => mSceneObjDic = ToDic(StructReader.ReadsSceneObjTypeArray(b), x => x.ID));
+		Table("ReddotInfo", b => Singleton<ReddotSys>.Inst.SetReddotInfo(StructReader.ReadsReddotInfoArray(b).ToList()));
 	}
 
 	private void Table(string name, Action<byte[]> read)

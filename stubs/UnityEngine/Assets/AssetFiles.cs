@@ -79,7 +79,7 @@ namespace UnityEngine
         /// child's component's event (e.g. onValueChanged) calls Method on the other object's Type (no path: the root);
         /// `Type.Method(arg)` passes the inspector's constant instead (3, 1.5, true, "text", or path/to/an/object).
         /// A line `path/to/child.field[.field] = path/to/other` links a serialized field (also one inside a struct/class
-        /// field) to the other object, as the inspector does for an object whose name is not the field's.
+        /// field; `field[k]` an array's element k) to the other object, as the inspector does for an object whose name is not the field's.
         static GameObject LoadPrefab(string name, string text)
         {
             var go = new GameObject(name, true, true);
@@ -245,21 +245,44 @@ namespace UnityEngine
             Debug.LogWarning("Prefab '" + name + "': cannot link '" + from + " = " + to + "'");
         }
 
-        // Sets fields[i] of target (through struct/class fields down to the last name) to the other object as its type.
+        // Sets fields[i] of target (through struct/class fields and `name[k]` array elements down to the last name) to the
+        // other object as its type.
         static bool SetRef(object target, string[] fields, int i, GameObject other)
         {
-            FieldInfo f = i < fields.Length ? target.GetType().GetField(fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
-            if (f == null) return false;
-            Type t = f.FieldType;
+            string fieldName = i < fields.Length ? fields[i] : null;
+            int at = -1, open = fieldName == null ? -1 : fieldName.IndexOf('[');
+            if (open > 0 && fieldName.EndsWith("]"))
+            {
+                if (!int.TryParse(fieldName.Substring(open + 1, fieldName.Length - open - 2), out at) || at < 0) return false;
+                fieldName = fieldName.Substring(0, open);
+            }
+            FieldInfo f = fieldName != null ? target.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+            if (f == null || at >= 0 && !f.FieldType.IsArray) return false;
+            Type t = at >= 0 ? f.FieldType.GetElementType() : f.FieldType;
+            Array array = null;
+            if (at >= 0)
+            {
+                array = (Array)f.GetValue(target);
+                if (array == null || array.Length <= at)
+                {
+                    Array longer = Array.CreateInstance(t, at + 1);
+                    array?.CopyTo(longer, 0);
+                    array = longer;
+                }
+            }
+            object value;
             if (i == fields.Length - 1)
             {
-                object v = t == typeof(GameObject) ? other : t == typeof(Transform) ? other.transform : typeof(Component).IsAssignableFrom(t) ? other.FindComponent(t) : null;
-                if (v != null) f.SetValue(target, v);
-                return v != null;
+                value = t == typeof(GameObject) ? other : t == typeof(Transform) ? other.transform : typeof(Component).IsAssignableFrom(t) ? other.FindComponent(t) : null;
+                if (value == null) return false;
             }
-            object inner = f.GetValue(target) ?? Activator.CreateInstance(t, true);
-            if (!SetRef(inner, fields, i + 1, other)) return false;
-            f.SetValue(target, inner);   // a struct is a copy: put it back
+            else
+            {
+                value = (array != null ? array.GetValue(at) : f.GetValue(target)) ?? Activator.CreateInstance(t, true);
+                if (!SetRef(value, fields, i + 1, other)) return false;
+            }
+            if (array != null) { array.SetValue(value, at); value = array; }
+            f.SetValue(target, value);   // a struct is a copy: put it back
             return true;
         }
 
@@ -269,6 +292,7 @@ namespace UnityEngine
             Transform cur = root.transform;
             foreach (string part in path.TrimEnd('!').Split('/', StringSplitOptions.RemoveEmptyEntries))
             {
+                if (part == ".") continue;   // `.` alone: the root
                 Transform next = cur.FindExisting(part);
                 if (next == null)
                 {
