@@ -207,4 +207,31 @@ public class PlayTests
             TestGame.Stop(server);
         }
     }
+
+    [Fact]
+    public void StageBattleLostPaysNothing()
+    {
+        GameServer server = TestGame.StartAndEnter("PlayLose");
+        try
+        {
+            // stage 1-1-2 asks level 5: a new role's fight there is lost
+            sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(101021);
+            BattleSys battle = MonoSingleton<BattleSys>.Inst;
+            battle.BattleLimit = new sBattleLimit(false);
+            battle.SendBattleStart(stage.ID);
+            Pump(() => battle.BattleLimit.ShowWin != 0);
+            battle.Result = EBattleResult.None;
+            battle.SendBattleEnd();
+            Pump(() => battle.Result != EBattleResult.None);
+
+            Assert.Equal(EBattleResult.Lose, battle.Result);
+            Assert.False(Singleton<GPlayerData>.Inst.CheckStageAchieve(stage.PassFlag));
+            Assert.Equal(0u, Singleton<GPlayerData>.Inst.Exp);
+            Assert.Equal(0, GFunction.GetBagItemTotalNum(6501));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }

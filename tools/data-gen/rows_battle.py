@@ -1,0 +1,43 @@
+# Battle rows (issue 16, parts 1-3), put into rows.TABLES by the one line at the end of rows.py
+# (extend: the shipped skills get what a fight reads of them).
+# - the warriors' body: BattleSys.LoadSingleModel builds a warrior's Appearance from the
+#   SimpleAppearanceData row of its EvoModule (model 1, the C00001 body);
+# - the AI's order 1 (BattleSys.InitBattleOrder): skills whose Order has flag 1 are used, then the
+#   common attack (BattleCalculate.GetNextSkill);
+# - the skills: an attack hits one rival (TargetType 9, the rival camp; Target 1 the weakest) with
+#   ShareEffect 1 (effect 1, damage: Column1 power in 1/10000 of the regular damage, Column3 the
+#   splash share, Column4 hits); 6 is the bare-handed common attack (GetCommonAtkID of no weapon),
+#   128 the idle skill (ShareEffect 2: no effect), 251 the catch skill (offered in UI011 when the
+#   battle allows catching);
+# - stage 1-1-2 (101021), a fight a new role loses: its level (5) is above the role's, so the
+#   server rules it lost, and its rival (battle 1601, the bandit with NpcValue 1601) outfights a
+#   level-1 warrior on the client.
+TEXTS = {991600: '拳擊', 991601: '捕捉', 991602: '山寨'}
+ATTACK = {'UseType': 1, 'TargetType': 9, 'Target': 1, 'Range': 1, 'Order': 1, 'HitRate': 100, 'EffectID': 1}
+SKILLS = {1: ATTACK, 2: ATTACK, 6: dict(ATTACK, Name=991600, Rank=1, Kind=1), 128: {'TargetType': 1, 'EffectID': 2},
+          251: {'Name': 991601, 'Rank': 1, 'Kind': 1, 'TargetType': 9, 'Target': 1, 'HitRate': 100, 'EffectID': 2}}
+ROWS = {
+    'SimpleAppearanceData': [{'ID': 1, 'NPCKind': 1, 'bodyId': 1}],
+    'BattleOrder': [{'ID': 1, 'Types': [1]}],
+    'ShareEffect': [{'ID': 1, 'Column': [{'ID': 1, 'Column1': 10000, 'Column3': 5000, 'Column4': 1}]},
+                    {'ID': 2}],
+    'ChapterStage': [{'ID': 101021, 'StageName': 991602, 'Type': 1, 'Kind': 1, 'Power': 1, 'BattleNumber': 1601,
+                      'PrizedID': 1, 'Level': 5, 'Challenge': 2, 'ChallengeTime': 5, 'StageIcon': 1,
+                      'PassFlag': 4, 'TwoStarFlag': 5, 'ThreeStarFlag': 6}],
+    'BattleStageType': [{'ID': 1601, 'Kind': 1, 'NameNo': 991602, 'MeshKind': 1, 'TextureKind': 1, 'Team': 1,
+                         'NpcAy': [{}, {}, {}, {}, {'ID': 1, 'NpcValueID': 1601}]}],
+    'NpcValue': [{'ID': 1601, 'Job': 1, 'Level': 1, 'AttrID': 1601, 'ExtraAttr': 1601, 'ComonAtk': 1}],
+    'AttrValue': [{'ID': 1601, 'Attack': 100, 'Hp': 300, 'Defense': 10, 'Speed': 50, 'Hit': 100}],
+}
+
+
+def extend(tables):
+    for name, st, rows in tables:
+        if name == 'LoadText':
+            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items())]
+        elif name == 'SkillType':
+            for r in rows:
+                r.update(SKILLS.get(r['ID'], {}))
+            rows += [dict(v, ID=k) for k, v in SKILLS.items() if k not in {r['ID'] for r in rows}]
+        elif name in ROWS:
+            rows += ROWS[name]
