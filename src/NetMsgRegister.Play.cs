@@ -37,6 +37,9 @@ public static partial class NetMsgRegister
         // the main screen redrawn.
         Buf(procs, 4, 110, (ref ByteArray b) => Singleton<PowerSys>.Inst.ReSetPowerInfo());
         Buf(procs, (byte)EServerMessage.ChapterCmd, (byte)EChapterProto.InfoReq, Rec_ChapterPrize);
+        // 042 war reports (WarReportSys.LevelSendSocket / DungeonSendSocket)
+        Buf(procs, (byte)PacketCMDType.PCMD_TYPE_WATCH_WAR_THE_LEVEL, (byte)PacketCMD.PCMD_WATCH_WAR_THE_LEVEL, Rec_LevelWarReport);
+        Buf(procs, (byte)PacketCMDType.PCMD_TYPE_WATCH_WAR_THE_DUNGEON, (byte)PacketCMD.PCMD_WATCH_WAR_THE_DUNGEON, Rec_DungeonWarReport);
     }
 
     #region 005 battle
@@ -302,6 +305,76 @@ public static partial class NetMsgRegister
             prize.Add(p);
         }
         return prize;
+    }
+
+    #endregion
+
+    #region 042 war reports
+
+    /// <summary>
+    /// 042-001: [dword stage][byte n] then each report [str name][dword power][byte m]
+    /// {[word warrior][word lv][word reincarnation lv]}; WarReportSys's stage slots are filled
+    /// (the rest cleared) and page 50 opens on them.
+    /// </summary>
+    static void Rec_LevelWarReport(ref ByteArray buf)
+    {
+        WarReportSys sys = Singleton<WarReportSys>.Inst;
+        TPacket.GetBufToDWord(ref buf);
+        byte n = TPacket.GetBufToByte(ref buf);
+        sys.CleanLevelWarReport();
+        for (int i = 0; i < n; i++)
+        {
+            sLevelWarReport report = new sLevelWarReport(true);
+            report.PlayerName = TPacket.GetBufToStr(ref buf);
+            report.TotalPower = TPacket.GetBufToDWord(ref buf);
+            ReadReportWarriors(ref buf, report.TeamWarrior);
+            sys.SetLevelWarReport(i, report);
+        }
+        MonoSingleton<UGUIManager>.Inst.NextPage(50, (int)UI050_WarReport.UI_ReportKind.Normal);
+    }
+
+    /// <summary>
+    /// 042-002: [dword dungeon][byte n] then each report [dword power][byte k] and k roles
+    /// [str name][byte m]{[word warrior][word lv][word reincarnation lv]}; the dungeon slots are
+    /// filled and page 50 opens on them.
+    /// </summary>
+    static void Rec_DungeonWarReport(ref ByteArray buf)
+    {
+        WarReportSys sys = Singleton<WarReportSys>.Inst;
+        TPacket.GetBufToDWord(ref buf);
+        byte n = TPacket.GetBufToByte(ref buf);
+        sys.CleanDungeonData();
+        for (int i = 0; i < n; i++)
+        {
+            sDungeonReprot report = new sDungeonReprot(true);
+            report.TotalPower = TPacket.GetBufToDWord(ref buf);
+            byte k = TPacket.GetBufToByte(ref buf);
+            for (int j = 0; j < k; j++)
+            {
+                sReprotData one = new sReprotData(true);
+                one.PlayerName = TPacket.GetBufToStr(ref buf);
+                ReadReportWarriors(ref buf, one.TeamWarrior);
+                report.DungeonReprot[j] = one;
+            }
+            sys.SetDungeonWarReport(i, report);
+        }
+        MonoSingleton<UGUIManager>.Inst.NextPage(50, (int)UI050_WarReport.UI_ReportKind.Dungeon);
+    }
+
+    /// <summary>
+    /// [byte m]{[word warrior][word lv][word reincarnation lv]} into the report's first m slots.
+    /// </summary>
+    static void ReadReportWarriors(ref ByteArray buf, sWarriorReport[] slots)
+    {
+        byte m = TPacket.GetBufToByte(ref buf);
+        for (int i = 0; i < m; i++)
+        {
+            sWarriorReport w = new sWarriorReport(true);
+            w.WarriorID = TPacket.GetBufToWord(ref buf);
+            w.WarriorLv = TPacket.GetBufToWord(ref buf);
+            w.WarriorReincarnationLv = TPacket.GetBufToWord(ref buf);
+            slots[i] = w;
+        }
     }
 
     #endregion

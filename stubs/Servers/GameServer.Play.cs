@@ -113,6 +113,9 @@ public sealed partial class GameServer
             case (byte)EServerMessage.ChapterCmd:
                 if (sub == (byte)EChapterProto.InfoReq) { ChapterPrize(s, role, ref buf); return true; }
                 break;
+            case (byte)PacketCMDType.PCMD_TYPE_WATCH_WAR_THE_LEVEL:
+                if (sub == (byte)PacketCMD.PCMD_WATCH_WAR_THE_LEVEL || sub == (byte)PacketCMD.PCMD_WATCH_WAR_THE_DUNGEON) { WarReport(s, sub, ref buf); return true; }
+                break;
         }
         return false;
     }
@@ -296,7 +299,7 @@ public sealed partial class GameServer
     /// 005-002 [byte n][n x (awid, round, word skill, dcid, dwid)][word seconds] a wave fought
     /// out; 005-005 the same, skipped (the rest is ruled at once); 005-006 given up, lost.
     /// A win of the last wave takes a try, sets the stars (3 within 60 seconds, 2 within 120,
-    /// else 1) and gives the stage's prize.
+    /// else 1), is kept as a war report of the stage and gives the stage's prize.
     /// </summary>
     void BattleEnd(Session s, Role role, byte sub, ref ByteArray buf)
     {
@@ -336,6 +339,7 @@ public sealed partial class GameServer
         p.BattleStage = 0;
         int stars = sub == 5 ? 1 : 1 + (seconds <= 120 ? 1 : 0) + (seconds <= 60 ? 1 : 0);
         RecordStage(s, p, st, stars, 1);
+        AddWarReport((byte)PacketCMD.PCMD_WATCH_WAR_THE_LEVEL, st.ID, new[] { role });
         GivePrize(s, role, st.PrizedID, 1, prize);
         Send(s, 5, sub, PrizeReply(r.Byte((byte)EBattleResult.Win).Byte((byte)stars), prize, role));
     }

@@ -234,4 +234,30 @@ public class PlayTests
             TestGame.Stop(server);
         }
     }
+
+    [Fact]
+    public void WarReportListsTheStagesWinner()
+    {
+        GameServer server = TestGame.StartAndEnter("PlayReport");
+        try
+        {
+            WarReportSys reports = Singleton<WarReportSys>.Inst;
+            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
+            Pump(() => !GSocket.ProtocalFlag);
+            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
+            Pump(() => Singleton<BattleResultSys>.Inst.StarNum != 0);
+
+            reports.LevelSendSocket(STAGE);
+            Pump(() => reports.LevelData[0].PlayerName != string.Empty);
+
+            Assert.Equal("PlayReport", reports.LevelData[0].PlayerName);
+            Assert.Equal(Singleton<GPlayerData>.Inst.GetWarrior(0).ID, reports.LevelData[0].TeamWarrior[0].WarriorID);
+            Assert.Equal(1, reports.LevelData[0].TeamWarrior[0].WarriorLv);
+            Assert.Equal(string.Empty, reports.LevelData[1].PlayerName);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }

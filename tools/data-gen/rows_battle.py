@@ -12,7 +12,9 @@
 # - stage 1-1-2 (101021), a fight a new role loses: its level (5) is above the role's, so the
 #   server rules it lost, and its rival (battle 1601, the bandit with NpcValue 1601) outfights a
 #   level-1 warrior on the client.
-TEXTS = {991600: '拳擊', 991601: '捕捉', 991602: '山寨'}
+TEXTS = {991600: '拳擊', 991601: '捕捉', 991602: '山寨',
+         # the war report page (UI050): title, a stage report's power, a dungeon report's
+         20551: '戰報', 20141: '戰力：{0}', 20077: '隊伍戰力：{0}'}
 ATTACK = {'UseType': 1, 'TargetType': 9, 'Target': 1, 'Range': 1, 'Order': 1, 'HitRate': 100, 'EffectID': 1}
 SKILLS = {1: ATTACK, 2: ATTACK, 6: dict(ATTACK, Name=991600, Rank=1, Kind=1), 128: {'TargetType': 1, 'EffectID': 2},
           251: {'Name': 991601, 'Rank': 1, 'Kind': 1, 'TargetType': 9, 'Target': 1, 'HitRate': 100, 'EffectID': 2}}
