@@ -207,4 +207,57 @@ public class PlayTests
             TestGame.Stop(server);
         }
     }
+
+    [Fact]
+    public void StageBattleLostPaysNothing()
+    {
+        GameServer server = TestGame.StartAndEnter("PlayLose");
+        try
+        {
+            // stage 1-1-2 asks level 5: a new role's fight there is lost
+            sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(101021);
+            BattleSys battle = MonoSingleton<BattleSys>.Inst;
+            battle.BattleLimit = new sBattleLimit(false);
+            battle.SendBattleStart(stage.ID);
+            Pump(() => battle.BattleLimit.ShowWin != 0);
+            battle.Result = EBattleResult.None;
+            battle.SendBattleEnd();
+            Pump(() => battle.Result != EBattleResult.None);
+
+            Assert.Equal(EBattleResult.Lose, battle.Result);
+            Assert.False(Singleton<GPlayerData>.Inst.CheckStageAchieve(stage.PassFlag));
+            Assert.Equal(0u, Singleton<GPlayerData>.Inst.Exp);
+            Assert.Equal(0, GFunction.GetBagItemTotalNum(6501));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    [Fact]
+    public void WarReportListsTheStagesWinner()
+    {
+        GameServer server = TestGame.StartAndEnter("PlayReport");
+        try
+        {
+            WarReportSys reports = Singleton<WarReportSys>.Inst;
+            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
+            Pump(() => !GSocket.ProtocalFlag);
+            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
+            Pump(() => Singleton<BattleResultSys>.Inst.StarNum != 0);
+
+            reports.LevelSendSocket(STAGE);
+            Pump(() => reports.LevelData[0].PlayerName != string.Empty);
+
+            Assert.Equal("PlayReport", reports.LevelData[0].PlayerName);
+            Assert.Equal(Singleton<GPlayerData>.Inst.GetWarrior(0).ID, reports.LevelData[0].TeamWarrior[0].WarriorID);
+            Assert.Equal(1, reports.LevelData[0].TeamWarrior[0].WarriorLv);
+            Assert.Equal(string.Empty, reports.LevelData[1].PlayerName);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }
