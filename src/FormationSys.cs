@@ -663,7 +663,8 @@ public class FormationSys : Singleton<FormationSys>
     }
 
     /// <summary>
-    /// Each stage position's collider sits on it and is on where a warrior stands.
+    /// Each stage position's collider sits on it, knows its position (its FormationDragUnit, which
+    /// the drag tells the drop places apart by) and is on where a warrior stands.
     /// </summary>
     public void ReNewWarriorCollider()
     {
@@ -693,6 +694,7 @@ public class FormationSys : Singleton<FormationSys>
             if (ui.mWarriorCollider[i] == null)
                 continue;
             ui.mWarriorCollider[i].transform.localPosition = GetFormationPos(i);
+            ui.mWarriorCollider[i].GetComponent<FormationDragUnit>().Init(i);
             ui.mWarriorCollider[i].enabled = used[i];
         }
     }

@@ -74,7 +74,10 @@ public class GConst
     /// Player level that opens each formation position; the leader's is open from the start.
     /// </summary>
     public static readonly ushort[] FormationLimitByPlayerLv = new ushort[] { 1, 1, 8, 15, 25 };
-    public const byte Num_FormationLvUpslot = 5;
+    /// <summary>
+    /// Formation level-up slots: the left and the right one (UI028's timers 5 and 6, quick finish L/R).
+    /// </summary>
+    public const byte Num_FormationLvUpslot = 2;
     /// <summary>
     /// Experience a formation needs, by [rank - 1, level - 1].
     /// </summary>

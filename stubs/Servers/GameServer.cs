@@ -309,6 +309,7 @@ public sealed partial class GameServer
         if (HandleActive(s, m, sub, ref buf)) return;
         if (HandleWarriors(s, m, sub, ref buf)) return;
         if (HandlePvp(s, m, sub, ref buf)) return;
+        if (HandleFormation(s, m, sub, ref buf)) return;
         Console.WriteLine(string.Format("[GameServer] no rule for {0:D3}-{1:D3} ({2} bytes), no reply", m, sub, buf.Size));
     }
 
@@ -450,6 +451,7 @@ public sealed partial class GameServer
         SendPlayEnter(s);
         SocialEnter(s);
         SendWarriorsEnter(s);
+        FormationEnter(s);
         PvpEnter(s);
         NewHandEnter(s);
 
@@ -571,7 +573,8 @@ public sealed partial class GameServer
         Role role = s.Account != null ? s.Account.Role : null;
         Reply r = new Reply();
         uint price = UIPrice(role, id);
-        if (role == null || Balance(role, UI_PRICE_KIND) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf))
+        if (role == null || Balance(role, UI_PRICE_KIND) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf)
+            || !UseFormationFeature(s, role, (EUISell)id, ref buf))
         {
             r.Byte(255);
         }
@@ -666,23 +669,6 @@ public sealed partial class GameServer
                 Send(s, 4, 118, new Reply().Word(id));
                 break;
         }
-    }
-
-    /// <summary>
-    /// 004-020 a team's layout: kept as sent and echoed ([byte 1][byte team][word use][byte count]
-    /// then [byte pos][byte warrior] each).
-    /// </summary>
-    void Formation(Session s, ref ByteArray buf)
-    {
-        byte team = TPacket.GetBufToByte(ref buf);
-        ushort use = TPacket.GetBufToWord(ref buf);
-        byte count = TPacket.GetBufToByte(ref buf);
-        Reply r = new Reply().Byte(1).Byte(team).Word(use).Byte(count);
-        for (int i = 0; i < count; i++)
-        {
-            r.Byte(TPacket.GetBufToByte(ref buf)).Byte(TPacket.GetBufToByte(ref buf));
-        }
-        Send(s, 4, 20, r);
     }
 
     #endregion

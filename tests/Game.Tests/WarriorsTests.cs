@@ -177,4 +177,44 @@ public class WarriorsTests
         }
         finally { LogOut(server); }
     }
+
+    /// <summary>
+    /// The role logs in again on the same server (a fresh client, as a new process has it).
+    /// </summary>
+    static void LogInAgain(GameServer server, string account)
+    {
+        GSocket.Disconnect(true);
+        TestGame.Reset();
+        TestGame.Enter(server.Port, account, "pw1234");
+        Pump(() => Singleton<GPlayerData>.Inst.mCanInitManTemp);
+    }
+
+    /// <summary>
+    /// A warrior put into the team (UI016's pick, FormationSys.SetNewFormation) and the start
+    /// bag's formation book chosen (UI029's, DoSendSetFormationUse) go to the server (004-020) and
+    /// are the team again at the next login.
+    /// </summary>
+    [Fact]
+    public void FormationAndItsBookAreKeptForTheNextLogin()
+    {
+        GameServer server = LogIn("WarForm");
+        try
+        {
+            int idx = server.GiveWarrior("WarForm", PUB_WARRIOR, 1);
+            LogInAgain(server, "WarForm");
+            FormationSys formation = Singleton<FormationSys>.Inst;
+            formation.SetNewFormation((byte)idx);
+            formation.UpdateFormationList();
+            ushort book = formation.GetFormationList(0).BagIdx;
+            formation.DoSendSetFormationUse(0);
+            Pump(() => !GSocket.ProtocalFlag);
+
+            LogInAgain(server, "WarForm");
+            formation = Singleton<FormationSys>.Inst;
+            Assert.Equal(idx, formation.GetFormation(0).batMan[1].WIdx);
+            Assert.Equal(GConst.MainRole, formation.GetFormation(0).batMan[0].WIdx);
+            Assert.Equal(book, formation.NowUseIdx);
+        }
+        finally { LogOut(server); }
+    }
 }

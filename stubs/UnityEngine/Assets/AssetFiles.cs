@@ -77,7 +77,8 @@ namespace UnityEngine
         /// A line `path/to/child.event => path/to/other/Type.Method` wires a persistent call as the inspector does: the
         /// child's component's event (e.g. onValueChanged) calls Method on the other object's Type (no path: the root).
         /// A line `path/to/child.field[.field] = path/to/other` links a serialized field (also one inside a struct/class
-        /// field) to the other object, as the inspector does for an object whose name is not the field's.
+        /// field, or an array's element: `field[n]`) to the other object, as the inspector does for an object whose name is
+        /// not the field's.
         static GameObject LoadPrefab(string name, string text)
         {
             var go = new GameObject(name, true, true);
@@ -211,16 +212,30 @@ namespace UnityEngine
         }
 
         // Sets fields[i] of target (through struct/class fields down to the last name) to the other object as its type.
+        // A last name `field[n]` sets element n of an array field (made or lengthened to hold it), as the inspector's
+        // array elements that are objects of other names.
         static bool SetRef(object target, string[] fields, int i, GameObject other)
         {
-            FieldInfo f = i < fields.Length ? target.GetType().GetField(fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
+            string fname = i < fields.Length ? fields[i] : null;
+            int bracket = fname == null ? -1 : fname.IndexOf('['), element = -1;
+            if (bracket > 0 && int.TryParse(fname.Substring(bracket + 1).TrimEnd(']'), out element)) fname = fname.Substring(0, bracket);
+            FieldInfo f = fname == null ? null : target.GetType().GetField(fname, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (f == null) return false;
-            Type t = f.FieldType;
+            Type t = element >= 0 && f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
             if (i == fields.Length - 1)
             {
                 object v = t == typeof(GameObject) ? other : t == typeof(Transform) ? other.transform : typeof(Component).IsAssignableFrom(t) ? other.FindComponent(t) : null;
-                if (v != null) f.SetValue(target, v);
-                return v != null;
+                if (v == null || (element >= 0 && !f.FieldType.IsArray)) return false;
+                if (element < 0) { f.SetValue(target, v); return true; }
+                var a = (Array)f.GetValue(target);
+                if (a == null || a.Length <= element)
+                {
+                    var longer = Array.CreateInstance(t, element + 1);
+                    if (a != null) Array.Copy(a, longer, a.Length);
+                    f.SetValue(target, a = longer);
+                }
+                a.SetValue(v, element);
+                return true;
             }
             object inner = f.GetValue(target) ?? Activator.CreateInstance(t, true);
             if (!SetRef(inner, fields, i + 1, other)) return false;
