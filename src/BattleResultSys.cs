@@ -154,6 +154,12 @@ public class BattleResultSys : Singleton<BattleResultSys>
 		mStarNum = num;
 	}
 	#region 訓練所
+	static readonly TrainOverviewSys.eUIPage[] TRAIN_PAGES =
+	{
+		TrainOverviewSys.eUIPage.WarriorLvUp, TrainOverviewSys.eUIPage.WarriorPower, TrainOverviewSys.eUIPage.WarriorRank,
+		TrainOverviewSys.eUIPage.OfficeTalent, TrainOverviewSys.eUIPage.WarriorPartice, TrainOverviewSys.eUIPage.WarriorStar,
+	};
+
 	/// <summary>
 	/// 設定角色訓練項目的內容
 	/// </summary>
@@ -174,11 +180,10 @@ public class BattleResultSys : Singleton<BattleResultSys>
 			}
 		/*根據是否有除了主角外的角色，決定出現何種內容 End*/
 		/* 訓練項目 Start */
-		for (int i = 0; i < 6; ++i)
+		for (int i = 0; i < TRAIN_PAGES.Length; ++i)
 		{
-			// The loop index is matched against eUIPage values, so entries only appear for pages
-			// whose value falls in 0 to 5.
-			switch (i)
+			// The pages are looked up by their eUIPage values (text ids), in this order.
+			switch ((int)TRAIN_PAGES[i])
 			{
 				case (int)TrainOverviewSys.eUIPage.WarriorLvUp:
 					// A continue skips the Add below, so a hidden entry leaves no gap in the list.

@@ -13,15 +13,18 @@ public static partial class NetMsgRegister
         Buf(procs, 3, SUB_WARRIORS, Rec_Warriors);
         Buf(procs, 3, 21, Rec_PubList);
         Buf(procs, 3, 22, Rec_PubGift);
+        Buf(procs, 4, (byte)GameStructure.Game.RoleMsg.KindEnum.Skill, Rec_WarriorSkillUp);
         Buf(procs, 4, 26, Rec_Promote);
+        Buf(procs, MSG_C_W.SeekWarror, MSG_W_C.B_SeekWarrior_UseItem, Rec_SeekWarrior);
         Buf(procs, 4, 36, Rec_LearnTalent);
         Buf(procs, 4, 60, Rec_Talents);
     }
 
     /// <summary>
     /// 003-020: [byte whole][byte count] then [byte idx][word id][byte state][byte rank][word lv]
-    /// [dword exp][byte evolution lv][byte officer] each; id 0 is a warrior gone. The whole list
-    /// comes as the role enters: the warriors' values are computed from then on.
+    /// [dword exp][byte evolution lv][byte officer][5 x ([word skill][word skill lv])] each; id 0
+    /// is a warrior gone. The whole list comes as the role enters: the warriors' values are
+    /// computed from then on.
     /// </summary>
     static void Rec_Warriors(ref ByteArray buf)
     {
@@ -42,6 +45,11 @@ public static partial class NetMsgRegister
             man.Level.Exp = TPacket.GetBufToDWord(ref buf);
             man.EvoLevel.Lv = TPacket.GetBufToByte(ref buf);
             man.Officer = TPacket.GetBufToByte(ref buf);
+            for (int k = 0; k < man.SkillAy.Length; k++)
+            {
+                man.SkillAy[k].Id = TPacket.GetBufToWord(ref buf);
+                man.SkillAy[k].Lv = TPacket.GetBufToWord(ref buf);
+            }
             player.SetWarrior(GConst.MainRole, idx, id == 0 ? new sSaveMan(true) : man, !whole);
         }
         if (whole)
@@ -99,6 +107,37 @@ public static partial class NetMsgRegister
         if (prize.Length > 0)
             pub.ShowRewardRes(prize);
         pub.RefreshPubData();
+    }
+
+    /// <summary>
+    /// 004-022: [byte result] of UI015's skill level-up (1 raised, 2 money or points short, 3 no
+    /// such skill, at the warrior's level or shut); the warrior and the money came before. UI015
+    /// ends its hold either way.
+    /// </summary>
+    static void Rec_WarriorSkillUp(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        if (result != 1)
+            ShowItemError(result);
+        Singleton<WarriorSys>.Inst.DoSkillLvUpSucess();
+    }
+
+    /// <summary>
+    /// 026-002: [byte result][byte n] then [word item][dword num] each: a recruit's warriors (item
+    /// 15, num = the warrior; they came before as 003-020), shown by SeekWarriorSys.ShowRewardRes.
+    /// Result 1 recruited, 2 tokens short, 3 nobody to recruit, 4 no room for more warriors.
+    /// </summary>
+    static void Rec_SeekWarrior(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        sPrizeReward[] prize = ReadPrize(ref buf).ToArray();
+        if (result != 1)
+        {
+            Singleton<SeekWarriorSys>.Inst.isSeeking = false;
+            ShowItemError(result);
+            return;
+        }
+        Singleton<SeekWarriorSys>.Inst.ShowRewardRes(prize);
     }
 
     /// <summary>

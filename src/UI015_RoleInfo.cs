@@ -1547,7 +1547,9 @@ public class UI015_RoleInfo : BaseUGUI
     public void GoTrainUI()
     {
         Singleton<WarriorSys>.Inst.SetNowRoleIdx(mNowManIdx);
-        MonoSingleton<UGUIManager>.Inst.NextPage(21, new int[] { mNowManIdx, 2 });
+        // The training page of this warrior (no screen 21: the upgrade screen's star page, which
+        // takes the warrior selected above).
+        Singleton<TrainOverviewSys>.Inst.OpenUIPage(TrainOverviewSys.eUIPage.WarriorStar, false);
     }
 
     private byte TransObjNameToEquipIdx(string name)

@@ -1036,7 +1036,7 @@ public class UI073_SeekWarrior : BaseUGUI
         lblMoney_One_GoldInfo.text = Singleton<UIConsumeSys>.Inst.GetUIConsumerNextPrice(EUISell.SeekWarriorOne).ToString();
         lblMoney_Ten_GoldInfo.text = Singleton<UIConsumeSys>.Inst.GetUIConsumerNextPrice(EUISell.SeekWarriorTen).ToString();
 
-        Singleton<GMessage>.Inst.ShowMessage(EMessageType.System, info);
+        Singleton<GMessage>.Inst.ShowMessage(EMessageType.Warning, info);
     }
 
     void SetFamousButton(bool active)

@@ -1,8 +1,9 @@
 /// <summary>
-/// How a skill is used (sSkillType.UseType).
+/// How a skill is used (sSkillType.UseType, numbered as ESKillUseType): a passive skill is one that
+/// works all the time (ESKillUseType.AllTime); 1 is an attack skill.
 /// </summary>
 public enum eUseType
 {
     Active = 0,
-    Passive = 1,
+    Passive = ESKillUseType.AllTime,
 }

@@ -9,11 +9,12 @@ namespace GameStructure
 		{
 			/// <summary>
 			/// Skill is the skill level-up (warrior index, skill slot, level count). No caller numbers
-			/// it; 20 is free beside the other skill messages (21 the skill swap, 25 the skill levels).
+			/// it; 22 is free beside the other skill messages (20 the formation, 21 the skill swap,
+			/// 23-25 the class skills).
 			/// </summary>
 			public enum KindEnum : byte
 			{
-				Skill = 20,
+				Skill = 22,
 			}
 		}
 	}

@@ -647,6 +647,7 @@ public sealed partial class GameServer
                 man.State = 1;
                 man.Rank = rank;
                 man.Level.Lv = 1;
+                man.SkillAy = StartSkills(warriorID);
                 warriors.Add(idx, man);
                 return idx;
             }

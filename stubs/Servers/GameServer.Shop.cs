@@ -137,6 +137,7 @@ public sealed partial class GameServer
     /// <summary>
     /// Puts num of an item in the bag, topping up stacks of it first, then the lowest empty slots;
     /// false (and nothing put) when it does not fit. The slots changed are added to changed.
+    /// Equipment is made with its values rolled (RollAttrs).
     /// </summary>
     bool AddToBag(Role role, ShopState st, ushort itemID, int num, List<ushort> changed)
     {
@@ -166,11 +167,28 @@ public sealed partial class GameServer
             sSaveItem it = new sSaveItem(true);
             it.ID = itemID;
             it.NumStack = (byte)Math.Min(num, stack);
+            RollAttrs(it);
             st.Bag[idx] = it;
             num -= it.NumStack;
             changed.Add(idx);
         }
         return true;
+    }
+
+    /// <summary>
+    /// A new piece of equipment's values (sSaveItem.AttrAy, what GCalculate adds to its wearer
+    /// under the kinds of its BaseValueAy): each rolled between the row's DnBound and UpBound.
+    /// </summary>
+    void RollAttrs(sSaveItem it)
+    {
+        sItemType type;
+        if (!IsEquip(it.ID) || !mItemTypes.TryGetValue(it.ID, out type) || type.BaseValueAy == null)
+            return;
+        for (int i = 0; i < it.AttrAy.Length && i < type.BaseValueAy.Length; i++)
+        {
+            int dn = Math.Min(type.BaseValueAy[i].DnBound, type.BaseValueAy[i].UpBound);
+            it.AttrAy[i] = (ushort)mRandom.Next(dn, Math.Max(dn, (int)type.BaseValueAy[i].UpBound) + 1);
+        }
     }
 
     void BagSlots(Reply r, ShopState st, List<ushort> changed)

@@ -33,6 +33,8 @@ public sealed partial class GameServer
     sealed class WarriorState
     {
         public byte MainOfficer;
+        public sId2nLv[] MainSkills;                            // the main warrior's worn class skills
+        public Dictionary<byte, byte> ClassLv = new Dictionary<byte, byte>();   // class skill Sort -> level
         public byte[][] Talents = Enumerable.Range(0, 5).Select(_ => new byte[48]).ToArray();
         public List<PubSlot> Pub = new List<PubSlot>();
     }
@@ -50,7 +52,12 @@ public sealed partial class GameServer
         {
             case 3 * 256 + 21: PubList(s, role, ref buf); return true;
             case 3 * 256 + 22: PubGift(s, role, ref buf); return true;
+            case 4 * 256 + SUB_WARRIOR_SKILL: WarriorSkillUp(s, role, ref buf); return true;
+            case 4 * 256 + 23: ClassSkillUp(s, role, ref buf); return true;
+            case 4 * 256 + 24: ClassSkillChange(s, role, ref buf); return true;
+            case 4 * 256 + 25: SendClassSkills(s, role, 25); return true;
             case 4 * 256 + 26: Promote(s, role, ref buf); return true;
+            case MSG_C_W.SeekWarror * 256 + MSG_W_C.B_SeekWarrior_UseItem: SeekWithTokens(s, role, ref buf); return true;
             case 4 * 256 + 36: LearnTalent(s, role, ref buf); return true;
             case 4 * 256 + 60: SendTalents(s, role); return true;
         }
@@ -83,6 +90,7 @@ public sealed partial class GameServer
             man.Level.Lv = role.Lv;
             man.Level.Exp = role.Exp;
             man.Officer = WarriorsOf(role).MainOfficer;
+            man.SkillAy = MainSkills(role);
         }
         else if (!ItemsOf(role).Warriors.TryGetValue(idx, out man))
             man = new sSaveMan(true);
@@ -91,7 +99,8 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 003-020 [byte whole][byte count] then [byte idx][word id][byte state][byte rank][word lv]
-    /// [dword exp][byte evolution lv][byte officer] each; id 0 is a warrior gone.
+    /// [dword exp][byte evolution lv][byte officer][5 x ([word skill][word skill lv])] each; id 0
+    /// is a warrior gone.
     /// </summary>
     void SendWarriors(Session s, Role role, IEnumerable<byte> idx, bool whole)
     {
@@ -102,8 +111,373 @@ public sealed partial class GameServer
             sSaveMan man = ManOf(role, i);
             r.Byte(i).Word(man.ID).Byte(man.State).Byte(man.Rank).Word(man.Level.Lv).DWord(man.Level.Exp);
             r.Byte((byte)Math.Max(1, (int)man.EvoLevel.Lv)).Byte(man.Officer);
+            foreach (sId2nLv sk in man.SkillAy ?? new sSaveMan(true).SkillAy)
+                r.Word(sk.Id).Word(sk.Lv);
         }
         Send(s, 3, NetMsgRegister.SUB_WARRIORS, r);
+    }
+
+    #endregion
+
+    #region 004-022..025 skills
+
+    const byte SUB_WARRIOR_SKILL = (byte)GameStructure.Game.RoleMsg.KindEnum.Skill;
+    const ushort SKILL_LV_MONEY = 100;                          // money a warrior's skill level takes, times the level
+
+    static ushort At(ushort[] ay, int i) => ay != null && i < ay.Length ? ay[i] : (ushort)0;
+
+    /// <summary>
+    /// The skills a warrior starts with, at level 1 (sSaveMan.SkillAy as UI017 reads it): its
+    /// type's two (WarriorType.SkillAy), then the first of each of its three faction groups
+    /// (SkillAy_1..3).
+    /// </summary>
+    sId2nLv[] StartSkills(ushort warriorID)
+    {
+        sId2nLv[] skills = new sSaveMan(true).SkillAy;
+        sWarriorType t;
+        if (!mWarriorTypes.TryGetValue(warriorID, out t))
+            return skills;
+        ushort[] ids = { At(t.SkillAy, 0), At(t.SkillAy, 1), At(t.SkillAy_1, 0), At(t.SkillAy_2, 0), At(t.SkillAy_3, 0) };
+        for (int i = 0; i < skills.Length; i++)
+        {
+            skills[i].Id = ids[i];
+            skills[i].Lv = (ushort)(ids[i] != 0 ? 1 : 0);
+        }
+        return skills;
+    }
+
+    /// <summary>
+    /// The class skills (ClassSkill rows) of the main warrior's job.
+    /// </summary>
+    List<sClassSkill> ClassSkills(Role role)
+    {
+        sWarriorType t;
+        mWarriorTypes.TryGetValue(role.WarriorID, out t);
+        return WarriorTables.ClassSkills.Where(c => c.ClassKind == t.Job).OrderBy(c => c.Sort).ToList();
+    }
+
+    static byte ClassLevel(WarriorState w, byte sort)
+    {
+        byte lv;
+        return w.ClassLv.TryGetValue(sort, out lv) ? lv : (byte)1;
+    }
+
+    /// <summary>
+    /// The main warrior's worn skills, each class skill at its class level.
+    /// </summary>
+    sId2nLv[] MainSkills(Role role)
+    {
+        WarriorState w = WarriorsOf(role);
+        if (w.MainSkills == null)
+            w.MainSkills = StartSkills(role.WarriorID);
+        sId2nLv[] skills = (sId2nLv[])w.MainSkills.Clone();
+        foreach (sClassSkill c in ClassSkills(role))
+            for (int i = 0; i < skills.Length; i++)
+                if (skills[i].Id == c.SkillNo)
+                    skills[i].Lv = ClassLevel(w, c.Sort);
+        return skills;
+    }
+
+    /// <summary>
+    /// 004-025 (asked, and after a class skill went up): [byte n] then [byte Sort][byte level] of
+    /// each class skill of the main warrior's job.
+    /// </summary>
+    void SendClassSkills(Session s, Role role, byte sub)
+    {
+        WarriorState w = WarriorsOf(role);
+        List<sClassSkill> list = ClassSkills(role);
+        Reply r = new Reply().Byte((byte)list.Count);
+        foreach (sClassSkill c in list)
+            r.Byte(c.Sort).Byte(ClassLevel(w, c.Sort));
+        Send(s, 4, sub, r);
+    }
+
+    /// <summary>
+    /// Raises the class skill of this Sort count levels: each takes its SpendAy (level - 1) skill
+    /// points (value SkillBook_26), while the level is below the row's SkillMaxLv and the main
+    /// warrior's level reaches its LockLv. The points (003-002), the levels (004-025) and the main
+    /// warrior (003-020) go first. 1 raised, 2 points short, 3 not the job's, locked or at the top.
+    /// </summary>
+    byte RaiseClassSkill(Session s, Role role, byte sort, ushort count)
+    {
+        WarriorState w = WarriorsOf(role);
+        sClassSkill c = ClassSkills(role).FirstOrDefault(x => x.Sort == sort);
+        if (c.SkillNo == 0)
+            return 3;
+        byte lv = ClassLevel(w, sort);
+        if (count == 0 || role.Lv < c.LockLv || lv + count > c.SkillMaxLv)
+            return 3;
+        uint cost = 0;
+        for (int i = 0; i < count; i++)
+            cost += At(c.SpendAy, lv - 1 + i);
+        byte points = (byte)ItemSys.eItemValueKind.SkillBook_26;
+        if (ValueOf(role, points) < cost)
+            return 2;
+        SetValue(role, points, ValueOf(role, points) - cost);
+        w.ClassLv[sort] = (byte)(lv + count);
+        SendValues(s, role, new[] { points });
+        SendClassSkills(s, role, 25);
+        SendWarriors(s, role, new[] { (byte)GConst.MainRole }, false);
+        return 1;
+    }
+
+    /// <summary>
+    /// 004-023 [byte Sort][word count] (UI131): a class skill of the main warrior raised ->
+    /// [byte result] (RaiseClassSkill).
+    /// </summary>
+    void ClassSkillUp(Session s, Role role, ref ByteArray buf)
+    {
+        byte sort = TPacket.GetBufToByte(ref buf);
+        ushort count = TPacket.GetBufToWord(ref buf);
+        Send(s, 4, 23, new Reply().Byte(RaiseClassSkill(s, role, sort, count)));
+    }
+
+    /// <summary>
+    /// 004-024 [byte worn slot][byte Sort] (UI131): the main warrior wears the class skill of this
+    /// Sort in the slot instead (a skill of the same SkillKind it does not wear yet). The main
+    /// warrior (003-020) first, then [byte result]: 1 changed, 2 no such slot, 4 no such skill.
+    /// </summary>
+    void ClassSkillChange(Session s, Role role, ref ByteArray buf)
+    {
+        byte slot = TPacket.GetBufToByte(ref buf);
+        byte sort = TPacket.GetBufToByte(ref buf);
+        sId2nLv[] worn = MainSkills(role);
+        List<sClassSkill> list = ClassSkills(role);
+        sClassSkill next = list.FirstOrDefault(x => x.Sort == sort);
+        sClassSkill old = slot < worn.Length ? list.FirstOrDefault(x => x.SkillNo == worn[slot].Id) : default(sClassSkill);
+        byte result = 1;
+        if (old.SkillNo == 0)
+            result = 2;
+        else if (next.SkillNo == 0 || next.SkillKind != old.SkillKind || role.Lv < next.LockLv || worn.Any(x => x.Id == next.SkillNo))
+            result = 4;
+        else
+        {
+            WarriorsOf(role).MainSkills[slot].Id = next.SkillNo;
+            SendWarriors(s, role, new[] { (byte)GConst.MainRole }, false);
+        }
+        Send(s, 4, 24, new Reply().Byte(result));
+    }
+
+    /// <summary>
+    /// 004-022 [byte warrior][byte slot][word count] (UI015's hold on a skill's level-up): the
+    /// main warrior's skill is a class skill (RaiseClassSkill); another warrior's skill, in a slot
+    /// its star opens (slots 0, 1 always, slot n at star n + 2), goes up while it stays below the
+    /// warrior's level and GConst.MAX_WARRIOR_SKILL_LV, each level taking level x 100 money.
+    /// The warrior (003-020) and money (003-002) first, then [byte result]: 1 raised, 2 money
+    /// short, 3 no such skill, at the warrior's level or shut.
+    /// </summary>
+    void WarriorSkillUp(Session s, Role role, ref ByteArray buf)
+    {
+        byte idx = TPacket.GetBufToByte(ref buf);
+        byte slot = TPacket.GetBufToByte(ref buf);
+        ushort count = TPacket.GetBufToWord(ref buf);
+        sSaveMan man = ManOf(role, idx);
+        byte result;
+        if (man.ID == 0 || slot >= man.SkillAy.Length || man.SkillAy[slot].Id == 0)
+            result = 3;
+        else if (idx == GConst.MainRole)
+        {
+            sClassSkill c = ClassSkills(role).FirstOrDefault(x => x.SkillNo == man.SkillAy[slot].Id);
+            result = RaiseClassSkill(s, role, c.Sort, count);
+        }
+        else
+        {
+            ushort lv = man.SkillAy[slot].Lv;
+            uint cost = 0;
+            for (int i = 0; i < count; i++)
+                cost += (uint)(lv + i) * SKILL_LV_MONEY;
+            if (count == 0 || !Singleton<WarriorSys>.Inst.CheckOffOpenSkill(slot, man.Rank) || lv + count > Math.Min((int)man.Level.Lv, GConst.MAX_WARRIOR_SKILL_LV))
+                result = 3;
+            else if (role.Money < cost)
+                result = 2;
+            else
+            {
+                result = 1;
+                role.Money -= cost;
+                man.SkillAy[slot].Lv = (ushort)(lv + count);
+                ItemsOf(role).Warriors[idx] = man;
+                SendValues(s, role, new[] { (byte)ItemSys.eItemValueKind.Money_3 });
+                SendWarriors(s, role, new[] { idx }, false);
+            }
+        }
+        Send(s, 4, SUB_WARRIOR_SKILL, new Reply().Byte(result));
+    }
+
+    #endregion
+
+    #region paid features: levels, stars, recruiting (UIUse)
+
+    const uint WARRIOR_LV_MONEY = 50;                           // money a warrior's level takes, times the level
+    const uint STAR_MONEY = 1000;                               // money a star takes, times the star reached
+    const byte SEEK_FULL = 4;
+
+    static bool IsStarFeature(EUISell f) => f >= EUISell.UI022_WarriorStarUI_0 && f <= EUISell.UI022_WarriorStarUI_5;
+
+    static bool IsWarriorsFeature(EUISell f) => f == EUISell.WarriorLvUp || f == EUISell.UI022_WarriorUpgrade || IsStarFeature(f);
+
+    /// <summary>
+    /// The price of a paid UI feature (UIQuery, UIUse): a warrior's level (universal = the
+    /// warrior) WARRIOR_LV_MONEY x its level, the star of UI022_WarriorStarUI_n (n + 1 -> n + 2)
+    /// STAR_MONEY x (n + 2), both in money (UIPriceKind); the others' UIPrice.
+    /// </summary>
+    uint UIPrice(Role role, byte id, ushort universal)
+    {
+        EUISell f = (EUISell)id;
+        if (role == null || !IsWarriorsFeature(f))
+            return UIPrice(role, id);
+        if (IsStarFeature(f))
+            return STAR_MONEY * (uint)(f - EUISell.UI022_WarriorStarUI_0 + 2);
+        return WARRIOR_LV_MONEY * ManOf(role, (byte)universal).Level.Lv;
+    }
+
+    static byte UIPriceKind(byte id)
+    {
+        return IsWarriorsFeature((EUISell)id) ? (byte)ItemSys.eItemValueKind.Money_3 : UI_PRICE_KIND;
+    }
+
+    /// <summary>
+    /// The warriors' paid features, before UIUse pays the price (false: nothing done, nothing
+    /// paid). WarriorLvUp / UI022_WarriorUpgrade [byte 1][byte warrior][byte levels]: a warrior
+    /// (not the main one, whose level is the role's) goes up to the role's level at most, each
+    /// level taking its PrestigeExpType Exp from the exp pool (value Exp_6) and WARRIOR_LV_MONEY x
+    /// the level in money (the first level's is the price). UI022_WarriorStarUI_n [byte warrior]
+    /// [4 x byte]: the warrior at star n + 1 takes the next (WarriorStar row n + 2: a slot 0 takes
+    /// the named twin warrior, which leaves; 65535 nothing; else bag items); the client raises the
+    /// star itself on the answer, the twins gone (003-020) and the items (003-001) are sent.
+    /// SeekWarriorOne/Ten [byte area][byte buy kind]: a recruit (Recruit) paid in gold.
+    /// </summary>
+    bool UseWarriorsFeature(Session s, Role role, EUISell feature, ushort universal, ref ByteArray buf)
+    {
+        if (feature == EUISell.SeekWarriorOne || feature == EUISell.SeekWarriorTen)
+        {
+            byte area = TPacket.GetBufToByte(ref buf);
+            TPacket.GetBufToByte(ref buf);
+            return Recruit(s, role, area, feature == EUISell.SeekWarriorTen ? SeekWarriorSys.ITEM_SEEKWARRIOR_TEN : SeekWarriorSys.ITEM_SEEKWARRIOR);
+        }
+        if (feature == EUISell.WarriorLvUp || feature == EUISell.UI022_WarriorUpgrade)
+        {
+            TPacket.GetBufToByte(ref buf);
+            byte idx = TPacket.GetBufToByte(ref buf);
+            byte levels = TPacket.GetBufToByte(ref buf);
+            sSaveMan man = ManOf(role, idx);
+            if (idx == GConst.MainRole || man.ID == 0 || levels == 0 || man.Level.Lv + levels > role.Lv)
+                return false;
+            uint exp = 0, money = 0;
+            for (int i = 0; i < levels; i++)
+            {
+                sPrestigeExpType row;
+                Tables.Levels.TryGetValue((ushort)(man.Level.Lv + i), out row);
+                exp += row.Exp;
+                money += WARRIOR_LV_MONEY * (uint)(man.Level.Lv + i);
+            }
+            byte pool = (byte)ItemSys.eItemValueKind.Exp_6;
+            if (ValueOf(role, pool) < exp || role.Money < money)
+                return false;
+            SetValue(role, pool, ValueOf(role, pool) - exp);
+            role.Money -= money - UIPrice(role, (byte)feature, idx);
+            man.Level.Lv += levels;
+            man.Level.Exp = 0;
+            ItemsOf(role).Warriors[idx] = man;
+            SendValues(s, role, new[] { pool });
+            SendWarriors(s, role, new[] { idx }, false);
+            return true;
+        }
+        if (IsStarFeature(feature))
+        {
+            byte idx = TPacket.GetBufToByte(ref buf);
+            byte[] pack = new byte[4];
+            for (int i = 0; i < pack.Length; i++)
+                pack[i] = TPacket.GetBufToByte(ref buf);
+            sSaveMan man = ManOf(role, idx);
+            sWarriorStar next;
+            ItemState items = ItemsOf(role);
+            ShopState st = BagOf(role);
+            if (idx == GConst.MainRole || man.ID == 0 || man.Rank != feature - EUISell.UI022_WarriorStarUI_0 + 1
+                || !WarriorTables.Stars.TryGetValue((byte)(man.Rank + 1), out next))
+                return false;
+            List<byte> twins = new List<byte>();
+            for (int i = 0; i < next.Item.Length && i < pack.Length; i++)
+            {
+                sRankItem need = next.Item[i];
+                sSaveMan twin;
+                if (need.ID == 0)
+                {
+                    if (pack[i] == idx || twins.Contains(pack[i]) || !items.Warriors.TryGetValue(pack[i], out twin) || twin.ID != man.ID)
+                        return false;
+                    twins.Add(pack[i]);
+                }
+                else if (need.ID != NEED_WARRIOR && Held(st, need.ID) < need.Num)
+                    return false;
+            }
+            List<ushort> changed = new List<ushort>();
+            foreach (sRankItem need in next.Item.Where(x => x.ID != 0 && x.ID != NEED_WARRIOR))
+                TakeFromBag(st, need.ID, need.Num, changed);
+            foreach (byte t in twins)
+                items.Warriors.Remove(t);
+            man.Rank++;
+            items.Warriors[idx] = man;
+            if (changed.Count > 0)
+                SendSlots(s, st, changed, false);
+            if (twins.Count > 0)
+                SendWarriors(s, role, twins, false);
+            return true;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// 026-002 [byte area][byte buy kind 0 one, 1 ten] (UI073): a recruit paid with recruit
+    /// tokens (item 6451, one a warrior) -> Recruit; refused: [byte 2] tokens short.
+    /// </summary>
+    void SeekWithTokens(Session s, Role role, ref ByteArray buf)
+    {
+        byte area = TPacket.GetBufToByte(ref buf);
+        int count = TPacket.GetBufToByte(ref buf) == (byte)SeekWarriorSys.ESeekWarrior_BuyKind.SEEK_TEN ? SeekWarriorSys.ITEM_SEEKWARRIOR_TEN : SeekWarriorSys.ITEM_SEEKWARRIOR;
+        ShopState st = BagOf(role);
+        if (Held(st, SeekWarriorSys.ITEM_ID_SEEKWARRIOR) < count)
+        {
+            Send(s, MSG_C_W.SeekWarror, MSG_W_C.B_SeekWarrior_UseItem, new Reply().Byte(2).Byte(0));
+            return;
+        }
+        if (!Recruit(s, role, area, count))
+            return;
+        List<ushort> changed = new List<ushort>();
+        TakeFromBag(st, SeekWarriorSys.ITEM_ID_SEEKWARRIOR, count, changed);
+        SendSlots(s, st, changed, false);
+    }
+
+    /// <summary>
+    /// count warriors recruited in an area (SeekWarrior rows of Kind = area with a warrior, not
+    /// hidden, whose Lv the role reaches), each drawn at random and joining at its table star;
+    /// the warriors (003-020) go first, then 026-002 [byte result][byte n] then [word item 15]
+    /// [dword warrior] each. Refused (false, nothing given): 3 nobody to recruit there,
+    /// SEEK_FULL the role has no room for them.
+    /// </summary>
+    bool Recruit(Session s, Role role, byte area, int count)
+    {
+        List<sSeekWarrior> rows = WarriorTables.Seek.Values
+            .Where(x => x.Kind == area && x.WarriorID != 0 && x.IsHide == 0 && role.Lv >= x.Lv).OrderBy(x => x.ID).ToList();
+        byte result = rows.Count == 0 ? (byte)3 : GConst.Max_GETWARRIORNUM - 1 - ItemsOf(role).Warriors.Count < count ? SEEK_FULL : (byte)1;
+        Reply r = new Reply().Byte(result);
+        if (result != 1)
+        {
+            Send(s, MSG_C_W.SeekWarror, MSG_W_C.B_SeekWarrior_UseItem, r.Byte(0));
+            return false;
+        }
+        List<byte> got = new List<byte>();
+        List<ushort> ids = new List<ushort>();
+        for (int i = 0; i < count; i++)
+        {
+            ushort id = rows[mRandom.Next(rows.Count)].WarriorID;
+            got.Add((byte)GiveWarrior(s.Account.Name, id, mWarriorTypes[id].Rank));
+            ids.Add(id);
+        }
+        SendWarriors(s, role, got, false);
+        r.Byte((byte)ids.Count);
+        foreach (ushort id in ids)
+            r.Word((ushort)ItemSys.eItemKind.Warrior_15).DWord(id);
+        Send(s, MSG_C_W.SeekWarror, MSG_W_C.B_SeekWarrior_UseItem, r);
+        return true;
     }
 
     #endregion
@@ -354,6 +728,8 @@ public sealed partial class GameServer
         public Dictionary<ushort, sSeekWarrior> Seek;
         public Dictionary<byte, sRankType> Ranks;
         public Dictionary<ushort, sOfficeTanlent> Talents;
+        public List<sClassSkill> ClassSkills;
+        public Dictionary<byte, sWarriorStar> Stars;
     }
 
     WarriorTableSet mWarriorTables;
@@ -369,6 +745,8 @@ public sealed partial class GameServer
                     Seek = StructReader.ReadsSeekWarriorArray(Table("SeekWarrior")).ToDictionary(x => x.ID),
                     Ranks = StructReader.ReadsRankTypeArray(Table("RankType")).ToDictionary(x => x.ID),
                     Talents = StructReader.ReadsOfficeTanlentArray(Table("OfficeTanlent")).ToDictionary(x => x.ID),
+                    ClassSkills = StructReader.ReadsClassSkillArray(Table("ClassSkill")).ToList(),
+                    Stars = StructReader.ReadsWarriorStarArray(Table("WarriorStar")).ToDictionary(x => x.ID),
                 };
             }
             return mWarriorTables;

@@ -549,7 +549,7 @@ public sealed partial class GameServer
         {
             byte id = TPacket.GetBufToByte(ref buf);
             ushort universal = TPacket.GetBufToWord(ref buf);
-            r.Byte(id).Word(universal).Byte(UI_PRICE_KIND).DWord(UIPrice(s.Account != null ? s.Account.Role : null, id));
+            r.Byte(id).Word(universal).Byte(UIPriceKind(id)).DWord(UIPrice(s.Account != null ? s.Account.Role : null, id, universal));
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
             r.Byte(0).Double(0).DWord(0);
@@ -570,16 +570,18 @@ public sealed partial class GameServer
         ushort universal = TPacket.GetBufToWord(ref buf);
         Role role = s.Account != null ? s.Account.Role : null;
         Reply r = new Reply();
-        uint price = UIPrice(role, id);
-        if (role == null || Balance(role, UI_PRICE_KIND) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf))
+        uint price = UIPrice(role, id, universal);
+        byte kind = UIPriceKind(id);
+        if (role == null || Balance(role, kind) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf)
+            || !UseWarriorsFeature(s, role, (EUISell)id, universal, ref buf))
         {
             r.Byte(255);
         }
         else
         {
-            Pay(role, UI_PRICE_KIND, price);
-            SendValues(s, role, new[] { UI_PRICE_KIND });
-            r.Byte(1).Byte(id).Word(universal).Byte(UI_PRICE_KIND).DWord(UIPrice(role, id));
+            Pay(role, kind, price);
+            SendValues(s, role, new[] { kind });
+            r.Byte(1).Byte(id).Word(universal).Byte(kind).DWord(UIPrice(role, id, universal));
         }
         Send(s, (byte)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, r);
     }

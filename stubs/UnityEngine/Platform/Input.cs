@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Input - no touch screen; keys pressed by the host's `key` command last one frame.
+// Stand-in for the Unity engine: Input - no touch screen; keys pressed by the host's `key` command last one frame
+// (released in the next: GetMouseButtonUp).
 using System;
 using System.Collections.Generic;
 
@@ -26,13 +27,14 @@ namespace UnityEngine
     {
         static readonly HashSet<KeyCode> s_Queued = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();     // pressed the frame before, not in this one
 
         /// Presses the key during the next frame (GetKey and GetKeyDown are true in it).
         public static void PressKey(KeyCode key) { lock (s_Queued) s_Queued.Add(key); }
 
         internal static void BeginFrame()
         {
-            lock (s_Queued) { s_Down.Clear(); s_Down.UnionWith(s_Queued); s_Queued.Clear(); }
+            lock (s_Queued) { s_Up.Clear(); s_Up.UnionWith(s_Down); s_Up.ExceptWith(s_Queued); s_Down.Clear(); s_Down.UnionWith(s_Queued); s_Queued.Clear(); }
         }
         internal static void EndFrame() { }
 
@@ -41,7 +43,7 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) => s_Down.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => s_Down.Contains(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButtonUp(int button) => s_Up.Contains(KeyCode.Mouse0 + button);
         public static Vector3 mousePosition { get; internal set; }
 
         public static int touchCount => 0;
