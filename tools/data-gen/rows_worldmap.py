@@ -1,0 +1,25 @@
+# World map rows (UI041, WorldMapSys, LocalMapSys), merged into rows.TABLES by the one line at the end of rows.py.
+# The towns show the local (middle) and world maps (SceneLimit LimitValue flags ESceneLimit.ShowMiddleMap 6
+# and ShowWorldMap 7, GUtil.GetFlag positions from 1: 0x20 | 0x40). The world map lists Luoyang (scene 1) and
+# a second town, Xuchang (scene 2, a town as SceneSys counts one: MeshKind 100 and above); a town's
+# WorldMapTown row names the portal (PortalStorage, kind 1 Teleport) that WorldMapSys.OnTeleportScene takes.
+MAPS = 0x20 | 0x40
+TEXTS = {991800: '許昌'}
+ROWS = {
+    'SceneType': [{'ID': 2, 'NameNo': 991800, 'Kind': 1, 'MeshKind': 101, 'TextureKind': 1, 'CityNo': 2,
+                   'portalIndex': 0, 'TerrainNo': 1, 'MusicNo': 1, 'BattleMusicNo': 2, 'CheckNo': 2, 'BigMapID': 1}],
+    'SceneLimit': [{'ID': 2, 'LimitLv': 0, 'LimitFlag': 0, 'LimitValue': MAPS}],
+    'Floor': [{'SceneID': 2, 'SceneIndex': 1, 'Open': 1, 'LT': {'X': -50000, 'Y': 50000},
+               'RB': {'X': 50000, 'Y': -50000}, 'NameID': 991800, 'defaultVisible': 1}],
+    # into Xuchang at (5, 5)
+    'PortalStorage': [{'ID': 3, 'portalkind': 1, 'SceneID': 2, 'X': 5000, 'Y': 5000}],
+    # world map places (Locate / 1000 on the map), the towns' portals
+    'WorldMapTown': [{'SceneID': 1, 'TextureNo': 1, 'Locate': {'X': -100000, 'Y': 0}, 'PortalIndex': 1, 'cityNameID': 11001},
+                     {'SceneID': 2, 'TextureNo': 2, 'Locate': {'X': 100000, 'Y': 50000}, 'PortalIndex': 3, 'cityNameID': 991800}],
+}
+def extend(tables):
+    for name, st, rows in tables:
+        if name == 'SceneLimit':
+            for r in rows:
+                if r['ID'] == 1:
+                    r['LimitValue'] = MAPS
