@@ -4,7 +4,7 @@
 # a second town, Xuchang (scene 2, a town as SceneSys counts one: MeshKind 100 and above); a town's
 # WorldMapTown row names the portal (PortalStorage, kind 1 Teleport) that WorldMapSys.OnTeleportScene takes.
 MAPS = 0x20 | 0x40
-TEXTS = {991800: '許昌'}
+TEXTS = {991800: '許昌', 991801: '許昌之行', 991802: '劉備命你前往許昌。', 991803: '前往許昌'}
 ROWS = {
     'SceneType': [{'ID': 2, 'NameNo': 991800, 'Kind': 1, 'MeshKind': 101, 'TextureKind': 1, 'CityNo': 2,
                    'portalIndex': 0, 'TerrainNo': 1, 'MusicNo': 1, 'BattleMusicNo': 2, 'CheckNo': 2, 'BigMapID': 1}],
@@ -17,6 +17,14 @@ ROWS = {
     'WorldMapTown': [{'SceneID': 1, 'TextureNo': 1, 'Locate': {'X': -100000, 'Y': 0}, 'PortalIndex': 1, 'cityNameID': 11001},
                      {'SceneID': 2, 'TextureNo': 2, 'Locate': {'X': 100000, 'Y': 50000}, 'PortalIndex': 3, 'cityNameID': 991800}],
 }
+# the main mission after 9002 (opened by its flag 902), for level 10: the navigation tracks it (UI051 adds
+# the level it needs) and the diary (UI044, MissionDiarySys.PreSelect) opens on it, chapter 1
+ROWS['MissionStorage'] = [
+    {'conditionData': {'FlagID': 9003, 'TitleID': 991801, 'TaskID': 991802, 'Kind': 1, 'Lv': 10, 'PresetFlag': 902},
+     'StepCount': 1, 'StepAy': [{'BaseData': {'StepPrompt': 991803}, 'StoryNpcCount': 1,
+                                 'PathFindNpcAy': [{'Prompt': 991800, 'SceneID': 2, 'X': 5000, 'Y': 5000, 'SearchKind': 1, 'Direction': 1}]}],
+     'PrizeCount': 1, 'PrizeAy': [{'ItemID': 7, 'Num': 50, 'Kind': 6}]}]
+ROWS['Diary'] = [{'ID': 9003, 'Chapter': 1}]
 def extend(tables):
     for name, st, rows in tables:
         if name == 'SceneLimit':
