@@ -116,7 +116,8 @@ public class FloorManager : MonoSingleton<FloorManager>
 
     /// <summary>
     /// The shown floors that have a map kind, as map marks. Like NpcManager's, the list is shared
-    /// and rebuilt on every call, and null when there are none.
+    /// and rebuilt on every call, and null when the scene has no floors (the town map reads it
+    /// unchecked: a scene with floors gives a list, empty when none is marked).
     /// </summary>
     public List<sMapNpc> GetAllLocalMapNpc()
     {
@@ -138,6 +139,6 @@ public class FloorManager : MonoSingleton<FloorManager>
             mark.Name = floor.Data.NameID > 0 ? GText.Get(floor.Data.NameID) : string.Empty;
             mMapFloorList.Add(mark);
         }
-        return mMapFloorList.Count > 0 ? mMapFloorList : null;
+        return mFloorDic.Count > 0 ? mMapFloorList : null;
     }
 }
