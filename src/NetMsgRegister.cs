@@ -96,6 +96,7 @@ public static partial class NetMsgRegister
         RegisterActive(procs);
         RegisterWarriors(procs);
         RegisterPvp(procs);
+        RegisterEvents(procs);
     }
 
     static void Buf(TNetMessageProc[,] procs, byte msgNo, byte subNo, TBufProc proc)

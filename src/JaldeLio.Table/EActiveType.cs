@@ -2,10 +2,10 @@ namespace JaldeLio.Table
 {
 	/// <summary>
 	/// Activity ids (sActInfo) that need handling of their own. MagicCacheScene is the feeding game
-	/// (FeedBoBoSys), open by its own schedule. No caller or table numbers it here.
+	/// (FeedBoBoSys.ACT_ID 19), open by its own schedule (its ActTime periods).
 	/// </summary>
 	public enum EActiveType : ushort
 	{
-		MagicCacheScene = 31,
+		MagicCacheScene = 19,
 	}
 }

@@ -15,7 +15,8 @@ using System.Linq;
 /// at 06:00, as on the client), 7901-8000 the month; sign-in counts are the month's role counts.
 /// The event pages (acts 22 and 65, EventActivityType) take their day pages' task prizes and their
 /// final reward with 015-004; the first purchase (act 17) gives its stage prizes only for a paid
-/// stage, and nothing is paid here. 015-101 answers the role's place on a list.
+/// stage, and nothing is paid here. 015-101 answers the role's place on a list. Feed BoBo (act 19)
+/// and the celebration's achievement pages are played and taken by the rules of GameServer.Events.
 /// </summary>
 public sealed partial class GameServer
 {
@@ -90,13 +91,17 @@ public sealed partial class GameServer
         else if (act.ActKind == 0)
             result = act.ActID == 0 ? ACT_WRONG : ACT_CLOSED;
         else if (sub == 3)
-            result = id == SIGN_IN_ACT ? SignIn(role, act, flags, slots, values) : ACT_WRONG;
+            result = id == SIGN_IN_ACT ? SignIn(role, act, flags, slots, values) : id == FEED_ACT ? FeedStart(role, act) : ACT_WRONG;
         else if (id == SIGN_IN_ACT)
             result = SignInDouble(role, act, TPacket.GetBufToByte(ref buf), flags, slots, values);
         else if (id == ONLINE_CARD_ACT)
             result = DrawCard(role, act, TPacket.GetBufToByte(ref buf), extra, flags, slots, values);
         else if (id == ONLINE_ACT)
             result = OnlineSpecial(role, act, flags, slots, values);
+        else if (id == FEED_ACT)
+            result = FeedPrize(role, act, TPacket.GetBufToWord(ref buf), extra, flags, slots, values);
+        else if (CEL_ARCH_ACTS.Contains(id))
+            result = CelebrationArch(role, act, ref buf, flags, slots, values);
         else if (IsEventPage(id))
             result = EventFinal(role, act, flags, slots, values);
         else if (id == FIRST_PURCHASE_ACT)

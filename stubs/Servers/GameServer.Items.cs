@@ -276,7 +276,8 @@ public sealed partial class GameServer
     /// 003-003 [word item ID][word num]: a value item adds its first base value (kind, UpBound a
     /// piece; the magic box's kind charges word count 73); a treasure box or gift pack gives the
     /// prize its first base value's UpBound names, once a piece; a card item gives its card; a
-    /// portable item opens its screen (003-035). Other kinds are not used up here.
+    /// portable item opens its screen (003-035); an aging item gives its buff (GameServer.Events AddBuff).
+    /// Other kinds are not used up here.
     /// </summary>
     void UseItem(Session s, Role role, ref ByteArray buf)
     {
@@ -314,6 +315,13 @@ public sealed partial class GameServer
             // One is used up and opens what its first base value names (BagSys.ePorableItemKind).
             TakeFromBag(st, id, 1, taken);
             Send(s, NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_PORTABLE, new Reply().Byte(type.BaseValueAy[0].Kind));
+        }
+        else if (type.Kind == (byte)ItemSys.eItemKind.AgingItem_184)
+        {
+            if (AddBuff(s, role, type, num))
+                TakeFromBag(st, id, num, taken);
+            else
+                result = NOT_USABLE;
         }
         else if (type.Kind == (byte)ItemSys.eItemKind.TreasureBox_194 || type.Kind == (byte)ItemSys.eItemKind.礼包)
         {

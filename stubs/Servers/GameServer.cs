@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -309,6 +310,7 @@ public sealed partial class GameServer
         if (HandleActive(s, m, sub, ref buf)) return;
         if (HandleWarriors(s, m, sub, ref buf)) return;
         if (HandlePvp(s, m, sub, ref buf)) return;
+        if (HandleEvents(s, m, sub, ref buf)) return;
         Console.WriteLine(string.Format("[GameServer] no rule for {0:D3}-{1:D3} ({2} bytes), no reply", m, sub, buf.Size));
     }
 
@@ -447,11 +449,13 @@ public sealed partial class GameServer
         Send(s, NetMsgRegister.MSG_ACCOUNT, NetMsgRegister.SUB_ROLE_DATA, d);
         SendBag(s);
         ActiveEnter(s);
+        ArchEnter(s);
         SendPlayEnter(s);
         SocialEnter(s);
         SendWarriorsEnter(s);
         PvpEnter(s);
         NewHandEnter(s);
+        EventsEnter(s);
 
         Send(s, 2, 10, new Reply().Word(r.SceneID).Byte(1).Float(r.X).Float(r.Z).DWord(0));
     }
@@ -638,8 +642,10 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// 004-016 an achievement reached is kept; 004-015 its prize is taken once, only when it was
-    /// reached; 004-118 the title worn (any, 0 none) is echoed.
+    /// 004-016 an achievement reached is kept; 004-015 its prize (the Achievement row's ItemID, a
+    /// PrizeType) is taken once, only when it was reached: the bag's slots and the values it gave
+    /// come first (GiveRewards), then the answer; 004-118 the title worn (any, 0 none) is echoed.
+    /// At every entry ArchEnter pushes the flags of those reached and taken (015-040).
     /// </summary>
     void Achievement(Session s, byte sub, ref ByteArray buf)
     {
@@ -657,7 +663,10 @@ public sealed partial class GameServer
                 Send(s, 4, 16, new Reply().Word(id).Byte(reached));
                 break;
             case 15:
-                bool ok = role != null && role.ArchReached.Contains(id) && role.ArchTaken.Add(id);
+                sAchievement arch = Array.Find(Archs, x => x.ID == id);
+                bool ok = role != null && arch.ID != 0 && role.ArchReached.Contains(id) && role.ArchTaken.Add(id);
+                if (ok)
+                    GivePrize(s, role, arch.ItemID, 1, new List<sPrizeReward>());
                 Send(s, 4, 15, new Reply().Word(id).Byte((byte)(ok ? 1 : 0)));
                 break;
             default:
@@ -666,6 +675,25 @@ public sealed partial class GameServer
                 Send(s, 4, 118, new Reply().Word(id));
                 break;
         }
+    }
+
+    sAchievement[] mArchs;
+
+    sAchievement[] Archs
+    {
+        get { return mArchs ?? (mArchs = StructReader.ReadsAchievementArray(Table("Achievement"))); }
+    }
+
+    /// <summary>
+    /// The flags of the achievements the role reached (archFlag) and whose prize it took (addFlag),
+    /// as 015-040: the client drops its flags at the new-hand part's end and reports a reached one
+    /// only once a session.
+    /// </summary>
+    void ArchEnter(Session s)
+    {
+        Role r = s.Account.Role;
+        SendActFlags(s, Archs.Where(x => r.ArchReached.Contains(x.ID)).Select(x => x.archFlag)
+            .Concat(Archs.Where(x => r.ArchTaken.Contains(x.ID)).Select(x => x.addFlag)).Where(f => f != 0).ToList());
     }
 
     /// <summary>

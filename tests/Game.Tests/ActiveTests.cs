@@ -266,4 +266,31 @@ public class ActiveTests
         }
         finally { Leave(server); }
     }
+
+    /// <summary>
+    /// The battle-point achievement (Achievement 1) is reached in the new-hand part (UI002 checks
+    /// it); the part's end drops the client's flags and the client reports it once a session, so
+    /// the server's entry (015-040) brings its flag back; taking it pays PrizeType 1 into the bag.
+    /// </summary>
+    [Fact]
+    public void AnAchievementReachedInTheNewHandPartIsTakenAfterItWithItsPrize()
+    {
+        GameServer server = Enter("ActArch");
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        try
+        {
+            Singleton<ArchSys>.Inst.ConditionCheck(ArchSys.EArchType.FightTotal, 1);
+            Pump(() => player.CheckFlagAy(5101));
+            MonoSingleton<SceneSys>.Inst.SkipNewHandBattleScene();
+            Assert.False(player.CheckFlagAy(5101));
+            Pump(() => player.LocalSceneID == 1 && player.CheckFlagAy(5101));
+            int potions = Count(6501), swords = Count(2);
+
+            Singleton<ArchSys>.Inst.Send004_015(1);
+            Pump(() => player.CheckFlagAy(5111));
+            Assert.Equal(potions + 5, Count(6501));
+            Assert.Equal(swords + 1, Count(2));
+        }
+        finally { Leave(server); }
+    }
 }
