@@ -293,4 +293,64 @@ public class ActiveTests
         }
         finally { Leave(server); }
     }
+
+    /// <summary>
+    /// Bingo (UI777, opened as UI999.OpenBingoUI opens it): the page asks for its board (003-017)
+    /// and draws it from BingoItemType; a draw (003-019) costs 100 money and stops on a cell of
+    /// the board, whose item the role gets.
+    /// </summary>
+    [Fact]
+    public void BingoDrawsAndStopsOnACellWhosePrizeTheRoleGets()
+    {
+        GameServer server = Enter("ActBingo");
+        BingoSys bingo = Singleton<BingoSys>.Inst;
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        try
+        {
+            UI777_Bingo page = PvpTests.LoadPage<UI777_Bingo>(777);
+            MonoSingleton<UGUIManager>.Inst.OpenUI(777);
+            Pump(() => bingo.bingoInfoAy[BingoSys.MAX_BINGO_COUNT - 1].ItemID != 0);
+            Assert.Equal(BingoSys.MAX_BINGO_COUNT, bingo.bingoIdxAy.Distinct().Count());
+            Assert.Equal(bingo.bingoIdxAy, bingo.bingoInfoAy.Select(x => x.Idx).ToArray());
+            uint money = player.Money;
+            int[] had = bingo.bingoInfoAy.Select(x => Count(x.ItemID)).ToArray();
+
+            page.OnClickEvent((int)UI777_Bingo.EBingo_OnClick.Start);
+            Pump(() => BingoSys.curStatus == BingoSys.EBingo_Status.Stop);
+            sBingoItemType won = bingo.bingoInfoAy[bingo.stopIdx];
+            if (won.ItemID == (ushort)ItemSys.eItemValueKind.Money_3)
+                Assert.Equal(money - 100 + won.ItemNum, player.Money);
+            else
+            {
+                Assert.Equal(money - 100, player.Money);
+                Assert.Equal(had[bingo.stopIdx] + (int)won.ItemNum, Count(won.ItemID));
+            }
+        }
+        finally { Leave(server); }
+    }
+
+    /// <summary>
+    /// A buff item used from the bag (an AgingItem naming BuffType 1) gives the role its buff for
+    /// the item's hour: 004-116 fills BufSys, whose list UI007 shows.
+    /// </summary>
+    [Fact]
+    public void ABuffItemUsedGivesTheRoleItsBuffForItsTime()
+    {
+        GameServer server = Enter("ActBuff");
+        BufSys bufs = Singleton<BufSys>.Inst;
+        try
+        {
+            server.GiveItem("ActBuff", 5902, 1);
+            TPacket.PushByte(1);
+            GSocket.SendMsg(1, 86);
+            Pump(() => Count(5902) == 1);
+            sSaveItem[] bag = Singleton<GPlayerData>.Inst.GetBagItemAy;
+            Singleton<BagSys>.Inst.UseItemPretreatment(GFunction.GetBagItemInfoData((ushort)Array.FindIndex(bag, x => x.ID == 5902)));
+            Pump(() => Count(5902) == 0 && bufs.buffInfoList.Count == 1);
+            Assert.Equal(1, bufs.buffInfoList[0].Buff.ID);
+            double minutes = (DateTime.FromOADate(bufs.buffInfoList[0].EndingTime) - DateTime.Now).TotalMinutes;
+            Assert.InRange(minutes, 59, 60);
+        }
+        finally { Leave(server); }
+    }
 }

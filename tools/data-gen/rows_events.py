@@ -11,6 +11,8 @@ TEXTS = {
     # UI110 (FeedBoBoSys): the most buns, the VIP and guild bonuses, the time, the result
     110047: '最多可得{0}個包子', 110048: 'VIP加成{0}%', 110175: '公會加成{0}%', 110055: '剩餘時間{0}',
     110045: '獲得{0}個包子', 110046: '沒有吃到包子',
+    # CelebrationActiveSys: a row's claim (statusShow 1) and its progress, e.g. "1/1"
+    20006: '領取', 20146: '{0}/{1}',
 }
 
 
@@ -28,7 +30,7 @@ ROWS = {
     # the sign-in chests (5, 15, 30, 50, 75 days signed) and the celebration's prizes
     'PrizeType': [PRIZE(3095, (6501, 2), (3, 200)), PRIZE(3096, (6502, 2), (3, 500)), PRIZE(3097, (5101, 2), (3, 1000)),
                   PRIZE(3098, (5102, 1), (3, 2000)), PRIZE(3099, (5102, 2), (5902, 1)),
-                  PRIZE(5911, (6501, 3), (3, 200)), PRIZE(5912, (5102, 1))],
+                  PRIZE(5911, (6501, 3), (3, 200), (5902, 1)), PRIZE(5912, (5102, 1))],
     # bingo's 20 cells (Kind: 1-3 the head, second and third prizes, 0 an ordinary one); a board is 16 of them
     'BingoItemType': [{'Idx': 1, 'Kind': 1, 'ItemID': 5102, 'ItemNum': 1}, {'Idx': 2, 'Kind': 2, 'ItemID': 5902, 'ItemNum': 1},
                       {'Idx': 3, 'Kind': 3, 'ItemID': 3, 'ItemNum': 500}]
