@@ -10,7 +10,7 @@ using System.Linq;
 /// names for its BaseValueAy[0].UpBound minutes a piece (the same buff runs longer); they are sent
 /// as 004-116 at entry, when gained or cancelled (004-117) and when asked. Feed BoBo (act 19):
 /// 015-003 starts a round inside the ActTime periods, once a day (the day's flag ValueAy[5]);
-/// 015-004 [word score] pays score * ValueAy[0] / ValueAy[1] buns (the act's PrizeType, once a bun),
+/// 015-004 [word score] pays score * ValueAy[0] / ValueAy[1] buns (its ActPrize's first row, once a bun),
 /// at most ValueAy[0]. The celebration's achievement pages (ActID.ACTRED, ACTLINGGOT): 015-004
 /// [byte 1][byte slot] takes the slot's prize when the act's condition (ValueAy[0], EArchType;
 /// the role's level here) reaches the slot's Value, once (PrizeFlag).
@@ -182,7 +182,7 @@ public sealed partial class GameServer
         if (!ev.Feeding)
             return ACT_NOT_MET;
         uint buns = Math.Min(act.ValueAy[0], score * act.ValueAy[0] / Math.Max(1u, act.ValueAy[1]));
-        if (buns > 0 && !GivePrize(role, BagOf(role), act.PrizeID, (int)buns, slots, values))
+        if (buns > 0 && !GivePrize(role, BagOf(role), ActPrizeOf(act.PrizeID).InfoAy[0].PrizeID, (int)buns, slots, values))
             return ACT_NOT_MET;
         ev.Feeding = false;
         SetActFlag(ActiveOf(role), (ushort)act.ValueAy[5], flags);

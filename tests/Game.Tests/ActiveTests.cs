@@ -353,4 +353,35 @@ public class ActiveTests
         }
         finally { Leave(server); }
     }
+
+    /// <summary>
+    /// Feed BoBo (act 19): entering (UI110.ClickEnter) is let in while its ActTime period runs; the
+    /// round's score (FeedGame.SendScore) pays score * 20 / 100 buns and marks the day's round.
+    /// </summary>
+    [Fact]
+    public void FeedBoBoPlaysARoundADayAndPaysItsBuns()
+    {
+        GameServer server = Enter("ActFeed");
+        FeedBoBoSys feed = Singleton<FeedBoBoSys>.Inst;
+        try
+        {
+            Singleton<ActiveSys>.Inst.Send_ActiveQuery();
+            Pump(() => feed.isOpen);
+            Assert.Equal(20u, feed.MaxReward);
+            Assert.Equal(4, feed.OpenTime.Count);
+            bool ready = false;
+            GSocket.Cmds.NetMsgProcs[15, 3] += (ref TNetMsg m) => ready = true;
+            Singleton<ActiveSys>.Inst.Send_PlayActive(FeedBoBoSys.ACT_ID);
+            Pump(() => ready);
+
+            TPacket.PushWord(60);
+            TPacket.SendBufToTemp();
+            Singleton<ActiveSys>.Inst.Send_TackActivePrize(FeedBoBoSys.ACT_ID, TPacket.TempBuf);
+            Pump(() => feed.GameReward > 0);
+            Assert.Equal(12, feed.GameReward);
+            Assert.Equal(12, Count(5901));
+            Assert.True(Singleton<GPlayerData>.Inst.CheckFlagAy(7110));
+        }
+        finally { Leave(server); }
+    }
 }

@@ -27,10 +27,10 @@ ROWS = {
     # a good buff (group 3 Support: its holder may cancel it), the same buff renewed, another of its group allowed
     'BuffType': [{'ID': 1, 'NameNo': 991901, 'InfoNo': 991902, 'Icon': 1, 'Group': 3, 'Priority': 1,
                   'SameHandle': 1, 'DiffHandle': 1}],
-    # the sign-in chests (5, 15, 30, 50, 75 days signed) and the celebration's prizes
+    # the sign-in chests (5, 15, 30, 50, 75 days signed), a bun, the celebration's prizes
     'PrizeType': [PRIZE(3095, (6501, 2), (3, 200)), PRIZE(3096, (6502, 2), (3, 500)), PRIZE(3097, (5101, 2), (3, 1000)),
                   PRIZE(3098, (5102, 1), (3, 2000)), PRIZE(3099, (5102, 2), (5902, 1)),
-                  PRIZE(5911, (6501, 3), (3, 200), (5902, 1)), PRIZE(5912, (5102, 1))],
+                  PRIZE(5901, (5901, 1)), PRIZE(5911, (6501, 3), (3, 200), (5902, 1)), PRIZE(5912, (5102, 1))],
     # bingo's 20 cells (Kind: 1-3 the head, second and third prizes, 0 an ordinary one); a board is 16 of them
     'BingoItemType': [{'Idx': 1, 'Kind': 1, 'ItemID': 5102, 'ItemNum': 1}, {'Idx': 2, 'Kind': 2, 'ItemID': 5902, 'ItemNum': 1},
                       {'Idx': 3, 'Kind': 3, 'ItemID': 3, 'ItemNum': 500}]
@@ -39,13 +39,14 @@ ROWS = {
                                    (5901, 5), (5902, 1), (3, 150), (6501, 3), (5101, 2), (3, 80), (5901, 3), (6502, 3), (3, 60)])],
     'ActData': [
         # feed BoBo (FeedBoBoSys): [0] most buns, [1] score that fills the bar, [2] VIP %, [3] guild %,
-        # [4] seconds a round, [5] the day's flag (a round a day)
-        {'Idx': 19, 'ActID': 19, 'ActKind': 1, 'ValueAy': [20, 100, 0, 0, 30, 7110]},
+        # [4] seconds a round, [5] the day's flag (a round a day); its ActPrize's first row: a bun (paid once a bun)
+        {'Idx': 19, 'ActID': 19, 'ActKind': 1, 'PrizeID': 5901, 'ValueAy': [20, 100, 0, 0, 30, 7110]},
         # the celebration's achievement pages (CelID ArchType2/3 -> ActID ACTRED 14 / ACTLINGGOT 15):
         # [0] the condition counted (ArchSys.EArchType 6, the role's level)
         {'Idx': 14, 'ActID': 14, 'ActKind': 1, 'PrizeID': 5914, 'ValueAy': [6]},
         {'Idx': 15, 'ActID': 15, 'ActKind': 1, 'PrizeID': 5915, 'ValueAy': [6]}],
     'ActPrize': [
+        {'ID': 5901, 'InfoAy': [{'PrizeID': 5901}]},
         {'ID': 5914, 'InfoAy': [{'Value': 1, 'Explan': 17110, 'PrizeID': 5911, 'PrizeFlag': 5901},
                                 {'Value': 2, 'Explan': 17110, 'PrizeID': 5912, 'PrizeFlag': 5902}]},
         {'ID': 5915, 'InfoAy': [{'Value': 1, 'Explan': 17110, 'PrizeID': 5911, 'PrizeFlag': 7101},
