@@ -97,6 +97,7 @@ public static partial class NetMsgRegister
         RegisterWarriors(procs);
         RegisterPvp(procs);
         RegisterFormation(procs);
+        RegisterEvents(procs);
     }
 
     static void Buf(TNetMessageProc[,] procs, byte msgNo, byte subNo, TBufProc proc)

@@ -266,4 +266,122 @@ public class ActiveTests
         }
         finally { Leave(server); }
     }
+
+    /// <summary>
+    /// The battle-point achievement (Achievement 1) is reached in the new-hand part (UI002 checks
+    /// it); the part's end drops the client's flags and the client reports it once a session, so
+    /// the server's entry (015-040) brings its flag back; taking it pays PrizeType 1 into the bag.
+    /// </summary>
+    [Fact]
+    public void AnAchievementReachedInTheNewHandPartIsTakenAfterItWithItsPrize()
+    {
+        GameServer server = Enter("ActArch");
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        try
+        {
+            Singleton<ArchSys>.Inst.ConditionCheck(ArchSys.EArchType.FightTotal, 1);
+            Pump(() => player.CheckFlagAy(5101));
+            MonoSingleton<SceneSys>.Inst.SkipNewHandBattleScene();
+            Assert.False(player.CheckFlagAy(5101));
+            Pump(() => player.LocalSceneID == 1 && player.CheckFlagAy(5101));
+            int potions = Count(6501), swords = Count(2);
+
+            Singleton<ArchSys>.Inst.Send004_015(1);
+            Pump(() => player.CheckFlagAy(5111));
+            Assert.Equal(potions + 5, Count(6501));
+            Assert.Equal(swords + 1, Count(2));
+        }
+        finally { Leave(server); }
+    }
+
+    /// <summary>
+    /// Bingo (UI777, opened as UI999.OpenBingoUI opens it): the page asks for its board (003-017)
+    /// and draws it from BingoItemType; a draw (003-019) costs 100 money and stops on a cell of
+    /// the board, whose item the role gets.
+    /// </summary>
+    [Fact]
+    public void BingoDrawsAndStopsOnACellWhosePrizeTheRoleGets()
+    {
+        GameServer server = Enter("ActBingo");
+        BingoSys bingo = Singleton<BingoSys>.Inst;
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        try
+        {
+            UI777_Bingo page = PvpTests.LoadPage<UI777_Bingo>(777);
+            MonoSingleton<UGUIManager>.Inst.OpenUI(777);
+            Pump(() => bingo.bingoInfoAy[BingoSys.MAX_BINGO_COUNT - 1].ItemID != 0);
+            Assert.Equal(BingoSys.MAX_BINGO_COUNT, bingo.bingoIdxAy.Distinct().Count());
+            Assert.Equal(bingo.bingoIdxAy, bingo.bingoInfoAy.Select(x => x.Idx).ToArray());
+            uint money = player.Money;
+            int[] had = bingo.bingoInfoAy.Select(x => Count(x.ItemID)).ToArray();
+
+            page.OnClickEvent((int)UI777_Bingo.EBingo_OnClick.Start);
+            Pump(() => BingoSys.curStatus == BingoSys.EBingo_Status.Stop);
+            sBingoItemType won = bingo.bingoInfoAy[bingo.stopIdx];
+            if (won.ItemID == (ushort)ItemSys.eItemValueKind.Money_3)
+                Assert.Equal(money - 100 + won.ItemNum, player.Money);
+            else
+            {
+                Assert.Equal(money - 100, player.Money);
+                Assert.Equal(had[bingo.stopIdx] + (int)won.ItemNum, Count(won.ItemID));
+            }
+        }
+        finally { Leave(server); }
+    }
+
+    /// <summary>
+    /// A buff item used from the bag (an AgingItem naming BuffType 1) gives the role its buff for
+    /// the item's hour: 004-116 fills BufSys, whose list UI007 shows.
+    /// </summary>
+    [Fact]
+    public void ABuffItemUsedGivesTheRoleItsBuffForItsTime()
+    {
+        GameServer server = Enter("ActBuff");
+        BufSys bufs = Singleton<BufSys>.Inst;
+        try
+        {
+            server.GiveItem("ActBuff", 5902, 1);
+            TPacket.PushByte(1);
+            GSocket.SendMsg(1, 86);
+            Pump(() => Count(5902) == 1);
+            sSaveItem[] bag = Singleton<GPlayerData>.Inst.GetBagItemAy;
+            Singleton<BagSys>.Inst.UseItemPretreatment(GFunction.GetBagItemInfoData((ushort)Array.FindIndex(bag, x => x.ID == 5902)));
+            Pump(() => Count(5902) == 0 && bufs.buffInfoList.Count == 1);
+            Assert.Equal(1, bufs.buffInfoList[0].Buff.ID);
+            double minutes = (DateTime.FromOADate(bufs.buffInfoList[0].EndingTime) - DateTime.Now).TotalMinutes;
+            Assert.InRange(minutes, 59, 60);
+        }
+        finally { Leave(server); }
+    }
+
+    /// <summary>
+    /// Feed BoBo (act 19): entering (UI110.ClickEnter) is let in while its ActTime period runs; the
+    /// round's score (FeedGame.SendScore) pays score * 20 / 100 buns and marks the day's round.
+    /// </summary>
+    [Fact]
+    public void FeedBoBoPlaysARoundADayAndPaysItsBuns()
+    {
+        GameServer server = Enter("ActFeed");
+        FeedBoBoSys feed = Singleton<FeedBoBoSys>.Inst;
+        try
+        {
+            Singleton<ActiveSys>.Inst.Send_ActiveQuery();
+            Pump(() => feed.isOpen);
+            Assert.Equal(20u, feed.MaxReward);
+            Assert.Equal(4, feed.OpenTime.Count);
+            bool ready = false;
+            GSocket.Cmds.NetMsgProcs[15, 3] += (ref TNetMsg m) => ready = true;
+            Singleton<ActiveSys>.Inst.Send_PlayActive(FeedBoBoSys.ACT_ID);
+            Pump(() => ready);
+
+            TPacket.PushWord(60);
+            TPacket.SendBufToTemp();
+            Singleton<ActiveSys>.Inst.Send_TackActivePrize(FeedBoBoSys.ACT_ID, TPacket.TempBuf);
+            Pump(() => feed.GameReward > 0);
+            Assert.Equal(12, feed.GameReward);
+            Assert.Equal(12, Count(5901));
+            Assert.True(Singleton<GPlayerData>.Inst.CheckFlagAy(7110));
+        }
+        finally { Leave(server); }
+    }
 }
