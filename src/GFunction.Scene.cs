@@ -332,7 +332,8 @@ public static partial class GFunction
 
     /// <summary>
     /// Follows a link of the game: UI opens screen id (with the parameter as its page), Move
-    /// reports the kind of move (the parameter) to the caller, who walks there.
+    /// reports the kind of move (the parameter) to the caller, who walks there; a Jump to the
+    /// guild (NetWork.ID) opens its screen at once (UI137 lists the guilds to join or make).
     /// </summary>
     public static void ClickUINavigate(InstructionType type, uint id, int param = 0, Action<byte> callback = null)
     {
@@ -342,6 +343,8 @@ public static partial class GFunction
                 MonoSingleton<UGUIManager>.Inst.NextPage((int)id, param);
                 break;
             case InstructionType.Move:
+                if (id == (uint)NetWork.ID.MoveName.Faction && param == (int)NetWork.ID.MoveWhere.Jump)
+                    MonoSingleton<UGUIManager>.Inst.NextPage(UIName.FactionUI);
                 if (callback != null)
                     callback((byte)param);
                 break;

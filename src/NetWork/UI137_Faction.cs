@@ -7,8 +7,9 @@ namespace NetWork
 {
     /// <summary>
     /// Guild page. Without a guild it lists the guilds of the chosen camp to join (with a search
-    /// box); with one it shows the guild's info and bulletin, its members, the join requests and
-    /// the mission state, page by page (m_ShowPage, eFactionPage), all from FactionSys.
+    /// box) and makes one by the name typed; with one it shows the guild's info and bulletin, its
+    /// members, the join requests and the mission state, page by page (m_ShowPage, eFactionPage),
+    /// all from FactionSys.
     /// </summary>
     public class UI137_Faction : BaseUGUI
     {
@@ -41,6 +42,9 @@ namespace NetWork
         public Text SelectFactionInfo;
         public Button BtnInquiry;
         public Button BtnJoin;
+        // Making one (the role's camp).
+        public InputField m_ifFactionName;
+        public Button BtnCreate;
 
         // Own guild.
         public Text FactionName;
@@ -82,6 +86,11 @@ namespace NetWork
             {
                 if (mSelectFaction >= 0 && mSelectFaction < mMenuList.Count)
                     Singleton<FactionSys>.Inst.JoinFactionClickEvent(BtnJoin.gameObject, mMenuList[mSelectFaction].ID);
+            });
+            BtnCreate.onClick.AddListener(() =>
+            {
+                if (!string.IsNullOrEmpty(m_ifFactionName.text))
+                    Singleton<FactionSys>.Inst.SendCreateFaction(m_ifFactionName.text, Singleton<GPlayerData>.Inst.Camp);
             });
             BtnClose.onClick.AddListener(() => MonoSingleton<UGUIManager>.Inst.LastPage());
         }
@@ -204,6 +213,23 @@ namespace NetWork
             if (count > 0)
                 scroll.MoveToSomeOneForOneUnit(Mathf.Clamp(moveTo, 0, count - 1));
             scroll.RefreshData();
+        }
+
+        /// <summary>
+        /// Fills join request row idx of the apply page: the row's ID and texts, and its confirm
+        /// button takes the role in.
+        /// </summary>
+        public void OnUpdateApplyAddedItem(int idx, GameObject obj)
+        {
+            ApplyAddedFactionUnit unit = obj.GetComponent<ApplyAddedFactionUnit>();
+            FactionApplyAddedData data = Singleton<FactionSys>.Inst.GetApplyAddedData(idx);
+            unit.ID = data.ID;
+            unit.m_Item.Name = data.Name;
+            unit.m_Item.Level = string.Format("Lv.{0}", data.Level);
+            unit.m_Item.Job = GFunction.GetJobStr(data.Job);
+            unit.m_Item.Recommend = data.Recommend;
+            unit.m_Item.btnAddConfirm.onClick.RemoveAllListeners();
+            unit.m_Item.btnAddConfirm.onClick.AddListener(() => unit.OnClicEvent((int)eAgreeType.Agree));
         }
 
         protected override void OnShow(bool isShow)
