@@ -313,10 +313,14 @@ public class ItemSys : Singleton<ItemSys>
 
     /// <summary>
     /// The category is chosen by Kind: 101–109 weapons, 110–115 equipment, anything else
-    /// consumables. DicFilter uses the same split, and both must stay in step.
+    /// consumables. DicFilter uses the same split, and both must stay in step. The slot leaves the
+    /// other categories first: it may have held an item of another kind (a used box's prize).
     /// </summary>
     void UpdateDic(ItemInfo infoData)
     {
+        RemoveData(ref mWeaponDic, infoData.RealIdx);
+        RemoveData(ref mEquipDic, infoData.RealIdx);
+        RemoveData(ref mConsumablesDic, infoData.RealIdx);
         if (CheckKindRange(infoData.Kind, ItemSys.eItemKindRange.WeaponRangeStart_101, ItemSys.eItemKindRange.WeaponRangeEnd_109))
             UpdateData(ref mWeaponDic, infoData);
         else if (CheckKindRange(infoData.Kind, ItemSys.eItemKindRange.EquipRangeStart_110, ItemSys.eItemKindRange.EquipRangeEnd_115))

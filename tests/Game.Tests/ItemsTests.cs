@@ -87,6 +87,8 @@ public class ItemsTests
 
             Assert.Equal(0, Count(5003));
             Assert.Equal(1, Count(5001));
+            // the helmet took the box's slot: the bag's list shows it, not the box
+            Assert.DoesNotContain(Singleton<ItemSys>.Inst.GetBagItemResult(BagSys.eBagPageKind.All), x => x.ID == 5003);
         }
         finally { Done(server); }
     }
