@@ -544,9 +544,10 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// 035-001 [byte chosen][word points shown]: a contest fight; a win adds the base points and the
-    /// win streak (byte count ContestWin) to the contest score (word count ContestScore) and
-    /// lengthens the streak, a loss ends it. The changed counts are pushed before the answer.
+    /// 035-001 [byte chosen][word points shown]: a contest fight; a win adds the points shown (the
+    /// rival's points and the win streak, byte count ContestWin) to the contest score (word count
+    /// ContestScore) and lengthens the streak, a loss ends it. The changed counts are pushed before
+    /// the answer.
     /// </summary>
     void ContestFight(Session s, Role role, ref ByteArray buf, bool bought = false)
     {
@@ -558,8 +559,11 @@ public sealed partial class GameServer
             Send(s, (byte)Command.Contest, (byte)ContestCmd.Request, new Reply().Byte(refused));
             return;
         }
+        // the points the page showed for that rival with the streak, by the client's own rule
+        // (ContestSys.GetPoints of the rival's level and fight, SendContestData)
+        ushort shown = TPacket.GetBufToWord(ref buf);
         byte streak = ByteCount(role, ERoleCount.ContestWin);
-        ushort points = won ? (ushort)(PK_BASE_POINTS + streak) : (ushort)0;
+        ushort points = won ? shown : (ushort)0;
         role.WordCounts[(byte)ERoleWordCount.ContestScore] = (ushort)(WordCount(role, ERoleWordCount.ContestScore) + points);
         role.ByteCounts[(byte)ERoleCount.ContestWin] = won ? (byte)Math.Min(DAILY_MAX, streak + 1) : (byte)0;
         SendByteCount(s, role, (byte)(bought ? ERoleCount.ContestAtkEx : ERoleCount.ContestAtk));

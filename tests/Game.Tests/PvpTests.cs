@@ -325,7 +325,7 @@ public class PvpTests
     }
 
     [Fact]
-    public void ContestWinsAddThePointsAndTheStreakToTheScore()
+    public void ContestWinsAddThePointsShownToTheScore()
     {
         GameServer server = StartWithRival("PvpRivalB", "PvpContest");
         try
@@ -335,6 +335,7 @@ public class PvpTests
             contest.SendContestData();
             contest.SendGetRivals();
             Pump(() => !GSocket.ProtocalFlag);
+            ushort shown = contest.PointsAy[0];
             for (int i = 0; i < 2; i++)
             {
                 // as ContestSys.SendContestStart sends it
@@ -352,8 +353,9 @@ public class PvpTests
                 score = counts[(byte)ERoleWordCount.ContestScore].Now;
             });
             Pump(() => got);
-            // 15, then 15 + a streak of 1
-            Assert.Equal(31, score);
+            // twice the rival's points by the client's rule (GetPoints) with the streak it knows (0:
+            // no page asked the counts again), not the server's own base and streak
+            Assert.Equal(2 * shown, score);
         }
         finally
         {
