@@ -35,7 +35,7 @@ ROWS = {
         {'Idx': 65, 'ActID': 65, 'ActKind': 1, 'PrizeID': 1130, 'ValueAy': [0, 100, 7, 66, 67, 68, 69, 70, 0, 7]},
         # first purchase: [0] the stage's dynamic flag, [2] the stage count; its prize rows are the
         # stages ([PrizeID] the stage's rows, [PrizeFlag] the warrior shown)
-        {'Idx': 17, 'ActID': 17, 'ActKind': 1, 'PrizeID': 1140, 'ValueAy': [1701, 0, 1]},
+        {'Idx': 17, 'ActID': 17, 'ActKind': 1, 'PrizeID': 1142, 'ValueAy': [1701, 0, 1]},
         # a ranked activity whose step prizes ActiveSys.ShowPrize shows (by the role's place)
         {'Idx': 38, 'ActID': 38, 'PrizeID': 1150}]
         # the day pages: tab 0 counts the role's level
@@ -48,8 +48,8 @@ ROWS = {
         {'ID': 1122, 'InfoAy': [{'Explan': 17102, 'PrizeFlag': 7016 + i, 'PrizeID': 1102} for i in range(6)]},
         # the event pages' final reward: [Value] points (tasks taken), once
         {'ID': 1130, 'InfoAy': [{'Value': 3, 'PrizeID': 1103, 'PrizeFlag': 6110}]},
-        # first purchase: one stage (its rows 1141, warrior 1); the stage's title [5] and its offers [10..13] by price
-        {'ID': 1140, 'InfoAy': [{'PrizeID': 1141, 'PrizeFlag': 1}]},
+        # first purchase (1142: the day pages hold 1131-1140): one stage (its rows 1141, warrior 1); the stage's title [5] and its offers [10..13] by price
+        {'ID': 1142, 'InfoAy': [{'PrizeID': 1141, 'PrizeFlag': 1}]},
         {'ID': 1141, 'InfoAy': [{}] * 5 + [{'Explan': 17140}] + [{}] * 4 + [{'Value': 30, 'Explan': 17141, 'PrizeID': 1103}]},
         # step prizes: within place 1, 3, 10
         {'ID': 1150, 'InfoAy': [{'Value': v, 'Explan': 17150, 'PrizeID': p} for v, p in [(1, 1103), (3, 1102), (10, 1101)]]}]
