@@ -384,4 +384,38 @@ public class ActiveTests
         }
         finally { Leave(server); }
     }
+
+    /// <summary>
+    /// The celebration's day page (CelebrationType 11, act 15 ACTLINGGOT): its row of level 1 is
+    /// taken with 015-004 [1][slot] and pays PrizeType 5911 (200 money, 3 potions, a buff item),
+    /// its day flag set; the row of level 2 is refused (5) and pays nothing.
+    /// </summary>
+    [Fact]
+    public void TheCelebrationsDayPagePaysARowTheRolesLevelReachesOnce()
+    {
+        GameServer server = Enter("ActCelebration");
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        ActivePackage page = null;
+        try
+        {
+            Singleton<ActiveSys>.Inst.Send_UpdateActive((ushort)ActID.ACTLINGGOT, (ok, p) => page = p);
+            Pump(() => page != null);
+            Assert.Equal(2, page.GetPrize().InfoAy.Count(x => x.PrizeID != 0));
+            uint money = player.Money;
+
+            foreach (byte slot in new byte[] { 1, 0, 0 })
+            {
+                TPacket.PushByte(1);
+                TPacket.PushByte(slot);
+                TPacket.SendBufToTemp();
+                Singleton<ActiveSys>.Inst.Send_TackActivePrize((ushort)ActID.ACTLINGGOT, TPacket.TempBuf);
+                Pump(() => !GSocket.ProtocalFlag, 2000);
+            }
+            Assert.True(player.CheckFlagAy(7101));
+            Assert.False(player.CheckFlagAy(7102));
+            Assert.Equal(money + 200, player.Money);
+            Assert.Equal(1, Count(5902));
+        }
+        finally { Leave(server); }
+    }
 }
