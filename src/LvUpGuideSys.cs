@@ -130,12 +130,16 @@ public class LvUpGuideSys : Singleton<LvUpGuideSys>, IWatcher<sUIEvent>, IWatche
     }
 
     /// <summary>
-    /// The level is written onto the looked-up entry so GetLv and the duplicate check work.
+    /// The level is written onto the looked-up entry so GetLv and the duplicate check work. The
+    /// functions the level opens are unlocked (GPlayerData.FunctionLock) as the entry shows them.
     /// </summary>
     void AddShowLvUp()
     {
         sLvUpGuideType info = Singleton<GData>.Inst.GetLvUpGuideInfo(Singleton<GPlayerData>.Inst.Lv);
         info.Lv = Singleton<GPlayerData>.Inst.Lv;
+        if (info.OpenFunctionAy != null)
+            foreach (sLvUpTeachType function in info.OpenFunctionAy)
+                Singleton<GPlayerData>.Inst.FunctionLock.SetFlag(function.OpenFunction, true);
         mLvUpDataList.Add(info);
     }
 

@@ -196,7 +196,7 @@ public static partial class NetMsgRegister
 
     /// <summary>
     /// 001-073: the role (sLoginType's fields in order), the server time, the warriors, the bag
-    /// size and where the role stands. The login is complete once it is read.
+    /// size, where the role stands and its opened functions. The login is complete once it is read.
     /// </summary>
     static void Rec_RoleData(ref ByteArray buf)
     {
@@ -256,6 +256,10 @@ public static partial class NetMsgRegister
         float x = TPacket.GetBufToFloat(ref buf);
         float z = TPacket.GetBufToFloat(ref buf);
         player.Position = new Vector3(x, 0f, z);
+
+        // [8 bytes] the functions the role has opened (GPlayerData.FunctionLock, bit n = function n)
+        for (int i = 0; i < player.FunctionLock.Length; i++)
+            player.FunctionLock[i] = TPacket.GetBufToByte(ref buf);
 
         Singleton<LoginManager>.Inst.LoginSuccess(role);
         MonoSingleton<UGUIManager>.Inst.CloseUI(101);

@@ -444,6 +444,8 @@ public sealed partial class GameServer
         WriteWarriors(d, r);
         d.Word(r.BagNum);
         d.Word(r.SceneID).Float(r.X).Float(r.Z);
+        foreach (byte b in OpenedFunctions(r))
+            d.Byte(b);
         Send(s, NetMsgRegister.MSG_ACCOUNT, NetMsgRegister.SUB_ROLE_DATA, d);
         SendBag(s);
         ActiveEnter(s);
@@ -454,6 +456,20 @@ public sealed partial class GameServer
         NewHandEnter(s);
 
         Send(s, 2, 10, new Reply().Word(r.SceneID).Byte(1).Float(r.X).Float(r.Z).DWord(0));
+    }
+
+    /// <summary>
+    /// The functions the role's level has opened, as the client's GPlayerData.FunctionLock holds
+    /// them: each OpenFunction of the level-up rows (LvUpGuideType) up to the role's level.
+    /// </summary>
+    byte[] OpenedFunctions(Role r)
+    {
+        byte[] bits = new byte[8];
+        foreach (sLvUpGuideType lv in StructReader.ReadsLvUpGuideTypeArray(Table("LvUpGuideType")))
+            if (lv.Lv <= r.Lv)
+                foreach (sLvUpTeachType function in lv.OpenFunctionAy)
+                    bits.SetFlag(function.OpenFunction, true);
+        return bits;
     }
 
     void AccountLevel(Session s, ref ByteArray buf)

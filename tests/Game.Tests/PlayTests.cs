@@ -207,4 +207,38 @@ public class PlayTests
             TestGame.Stop(server);
         }
     }
+
+    /// <summary>
+    /// The functions a level opens (GFunction.CheckFunctionLock): the auction, opened at level 2,
+    /// is locked for a new role, opens with the level the clears bring (LvUpGuideSys), and comes
+    /// with the role's entry data when it logs in again.
+    /// </summary>
+    [Fact]
+    public void TheLevelOpensTheAuction()
+    {
+        GameServer server = TestGame.StartAndEnter("PlayAuction");
+        try
+        {
+            sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
+            // the guide watches the level from the main screen's first drawing (its next function)
+            Singleton<LvUpGuideSys>.Inst.GetNextFunction();
+            Assert.True(GFunction.CheckFunctionLock(EFunctionNum.Auction));
+            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
+            Pump(() => !GSocket.ProtocalFlag);
+            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
+            Pump(() => Singleton<GPlayerData>.Inst.CheckStageAchieve(stage.ThreeStarFlag));
+            Singleton<ChapterLevelSys>.Inst.CleanLevelSocket(stage, 2);
+            Pump(() => Singleton<GPlayerData>.Inst.Lv == 2);
+            Assert.False(GFunction.CheckFunctionLock(EFunctionNum.Auction));
+
+            GSocket.Disconnect(true);
+            Array.Clear(Singleton<GPlayerData>.Inst.FunctionLock, 0, 8);
+            TestGame.Enter(server.Port, "PlayAuction");
+            Assert.False(GFunction.CheckFunctionLock(EFunctionNum.Auction));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }
