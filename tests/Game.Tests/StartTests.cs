@@ -60,6 +60,8 @@ public class StartTests
             host.Execute("type UI102/PlayerName Starter");
             host.Execute("call UI102 OnClick_OK");
             Assert.True(Until(host, "UI002/mNameText \"Starter\"", 20), "the main screen does not show the role" + Tail(host));
+            RefusesTheMagicBoxWithoutEnergy(host);
+            LogsOutAndASecondRoleLeavesTheTrainingGround(host);
         }
         finally
         {
@@ -87,6 +89,40 @@ public class StartTests
             host.Frame();
         Assert.True(slot.localPosition == messages.m_verCenterMsgMovePos, "the message stopped at " + slot.localPosition);
         Assert.NotEqual("", messages.m_txtCenterMessageAy[0].text);
+    }
+
+    /// The magic box switched on without energy is refused with a message of the code's Hint
+    /// kind, which UI005 shows as a centre message.
+    static void RefusesTheMagicBoxWithoutEnergy(Host host)
+    {
+        host.Execute("call UI002 OpenMagicBox");
+        Assert.True(Until(host, "UI019", 5), "the magic box did not open" + Tail(host));
+        host.Execute("click UI019/BtnSwitch");
+        Assert.True(Until(host, "m_txtCenterMessageAy0 \"" + GText.Get(21369) + "\"", 5), "no refusal shown" + Tail(host));
+        host.Execute("click UI019/BtnClose");
+    }
+
+    /// Logging out from UI053 leads back to UI101, where a second account logs in again and makes
+    /// a role: it leaves the new-hand training ground for the town as the first one did.
+    static void LogsOutAndASecondRoleLeavesTheTrainingGround(Host host)
+    {
+        Assert.True(Until(host, "UI002/mNameText", 5), "the main screen did not come back" + Tail(host));
+        host.Execute("call UI002 OpenSysSetting");
+        Assert.True(Until(host, "UI053", 5), "the settings did not open" + Tail(host));
+        host.Execute("call UI053 OnClick_Btn 1");
+        Assert.True(Until(host, "UI101/AccInput", 15), "the login screen did not come back" + Tail(host));
+        host.Execute("call UI101 OnClick_KeyInAccount");
+        host.Execute("type UI101/AccInput starter02");
+        host.Execute("type UI101/PwdInput 123456");
+        host.Execute("call UI101 OnClick_Login");
+        Assert.True(Until(host, "UI102/PlayerName", 15), "no login after the logout" + Tail(host));
+        host.Execute("type UI102/PlayerName Second");
+        host.Execute("call UI102 OnClick_OK");
+        Assert.True(Until(host, "UI002/mNameText \"Second\"", 20), "the second role did not enter" + Tail(host));
+        Stopwatch sw = Stopwatch.StartNew();
+        while (MonoSingleton<SceneSys>.Inst.SceneID != 1 && sw.Elapsed.TotalSeconds < 20)
+            host.Wait(0.2);
+        Assert.Equal(1, MonoSingleton<SceneSys>.Inst.SceneID);
     }
 
     /// Runs frames until `ui` shows the text (true) or the seconds are up (false).
