@@ -53,13 +53,7 @@ public class StartTests
             Assert.True(Until(host, "UI101/AccInput", 40), "the login screen did not open" + Tail(host));
             host.Execute("call UI101 OnClick_KeyInAccount");
             RejectsAShortPasswordWithARisingMessage(host);
-            host.Execute("type UI101/AccInput starter01");
-            host.Execute("type UI101/PwdInput 123456");
-            host.Execute("call UI101 OnClick_Login");
-            Assert.True(Until(host, "UI102/PlayerName", 15), "the create-role screen did not open" + Tail(host));
-            host.Execute("type UI102/PlayerName Starter");
-            host.Execute("call UI102 OnClick_OK");
-            Assert.True(Until(host, "UI002/mNameText \"Starter\"", 20), "the main screen does not show the role" + Tail(host));
+            MakesARole(host, "starter01", "Starter");
             RefusesTheMagicBoxWithoutEnergy(host);
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
         }
@@ -112,17 +106,23 @@ public class StartTests
         host.Execute("call UI053 OnClick_Btn 1");
         Assert.True(Until(host, "UI101/AccInput", 15), "the login screen did not come back" + Tail(host));
         host.Execute("call UI101 OnClick_KeyInAccount");
-        host.Execute("type UI101/AccInput starter02");
-        host.Execute("type UI101/PwdInput 123456");
-        host.Execute("call UI101 OnClick_Login");
-        Assert.True(Until(host, "UI102/PlayerName", 15), "no login after the logout" + Tail(host));
-        host.Execute("type UI102/PlayerName Second");
-        host.Execute("call UI102 OnClick_OK");
-        Assert.True(Until(host, "UI002/mNameText \"Second\"", 20), "the second role did not enter" + Tail(host));
+        MakesARole(host, "starter02", "Second");
         Stopwatch sw = Stopwatch.StartNew();
         while (MonoSingleton<SceneSys>.Inst.SceneID != 1 && sw.Elapsed.TotalSeconds < 20)
             host.Wait(0.2);
         Assert.Equal(1, MonoSingleton<SceneSys>.Inst.SceneID);
+    }
+
+    /// A new account logs in on UI101 and makes its role on UI102: the main screen shows it.
+    static void MakesARole(Host host, string account, string name)
+    {
+        host.Execute("type UI101/AccInput " + account);
+        host.Execute("type UI101/PwdInput 123456");
+        host.Execute("call UI101 OnClick_Login");
+        Assert.True(Until(host, "UI102/PlayerName", 15), "the create-role screen did not open" + Tail(host));
+        host.Execute("type UI102/PlayerName " + name);
+        host.Execute("call UI102 OnClick_OK");
+        Assert.True(Until(host, "UI002/mNameText \"" + name + "\"", 20), "the main screen does not show the role" + Tail(host));
     }
 
     /// Runs frames until `ui` shows the text (true) or the seconds are up (false).
