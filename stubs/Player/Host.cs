@@ -309,7 +309,7 @@ namespace Player
             catch (Exception ex) { UnityEngine.Debug.LogException(ex); }
         }
 
-        // ---- call ----
+        // ---- call ----  (a `params` parameter takes the words left over; optional parameters not given keep their defaults)
         void Call(string target, string method, string[] args, StringBuilder o)
         {
             GameObject go = Find(target);
@@ -318,9 +318,10 @@ namespace Player
                 {
                     ParameterInfo[] ps = m.GetParameters();
                     bool rest = ps.Length > 0 && ps[^1].IsDefined(typeof(ParamArrayAttribute), false);   // `params`: the words left over
-                    if (m.Name != method || !(ps.Length == args.Length || rest && args.Length >= ps.Length - 1)) continue;
+                    int needed = ps.Count(p => !p.IsOptional && !p.IsDefined(typeof(ParamArrayAttribute), false));   // optional ones keep their defaults
+                    if (m.Name != method || args.Length < needed || args.Length > ps.Length && !rest) continue;
                     object[] values;
-                    try { values = ps.Select((p, i) => rest && i == ps.Length - 1 ? Rest(args.Skip(i).ToArray(), p.ParameterType.GetElementType()) : Convert(args[i], p.ParameterType)).ToArray(); }
+                    try { values = ps.Select((p, i) => rest && i == ps.Length - 1 ? Rest(args.Skip(i).ToArray(), p.ParameterType.GetElementType()) : i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray(); }
                     catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is OverflowException || ex is InvalidCastException) { continue; }
                     object r = null;
                     try { r = m.Invoke(c, values); }
