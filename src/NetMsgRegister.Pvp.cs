@@ -16,6 +16,7 @@ public static partial class NetMsgRegister
     public const byte SUB_MISSION_FLAGS = 75;       // 001-075 mission flags and dynamic flags set or cleared
     public const byte SUB_MISSION_PRIZE = 76;       // 001-076 a finished mission's prize
     public const byte MSG_DUNGEON = 19;
+    public const byte SUB_DUNGEON_FINISH = 3;       // 019-003 the dungeon run finished (its monsters beaten)
 
     static void RegisterPvp(TNetMessageProc[,] procs)
     {
@@ -26,6 +27,7 @@ public static partial class NetMsgRegister
         // 019 dungeons
         Buf(procs, MSG_DUNGEON, 1, Rec_DungeonEnter);
         Buf(procs, MSG_DUNGEON, 2, Rec_DungeonLeave);
+        Buf(procs, MSG_DUNGEON, SUB_DUNGEON_FINISH, Rec_DungeonFinish);
         Buf(procs, MSG_DUNGEON, 8, Rec_StageTriesPrice);       // BuyTimeSys, as the stages' 006-007
         Buf(procs, MSG_DUNGEON, 9, Rec_DungeonTriesBought);
         Buf(procs, MSG_DUNGEON, 10, (ref ByteArray b) => Rec_DungeonPrize(ref b, 230196));
@@ -127,6 +129,28 @@ public static partial class NetMsgRegister
     {
         TPacket.GetBufToByte(ref buf);
         MonoSingleton<DungeonSys>.Inst.CleanDungeonDate();
+    }
+
+    /// <summary>
+    /// 019-003 (unasked, the run's last monster beaten): [dword dungeon][byte x3 the run's
+    /// achievements, 1 reached: passed, no battle lost, in time] then the pass prize ([byte
+    /// count][word item][dword num] each) and the role's [word lv][dword exp][dword money]. The
+    /// stars' flags came before (006-002); the main screen's dungeon panel shows the achievements
+    /// and the prize is shown in the reward box.
+    /// </summary>
+    static void Rec_DungeonFinish(ref ByteArray buf)
+    {
+        uint id = TPacket.GetBufToDWord(ref buf);
+        DungeonSys dungeon = MonoSingleton<DungeonSys>.Inst;
+        for (int i = 0; i < dungeon.DungeonAchieveTemp.Length; i++)
+            dungeon.SetDungeonAchieveTemp(i, TPacket.GetBufToByte(ref buf));
+        List<sPrizeReward> prize = ReadPrize(ref buf);
+        ReadRoleGrowth(ref buf);
+        UI002_Main main;
+        if (MonoSingleton<UGUIManager>.Inst.TryGetUI<UI002_Main>(2, out main))
+            main.ChangeAchieveColor();
+        Singleton<RewardBoxSys>.Inst.SetRewards(prize);
+        Singleton<RewardBoxSys>.Inst.OpenRewardBox(GText.Get(Singleton<GData>.Inst.GetDungeon(id).Name));
     }
 
     /// <summary>

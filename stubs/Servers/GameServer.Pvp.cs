@@ -124,6 +124,7 @@ public sealed partial class GameServer
         if (p.DungeonID != 0)
         {
             p.DungeonID = 0;
+            EndDungeonRun(null, role);
             role.SceneID = p.BackScene;
             role.X = p.BackX;
             role.Z = p.BackZ;
@@ -144,7 +145,8 @@ public sealed partial class GameServer
 
     /// <summary>
     /// Gives, at step 1, each mission of the table not held, not done and with its preset flag,
-    /// while no mission of its kind is held; the slots written are added to slots.
+    /// while no mission of its kind is held (a dungeon run's are given by the run); the slots
+    /// written are added to slots.
     /// </summary>
     void OfferMissions(PvpState p, List<byte> slots)
     {
@@ -152,7 +154,7 @@ public sealed partial class GameServer
         {
             sMissionCondition c = ms.conditionData;
             ushort preset = c.PresetFlag;
-            if (c.FlagID == 0 || ms.StepCount <= 0 || p.Flags.Contains(c.CompleteFlag) || (preset != 0 && preset != 65535 && !p.Flags.Contains(preset))
+            if (c.FlagID == 0 || ms.StepCount <= 0 || IsDungeonMission(ms) || p.Flags.Contains(c.CompleteFlag) || (preset != 0 && preset != 65535 && !p.Flags.Contains(preset))
                 || p.Dyn.Any(d => d.ID != 0 && Missions.ContainsKey(d.ID) && (d.ID == c.FlagID || Missions[d.ID].conditionData.Kind == c.Kind)))
                 continue;
             int free = Array.FindIndex(p.Dyn, d => d.ID == 0);
@@ -165,13 +167,15 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// A scene event the role has done (reported by 025 and taken): each held mission whose step
-    /// waits for that event moves on, or ends after its last step; then the missions it opened are
+    /// A scene event the role has done (reported by 025 and taken; a dungeon monster's once its
+    /// battle is won, fought): each held mission whose step waits for that event moves on, or ends after its last step; then the missions it opened are
     /// given. What changed is sent (001-075), then each ended mission's prize (003-001, 003-002,
     /// 001-076).
     /// </summary>
-    void MissionEvent(Session s, Role role, int eventID)
+    void MissionEvent(Session s, Role role, int eventID, bool fought = false)
     {
+        if (!fought && DungeonFight(s, role, eventID))
+            return;
         PvpState p = Pvp(role);
         List<ushort> flags = new List<ushort>();
         List<byte> slots = new List<byte>();
@@ -329,6 +333,7 @@ public sealed partial class GameServer
             p.BackZ = role.Z;
         }
         p.DungeonID = id;
+        StartDungeonRun(s, role, d);
         DateTime begin = DateTime.Now;
         DateTime end = d.PassTime != 0 ? begin.AddMinutes(d.PassTime) : begin.AddDays(1);
         Send(s, NetMsgRegister.MSG_DUNGEON, 1, new Reply().Byte(1).DWord(id).Double(begin.ToOADate()).Double(end.ToOADate()));
@@ -362,6 +367,7 @@ public sealed partial class GameServer
             return;
         }
         p.DungeonID = 0;
+        EndDungeonRun(s, role);
         role.SceneID = p.BackScene;
         role.X = p.BackX;
         role.Z = p.BackZ;
@@ -414,10 +420,7 @@ public sealed partial class GameServer
     /// </summary>
     void GiveDungeonPrize(Session s, Role role, uint id, ushort prizeID, byte sub)
     {
-        sPrizeType prize;
-        List<sPrizeReward> shown = Tables.Prizes.TryGetValue(prizeID, out prize) && prize.Reward != null
-            ? GiveRewards(s, role, prize.Reward) : new List<sPrizeReward>();
-        Send(s, NetMsgRegister.MSG_DUNGEON, sub, PrizeReply(new Reply().Byte(1).DWord(id), shown, role));
+        Send(s, NetMsgRegister.MSG_DUNGEON, sub, PrizeReply(new Reply().Byte(1).DWord(id), GivePrizeRow(s, role, prizeID), role));
     }
 
     #endregion

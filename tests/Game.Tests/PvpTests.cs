@@ -14,6 +14,7 @@ public class PvpTests
     const ushort FIRST_MISSION = 9001;      // Assets/Data/MissionStorage: both steps Liu Bei's event 9601; flag 901
     const ushort NEXT_MISSION = 9002;       // preset flag 901; the bandit's event 9603
     const uint DUNGEON = 1;                 // Assets/Data/Dungeon: 3 tries a day (StageAttack 2)
+    const ushort RUN_MISSION = 9101;        // dungeon 1's run: one step, the bandit's event (a battle)
 
     /// <summary>
     /// A scene event of the table, run as the event manager runs it once the scene is loaded (a
@@ -486,6 +487,54 @@ public class PvpTests
             Pump(() => { EngineLoop.Tick(); return page.RivalAy[0].Name.text == "PvpPageRivalB"; });
             Assert.Equal("PvpPageRivalB", page.RivalAy[0].Name.text);
             Assert.Equal("2", page.SelfRank.text);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
+    /// A dungeon run as the player goes through it (UI048's entry, the run's mission leading to the
+    /// monster, its event, its battle won): the dungeon battle comes from the server, and winning
+    /// it finishes the run with the three stars set and shown, its pass prize (2 potions) given;
+    /// the dungeon can then be swept from its page (another 2 potions).
+    /// </summary>
+    [Fact]
+    public void DungeonRunFightsItsMonsterFinishesWithItsStarsAndIsThenSwept()
+    {
+        GameServer server = TestGame.StartAndEnter("PvpDungeonRun", shop: true);
+        try
+        {
+            DungeonSys dungeon = MonoSingleton<DungeonSys>.Inst;
+            BattleSys battle = MonoSingleton<BattleSys>.Inst;
+            sDungeon row = Singleton<GData>.Inst.GetDungeon(DUNGEON);
+            EnterDungeon();
+            Assert.Equal(RUN_MISSION, Singleton<GPlayerData>.Inst.GetDynamicFlag(RUN_MISSION).ID);
+            int monster = Singleton<GData>.Inst.GetMissionData(RUN_MISSION).StepAy[1].BaseData.EventID;
+
+            battle.BattleLimit = new sBattleLimit(false);
+            DoEvent(monster);
+            Pump(() => battle.BattleLimit.ShowWin != 0);
+            Assert.True(battle.IsInBattle);
+            Assert.Equal(EBattleKind.Dungeon, battle.BattleKind);
+            battle.SendBattleEnd();
+            Pump(() => dungeon.DungeonAchieveTemp[2] != 0);
+
+            Assert.Equal(new byte[] { 1, 1, 1 }, dungeon.DungeonAchieveTemp);
+            Assert.True(Singleton<GPlayerData>.Inst.CheckStageAchieve(row.PassStarFlag));
+            Assert.True(Singleton<GPlayerData>.Inst.CheckStageAchieve(row.TwoStarFlag));
+            Assert.True(Singleton<GPlayerData>.Inst.CheckStageAchieve(row.ThreeStarFlag));
+            Assert.Equal(0, Singleton<GPlayerData>.Inst.GetDynamicFlag(RUN_MISSION).ID);
+            Assert.Equal(2, GFunction.GetBagItemTotalNum(6501));
+            LeaveDungeon();
+
+            UI048_Dungeon page = LoadPage<UI048_Dungeon>(48);
+            GFunction.ClickUINavigate(InstructionType.UI, 48, 1);
+            Assert.True(page.CheckCleanQualified());
+            page.Button_Clean();
+            Pump(() => GFunction.GetBagItemTotalNum(6501) == 4);
+            Assert.Equal(4, GFunction.GetBagItemTotalNum(6501));
         }
         finally
         {
