@@ -308,7 +308,7 @@ public sealed partial class GameServer
     #region paid features: levels, stars, recruiting (UIUse)
 
     const uint WARRIOR_LV_MONEY = 50;                           // money a warrior's level takes, times the level
-    const uint STAR_MONEY = 1000;                               // money a star takes, times the star reached
+    const uint STAR_MONEY = 100;                                // money a star takes, times the star reached
     const byte SEEK_FULL = 4;
 
     static bool IsStarFeature(EUISell f) => f >= EUISell.UI022_WarriorStarUI_0 && f <= EUISell.UI022_WarriorStarUI_5;

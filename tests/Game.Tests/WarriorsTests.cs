@@ -16,6 +16,9 @@ public class WarriorsTests
     const ushort SEEK_ROW = 2;
     const ushort GIFT = 5201;           // food, 10 feeling a piece
     const ushort TALLY = 5202;          // what rank 1 takes
+    const ushort TOKEN = 6451;          // recruit token (SeekWarriorSys.ITEM_ID_SEEKWARRIOR)
+    const byte SEEK_AREA = 1;           // seek area 1: Zhao Yun and Liu Bei (Assets/Data/SeekWarrior)
+    const uint STAGE = 101011;          // the first stage, 60 experience a clear
 
     static void Pump(Func<bool> done, int ms = 10000)
     {
@@ -174,6 +177,160 @@ public class WarriorsTests
             Assert.Equal("34", page.mLValueTextAy[1].Value.text);
             Assert.Equal("21", page.mWarriorStarUI.LValue[0].Value.text);
             Assert.Equal("23", page.mWarriorStarUI.RValue[0].Value.text);
+        }
+        finally { LogOut(server); }
+    }
+
+    /// <summary>
+    /// The indexes of the role's warriors beside the main one.
+    /// </summary>
+    static byte[] Warriors()
+    {
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        return Enumerable.Range(1, GConst.Max_GETWARRIORNUM - 1).Select(i => (byte)i).Where(i => player.GetWarrior(i).ID != 0).ToArray();
+    }
+
+    static void Recruit(int ten)
+    {
+        TPacket.PushByte(SEEK_AREA);
+        TPacket.PushByte((byte)ten);
+        GSocket.SendMsg(MSG_C_W.SeekWarror, MSG_W_C.B_SeekWarrior_UseItem, true, null);
+        Pump(() => !GSocket.ProtocalFlag);
+    }
+
+    [Fact]
+    public void RecruitingWithATokenBringsAWarriorWithItsSkills()
+    {
+        GameServer server = LogIn("WarSeek");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            // the main warrior's skills came at entry: its type's two, at level 1
+            Assert.Equal(Singleton<GData>.Inst.GetWarriorData(player.GetWarrior(GConst.MainRole).ID).SkillAy[0], player.GetWarrior(GConst.MainRole).SkillAy[0].Id);
+            Assert.True(server.GiveItem("WarSeek", TOKEN, 1));
+            Recruit(0);
+            byte idx = Assert.Single(Warriors());
+            sSaveMan man = player.GetWarrior(idx);
+            sWarriorType type = Singleton<GData>.Inst.GetWarriorData(man.ID);
+            Assert.Equal(type.SkillAy[1], man.SkillAy[1].Id);
+            Assert.Equal(1, man.SkillAy[1].Lv);
+            // the token is used up: the next recruit is refused
+            Recruit(0);
+            Assert.Single(Warriors());
+        }
+        finally { LogOut(server); }
+    }
+
+    [Fact]
+    public void ChangeSkillPageRaisesAndChangesTheMainWarriorsClassSkills()
+    {
+        GameServer server = LogIn("WarClass");
+        try
+        {
+            ChangeSkillSys sys = Singleton<ChangeSkillSys>.Inst;
+            sys.Protocol_SendSkillLv();
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.True(sys.SetSelect(GConst.MainRole));
+            sys.SetSelectSkill(0);
+            Assert.Equal(1, sys.Lv);
+            // the job's third class skill can take the place of the first
+            sClassSkill other = sys.GetClassChangeSkill(0);
+            Assert.Equal(1, sys.GetChangeSkillCount());
+
+            Assert.True(server.GiveItem("WarClass", (ushort)ItemSys.eItemValueKind.SkillBook_26, 1));
+            TPacket.PushByte(sys.GetClassSkill(0).Sort);
+            TPacket.PushWord(1);
+            GSocket.SendMsg(4, 23, true, null);
+            Pump(() => sys.Lv == 2);
+            Assert.Equal(2, sys.Lv);
+            Assert.Equal(2, Singleton<GPlayerData>.Inst.GetWarrior(GConst.MainRole).SkillAy[0].Lv);
+            Assert.Equal(0u, Singleton<GPlayerData>.Inst.SkillPoint);
+
+            sys.Protocol_SendSkillChange(sys.GetSelectInEquipIdx(), other.Sort);
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(other.SkillNo, Singleton<GPlayerData>.Inst.GetWarrior(GConst.MainRole).SkillAy[0].Id);
+        }
+        finally { LogOut(server); }
+    }
+
+    [Fact]
+    public void UpgradeRaisesAWarriorsLevelAndThenItsSkill()
+    {
+        GameServer server = LogIn("WarLvUp");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            Assert.True(server.GiveItem("WarLvUp", TOKEN, 1));
+            Recruit(0);
+            byte idx = Assert.Single(Warriors());
+            // the warrior's level stays at the role's: refused at level 1
+            Assert.True(server.GiveItem("WarLvUp", (ushort)ItemSys.eItemValueKind.Exp_6, 100));
+            Action levelUp = () =>
+            {
+                TPacket.PushByte((byte)EUISell.UI022_WarriorUpgrade); TPacket.PushWord(idx);
+                TPacket.PushByte(1); TPacket.PushByte(idx); TPacket.PushByte(1);
+                GSocket.SendMsg((int)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, true);
+                Pump(() => !GSocket.ProtocalFlag);
+            };
+            levelUp();
+            Assert.Equal(1, player.GetWarrior(idx).Level.Lv);
+
+            // a stage won and cleared twice brings the role to level 2
+            sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
+            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
+            Pump(() => !GSocket.ProtocalFlag);
+            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
+            Pump(() => player.CheckStageAchieve(stage.ThreeStarFlag));
+            Singleton<ChapterLevelSys>.Inst.CleanLevelSocket(stage, 2);
+            Pump(() => player.Lv == 2);
+            uint money = player.Money;
+            levelUp();
+            Assert.Equal(2, player.GetWarrior(idx).Level.Lv);
+            Assert.Equal(0u, player.ExpPoolValue);
+            Assert.Equal(money - 50, player.Money);
+
+            // its first skill can now go up to the warrior's level: 100 money
+            TPacket.PushByte(idx); TPacket.PushByte(0); TPacket.PushWord(1);
+            GSocket.SendMsg(4, (byte)GameStructure.Game.RoleMsg.KindEnum.Skill, true, null);
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(2, player.GetWarrior(idx).SkillAy[0].Lv);
+            Assert.Equal(money - 150, player.Money);
+        }
+        finally { LogOut(server); }
+    }
+
+    [Fact]
+    public void StarUpTakesATwinAndTheTally()
+    {
+        GameServer server = LogIn("WarStarUp");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            Assert.True(server.GiveItem("WarStarUp", TOKEN, 10));
+            Recruit(1);
+            Assert.Equal(10, Warriors().Length);
+            // ten of two warriors: one of them twice at least
+            byte idx = Warriors().First(i => Warriors().Count(j => player.GetWarrior(j).ID == player.GetWarrior(i).ID) > 1);
+            byte twin = Warriors().Last(i => player.GetWarrior(i).ID == player.GetWarrior(idx).ID);
+            Action starUp = () =>
+            {
+                TPacket.PushByte((byte)EUISell.UI022_WarriorStarUI_0); TPacket.PushWord(0);
+                TPacket.PushByte(idx); TPacket.PushByte(twin);
+                for (int i = 0; i < 3; i++) TPacket.PushByte(255);
+                GSocket.SendMsg((int)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, true);
+                Pump(() => !GSocket.ProtocalFlag);
+            };
+            // without the tally: refused, the twin stays
+            starUp();
+            Assert.Equal(1000u, player.Money);
+            Assert.Equal(10, Warriors().Length);
+
+            Assert.True(server.GiveItem("WarStarUp", TALLY, 1));
+            starUp();
+            Assert.Equal(9, Warriors().Length);
+            Assert.Equal(0, player.GetWarrior(twin).ID);
+            // paid in money: the second star's price
+            Assert.Equal(1000u - 200u, player.Money);
         }
         finally { LogOut(server); }
     }
