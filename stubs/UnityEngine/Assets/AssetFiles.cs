@@ -77,7 +77,8 @@ namespace UnityEngine
         /// A line `path/to/child.event => path/to/other/Type.Method` wires a persistent call as the inspector does: the
         /// child's component's event (e.g. onValueChanged) calls Method on the other object's Type (no path: the root).
         /// A line `path/to/child.field[.field] = path/to/other` links a serialized field (also one inside a struct/class
-        /// field) to the other object, as the inspector does for an object whose name is not the field's.
+        /// field) to the other object, as the inspector does for an object whose name is not the field's; for a field of
+        /// an enum, number or string the right side is the value the inspector sets (e.g. `Cell.mItem.UnitType = Change`).
         static GameObject LoadPrefab(string name, string text)
         {
             var go = new GameObject(name, true, true);
@@ -204,26 +205,33 @@ namespace UnityEngine
         static void Refer(string name, GameObject root, string from, string to)
         {
             string[] fields = from.Split('.');
-            GameObject other = Child(root, to);
             foreach (Component c in Child(root, fields[0]).m_Components)
-                if (SetRef(c, fields, 1, other)) return;
+                if (SetRef(c, fields, 1, root, to)) return;
             Debug.LogWarning("Prefab '" + name + "': cannot link '" + from + " = " + to + "'");
         }
 
-        // Sets fields[i] of target (through struct/class fields down to the last name) to the other object as its type.
-        static bool SetRef(object target, string[] fields, int i, GameObject other)
+        // Sets fields[i] of target (through struct/class fields down to the last name) to the object at path to as its type,
+        // or, for a field of an enum, number or string (set in the inspector as a value), to the value to names.
+        static bool SetRef(object target, string[] fields, int i, GameObject root, string to)
         {
             FieldInfo f = i < fields.Length ? target.GetType().GetField(fields[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : null;
             if (f == null) return false;
             Type t = f.FieldType;
             if (i == fields.Length - 1)
             {
-                object v = t == typeof(GameObject) ? other : t == typeof(Transform) ? other.transform : typeof(Component).IsAssignableFrom(t) ? other.FindComponent(t) : null;
+                object v;
+                if (t.IsEnum) v = Enum.TryParse(t, to, true, out object e) ? e : null;
+                else if (t.IsPrimitive || t == typeof(string)) v = Convert.ChangeType(to, t, System.Globalization.CultureInfo.InvariantCulture);
+                else
+                {
+                    GameObject other = Child(root, to);
+                    v = t == typeof(GameObject) ? other : t == typeof(Transform) ? other.transform : typeof(Component).IsAssignableFrom(t) ? other.FindComponent(t) : null;
+                }
                 if (v != null) f.SetValue(target, v);
                 return v != null;
             }
             object inner = f.GetValue(target) ?? Activator.CreateInstance(t, true);
-            if (!SetRef(inner, fields, i + 1, other)) return false;
+            if (!SetRef(inner, fields, i + 1, root, to)) return false;
             f.SetValue(target, inner);   // a struct is a copy: put it back
             return true;
         }
