@@ -3,7 +3,7 @@
 # for), the recruit token (SeekWarriorSys.ITEM_ID_SEEKWARRIOR, kind 164 solicitation), the warrior
 # reward's item row, and the gold-ingot store's goods that are the source of the pub's gift (5201),
 # the rank tab's tally (5202) and the token, paid in money.
-TEXTS = {991701: '奇襲', 991702: '招募令'}
+TEXTS = {991701: '奇襲', 991702: '招募令', 20007: '戰力 {0}'}
 ROWS = {
     'SkillType': [{'ID': 1701, 'Name': 991701, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1}],
     'ClassSkill': [{'Idx': job * 10 + 3, 'ClassKind': job, 'Sort': 3, 'SkillKind': 1, 'SkillNo': 1701, 'SkillMaxLv': 10,
