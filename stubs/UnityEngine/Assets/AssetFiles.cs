@@ -79,7 +79,9 @@ namespace UnityEngine
         /// child's component's event (e.g. onValueChanged) calls Method on the other object's Type (no path: the root);
         /// `Type.Method(arg)` passes the inspector's constant instead (3, 1.5, true, "text", or path/to/an/object).
         /// A line `path/to/child.field[.field] = path/to/other` links a serialized field (also one inside a struct/class
-        /// field; `field[k]` an array's element k) to the other object, as the inspector does for an object whose name is not the field's.
+        /// field; `field[k]` an array's element k) to the other object, as the inspector does for an object whose name is not the
+        /// field's; for a field of an enum, number or string the right side is the value the inspector sets
+        /// (e.g. `Cell.mItem.UnitType = Change`).
         static GameObject LoadPrefab(string name, string text)
         {
             var go = new GameObject(name, true, true);
@@ -239,15 +241,15 @@ namespace UnityEngine
         static void Refer(string name, GameObject root, string from, string to)
         {
             string[] fields = from.Split('.');
-            GameObject other = Child(root, to);
             foreach (Component c in Child(root, fields[0]).m_Components)
-                if (SetRef(c, fields, 1, other)) return;
+                if (SetRef(c, fields, 1, root, to)) return;
             Debug.LogWarning("Prefab '" + name + "': cannot link '" + from + " = " + to + "'");
         }
 
         // Sets fields[i] of target (through struct/class fields and `name[k]` array elements down to the last name) to the
-        // other object as its type.
-        static bool SetRef(object target, string[] fields, int i, GameObject other)
+        // object at path to as its type, or, for a field of an enum, number or string (set in the inspector as a value), to
+        // the value to names.
+        static bool SetRef(object target, string[] fields, int i, GameObject root, string to)
         {
             string fieldName = i < fields.Length ? fields[i] : null;
             int at = -1, open = fieldName == null ? -1 : fieldName.IndexOf('[');
@@ -273,13 +275,19 @@ namespace UnityEngine
             object value;
             if (i == fields.Length - 1)
             {
-                value = t == typeof(GameObject) ? other : t == typeof(Transform) ? other.transform : typeof(Component).IsAssignableFrom(t) ? other.FindComponent(t) : null;
+                if (t.IsEnum) value = Enum.TryParse(t, to, true, out object e) ? e : null;
+                else if (t.IsPrimitive || t == typeof(string)) value = Convert.ChangeType(to, t, CultureInfo.InvariantCulture);
+                else
+                {
+                    GameObject other = Child(root, to);
+                    value = t == typeof(GameObject) ? other : t == typeof(Transform) ? other.transform : typeof(Component).IsAssignableFrom(t) ? other.FindComponent(t) : null;
+                }
                 if (value == null) return false;
             }
             else
             {
                 value = (array != null ? array.GetValue(at) : f.GetValue(target)) ?? Activator.CreateInstance(t, true);
-                if (!SetRef(value, fields, i + 1, other)) return false;
+                if (!SetRef(value, fields, i + 1, root, to)) return false;
             }
             if (array != null) { array.SetValue(value, at); value = array; }
             f.SetValue(target, value);   // a struct is a copy: put it back
