@@ -130,12 +130,13 @@ public static partial class GFunction
     }
 
     /// <summary>
-    /// The ground point under pos (found by a ray down from above), lifted by offset.
+    /// The ground point under pos (found by a ray down from above onto the terrain layer: the
+    /// roles' and blocks' colliders are not ground), lifted by offset.
     /// </summary>
     public static Vector3 GetFloorPosition(Vector3 pos, float offset = 0f)
     {
         RaycastHit hit;
-        if (Physics.Raycast(new Ray(new Vector3(pos.x, pos.y + 100f, pos.z), Vector3.down), out hit, 1000f))
+        if (Physics.Raycast(new Ray(new Vector3(pos.x, pos.y + 100f, pos.z), Vector3.down), out hit, 1000f, GetLayerMask(false, (int)eLayer.Terrain)))
             return hit.point + Vector3.up * offset;
         return new Vector3(pos.x, pos.y + offset, pos.z);
     }

@@ -22,6 +22,8 @@ public static partial class GFunction
         Player = 8,
         NPC = 9,
         HUD = 12,
+        /// <summary>The ground's colliders (BlockColliderController; the main camera shows it).</summary>
+        Terrain = 30,
     }
 
     #region Unit

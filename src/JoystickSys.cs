@@ -103,7 +103,8 @@ public class JoystickSys : Singleton<JoystickSys>
     }
 
     /// <summary>
-    /// A tap walks the player to the first solid ground under the pointer.
+    /// A tap walks the player to the first solid ground under the pointer (the terrain layer: the
+    /// floors' and blocks' triggers above it are not ground).
     /// </summary>
     public void OnPointerClick(PointerEventData eventData)
     {
@@ -113,7 +114,7 @@ public class JoystickSys : Singleton<JoystickSys>
         }
         Ray ray = Camera.main.ScreenPointToRay(eventData.position);
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, 1000f) && !hit.collider.isTrigger)
+        if (Physics.Raycast(ray, out hit, 1000f, GFunction.GetLayerMask(false, (int)GFunction.eLayer.Terrain)) && !hit.collider.isTrigger)
         {
             MonoSingleton<PlayerManager>.Inst.Self.Move(hit.point.x, hit.point.z, false, false);
         }

@@ -139,7 +139,9 @@ namespace Player
                 case "frames": RunFrames(Int(Arg(args, 1, "frames N"))); break;
                 case "wait": Wait(double.Parse(Arg(args, 1, "wait S"), CultureInfo.InvariantCulture)); break;
                 case "ui": ListScreens(o); break;
-                case "click": Click(Find(Arg(args, 1, "click PATH"))); break;
+                case "click":
+                    Click(Find(Arg(args, 1, "click PATH [X Y]")), args.Count > 3 ? new Vector2(Float(args[2]), Float(args[3])) : (Vector2?)null);
+                    break;
                 case "type":
                 {
                     GameObject go = Find(Arg(args, 1, "type PATH TEXT"));
@@ -150,7 +152,8 @@ namespace Player
                     break;
                 }
                 case "drag":
-                    Drag(Find(Arg(args, 1, "drag PATH DX DY")), Float(Arg(args, 2, "drag PATH DX DY")), Float(Arg(args, 3, "drag PATH DX DY")));
+                    Drag(Find(Arg(args, 1, "drag PATH DX DY [S]")), Float(Arg(args, 2, "drag PATH DX DY [S]")), Float(Arg(args, 3, "drag PATH DX DY [S]")),
+                        args.Count > 4 ? Float(args[4]) : 0f);
                     break;
                 case "call": Call(Arg(args, 1, "call TARGET METHOD [ARGS]"), Arg(args, 2, "call TARGET METHOD [ARGS]"), args.Skip(3).ToArray(), o); break;
                 case "key":
@@ -249,12 +252,15 @@ namespace Player
         }
 
         // ---- pointer ----
-        static PointerEventData Pointer(GameObject target)
+        /// A press on target at a screen point (default: the object's place); the engine's pointer (Input.mousePosition) goes there.
+        static PointerEventData Pointer(GameObject target, Vector2? at = null)
         {
-            Vector3 p = target.transform.position;
+            Vector3 o = target.transform.position;
+            Vector2 p = at ?? new Vector2(o.x, o.y);
+            Input.MovePointer(p);
             var e = new PointerEventData(EventSystem.current)
             {
-                position = new Vector2(p.x, p.y), pressPosition = new Vector2(p.x, p.y), clickCount = 1,
+                position = p, pressPosition = p, clickCount = 1,
                 rawPointerPress = target, pointerPressRaycast = new RaycastResult { gameObject = target }, eligibleForClick = true
             };
             e.pointerCurrentRaycast = e.pointerPressRaycast;
@@ -272,9 +278,9 @@ namespace Player
             return new List<T>();
         }
 
-        void Click(GameObject target)
+        void Click(GameObject target, Vector2? at = null)
         {
-            PointerEventData e = Pointer(target);
+            PointerEventData e = Pointer(target, at);
             var down = Handlers<IPointerDownHandler>(target);
             e.pointerPress = (down.FirstOrDefault() as Component)?.gameObject;
             foreach (var h in down) Guard(() => h.OnPointerDown(e));
@@ -285,20 +291,31 @@ namespace Player
             foreach (var h in click) Guard(() => h.OnPointerClick(e));
         }
 
-        void Drag(GameObject target, float dx, float dy)
+        /// As a finger does: pressed on target, moved by (dx, dy) (the drag's begin and move), held there for the seconds
+        /// given (frames run, the pointer stays), then lifted: pointer up on the pressed object and the drag's end; a drag
+        /// is no click.
+        void Drag(GameObject target, float dx, float dy, float hold)
         {
             PointerEventData e = Pointer(target);
             var drag = Handlers<IDragHandler>(target);
             var begin = Handlers<IBeginDragHandler>(target);
             var end = Handlers<IEndDragHandler>(target);
             if (drag.Count + begin.Count + end.Count == 0) throw new CommandException("nothing at " + PathOf(target.transform, null) + " takes a drag");
+            var down = Handlers<IPointerDownHandler>(target);
+            e.pointerPress = (down.FirstOrDefault() as Component ?? Handlers<IPointerClickHandler>(target).FirstOrDefault() as Component)?.gameObject;
+            foreach (var h in down) Guard(() => h.OnPointerDown(e));
             e.pointerDrag = (drag.FirstOrDefault() as Component ?? begin.FirstOrDefault() as Component)?.gameObject;
             e.dragging = true;
+            e.eligibleForClick = false;
             foreach (var h in begin) Guard(() => h.OnBeginDrag(e));
             e.delta = new Vector2(dx, dy);
             e.position += e.delta;
+            Input.MovePointer(e.position);
             foreach (var h in drag) Guard(() => h.OnDrag(e));
             e.delta = Vector2.zero;
+            if (hold > 0f) Wait(hold);
+            if (e.pointerPress != null)
+                foreach (var h in Handlers<IPointerUpHandler>(e.pointerPress)) Guard(() => h.OnPointerUp(e));
             e.dragging = false;
             foreach (var h in end) Guard(() => h.OnEndDrag(e));
         }

@@ -25,6 +25,10 @@ ROWS['MissionStorage'] = [
                                  'PathFindNpcAy': [{'Prompt': 991800, 'SceneID': 2, 'X': 5000, 'Y': 5000, 'SearchKind': 1, 'Direction': 1}]}],
      'PrizeCount': 1, 'PrizeAy': [{'ItemID': 7, 'Num': 50, 'Kind': 6}]}]
 ROWS['Diary'] = [{'ID': 9003, 'Chapter': 1}]
+# the ground: map block 101 (column 1, row 1), prefab kind 1: scene/Slot_<mesh kind>_01.asset holds its terrain
+# collider; a field builds the blocks around the role (45 wide, block 101 from 0 to 45), a town only block 101 at
+# its origin. Local map picture T_Map_S1 (MapNo 1)
+ROWS['MapBlockType'] = [{'BlockNo': 101, 'PrefabKind': 1, 'MapNo': 1}]
 def extend(tables):
     for name, st, rows in tables:
         if name == 'SceneLimit':

@@ -119,7 +119,8 @@ namespace UnityEngine
         }
 
         /// The first line that is not a comment names the type; a line `field: name name ...` fills an array of engine
-        /// objects (sprites, meshes, textures...) with blank ones of those names, as the asset's references would;
+        /// objects (sprites, meshes, textures...) with blank ones of those names, as the asset's references would,
+        /// or an array of values (bool, int, float, string, Vector3 `x,y,z`) with those values;
         /// `field: name [Component ...]` sets a single object field (a GameObject gets those components).
         static Object LoadScriptable(string name, string text)
         {
@@ -146,12 +147,40 @@ namespace UnityEngine
                     continue;
                 }
                 Type et = f?.FieldType.GetElementType();
+                if (et != null && f.FieldType.IsArray && Value(names.Length > 0 ? names[0] : "", et) != null)
+                {
+                    f.SetValue(so, Values(names, et));   // values: `field: true false`, `field: 0,-0.5,0 45,1,45`
+                    continue;
+                }
                 if (et == null || !f.FieldType.IsArray || !typeof(Object).IsAssignableFrom(et)) { Debug.LogWarning("Asset '" + name + "': no array of objects '" + line + "'"); continue; }
                 var a = Array.CreateInstance(et, names.Length);
                 for (int i = 0; i < names.Length; i++) a.SetValue(Blank(name, et, names[i], null), i);
                 f.SetValue(so, a);
             }
             return so;
+        }
+
+        /// An array of plain values, one a word (a Vector3 is `x,y,z`).
+        static Array Values(string[] words, Type t)
+        {
+            var a = Array.CreateInstance(t, words.Length);
+            for (int i = 0; i < words.Length; i++) a.SetValue(Value(words[i], t), i);
+            return a;
+        }
+
+        static object Value(string word, Type t)
+        {
+            var inv = System.Globalization.CultureInfo.InvariantCulture;
+            if (t == typeof(bool)) return bool.TryParse(word, out bool b) ? b : (object)null;
+            if (t == typeof(string)) return word;
+            if (t == typeof(float)) return float.TryParse(word, System.Globalization.NumberStyles.Float, inv, out float v) ? v : (object)null;
+            if (t == typeof(int)) return int.TryParse(word, out int n) ? n : (object)null;
+            if (t != typeof(Vector3)) return null;
+            string[] c = word.Split(',');
+            float x = 0f, y = 0f, z = 0f;
+            bool ok = c.Length == 3 && float.TryParse(c[0], System.Globalization.NumberStyles.Float, inv, out x)
+                && float.TryParse(c[1], System.Globalization.NumberStyles.Float, inv, out y) && float.TryParse(c[2], System.Globalization.NumberStyles.Float, inv, out z);
+            return ok ? new Vector3(x, y, z) : (object)null;
         }
 
         /// A blank engine object of that type and name, as an asset's reference would give; a GameObject is a prefab

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: Input - no touch screen; keys pressed by the host's `key` command last one frame.
+// Stand-in for the Unity engine: Input - no touch screen; keys pressed by the host's `key` command last one frame;
+// the pointer (mousePosition) is where the host's click and drag put it.
 using System;
 using System.Collections.Generic;
 
@@ -29,6 +30,9 @@ namespace UnityEngine
 
         /// Presses the key during the next frame (GetKey and GetKeyDown are true in it).
         public static void PressKey(KeyCode key) { lock (s_Queued) s_Queued.Add(key); }
+
+        /// Puts the pointer at a screen position (the host's click and drag), where it stays.
+        public static void MovePointer(Vector2 position) { mousePosition = position; }
 
         internal static void BeginFrame()
         {
