@@ -492,4 +492,35 @@ public class PvpTests
             TestGame.Stop(server);
         }
     }
+
+    /// <summary>
+    /// The main missions go on after the second (9003, for level 10, opened by its flag 902), so
+    /// once 9002 is done the navigation tracks 9003 and the diary opens on it (with nothing
+    /// tracked, it read mission 0 and threw).
+    /// </summary>
+    [Fact]
+    public void DiaryOpensOnTheTrackedMissionAfterTheSecondIsDone()
+    {
+        GameServer server = TestGame.StartAndEnter("PvpDiary", shop: true);
+        try
+        {
+            DoEvent(9601, LoadPage<UI046_Talk>(46));
+            DoEvent(9601);
+            DoEvent(9603);
+            Assert.True(Singleton<GPlayerData>.Inst.CheckFlagAy(902));
+
+            // the main screen's navigation (UI051) tracks the main mission the role holds
+            LoadPage<UI002_Main>(2);
+            LoadPage<UI051_MissionNavigation>(51);
+            MonoSingleton<UGUIManager>.Inst.OpenUI(51);
+            Assert.Equal(9003, Singleton<MissionNavInfoSys>.Inst.MainMission.GetFlagID());
+            UI044_MissionDiary diary = LoadPage<UI044_MissionDiary>(44);
+            MonoSingleton<UGUIManager>.Inst.OpenUI(44);
+            Assert.Equal("劉備命你前往許昌。", diary.Text_Description.text);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }

@@ -164,4 +164,52 @@ public class WorldTests
         Assert.True(first != null && second != null);
         Assert.NotSame(first, second);
     }
+
+    /// <summary>
+    /// The ground under a place is the top of the terrain's collider (a map block's, on the
+    /// terrain layer): a role's own colliders are not ground, so a role set down on the ground
+    /// stays there (each step put it on top of its own capsule before).
+    /// </summary>
+    [Fact]
+    public void FloorPositionIsTheTerrainsTopNotARolesCollider()
+    {
+        TestGame.Reset();
+        GameObject ground = BlockColliderController.MakePrefab();
+        ground.SetActive(true);
+        ground.GetComponent<BlockColliderController>().SetInfo(true, new Vector3(0f, -0.5f, 0f), Vector3.zero, new Vector3(45f, 1f, 45f));
+        Vector3 place = new Vector3(3f, 0f, 4f);
+        RoleController role = MonoSingleton<RoleFactory>.Inst.CreateRole(eCreateType.Player, new Appearance(), place, Quaternion.identity);
+
+        Assert.Equal(place, role.transform.position);
+        Assert.Equal(place, GFunction.GetFloorPosition(role.transform.position));
+    }
+
+    /// <summary>
+    /// Xuchang's guard's event (9604) runs a reading bar: effect 266 opens UI054 with its text and
+    /// the event waits; when the bar has run its 2 s the event goes on to its report and ends.
+    /// </summary>
+    [Fact]
+    public void ReadingBarOfAnEventRunsAndTheEventGoesOnWhenItEnds()
+    {
+        GameServer server = TestGame.StartAndEnter("WorldReadingBar");
+        try
+        {
+            UI054_ProgressInScene bar = PvpTests.LoadPage<UI054_ProgressInScene>(54);
+            TSM_EventManager events = Singleton<TSM_EventManager>.Inst;
+            MonoSingleton<SceneSys>.Inst.IsLoadingComplete = true;
+            events.EventIDTrigEvent(new GameObject("guard"), 9604);
+            Assert.True(bar.Visible);
+            Assert.Equal("通報中…", bar.mCurrentSeconds.text);
+            Assert.True(events.InEvent);
+
+            Pump(() => { EngineLoop.Tick(); return !events.InEvent; });
+            Assert.False(bar.Visible);
+            Assert.Equal(1f, bar.mProgressBar.value);
+            Assert.False(events.InEvent);
+        }
+        finally
+        {
+            Stop(server);
+        }
+    }
 }

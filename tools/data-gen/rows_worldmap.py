@@ -36,11 +36,11 @@ def extend(tables):
                 if r['ID'] == 1:
                     r['LimitValue'] = MAPS
 # Xuchang's guard (NpcBasic 2's body, NPC 3 (NPCs are found by their index alone) of scene 2 at (8, 5)): talking to him runs event 9604, a reading
-# bar (effect 266: [2] 3000 ms, [3] action 0, [5] its text; UI054) and then the report (effect 0)
+# bar (effect 266: [2] 2000 ms, [3] action 0, [5] its text; UI054) and then the report (effect 0)
 from rows_pvp import V, OP, NULL
 TEXTS.update({991804: '許昌守衛', 991805: '通報中…'})
 ROWS['ClientGrow'] = [{'SceneIndex': 3, 'NpcID': 2, 'EventID': 9604, 'SceneID': 2, 'InitPos': {'X': 8000, 'Y': 5000},
                        'NpcNameID': 991804, 'ScalePercent': 100}]
 ROWS['EventStorage'] = [{'EventID': 9604, 'TriggerType': 2, 'OperationNum': 1, 'CondNum': 1, 'ProcessNum': 2,
                          'OperationAy': [OP((0, 0), (0, 1))], 'ConditionAy': [V(1)],
-                         'MixProcessAy': [V(266, NULL, 3000, 0, NULL, 991805), V(0)]}]
+                         'MixProcessAy': [V(266, NULL, 2000, 0, NULL, 991805), V(0)]}]
