@@ -25,6 +25,10 @@ ROWS['MissionStorage'] = [
                                  'PathFindNpcAy': [{'Prompt': 991800, 'SceneID': 2, 'X': 5000, 'Y': 5000, 'SearchKind': 1, 'Direction': 1}]}],
      'PrizeCount': 1, 'PrizeAy': [{'ItemID': 7, 'Num': 50, 'Kind': 6}]}]
 ROWS['Diary'] = [{'ID': 9003, 'Chapter': 1}]
+# the ground: map block 101 (column 1, row 1), prefab kind 1: scene/Slot_<mesh kind>_01.asset holds its terrain
+# collider; a field builds the blocks around the role (45 wide, block 101 from 0 to 45), a town only block 101 at
+# its origin. Local map picture T_Map_S1 (MapNo 1)
+ROWS['MapBlockType'] = [{'BlockNo': 101, 'PrefabKind': 1, 'MapNo': 1}]
 def extend(tables):
     for name, st, rows in tables:
         if name == 'SceneLimit':
@@ -32,11 +36,11 @@ def extend(tables):
                 if r['ID'] == 1:
                     r['LimitValue'] = MAPS
 # Xuchang's guard (NpcBasic 2's body, NPC 3 (NPCs are found by their index alone) of scene 2 at (8, 5)): talking to him runs event 9604, a reading
-# bar (effect 266: [2] 3000 ms, [3] action 0, [5] its text; UI054) and then the report (effect 0)
+# bar (effect 266: [2] 2000 ms, [3] action 0, [5] its text; UI054) and then the report (effect 0)
 from rows_pvp import V, OP, NULL
 TEXTS.update({991804: '許昌守衛', 991805: '通報中…'})
 ROWS['ClientGrow'] = [{'SceneIndex': 3, 'NpcID': 2, 'EventID': 9604, 'SceneID': 2, 'InitPos': {'X': 8000, 'Y': 5000},
                        'NpcNameID': 991804, 'ScalePercent': 100}]
 ROWS['EventStorage'] = [{'EventID': 9604, 'TriggerType': 2, 'OperationNum': 1, 'CondNum': 1, 'ProcessNum': 2,
                          'OperationAy': [OP((0, 0), (0, 1))], 'ConditionAy': [V(1)],
-                         'MixProcessAy': [V(266, NULL, 3000, 0, NULL, 991805), V(0)]}]
+                         'MixProcessAy': [V(266, NULL, 2000, 0, NULL, 991805), V(0)]}]

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: Input - no touch screen; keys pressed by the host's `key` command last one frame
-// (released in the next: GetMouseButtonUp).
+// (released in the next: GetMouseButtonUp); the pointer (mousePosition) is where the host's click and drag put it.
 using System;
 using System.Collections.Generic;
 
@@ -31,6 +31,9 @@ namespace UnityEngine
 
         /// Presses the key during the next frame (GetKey and GetKeyDown are true in it).
         public static void PressKey(KeyCode key) { lock (s_Queued) s_Queued.Add(key); }
+
+        /// Puts the pointer at a screen position (the host's click and drag), where it stays.
+        public static void MovePointer(Vector2 position) { mousePosition = position; }
 
         internal static void BeginFrame()
         {
