@@ -65,6 +65,9 @@ public static partial class NetMsgRegister
         // 008 mail
         Buf(procs, 8, 11, (ref ByteArray b) => Singleton<MailSys>.Inst.Protocol_Rec(ref b));
 
+        // 028 serial number
+        Buf(procs, MSG_C_W.SerialNumber, MSG_W_C.SerialNumber_ChangePrize, Rec_SerialNumber);
+
         // paid UI features, vip
         Buf(procs, (byte)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, (ref ByteArray b) => Singleton<UIConsumeSys>.Inst.Protocol_RecUIConsumer(ref b));
         Buf(procs, (byte)PacketCMDType.PCMD_TYPE_UI_USE_TIMES, (byte)PacketCMD.PCMD_UI_USE_TIMES, (ref ByteArray b) => Singleton<UIConsumeSys>.Inst.Protocol_RecUIQuery(ref b));
@@ -362,6 +365,40 @@ public static partial class NetMsgRegister
             case eCmd.eSend_CardCombin: card.RecMsg_003(ref Msg); break;
             case eCmd.eRec_CombinOpen: card.RecMsg_004(ref Msg); break;
             case eCmd.eRec_Error: card.RcsMsg_255(ref Msg); break;
+        }
+    }
+
+    #endregion
+
+    #region 028 serial number
+
+    const uint TEXT_SERIAL_UNKNOWN = 992003;
+    const uint TEXT_SERIAL_USED = 992004;
+    const uint TEXT_BAG_FULL = 28097;
+
+    /// <summary>
+    /// 028-001 (SerialNumberInputSys.ChangePrize): [byte result][word prize row]: 1 the code's
+    /// prize was given (the bag's slots and values came before; each reward is told), 2 no such
+    /// code, 3 the role has used it, 4 the bag can't take it.
+    /// </summary>
+    static void Rec_SerialNumber(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        ushort prize = TPacket.GetBufToWord(ref buf);
+        switch (result)
+        {
+            case 1:
+                GFunction.GetPrizeShowMessage(Singleton<GData>.Inst.GetPrize(prize).Reward, true);
+                break;
+            case 3:
+                Singleton<GMessage>.Inst.ShowMessage(EMessageType.Isolate, GText.Get(TEXT_SERIAL_USED));
+                break;
+            case 4:
+                Singleton<GMessage>.Inst.ShowMessage(EMessageType.Isolate, GText.Get(TEXT_BAG_FULL));
+                break;
+            default:
+                Singleton<GMessage>.Inst.ShowMessage(EMessageType.Isolate, GText.Get(TEXT_SERIAL_UNKNOWN));
+                break;
         }
     }
 

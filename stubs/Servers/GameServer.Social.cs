@@ -17,7 +17,8 @@ public sealed partial class GameServer
 {
     sealed class FriendRec { public byte Status; public ushort Dear; public byte Flag; }
 
-    sealed class MailRec { public uint ID; public string From; public string Text; public double Date; public bool Read; }
+    // Prize: a system item mail of that prize row (GameServer.Prizes), else a player's mail
+    sealed class MailRec { public uint ID; public string From; public string Text; public double Date; public bool Read; public ushort Prize; }
 
     sealed class TeamRec { public List<uint> Members = new List<uint>(); public byte Limit; public byte Kind; }
 
@@ -46,13 +47,14 @@ public sealed partial class GameServer
     ushort mNextGuildID = 1;
 
     /// <summary>
-    /// The role has entered the game: its session is where what others do reaches it, and it
-    /// gets its friend list (008-012 kind 0).
+    /// The role has entered the game: its session is where what others do reaches it, it gets
+    /// its friend list (008-012 kind 0) and the day's rank prizes are mailed.
     /// </summary>
     void SocialEnter(Session s)
     {
         Role me = s.Account.Role;
         mSocialSessions[me.ManID] = s;
+        MailRankPrizes(me);
         Dictionary<uint, FriendRec> mine = FriendsOf(me.ManID);
         Reply r = new Reply().Byte(0).Byte(0).Byte((byte)mine.Count);
         foreach (KeyValuePair<uint, FriendRec> f in mine)
@@ -423,8 +425,9 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 008-011 [byte box][byte op][dword id]: op 0 lists the boxes (player mail as sent to the
-    /// role, no system or GM mail is ever made here), 2 marks a mail read, 3 deletes one, 4
-    /// deletes all player mail; 1 (taking items) finds none.
+    /// role, the system item mail of the rank prizes; no GM mail is made here), 1 takes a system
+    /// item mail's prize (the mail goes), 2 marks a mail read, 3 deletes one, 4 deletes all player
+    /// mail.
     /// </summary>
     void MailBox(Session s, Role me, ref ByteArray buf)
     {
@@ -437,8 +440,9 @@ public sealed partial class GameServer
         switch (op)
         {
             case 0:
-                r.Byte(1).DWord(id).Word((ushort)mails.Count);
-                foreach (MailRec x in mails)
+                List<MailRec> items = mails.Where(x => x.Prize != 0).ToList();
+                r.Byte(1).DWord(id).Word((ushort)(mails.Count - items.Count));
+                foreach (MailRec x in mails.Except(items))
                 {
                     GetMailData d = new GetMailData(true);
                     d.ID = x.ID;
@@ -450,8 +454,13 @@ public sealed partial class GameServer
                     d.MailFlag = x.Read;
                     Put(r, d, null);
                 }
-                for (int i = 0; i < 4; i++)
-                    r.Word(0);
+                r.Word(0).Word((ushort)items.Count);
+                foreach (MailRec x in items)
+                    Put(r, ItemMail(me, x), null);
+                r.Word(0).Word(0);
+                break;
+            case 1:
+                r.Byte(TakeMailPrize(s, me, mails, mail)).DWord(id);
                 break;
             case 2:
                 if (mail != null) mail.Read = true;
@@ -462,7 +471,7 @@ public sealed partial class GameServer
                 break;
             case 4:
                 if (box != MailSys.BOX_GM)
-                    mails.Clear();
+                    mails.RemoveAll(x => x.Prize == 0);
                 r.Byte(1).DWord(id);
                 break;
             default:
@@ -630,8 +639,7 @@ public sealed partial class GameServer
     {
         byte kind = TPacket.GetBufToByte(ref buf);
         ushort board0 = TPacket.GetBufToWord(ref buf);
-        List<Role> board = mAccounts.Values.Where(a => a.Role != null).Select(a => a.Role)
-            .OrderByDescending(x => RankPoints(x, kind, board0)).ThenBy(x => x.ManID).ToList();
+        List<Role> board = Board(kind, board0);
         if (sub == (byte)ReqGRank.GetRankSelf)
         {
             Send(s, (byte)ReqSubGType.Rank, sub, new Reply().Word((ushort)(board.IndexOf(me) + 1)).DWord(RankPoints(me, kind, board0)));
@@ -652,6 +660,12 @@ public sealed partial class GameServer
             Put(r, p, null);
         }
         Send(s, (byte)ReqSubGType.Rank, sub, r);
+    }
+
+    List<Role> Board(byte kind, ushort sub)
+    {
+        return mAccounts.Values.Where(a => a.Role != null).Select(a => a.Role)
+            .OrderByDescending(x => RankPoints(x, kind, sub)).ThenBy(x => x.ManID).ToList();
     }
 
     #endregion

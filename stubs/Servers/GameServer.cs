@@ -300,6 +300,9 @@ public sealed partial class GameServer
                     return;
                 }
                 break;
+            case MSG_C_W.SerialNumber:
+                if (sub == MSG_W_C.SerialNumber_ChangePrize && s.Account != null && s.Account.Role != null) { SerialNumber(s, ref buf); return; }
+                break;
         }
         if (HandleShop(s, m, sub, ref buf)) return;
         if (HandlePlay(s, m, sub, ref buf)) return;
