@@ -335,5 +335,67 @@ public class ItemsTests
         }
         finally { Done(server); }
     }
-}
 
+    /// <summary>
+    /// The level board's step prize of the role's place comes as system item mail; taking it (as
+    /// UI104.Send008_011Handler sends it) puts its item in the bag and the mail leaves the box.
+    /// </summary>
+    [Fact]
+    public void TheRankPrizeMailsItemIsTakenIntoTheBag()
+    {
+        GameServer server = LogIn("items-mail");
+        try
+        {
+            MailSys mail = Singleton<MailSys>.Inst;
+            mail.Load();
+            Pump(() => mail.mSystemItemList.Count > 0);
+            GetItemMailData got = Assert.Single(mail.mSystemItemList);
+            TPacket.PushByte(MailSys.BOX_SYSTEM_ITEM);
+            TPacket.PushByte(MailSys.OP_TAKE);
+            TPacket.PushDWord(got.ItemData.SN);
+            GSocket.SendMsg(8, 11, true, null);
+            Pump(() => mail.mSystemItemList.Count == 0);
+
+            Assert.Equal(1, Count(5102));
+            mail.Load();
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Empty(mail.mSystemItemList);
+        }
+        finally { Done(server); }
+    }
+
+    /// <summary>
+    /// The helmet's details (the bag's detail button) open UI072 with its set.
+    /// </summary>
+    [Fact]
+    public void TheHelmetsDetailsOpenWithItsSet()
+    {
+        TestGame.Reset();
+        UI072_DetailInfo page = PvpTests.LoadPage<UI072_DetailInfo>(72);
+        Singleton<DetailInfoSys>.Inst.OpenUI(DetailInfoSys.eOpenKind.OpenUI, 5001);
+        Assert.True(MonoSingleton<UGUIManager>.Inst.IsUIVisible(72));
+        Assert.Equal("初陣套裝", page.transform.Find("mOneSet/Self/Title").GetComponent<UnityEngine.UI.Text>().text);
+    }
+
+    /// <summary>
+    /// A serial number (SerialNumberInputSys.ChangePrize, 028-001) gives its prize once; the answer
+    /// ends the wait either way.
+    /// </summary>
+    [Fact]
+    public void ASerialNumberGivesItsPrizeOnce()
+    {
+        GameServer server = LogIn("items-serial");
+        try
+        {
+            SerialNumberInputSys serial = Singleton<SerialNumberInputSys>.Inst;
+            for (int i = 0; i < 2; i++)
+            {
+                serial.SerialNumber = "SANGO2026";
+                serial.ChangePrize();
+                Pump(() => !GSocket.ProtocalFlag);
+            }
+            Assert.Equal(1, Count(5101));
+        }
+        finally { Done(server); }
+    }
+}

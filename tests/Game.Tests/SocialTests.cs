@@ -334,4 +334,23 @@ public class SocialTests : IDisposable
             Assert.Equal(new[] { chief.ID, me }, new[] { team.GetMemberData(0).ID, team.GetMemberData(1).ID });
         }
     }
+
+    /// <summary>
+    /// A role without a guild: the guild button's call (FactionSys.ObtainFactionData) jumps to
+    /// UI137, whose name box and create button make a guild the role then sees with its members.
+    /// </summary>
+    [Fact]
+    public void AGuildlessRolesGuildPageMakesAGuild()
+    {
+        NewRole("Maker" + sRoles++);
+        NetWork.UI137_Faction page = PvpTests.LoadPage<NetWork.UI137_Faction>(137);
+        Singleton<FactionSys>.Inst.ObtainFactionData(true);
+        Assert.True(MonoSingleton<UGUIManager>.Inst.IsUIVisible(137));
+
+        page.m_ifFactionName.text = "Oak" + sRoles;
+        page.BtnCreate.onClick.Invoke();
+        Pump(() => Singleton<FactionSys>.Inst.MembersCount == 1);
+        Assert.True(page.FactionObj.activeSelf);
+        Assert.Equal("Oak" + sRoles, page.FactionName.text);
+    }
 }
