@@ -285,6 +285,9 @@ public static partial class NetMsgRegister
         float z = TPacket.GetBufToFloat(ref buf);
         uint face = TPacket.GetBufToDWord(ref buf);
 
+        // The role leaves the scene it was in: a path-finding there ends, and the next scene's
+        // entry runs once again (GPlayerData.EnterScene).
+        Singleton<GPlayerData>.Inst.ExitScene();
         Singleton<GPlayerData>.Inst.LocalSceneID = sceneID;
         Singleton<GPlayerData>.Inst.Position = new Vector3(x, 0f, z);
         CoroutineMgr.StartCoroutineEx(MonoSingleton<SceneSys>.Inst.ChangeScene(sceneID, branch, x, z, face));

@@ -738,8 +738,6 @@ public class SceneSys : MonoSingleton<SceneSys>, IWatcher<ESceneStatus>
         // Clearing this flag lets DoComplete close the loading screen again once NPCs and players
         // reload.
         this.IsLoadingComplete = false;
-        // The player's entry runs once a scene (GPlayerData.EnterScene): the next scene runs it again.
-        GPlayerData.Inst.ExitScene();
         CreateSceneSys.Inst.Clear();
         LoginSceneSys.Inst.Clear();
         PlayerManager.Inst.ClearAllPlayer();
