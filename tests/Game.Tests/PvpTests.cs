@@ -492,4 +492,36 @@ public class PvpTests
             TestGame.Stop(server);
         }
     }
+
+    /// <summary>
+    /// The bandit's event (9603) starts the client's battle with mission 9002 held; the bandit's
+    /// death in it runs event 1601, whose report ends the mission.
+    /// </summary>
+    [Fact]
+    public void BanditMissionIsFoughtAndEndsWhenTheBanditDies()
+    {
+        GameServer server = TestGame.StartAndEnter("PvpBandit", shop: true);
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            UI046_Talk talk = LoadPage<UI046_Talk>(46);
+            DoEvent(9601, talk);
+            DoEvent(9601);
+            Pump(() => player.CheckDynamicFlag(NEXT_MISSION));
+
+            DoEvent(9603);
+            Assert.True(MonoSingleton<BattleSys>.Inst.IsInBattle);
+            Assert.Equal(1, player.GetDynamicFlag(NEXT_MISSION).Status);
+
+            Singleton<TSM_EventManager>.Inst.EventIDTrigEvent(new GameObject("bandit"), 1601,
+                (byte)EventTriggerKind.NPC, (byte)TSMTriggerType.tr_Dead);
+            Pump(() => player.CheckFlagAy(902));
+            Assert.True(player.CheckFlagAy(902));
+            Assert.False(player.CheckDynamicFlag(NEXT_MISSION));
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }
