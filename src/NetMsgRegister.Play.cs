@@ -312,7 +312,7 @@ public static partial class NetMsgRegister
     #region 042 war reports
 
     /// <summary>
-    /// 042-001: [dword stage][byte n] then each report [str name][dword power][byte m]
+    /// 042-001: [dword stage][byte n] then each report [dword power] and its role [str name][byte m]
     /// {[word warrior][word lv][word reincarnation lv]}; WarReportSys's stage slots are filled
     /// (the rest cleared) and page 50 opens on them.
     /// </summary>
@@ -325,18 +325,16 @@ public static partial class NetMsgRegister
         for (int i = 0; i < n; i++)
         {
             sLevelWarReport report = new sLevelWarReport(true);
-            report.PlayerName = TPacket.GetBufToStr(ref buf);
             report.TotalPower = TPacket.GetBufToDWord(ref buf);
-            ReadReportWarriors(ref buf, report.TeamWarrior);
+            report.PlayerName = ReadReportRole(ref buf, report.TeamWarrior);
             sys.SetLevelWarReport(i, report);
         }
         MonoSingleton<UGUIManager>.Inst.NextPage(50, (int)UI050_WarReport.UI_ReportKind.Normal);
     }
 
     /// <summary>
-    /// 042-002: [dword dungeon][byte n] then each report [dword power][byte k] and k roles
-    /// [str name][byte m]{[word warrior][word lv][word reincarnation lv]}; the dungeon slots are
-    /// filled and page 50 opens on them.
+    /// 042-002: [dword dungeon][byte n] then each report [dword power][byte k] and k roles as in
+    /// 042-001; the dungeon slots are filled and page 50 opens on them.
     /// </summary>
     static void Rec_DungeonWarReport(ref ByteArray buf)
     {
@@ -350,22 +348,19 @@ public static partial class NetMsgRegister
             report.TotalPower = TPacket.GetBufToDWord(ref buf);
             byte k = TPacket.GetBufToByte(ref buf);
             for (int j = 0; j < k; j++)
-            {
-                sReprotData one = new sReprotData(true);
-                one.PlayerName = TPacket.GetBufToStr(ref buf);
-                ReadReportWarriors(ref buf, one.TeamWarrior);
-                report.DungeonReprot[j] = one;
-            }
+                report.DungeonReprot[j].PlayerName = ReadReportRole(ref buf, report.DungeonReprot[j].TeamWarrior);
             sys.SetDungeonWarReport(i, report);
         }
         MonoSingleton<UGUIManager>.Inst.NextPage(50, (int)UI050_WarReport.UI_ReportKind.Dungeon);
     }
 
     /// <summary>
-    /// [byte m]{[word warrior][word lv][word reincarnation lv]} into the report's first m slots.
+    /// A report's role: [str name][byte m]{[word warrior][word lv][word reincarnation lv]}, the
+    /// warriors into the first m slots; returns the name.
     /// </summary>
-    static void ReadReportWarriors(ref ByteArray buf, sWarriorReport[] slots)
+    static string ReadReportRole(ref ByteArray buf, sWarriorReport[] slots)
     {
+        string name = TPacket.GetBufToStr(ref buf);
         byte m = TPacket.GetBufToByte(ref buf);
         for (int i = 0; i < m; i++)
         {
@@ -375,6 +370,7 @@ public static partial class NetMsgRegister
             w.WarriorReincarnationLv = TPacket.GetBufToWord(ref buf);
             slots[i] = w;
         }
+        return name;
     }
 
     #endregion

@@ -53,17 +53,17 @@ public sealed partial class GameServer
         return power;
     }
 
-    static void WriteReportWarriors(Reply r, ReportRole one)
+    static void WriteReportRole(Reply r, ReportRole one)
     {
-        r.Byte((byte)one.Warriors.Count);
+        r.Str(one.Name).Byte((byte)one.Warriors.Count);
         foreach (ushort[] w in one.Warriors)
             r.Word(w[0]).Word(w[1]).Word(w[2]);
     }
 
     /// <summary>
-    /// 042-001 [dword stage] -> [dword stage][byte n] then each report [str name][dword power]
-    /// [byte m]{[word warrior][word lv][word reincarnation lv]}; 042-002 [dword dungeon] ->
-    /// [dword dungeon][byte n] then each [dword power][byte k] and k roles [str name][byte m]{...}.
+    /// 042-001 [dword stage] -> [dword stage][byte n] then each report [dword power] and its role
+    /// [str name][byte m]{[word warrior][word lv][word reincarnation lv]}; 042-002 [dword dungeon]
+    /// -> [dword dungeon][byte n] then each [dword power][byte k] and k roles as in 042-001.
     /// </summary>
     void WarReport(Session s, byte sub, ref ByteArray buf)
     {
@@ -74,18 +74,11 @@ public sealed partial class GameServer
         Reply r = new Reply().DWord(id).Byte((byte)list.Count);
         foreach (List<ReportRole> report in list)
         {
-            if (sub == (byte)PacketCMD.PCMD_WATCH_WAR_THE_LEVEL)
-            {
-                r.Str(report[0].Name).DWord(ReportPower(report));
-                WriteReportWarriors(r, report[0]);
-                continue;
-            }
-            r.DWord(ReportPower(report)).Byte((byte)report.Count);
+            r.DWord(ReportPower(report));
+            if (sub == (byte)PacketCMD.PCMD_WATCH_WAR_THE_DUNGEON)
+                r.Byte((byte)report.Count);
             foreach (ReportRole one in report)
-            {
-                r.Str(one.Name);
-                WriteReportWarriors(r, one);
-            }
+                WriteReportRole(r, one);
         }
         Send(s, (byte)PacketCMDType.PCMD_TYPE_WATCH_WAR_THE_LEVEL, sub, r);
     }
