@@ -11,7 +11,7 @@
 #   battle allows catching);
 # - stage 1-1-2 (101021), a fight a new role loses: its level (5) is above the role's, so the
 #   server rules it lost, and its rival (battle 1601, the bandit with NpcValue 1601) outfights a
-#   level-1 warrior on the client.
+#   level-1 warrior on the client (its day's tries: challenge group 9; 2..6 are the dungeons').
 # - mission 9002's bandit (scene 1 NPC 2, event 9603) is fought in the client's battle (effect 297,
 #   TSM_EventEffect.ResultEffect_297): our side is battle 1602 (Liu Bei, NpcBasic 2, as the player's
 #   fighter at position 5), the rival battle 1603 (the bandit, NpcValue 1); the bandit's death runs
@@ -31,7 +31,7 @@ ROWS = {
     'ShareEffect': [{'ID': 1, 'Column': [{'ID': 1, 'Column1': 10000, 'Column3': 5000, 'Column4': 1}]},
                     {'ID': 2}],
     'ChapterStage': [{'ID': 101021, 'StageName': 991602, 'Type': 1, 'Kind': 1, 'Power': 1, 'BattleNumber': 1601,
-                      'PrizedID': 1, 'Level': 5, 'Challenge': 2, 'ChallengeTime': 5, 'StageIcon': 1,
+                      'PrizedID': 1, 'Level': 5, 'Challenge': 9, 'ChallengeTime': 5, 'StageIcon': 1,
                       'PassFlag': 4, 'TwoStarFlag': 5, 'ThreeStarFlag': 6}],
     'BattleStageType': [{'ID': 1601, 'Kind': 1, 'NameNo': 991602, 'MeshKind': 1, 'TextureKind': 1, 'Team': 1,
                          'NpcAy': [{}, {}, {}, {}, {'ID': 1, 'NpcValueID': 1601}]},
