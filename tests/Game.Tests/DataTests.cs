@@ -59,4 +59,22 @@ public class DataTests
                 Directory.Delete(dir, true);
         }
     }
+
+    /// <summary>
+    /// The new-hand book (UI057, the settings' button 3) lists the shipped tips: GData hands the
+    /// TipType rows to NewHandBookSys, the page shows the root title and, once its first root opens,
+    /// the first tip's title and text.
+    /// </summary>
+    [Fact]
+    public void NewHandBookListsTheShippedTips()
+    {
+        TestGame.Reset();
+        UI057_NewHandBook page = PvpTests.LoadPage<UI057_NewHandBook>(57);
+        MonoSingleton<UGUIManager>.Inst.NextPage(57);
+        TestGame.Pump(() => { UnityEngine.EngineLoop.Tick(); return page.GetLeftKindScroll.GetComponentsInChildren<NewHandBooklUnit>().Length > 2 && !page.GetLeftKindScroll.IsLock; });
+        sTipType tip = Singleton<GData>.Inst.GetTipInfo(1);
+        Assert.Equal(GText.Get(tip.MaxTitleNo), Singleton<NewHandBookSys>.Inst.GetTipsTitle(0).Name);
+        Assert.Equal(GText.Get(tip.MinTitleNo), Singleton<NewHandBookSys>.Inst.GetTitle());
+        Assert.Equal(GText.Get(tip.MsgNo), Singleton<NewHandBookSys>.Inst.GetMsg());
+    }
 }

@@ -177,4 +177,24 @@ public class WarriorsTests
         }
         finally { LogOut(server); }
     }
+
+    /// <summary>
+    /// The simple role info (UI017) opened by a warrior id alone, as the seek page's town warriors
+    /// open it, shows that warrior as a level-1 one of its row (Simple); its tabs (B01..B03, told
+    /// apart by name) switch the page.
+    /// </summary>
+    [Fact]
+    public void SimpleRoleInfoByWarriorIdShowsThatWarrior()
+    {
+        TestGame.Reset();
+        UI017_SimpleRoleInfo page = PvpTests.LoadPage<UI017_SimpleRoleInfo>(17);
+        Singleton<WarriorSys>.Inst.OpenSimpleRoleUI(PUB_WARRIOR);
+        Assert.True(page.Visible);
+        Assert.Equal(GText.Get(Singleton<GData>.Inst.GetWarriorData(PUB_WARRIOR).Name), page.mName.text);
+        Assert.Equal(string.Format(GText.Get(20008), 1), page.mLv.text);
+        Assert.False(page.mPageBtn[2].gameObject.activeSelf);   // equipment: a Detail page's tab only
+        page.mPageBtn[1].onClick.Invoke();
+        Assert.True(page.mTiesPageObj.activeSelf);
+        Assert.False(page.mInfoPageObj.activeSelf);
+    }
 }
