@@ -558,6 +558,10 @@ public class PvpTests
             DoEvent(9601, LoadPage<UI046_Talk>(46));
             DoEvent(9601);
             DoEvent(9603);
+            // the bandit's death in the mission's battle reports it (event 1601)
+            Singleton<TSM_EventManager>.Inst.EventIDTrigEvent(new GameObject("bandit"), 1601,
+                (byte)EventTriggerKind.NPC, (byte)TSMTriggerType.tr_Dead);
+            Pump(() => Singleton<GPlayerData>.Inst.CheckFlagAy(902));
             Assert.True(Singleton<GPlayerData>.Inst.CheckFlagAy(902));
 
             // the main screen's navigation (UI051) tracks the main mission the role holds
