@@ -770,7 +770,7 @@ public class SceneSys : MonoSingleton<SceneSys>, IWatcher<ESceneStatus>
 
         // Listeners are told about the exit after every manager has cleared, so they see an empty
         // scene.
-        Singleton<NotifyManager>.Inst.Notify(ESceneStatus.ExitEvent);
+        Singleton<NotifyManager>.Inst.Notify(ESceneStatus.ExitScene);
 
         //返回登陆需要的清空
         if (LoginManager.Inst.IsLogin)

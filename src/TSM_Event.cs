@@ -653,11 +653,11 @@ public class TSM_EventManager : Singleton<TSM_EventManager>, IWatcher<sUIEvent>,
 
     public void LeaveEvent()
     {
-        // After an entered event, the scene is told to delay for battle.
+        // Leaving an entered event, the scene is told (LeaveEvent).
         if (m_Curcontext.isEnterEvent)
         {
             m_Curcontext.Clear();
-			Singleton<NotifyManager>.Inst.Notify(ESceneStatus.DelayForBattle);
+			Singleton<NotifyManager>.Inst.Notify(ESceneStatus.LeaveEvent);
         }
         else 
         {

@@ -4031,12 +4031,12 @@ public class TSM_EventEffect
     // call.
     if (EffectNo >= 0 && EffectNo < MAX_EFFECTAY_NUM && EffectAy[EffectNo] != null)
     {
-      // The first effect other than 003 in an event turns the scene visible, once per context. A
-      // pure step jump does not count as entering the event.
+      // The first effect other than 003 in an event enters it, once per context, and the scene is
+      // told (EnterEvent). A pure step jump does not count as entering the event.
       if (context.isEnterEvent == false && CheckEnterEffect(EffectNo))
       {
         context.isEnterEvent = true;
-        Singleton<NotifyManager>.Inst.Notify(ESceneStatus.Visable_On);
+        Singleton<NotifyManager>.Inst.Notify(ESceneStatus.EnterEvent);
       }
 
       // The row's own array is passed by ref, so handlers that forward ValueAy, such as 201, 216
@@ -4055,7 +4055,7 @@ public class TSM_EventEffect
   }
 
   /// <summary>
-  /// Only the step-jump effect 003 is excluded from the scene-visible notification.
+  /// Only the step-jump effect 003 is excluded from entering the event.
   /// </summary>
   private bool CheckEnterEffect(int effectNo)
   {
