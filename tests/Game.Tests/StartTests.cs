@@ -56,6 +56,8 @@ public class StartTests
             MakesARole(host, "starter01", "Starter");
             RefusesTheMagicBoxWithoutEnergy(host);
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
+            WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
+            WorldTests.WorldMapsNpcListWalksTheRoleToTheNpc(host);
         }
         finally
         {
@@ -108,7 +110,8 @@ public class StartTests
         host.Execute("call UI101 OnClick_KeyInAccount");
         MakesARole(host, "starter02", "Second");
         Stopwatch sw = Stopwatch.StartNew();
-        while (MonoSingleton<SceneSys>.Inst.SceneID != 1 && sw.Elapsed.TotalSeconds < 20)
+        // until the town has loaded (the role stands in it)
+        while (!(MonoSingleton<SceneSys>.Inst.SceneID == 1 && MonoSingleton<SceneSys>.Inst.IsLoadingComplete) && sw.Elapsed.TotalSeconds < 20)
             host.Wait(0.2);
         Assert.Equal(1, MonoSingleton<SceneSys>.Inst.SceneID);
     }
@@ -126,7 +129,7 @@ public class StartTests
     }
 
     /// Runs frames until `ui` shows the text (true) or the seconds are up (false).
-    static bool Until(Host host, string text, double seconds)
+    internal static bool Until(Host host, string text, double seconds)
     {
         Stopwatch sw = Stopwatch.StartNew();
         while (sw.Elapsed.TotalSeconds < seconds)
@@ -138,7 +141,7 @@ public class StartTests
         return false;
     }
 
-    static string Tail(Host host)
+    internal static string Tail(Host host)
     {
         var log = host.Log;
         var sb = new StringBuilder("\n");

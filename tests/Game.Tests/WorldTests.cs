@@ -212,4 +212,37 @@ public class WorldTests
             Stop(server);
         }
     }
+
+    /// <summary>
+    /// (A step of StartTests' run, the one player process: the role stands in town scene 1 on the
+    /// main screen.) A joystick drag to the screen's right walks the role that way on the ground
+    /// (the camera looks along (1, 0, 1)) while held, and the role stops when it is released.
+    /// </summary>
+    internal static void JoystickDragMovesTheRoleUntilReleased(Player.Host host)
+    {
+        PlayerData self = MonoSingleton<PlayerManager>.Inst.Self;
+        Vector3 start = self.Position;
+        host.Execute("drag UI049/Base 60 0 1");
+        Vector3 moved = self.Position - start;
+        Assert.True(moved.magnitude > 1f && Vector3.Dot(moved.normalized, new Vector3(1f, 0f, 1f).normalized) > 0.98f, "the drag moved the role by " + moved);
+        Vector3 released = self.Position;
+        host.Wait(0.5);
+        Assert.Equal(released, self.Position);
+    }
+
+    /// <summary>
+    /// (A step of StartTests' run.) The world map opens from UI002 on the local map, whose NPC list
+    /// walks the role to Liu Bei; his event goes back to the main screen as it starts (EnterEvent),
+    /// so when the talk is skipped the main screen shows, not the map.
+    /// </summary>
+    internal static void WorldMapsNpcListWalksTheRoleToTheNpc(Player.Host host)
+    {
+        host.Execute("call UI002 OpenWorldMap");
+        Assert.True(StartTests.Until(host, "ScrollSys/0/mName \"劉備\"", 5), "the map lists no Liu Bei" + StartTests.Tail(host));
+        host.Execute("click UI041/LocalMapGroup/VendorScroll/ScrollSys/0/mButton");
+        Assert.True(StartTests.Until(host, "UI046/Right/Rightlable/RightName \"劉備\"", 15), "no talk with Liu Bei" + StartTests.Tail(host));
+        host.Execute("click UI046/Center/BtnSkip");
+        Assert.True(StartTests.Until(host, "screen UI002", 5), "the main screen did not come back" + StartTests.Tail(host));
+        Assert.DoesNotContain("screen UI041", host.Execute("ui"));
+    }
 }
