@@ -214,7 +214,7 @@ public class WorldTests
     }
 
     /// <summary>
-    /// (A step of StartTests' run, the one player process: the role stands in town scene 1 on the
+    /// (A step of StartTests' run, the one player process: the role stands in scene 1 on the
     /// main screen.) A joystick drag to the screen's right walks the role that way on the ground
     /// (the camera looks along (1, 0, 1)) while held, and the role stops when it is released.
     /// </summary>
