@@ -644,7 +644,7 @@ public sealed partial class GameServer
                     continue;
                 sSaveMan man = new sSaveMan(true);
                 man.ID = warriorID;
-                man.State = 1;
+                man.State = (byte)WarriorsState.Free;                  // a new warrior is in no formation
                 man.Rank = rank;
                 man.Level.Lv = 1;
                 man.SkillAy = StartSkills(warriorID);
