@@ -456,7 +456,7 @@ public sealed partial class GameServer
     bool Recruit(Session s, Role role, byte area, int count)
     {
         List<sSeekWarrior> rows = WarriorTables.Seek.Values
-            .Where(x => x.Kind == area && x.WarriorID != 0 && x.IsHide == 0 && role.Lv >= x.Lv).OrderBy(x => x.ID).ToList();
+            .Where(x => x.Kind == area && mWarriorTypes.ContainsKey(x.WarriorID) && x.IsHide == 0 && role.Lv >= x.Lv).OrderBy(x => x.ID).ToList();
         byte result = rows.Count == 0 ? (byte)3 : GConst.Max_GETWARRIORNUM - 1 - ItemsOf(role).Warriors.Count < count ? SEEK_FULL : (byte)1;
         Reply r = new Reply().Byte(result);
         if (result != 1)

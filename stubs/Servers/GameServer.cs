@@ -537,8 +537,8 @@ public sealed partial class GameServer
     #region UI consume, role counts
 
     /// <summary>
-    /// Prices and use counts of paid UI features: every feature costs 10 gold (UI_PRICE_KIND) and
-    /// has not been used today.
+    /// Prices and use counts of paid UI features: 10 gold (UI_PRICE_KIND) but the warriors' (UIPrice,
+    /// UIPriceKind), none used today.
     /// </summary>
     void UIQuery(Session s, ref ByteArray buf)
     {
