@@ -333,5 +333,22 @@ public class ItemsTests
         }
         finally { Done(server); }
     }
-}
 
+    [Fact]
+    public void AWornHelmetAddsItsRolledValueToItsWearer()
+    {
+        GameServer server = LogIn("items-helmet");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            ushort helmet = (ushort)Slot(5005);
+            // made with its value rolled within its row's bounds (10..10, strength)
+            Assert.Equal(10, player.GetBagItem(helmet).AttrAy[0]);
+            float strength = player.CountManTemp(GConst.MainRole, player.GetWarrior(GConst.MainRole)).BaseValue.STR;
+            Singleton<BagSys>.Inst.AutoWearEquip(GConst.MainRole);
+            Pump(() => player.GetManTemp(GConst.MainRole).ItemAy.Contains(helmet));
+            Assert.Equal(strength + 10, player.CountManTemp(GConst.MainRole, player.GetWarrior(GConst.MainRole)).BaseValue.STR);
+        }
+        finally { Done(server); }
+    }
+}
