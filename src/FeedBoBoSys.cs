@@ -145,12 +145,14 @@ public class FeedBoBoSys : Singleton<FeedBoBoSys>
     }
 
     /// <summary>
-    /// The screen opened: a new round waits to start, and the limits and times are shown.
+    /// The screen opened: a new round waits to start, and the limits and times are shown; the
+    /// activity's state is asked for, so entering (ActiveSys.Send_PlayActive) knows it.
     /// </summary>
     public void ResetInfo()
     {
         mGameReward = 0;
         Game.Stop();
+        Singleton<ActiveSys>.Inst.Send_UpdateActive(ACT_ID);
         UI110_FeedBoBo ui = GameUI;
         if (ui != null)
             ui.ShowUI();

@@ -540,6 +540,20 @@ public class UI110_FeedBoBo : BaseUGUI, IPointerClickHandler
     #endregion
 
     #region Overwrite
+    /// <summary>
+    /// The background effect plays while the screen shows; the bun effects wait hidden for the
+    /// eat animations; the hint hand hides on each feed.
+    /// </summary>
+    protected override void OnLoadComplete()
+    {
+        mBgEffect = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI, 64, true, mBgEffectTransform);
+        mBuns = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI, 65, true, mEatEffectTransform);
+        mDoubleBuns = MonoSingleton<EffectSys>.Inst.Play(EShowParticle.UI, 66, true, mEatEffectTransform);
+        ShowBuns(1, false);
+        ShowBuns(2, false);
+        Hand = mHand.AddComponent<HandHint>();
+    }
+
     protected override void OnShow(bool isShow)
     {
         if (isShow)

@@ -355,7 +355,8 @@ public class ActiveTests
     }
 
     /// <summary>
-    /// Feed BoBo (act 19): entering (UI110.ClickEnter) is let in while its ActTime period runs; the
+    /// Feed BoBo (act 19): the page UI110 (its effects and hint hand built at load) asks for the
+    /// activity as it opens, so entering (ClickEnter) is let in while its ActTime period runs; the
     /// round's score (FeedGame.SendScore) pays score * 20 / 100 buns and marks the day's round.
     /// </summary>
     [Fact]
@@ -365,13 +366,14 @@ public class ActiveTests
         FeedBoBoSys feed = Singleton<FeedBoBoSys>.Inst;
         try
         {
-            Singleton<ActiveSys>.Inst.Send_ActiveQuery();
+            UI110_FeedBoBo page = PvpTests.LoadPage<UI110_FeedBoBo>(110);
+            MonoSingleton<UGUIManager>.Inst.OpenUI(110);
             Pump(() => feed.isOpen);
             Assert.Equal(20u, feed.MaxReward);
             Assert.Equal(4, feed.OpenTime.Count);
             bool ready = false;
             GSocket.Cmds.NetMsgProcs[15, 3] += (ref TNetMsg m) => ready = true;
-            Singleton<ActiveSys>.Inst.Send_PlayActive(FeedBoBoSys.ACT_ID);
+            page.ClickEnter();
             Pump(() => ready);
 
             TPacket.PushWord(60);

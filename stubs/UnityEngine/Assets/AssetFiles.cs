@@ -122,7 +122,8 @@ namespace UnityEngine
 
         /// The first line that is not a comment names the type; a line `field: name name ...` fills an array of engine
         /// objects (sprites, meshes, textures...) with blank ones of those names, as the asset's references would;
-        /// `field: name [Component ...]` sets a single object field (a GameObject gets those components).
+        /// `field: name [Component ...]` sets a single object field (a GameObject gets those components; an animator
+        /// controller `field: name clip clip ...` gets blank clips of those names).
         static Object LoadScriptable(string name, string text)
         {
             ScriptableObject so = null;
@@ -174,6 +175,11 @@ namespace UnityEngine
             var o = t == typeof(Sprite) ? Sprite.Create(new Texture2D(0, 0) { name = name }, new Rect(0, 0, 0, 0), new Vector2(0.5f, 0.5f))
                 : t == typeof(Texture2D) || t == typeof(Texture) ? new Texture2D(0, 0) : (Object)Activator.CreateInstance(t, true);
             o.name = name;
+            if (o is RuntimeAnimatorController rc && parts != null)
+            {
+                rc.m_Clips = new AnimationClip[parts.Length - 1];
+                for (int i = 1; i < parts.Length; i++) rc.m_Clips[i - 1] = new AnimationClip { name = parts[i] };
+            }
             return o;
         }
 
