@@ -296,8 +296,8 @@ public class ActiveTests
 
     /// <summary>
     /// Bingo (UI777, opened as UI999.OpenBingoUI opens it): the page asks for its board (003-017)
-    /// and draws it from BingoItemType; a draw (003-019) costs 100 money and stops on a cell of
-    /// the board, whose item the role gets.
+    /// and draws it from BingoItemType; a draw (its start button, 003-019) costs 100 money and
+    /// stops on a cell of the board, whose item the role gets.
     /// </summary>
     [Fact]
     public void BingoDrawsAndStopsOnACellWhosePrizeTheRoleGets()
@@ -315,7 +315,7 @@ public class ActiveTests
             uint money = player.Money;
             int[] had = bingo.bingoInfoAy.Select(x => Count(x.ItemID)).ToArray();
 
-            page.OnClickEvent((int)UI777_Bingo.EBingo_OnClick.Start);
+            page.transform.Find("pnl_Bingo/BtnStart").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Pump(() => BingoSys.curStatus == BingoSys.EBingo_Status.Stop);
             sBingoItemType won = bingo.bingoInfoAy[bingo.stopIdx];
             if (won.ItemID == (ushort)ItemSys.eItemValueKind.Money_3)
