@@ -296,8 +296,8 @@ public class ActiveTests
 
     /// <summary>
     /// Bingo (UI777, opened as UI999.OpenBingoUI opens it): the page asks for its board (003-017)
-    /// and draws it from BingoItemType; a draw (003-019) costs 100 money and stops on a cell of
-    /// the board, whose item the role gets.
+    /// and draws it from BingoItemType; a draw (its start button, 003-019) costs 100 money and
+    /// stops on a cell of the board, whose item the role gets.
     /// </summary>
     [Fact]
     public void BingoDrawsAndStopsOnACellWhosePrizeTheRoleGets()
@@ -315,7 +315,7 @@ public class ActiveTests
             uint money = player.Money;
             int[] had = bingo.bingoInfoAy.Select(x => Count(x.ItemID)).ToArray();
 
-            page.OnClickEvent((int)UI777_Bingo.EBingo_OnClick.Start);
+            page.transform.Find("pnl_Bingo/BtnStart").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Pump(() => BingoSys.curStatus == BingoSys.EBingo_Status.Stop);
             sBingoItemType won = bingo.bingoInfoAy[bingo.stopIdx];
             if (won.ItemID == (ushort)ItemSys.eItemValueKind.Money_3)
@@ -355,7 +355,8 @@ public class ActiveTests
     }
 
     /// <summary>
-    /// Feed BoBo (act 19): entering (UI110.ClickEnter) is let in while its ActTime period runs; the
+    /// Feed BoBo (act 19): the page UI110 (its effects and hint hand built at load) asks for the
+    /// activity as it opens, so entering (ClickEnter) is let in while its ActTime period runs; the
     /// round's score (FeedGame.SendScore) pays score * 20 / 100 buns and marks the day's round.
     /// </summary>
     [Fact]
@@ -365,13 +366,14 @@ public class ActiveTests
         FeedBoBoSys feed = Singleton<FeedBoBoSys>.Inst;
         try
         {
-            Singleton<ActiveSys>.Inst.Send_ActiveQuery();
+            UI110_FeedBoBo page = PvpTests.LoadPage<UI110_FeedBoBo>(110);
+            MonoSingleton<UGUIManager>.Inst.OpenUI(110);
             Pump(() => feed.isOpen);
             Assert.Equal(20u, feed.MaxReward);
             Assert.Equal(4, feed.OpenTime.Count);
             bool ready = false;
             GSocket.Cmds.NetMsgProcs[15, 3] += (ref TNetMsg m) => ready = true;
-            Singleton<ActiveSys>.Inst.Send_PlayActive(FeedBoBoSys.ACT_ID);
+            page.ClickEnter();
             Pump(() => ready);
 
             TPacket.PushWord(60);
