@@ -265,7 +265,9 @@ public class SocialTests : IDisposable
             TestGame.Enter(mServer.Port, me);
             FactionSys fs = Singleton<FactionSys>.Inst;
             fs.JoinFactionClickEvent(null, guild);
-            Pump(() => true);
+            // the request answered before the leader takes it: its reply clears the pending id
+            System.Reflection.FieldInfo menu = typeof(FactionSys).GetField("m_FactionMenuInfo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Pump(() => (ushort)menu.FieldType.GetProperty("RequestFactionID").GetValue(menu.GetValue(fs)) == 0);
             lead.Send(20, 17, BitConverter.GetBytes(Singleton<GPlayerData>.Inst.ManID));
             Assert.Equal(new byte[] { 1 }, lead.Wait(20, 17));
             Assert.Equal(0, Singleton<GPlayerData>.Inst.FactionID);
