@@ -132,9 +132,9 @@ public class AutoDungeonSys : MonoSingleton<AutoDungeonSys>, IWatcher<EMainRoleA
 
     public void OnStateChange(EMainRoleAction state)
     {
-        // Any main-role action other than starting navigation counts as manual control and turns
-        // auto off.
-        if (state != EMainRoleAction.StartNavigation && AutoSwitch)
+        // Any main-role action other than starting navigation (its target set, then the move begun)
+        // counts as manual control and turns auto off.
+        if (state != EMainRoleAction.StartNavigation && state != EMainRoleAction.SetMoveTarget && AutoSwitch)
         {
             AutoSysSwitchOn(false);
         }

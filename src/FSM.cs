@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using MyIails;
 
 /// <summary>
-/// A state machine keyed by T. Setting Event only queues the next state; UpdateState leaves the
-/// current state (Exit), enters the queued one (Enter) when it differs, and then runs the current
-/// state's Execute.
+/// A state machine keyed by T. Setting Event moves to that state at once when it differs (the
+/// current state's Exit, then the new one's Enter), so GetCurrentState tells it from then on;
+/// UpdateState runs the current state's Execute.
 /// </summary>
 public class FSM<T>
 {
@@ -14,9 +14,29 @@ public class FSM<T>
     private bool mHasState = false;
 
     /// <summary>
-    /// The state to run from the next UpdateState.
+    /// The current state's key; set, the state to move to.
     /// </summary>
-    public T Event { get; set; }
+    public T Event
+    {
+        get { return mCurrentKey; }
+        set
+        {
+            if (mHasState && EqualityComparer<T>.Default.Equals(mCurrentKey, value))
+                return;
+            IState<T> next;
+            if (!mStates.TryGetValue(value, out next))
+            {
+                D.warn("FSM: no state for {0}", value);
+                return;
+            }
+            if (mCurrentState != null)
+                mCurrentState.Exit(this);
+            mCurrentKey = value;
+            mCurrentState = next;
+            mHasState = true;
+            mCurrentState.Enter(this);
+        }
+    }
 
     public IState<T> GetCurrentState { get { return mCurrentState; } }
 
@@ -27,24 +47,7 @@ public class FSM<T>
 
     public virtual void UpdateState()
     {
-        if (!mHasState || !EqualityComparer<T>.Default.Equals(mCurrentKey, Event))
-        {
-            IState<T> next;
-            if (!mStates.TryGetValue(Event, out next))
-            {
-                D.warn("FSM: no state for {0}", Event);
-                return;
-            }
-
-            if (mCurrentState != null)
-                mCurrentState.Exit(this);
-
-            mCurrentKey = Event;
-            mCurrentState = next;
-            mHasState = true;
-            mCurrentState.Enter(this);
-        }
-
-        mCurrentState.Execute(this);
+        if (mCurrentState != null)
+            mCurrentState.Execute(this);
     }
 }

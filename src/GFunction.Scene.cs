@@ -77,14 +77,14 @@ public static partial class GFunction
     }
 
     /// <summary>
-    /// Whether the player may walk to another place now: not while changing scenes, in a battle or
-    /// in an event show.
+    /// Whether the player may walk to another place now: not while changing scenes, in a battle (its
+    /// scene loading too) or in an event show.
     /// </summary>
     public static bool CanSceneMove()
     {
         if (Singleton<GPlayerData>.Inst.isChangeScene)
             return false;
-        if (MonoSingleton<SceneSys>.Inst.SceneKind == EScene.Battle)
+        if (MonoSingleton<SceneSys>.Inst.SceneKind == EScene.Battle || MonoSingleton<BattleSys>.Inst.IsInBattle)
             return false;
         if (!MonoSingleton<SceneSys>.Inst.IsLoadingComplete)
             return false;

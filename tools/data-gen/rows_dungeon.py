@@ -32,3 +32,4 @@ def extend(tables):
             for r in rs:
                 if r['ID'] == 1:
                     r['SceneID'] = 2
+                    r['ModelID'] = 1        # UI048 shows the bandit (NpcBasic 1)
