@@ -33,6 +33,13 @@ public static partial class NetMsgRegister
         Buf(procs, MSG_DUNGEON, 10, (ref ByteArray b) => Rec_DungeonPrize(ref b, 230196));
         Buf(procs, MSG_DUNGEON, 12, (ref ByteArray b) => Rec_DungeonPrize(ref b, 230339));
 
+        // treasures (UI060, 005-007 challenge / 005-008 sweep) and continuous stages (ContinuousSys,
+        // 036-001 / 036-002): a challenge is answered as 005-001, a sweep as 019-010
+        Buf(procs, 5, 7, Rec_BattleStart);
+        Buf(procs, 5, 8, (ref ByteArray b) => Rec_DungeonPrize(ref b, 230196));
+        Buf(procs, (byte)Command.Dungeon, (byte)DungeonCmd.Request, Rec_BattleStart);
+        Buf(procs, (byte)Command.Dungeon, (byte)DungeonCmd.ClearRequest, (ref ByteArray b) => Rec_DungeonPrize(ref b, 230196));
+
         // arena (TourneySys) and contest (ContestSys)
         Buf(procs, 15, 0x15, (ref ByteArray b) => Rec_Rivals(false, ref b));
         Buf(procs, 15, 0x16, Rec_TourneyFight);
@@ -154,7 +161,7 @@ public static partial class NetMsgRegister
     }
 
     /// <summary>
-    /// 019-010 (sweep) and 019-012 (the appraisal prize of a three-star dungeon, its flag came
+    /// 019-010 (sweep; 005-008 a treasure's, 036-002 a continuous group's) and 019-012 (the appraisal prize of a three-star dungeon, its flag came
     /// before in 006-002): [byte] 1 done, else it may not be (the refusal text is shown); on 1:
     /// [dword dungeon][byte count][word item][dword num] each and the role's [word lv][dword
     /// exp][dword money]. A sweep's try came before (006-002); the prize is shown in the reward box.
@@ -195,6 +202,9 @@ public static partial class NetMsgRegister
         UI048_Dungeon ui;
         if (MonoSingleton<UGUIManager>.Inst.TryGetUI<UI048_Dungeon>(48, out ui) && MonoSingleton<UGUIManager>.Inst.IsUIVisible(48))
             ui.Refresh();
+        UI060_Treasure treasure;
+        if (MonoSingleton<UGUIManager>.Inst.TryGetUI<UI060_Treasure>(60, out treasure) && MonoSingleton<UGUIManager>.Inst.IsUIVisible(60))
+            treasure.Refresh();
     }
 
     #endregion

@@ -296,7 +296,8 @@ public sealed partial class GameServer
     /// 005-002 [byte n][n x (awid, round, word skill, dcid, dwid)][word seconds] a wave fought
     /// out; 005-005 the same, skipped (the rest is ruled at once); 005-006 given up, lost.
     /// A win of the last wave takes a try, sets the stars (3 within 60 seconds, 2 within 120,
-    /// else 1) and gives the stage's prize. A dungeon monster's battle ends by DungeonBattleEnd.
+    /// else 1) and gives the stage's prize. A dungeon monster's battle ends by DungeonBattleEnd, a treasure's or
+    /// continuous stage's by PageBattleEnd.
     /// </summary>
     void BattleEnd(Session s, Role role, byte sub, ref ByteArray buf)
     {
@@ -316,7 +317,7 @@ public sealed partial class GameServer
             if (sub == 2)
                 seconds = TPacket.GetBufToWord(ref buf);
         }
-        if (DungeonBattleEnd(s, role, sub))
+        if (DungeonBattleEnd(s, role, sub) || PageBattleEnd(s, role, sub))
             return;
 
         sChapterStage st;

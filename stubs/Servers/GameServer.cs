@@ -310,6 +310,7 @@ public sealed partial class GameServer
         if (HandleWarriors(s, m, sub, ref buf)) return;
         if (HandlePvp(s, m, sub, ref buf)) return;
         if (HandleFormation(s, m, sub, ref buf)) return;
+        if (HandleTreasure(s, m, sub, ref buf)) return;
         Console.WriteLine(string.Format("[GameServer] no rule for {0:D3}-{1:D3} ({2} bytes), no reply", m, sub, buf.Size));
     }
 

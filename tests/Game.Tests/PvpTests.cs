@@ -541,4 +541,72 @@ public class PvpTests
             TestGame.Stop(server);
         }
     }
+
+    /// <summary>
+    /// The treasure page (UI060) as the debug page opens it: the first treasure's easy challenge
+    /// is fought (005-007, a try taken), its win passes it (its flag, the prize: 2 potions), and
+    /// it is then swept from the page (005-008: another try, another 2 potions).
+    /// </summary>
+    [Fact]
+    public void TreasureChallengeWonPassesItAndItIsThenSwept()
+    {
+        GameServer server = TestGame.StartAndEnter("PvpTreasure", shop: true);
+        try
+        {
+            BattleSys battle = MonoSingleton<BattleSys>.Inst;
+            UI060_Treasure page = LoadPage<UI060_Treasure>(60);
+            MonoSingleton<UGUIManager>.Inst.NextPage(60);
+            Treasure treasure = page.NowDate;
+            sDungeon easy = treasure.Group[ETreasureDifficult.Easy];
+            battle.BattleLimit = new sBattleLimit(false);
+            page.Button_Challenge((int)ETreasureDifficult.Easy);
+            Pump(() => battle.BattleLimit.ShowWin != 0);
+            Assert.Equal(EBattleKind.TreasureStage1, battle.BattleKind);
+            battle.SendBattleEnd();
+            Pump(() => GFunction.GetBagItemTotalNum(6501) == 2);
+
+            Assert.True(treasure.CheckPassFlag((int)ETreasureDifficult.Easy));
+            Assert.Equal(easy.LimitTimes - 1, treasure.GetSurplusTime());
+            page.Button_Clean((int)ETreasureDifficult.Easy);
+            Pump(() => GFunction.GetBagItemTotalNum(6501) == 4);
+            Assert.Equal(easy.LimitTimes - 2, treasure.GetSurplusTime());
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
+    /// A continuous group (036-001): its second stage is refused before the first is passed;
+    /// winning the first passes it (its role flag) and the page moves on to the second.
+    /// </summary>
+    [Fact]
+    public void ContinuousStageOpensTheNextOnceWon()
+    {
+        GameServer server = TestGame.StartAndEnter("PvpContinuous", shop: true);
+        try
+        {
+            BattleSys battle = MonoSingleton<BattleSys>.Inst;
+            ContinuousGroup group = Singleton<ContinuousSys>.Inst.ContinuousDic[1];
+            group.ListSort();
+            Continuous first = group.ContinuousList[0], second = group.ContinuousList[1];
+            battle.BattleLimit = new sBattleLimit(false);
+            Singleton<ContinuousSys>.Inst.SendChallengeContiuous(second);
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.False(battle.IsInBattle);
+
+            Singleton<ContinuousSys>.Inst.SendChallengeContiuous(first);
+            Pump(() => battle.BattleLimit.ShowWin != 0);
+            Assert.Equal(EBattleKind.ContinuStage, battle.BattleKind);
+            battle.SendBattleEnd();
+            Pump(() => first.CheckPassFlag());
+            Assert.True(first.CheckPassFlag());
+            Assert.Same(second, group.GetNowContinuous());
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }
