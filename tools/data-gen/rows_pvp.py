@@ -41,7 +41,7 @@ ROWS = {
     'Talk': [{'ID': 9601, 'Speak': [{'Speaker': 3, 'Location': 1, 'TextID': [960401]},
                                     {'Speaker': 1, 'Location': 0, 'TextID': [960402]},
                                     {'Speaker': 3, 'Location': 1, 'TextID': [960403]}]}],
-    # the first warrior dungeon (solo): scene 1 at (5, 5), 3 tries a day (StageAttack 2), 30 minutes;
+    # the first warrior dungeon (solo): its scene (2, rows_dungeon) at (5, 5), 3 tries a day (StageAttack 2), 30 minutes;
     # stars are stage flags 11-13, the appraisal prize's flag 14; the warrior page (UI048 page 1) lists it by WarriorName
     'Dungeon': [
         {'ID': 1, 'Kind': 2, 'WarriorKind': 1, 'Name': 960101, 'Contents': 960102, 'SceneID': 1, 'PosX': 5000, 'PosY': 5000,
