@@ -14,11 +14,14 @@ using MyIails;
 /// when the one before it in its group is passed; challenging a group's first stage takes one of
 /// the group's runs of the day (byte count ContinueStage..ContinueStage5, DAILY_MAX); a win sets
 /// the stage's pass flag and, on the group's last stage, its finish flag (role flags, 001-075) and
-/// gives its prize; a finished group is swept (036-002) for a run and every stage's prize.
+/// gives its prize; a finished group, its pass flags cleared by the paid reset (UIUse
+/// ContinuousResetTime*), is swept (036-002) for a run and every stage's prize.
 /// </summary>
 public sealed partial class GameServer
 {
     readonly Dictionary<Role, uint> mPageFights = new Dictionary<Role, uint>();   // the treasure/continuous row being fought
+    static readonly EUISell[] CONTINUOUS_RESET = { EUISell.ContinuousResetTime1, EUISell.ContinuousResetTime2,
+        EUISell.ContinuousResetTime3, EUISell.ContinuousResetTime4, EUISell.ContinuousResetTime5 };   // by group 1-5
 
     static bool IsTreasure(sDungeon d)
     {
@@ -117,16 +120,19 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// The role's flags changed (001-075, no slot).
+    /// The role's flags set (or cleared) and sent (001-075, no slot).
     /// </summary>
-    void SendFlags(Session s, Role role, List<ushort> flags)
+    void SendFlags(Session s, Role role, List<ushort> flags, bool set = true)
     {
         PvpState p = Pvp(role);
         Reply r = new Reply().Byte((byte)flags.Count);
         foreach (ushort f in flags)
         {
-            p.Flags.Add(f);
-            r.Word(f).Byte(1);
+            if (set)
+                p.Flags.Add(f);
+            else
+                p.Flags.Remove(f);
+            r.Word(f).Byte((byte)(set ? 1 : 0));
         }
         Send(s, NetMsgRegister.MSG_ACCOUNT, NetMsgRegister.SUB_MISSION_FLAGS, r.Byte(0));
     }
@@ -185,6 +191,23 @@ public sealed partial class GameServer
         foreach (sDungeon stage in group)
             shown.AddRange(GivePrizeRow(s, role, stage.PassPrize));
         Send(s, CMD, SUB, PrizeReply(new Reply().Byte(1).DWord(id), shown, role));
+    }
+
+    /// <summary>
+    /// The continuous groups' paid reset, before it is paid (UIUse; false: refused, nothing paid):
+    /// ContinuousResetTime1..5 with the group as its universal value clears the group's pass flags
+    /// (001-075), so a finished group is swept from its first stage.
+    /// </summary>
+    bool UseTreasureFeature(Session s, Role role, EUISell feature, ushort universal)
+    {
+        int group = Array.IndexOf(CONTINUOUS_RESET, feature) + 1;
+        if (group == 0)
+            return true;
+        List<sDungeon> stages = Dungeons.Values.Where(x => x.Kind == EDungeonKind.Continuous && x.WarriorKind / 10 == group).ToList();
+        if (stages.Count == 0 || universal != group)
+            return false;
+        SendFlags(s, role, stages.Select(x => x.PassStarFlag).ToList(), false);
+        return true;
     }
 
     /// <summary>

@@ -575,7 +575,7 @@ public sealed partial class GameServer
         Reply r = new Reply();
         uint price = UIPrice(role, id);
         if (role == null || Balance(role, UI_PRICE_KIND) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf)
-            || !UseFormationFeature(s, role, (EUISell)id, ref buf))
+            || !UseFormationFeature(s, role, (EUISell)id, ref buf) || !UseTreasureFeature(s, role, (EUISell)id, universal))
         {
             r.Byte(255);
         }

@@ -579,7 +579,8 @@ public class PvpTests
 
     /// <summary>
     /// A continuous group (036-001): its second stage is refused before the first is passed;
-    /// winning the first passes it (its role flag) and the page moves on to the second.
+    /// winning the first passes it (its role flag) and the page moves on to the second; once the
+    /// group is finished and reset it is swept (036-002).
     /// </summary>
     [Fact]
     public void ContinuousStageOpensTheNextOnceWon()
@@ -603,6 +604,27 @@ public class PvpTests
             Pump(() => first.CheckPassFlag());
             Assert.True(first.CheckPassFlag());
             Assert.Same(second, group.GetNowContinuous());
+
+            // the last stage won finishes the group; its paid reset (as ContinuousSys.SendResetTimeSocket
+            // asks its price and BuyTime sends it) clears the pass flags, and the group is then
+            // swept: both stages' prizes
+            battle.BattleLimit = new sBattleLimit(false);
+            Singleton<ContinuousSys>.Inst.SendChallengeContiuous(second);
+            Pump(() => battle.BattleLimit.ShowWin != 0);
+            battle.SendBattleEnd();
+            Pump(() => group.CheckFinishFlag());
+            Assert.True(group.CheckFinishFlag());
+            Assert.True(server.SetGold("PvpContinuous", 10));
+            Singleton<GPlayerData>.Inst.GoldMoney = 10;
+            bool priced = false;
+            Singleton<UIConsumeSys>.Inst.Send_UIQuery(new[] { second.UISellNum }, (ok, ids) => priced = ok, false, new ushort[0]);
+            Pump(() => priced);
+            Singleton<UIConsumeSys>.Inst.Send_UIConsume(second.UISellNum, null, group.GroupID);
+            Pump(() => !first.CheckPassFlag());
+            Assert.False(second.CheckPassFlag());
+            Singleton<ContinuousSys>.Inst.SendCleanContiuous(first.DungeonID);
+            Pump(() => GFunction.GetBagItemTotalNum(6501) == 8);
+            Assert.Equal(8, GFunction.GetBagItemTotalNum(6501));
         }
         finally
         {

@@ -7,7 +7,8 @@
 # for acts 28/29/30/53: ActKind 0).
 # Continuous: group 1 (WarriorKind 11, 12: group 1, stages 1 and 2; WarriorName the group's name),
 # PosX its battle, PosY the next stage (0 none); PassStarFlag/TwoStarFlag/ThreeStarFlag are role flags
-# (pass 8101/8102; the last stage's finish 8103, which lets the group be swept; area 0: open).
+# (pass 8101/8102; the last stage's finish 8103, which lets the group be swept; area 0: open); FixedPrize
+# the group's paid reset (EUISell.ContinuousResetTime1 142), which clears the pass flags.
 TEXTS = {991654: '銅錢寶庫', 991655: '經驗寶庫', 991656: '獎勵寶庫', 991657: '卡片寶庫',
          991658: '限時開放的寶庫。', 991659: '擊敗{0}可得獎勵。',
          991660: '山賊連關', 991661: '山賊前哨', 991662: '山賊本營', 991663: '連續擊退山賊。',
@@ -18,7 +19,7 @@ def T(id, kind, diff, name, contents, times_idx, flag):
 def C(id, stage, name, nxt, pass_flag, finish_flag):
     return {'ID': id, 'Kind': 10, 'WarriorKind': 10 + stage, 'Name': name, 'Contents': 991663, 'WarriorName': 991660,
             'ModelID': 1, 'PosX': 1, 'PosY': nxt, 'PassPrize': 1901, 'Level': 1, 'LimitTimes': 3,
-            'PassStarFlag': pass_flag, 'TwoStarFlag': finish_flag}
+            'PassStarFlag': pass_flag, 'TwoStarFlag': finish_flag, 'FixedPrize': 142}
 ROWS = {
     'Dungeon': [T(2, 4, 1, 991654, 991658, 3, 21), T(3, 4, 2, 991654, 991658, 3, 22),
                 T(4, 5, 1, 991655, 991658, 4, 23), T(5, 5, 2, 991655, 991658, 4, 24),
