@@ -300,7 +300,7 @@ public sealed partial class GameServer
     /// out; 005-005 the same, skipped (the rest is ruled at once); 005-006 given up, lost.
     /// A win of the last wave takes a try, sets the stars (3 within 60 seconds, 2 within 120,
     /// else 1), is kept as a war report of the stage and gives the stage's prize. A dungeon monster's battle ends by
-    /// DungeonBattleEnd.
+    /// DungeonBattleEnd, a treasure's or continuous stage's by PageBattleEnd.
     /// </summary>
     void BattleEnd(Session s, Role role, byte sub, ref ByteArray buf)
     {
@@ -320,7 +320,7 @@ public sealed partial class GameServer
             if (sub == 2)
                 seconds = TPacket.GetBufToWord(ref buf);
         }
-        if (DungeonBattleEnd(s, role, sub))
+        if (DungeonBattleEnd(s, role, sub) || PageBattleEnd(s, role, sub))
             return;
 
         sChapterStage st;

@@ -315,6 +315,7 @@ public sealed partial class GameServer
         if (HandlePvp(s, m, sub, ref buf)) return;
         if (HandleFormation(s, m, sub, ref buf)) return;
         if (HandleEvents(s, m, sub, ref buf)) return;
+        if (HandleTreasure(s, m, sub, ref buf)) return;
         Console.WriteLine(string.Format("[GameServer] no rule for {0:D3}-{1:D3} ({2} bytes), no reply", m, sub, buf.Size));
     }
 
@@ -598,7 +599,8 @@ public sealed partial class GameServer
         uint price = UIPrice(role, id, universal);
         byte kind = UIPriceKind(id);
         if (role == null || Balance(role, kind) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf)
-            || !UseFormationFeature(s, role, (EUISell)id, ref buf) || !UseWarriorsFeature(s, role, (EUISell)id, universal, ref buf))
+            || !UseFormationFeature(s, role, (EUISell)id, ref buf) || !UseWarriorsFeature(s, role, (EUISell)id, universal, ref buf)
+            || !UseTreasureFeature(s, role, (EUISell)id, universal))
         {
             r.Byte(255);
         }
