@@ -131,15 +131,20 @@ public class LvUpGuideSys : Singleton<LvUpGuideSys>, IWatcher<sUIEvent>, IWatche
 
     /// <summary>
     /// The level is written onto the looked-up entry so GetLv and the duplicate check work. The
-    /// functions the level opens are unlocked (GPlayerData.FunctionLock) as the entry shows them.
+    /// functions of every level up to it are unlocked (GPlayerData.FunctionLock): one notice may
+    /// bring several levels at once.
     /// </summary>
     void AddShowLvUp()
     {
         sLvUpGuideType info = Singleton<GData>.Inst.GetLvUpGuideInfo(Singleton<GPlayerData>.Inst.Lv);
         info.Lv = Singleton<GPlayerData>.Inst.Lv;
-        if (info.OpenFunctionAy != null)
-            foreach (sLvUpTeachType function in info.OpenFunctionAy)
-                Singleton<GPlayerData>.Inst.FunctionLock.SetFlag(function.OpenFunction, true);
+        for (ushort lv = 1; lv <= info.Lv; lv++)
+        {
+            sLvUpGuideType reached = Singleton<GData>.Inst.GetLvUpGuideInfo(lv);
+            if (reached.OpenFunctionAy != null)
+                foreach (sLvUpTeachType function in reached.OpenFunctionAy)
+                    Singleton<GPlayerData>.Inst.FunctionLock.SetFlag(function.OpenFunction, true);
+        }
         mLvUpDataList.Add(info);
     }
 
