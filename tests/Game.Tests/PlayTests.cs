@@ -294,4 +294,48 @@ public class PlayTests
             TestGame.Stop(server);
         }
     }
+
+    /// <summary>
+    /// The bag's evolution and open light (UI071, functions 46 and 47) open at levels 35 and 45: a
+    /// role that jumps from level 1 to 45 at once (gift code LV45's experience, brought by the next
+    /// stage win) has both, and the helmet's evolution and open light tabs open UI133.
+    /// </summary>
+    [Fact]
+    public void ALevelJumpOpensTheBagsEvolutionAndOpenLight()
+    {
+        GameServer server = TestGame.StartServer(items: true);
+        TestGame.Enter(server.Port, "PlayEquipGrow");
+        try
+        {
+            Singleton<LvUpGuideSys>.Inst.GetNextFunction();
+            Assert.True(GFunction.CheckFunctionLock(EFunctionNum.EquipEvolution));
+            Singleton<SerialNumberInputSys>.Inst.SerialNumber = "LV45";
+            Singleton<SerialNumberInputSys>.Inst.ChangePrize();
+            Pump(() => !GSocket.ProtocalFlag);
+            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
+            Pump(() => !GSocket.ProtocalFlag);
+            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
+            Pump(() => Singleton<GPlayerData>.Inst.Lv == 45);
+            Assert.False(GFunction.CheckFunctionLock(EFunctionNum.EquipEvolution));
+            Assert.False(GFunction.CheckFunctionLock(EFunctionNum.EquipLight));
+
+            UI071_Bag bag = PvpTests.LoadPage<UI071_Bag>(71);
+            PvpTests.LoadPage<UI133_EquipGrow>(133);
+            Singleton<BagSys>.Inst.OpenBagUI(BagSys.eBagKind.Bag);
+            ItemInfo helmet = null;
+            for (int i = 0; helmet == null || helmet.ID != 5005; i++)
+                Singleton<BagSys>.Inst.TryGetItemData(i, ref helmet);
+            bag.EquipGrowOpenUI(helmet);
+            foreach (string tab in new[] { "mEquipEvolutionGroup", "mEquipOpenLightGroup" })
+            {
+                bag.transform.Find("mEquipGrow/" + tab + "/mBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Assert.True(MonoSingleton<UGUIManager>.Inst.IsUIVisible(133), tab);
+                MonoSingleton<UGUIManager>.Inst.CloseUI(133);
+            }
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }
