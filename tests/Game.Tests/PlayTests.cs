@@ -294,4 +294,41 @@ public class PlayTests
             TestGame.Stop(server);
         }
     }
+
+    /// <summary>
+    /// The tutorial that the level-up guide runs when level 2 opens the leaderboard (TeachSys, page
+    /// UI056): its first step shows its talk and points at the leaderboard button (the finger's button
+    /// presses it), the second waits for Next, the last asks the server for the tutorial's flag, whose
+    /// reply ends it and closes the page.
+    /// </summary>
+    [Fact]
+    public void LeaderboardTutorialStepsToItsFlag()
+    {
+        GameServer server = TestGame.StartAndEnter("PlayTeach");
+        try
+        {
+            UI056_Teach page = PvpTests.LoadPage<UI056_Teach>(56);
+            bool pressed = false;
+            new UnityEngine.GameObject("mMainBtnAy2").AddComponent<UnityEngine.UI.Button>().onClick.AddListener(() => pressed = true);
+            TeachSys teach = Singleton<TeachSys>.Inst;
+            teach.OpenTeach = true;
+            // a role at level 2 is past the new-hand part (in it, the finger's button goes on by itself)
+            Singleton<GPlayerData>.Inst.AddFlag((ushort)ENEWHAND.HUIHEB);
+            teach.RunTeach(ETeachKind.Funtion, Singleton<GData>.Inst.GetLvUpGuideInfo(2).OpenFunctionAy[0].TeachNo);
+            Assert.True(page.Visible);
+            Assert.Equal("排行榜開放了！點擊這裡查看。", page.Model_Talk.text);
+
+            page.Arrow_Button.onClick.Invoke();
+            Assert.True(pressed);
+            Assert.Equal("在排行榜可以查看各項排名。", page.Model_Talk.text);
+            page.Arrow_NextButton.onClick.Invoke();
+            Pump(() => !teach.IsTeach);
+            Assert.True(Singleton<GPlayerData>.Inst.CheckFlagAy(751));
+            Assert.False(page.Visible);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
 }
