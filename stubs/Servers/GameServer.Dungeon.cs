@@ -179,7 +179,7 @@ public sealed partial class GameServer
     /// <summary>
     /// 019-003 [dword dungeon][byte pass][byte second star][byte third star] (1 reached in this run)
     /// then the pass prize given ([byte count][word item][dword num] each) and the role's growth;
-    /// the stars reached are set as the dungeon's flags first (006-002).
+    /// the stars reached are set as the dungeon's flags first (006-002); the run is kept as a war report of the dungeon.
     /// </summary>
     void DungeonFinish(Session s, Role role, sDungeon d, DungeonRun run)
     {
@@ -188,6 +188,7 @@ public sealed partial class GameServer
         PlayState play = Play(role);
         SendDungeonRecord(s, play, Enumerable.Range(0, 3).Where(i => stars[i] && flags[i] != 0 && !HasFlag(play.StageAchieve, flags[i])).Select(i => flags[i]).ToList(), d, false);
         List<sPrizeReward> shown = GivePrizeRow(s, role, d.PassPrize);
+        AddWarReport((byte)PacketCMD.PCMD_WATCH_WAR_THE_DUNGEON, d.ID, new[] { role });
         Reply r = new Reply().DWord(d.ID);
         foreach (bool star in stars)
             r.Byte((byte)(star ? 1 : 0));
