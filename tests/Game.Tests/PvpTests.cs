@@ -499,8 +499,8 @@ public class PvpTests
     /// <summary>
     /// A dungeon run as the player goes through it (UI048's entry, the run's mission leading to the
     /// monster, its event, its battle won): the dungeon battle comes from the server, and winning
-    /// it finishes the run with the three stars set and shown, its pass prize (2 potions) given;
-    /// the dungeon can then be swept from its page (another 2 potions).
+    /// it finishes the run with the three stars set and shown, its pass prize (2 potions) given and
+    /// the run kept as the dungeon's war report; the dungeon can then be swept from its page (another 2 potions).
     /// </summary>
     [Fact]
     public void DungeonRunFightsItsMonsterFinishesWithItsStarsAndIsThenSwept()
@@ -530,6 +530,11 @@ public class PvpTests
             Assert.Equal(0, Singleton<GPlayerData>.Inst.GetDynamicFlag(RUN_MISSION).ID);
             Assert.Equal(2, GFunction.GetBagItemTotalNum(6501));
             LeaveDungeon();
+            // the finished run is the dungeon's war report (042-002)
+            WarReportSys reports = Singleton<WarReportSys>.Inst;
+            reports.DungeonSendSocket(DUNGEON);
+            Pump(() => reports.DungeonData[0].DungeonReprot[0].PlayerName != string.Empty);
+            Assert.Equal("PvpDungeonRun", reports.DungeonData[0].DungeonReprot[0].PlayerName);
 
             UI048_Dungeon page = LoadPage<UI048_Dungeon>(48);
             GFunction.ClickUINavigate(InstructionType.UI, 48, 1);
