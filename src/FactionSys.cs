@@ -1166,6 +1166,10 @@ public class FactionSys : Singleton<FactionSys>
         }
         ObtainFactionDataResults(FData, false);
 
+        // An open faction activity page redraws its group from the fresh guild data.
+        if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(138))
+            (MonoSingleton<UGUIManager>.Inst.GetUIComponent(138) as UI138_FactionActivity).ServerUpdateUI();
+
         // The guild page opens only when ObtainFactionData was called with ShowUI true.
         if (m_ShowUI)
         {

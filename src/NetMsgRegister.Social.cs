@@ -47,6 +47,10 @@ public static partial class NetMsgRegister
         Buf(procs, (byte)NetCmdSysType.CmdConfig, (byte)EConfigSubCmd.GetGuildBounsStatus,
             (ref ByteArray b) => Singleton<FactionSys>.Inst.FactionEventDotResults(TPacket.GetBufToByte(ref b) != 0));
         Buf(procs, (byte)NetCmdSysType.CmdGwoup, (byte)EReqBasicSubCmd.PlayerInfo, Rec_GuildMemberInfo);
+
+        // 010-030 the guild's hall of fame, 023-002 its roles' simple info
+        Buf(procs, 10, 30, Rec_GuildCelebrity);
+        Buf(procs, (byte)EMsgCM.RequestSummonList, (byte)EMsgSC.RequestSummonList, Rec_SummonList);
     }
 
     #region 008 chat
@@ -157,12 +161,7 @@ public static partial class NetMsgRegister
     {
         byte kind = TPacket.GetBufToByte(ref buf);
         byte count = TPacket.GetBufToByte(ref buf);
-        sSimpleInfo[] infoAy = new sSimpleInfo[count];
-        for (int i = 0; i < count; i++)
-        {
-            infoAy[i] = new sSimpleInfo(true);
-            TPacket.GetBufToType(ref buf, ref infoAy[i]);
-        }
+        sSimpleInfo[] infoAy = ReadSimpleInfos(ref buf, count);
         ChatRoomSys chat = Singleton<ChatRoomSys>.Inst;
         switch (kind)
         {
@@ -187,6 +186,48 @@ public static partial class NetMsgRegister
                 D.warn("001-005: no screen asked with kind " + kind);
                 break;
         }
+    }
+
+    static sSimpleInfo[] ReadSimpleInfos(ref ByteArray buf, int count)
+    {
+        sSimpleInfo[] infoAy = new sSimpleInfo[count];
+        for (int i = 0; i < count; i++)
+        {
+            infoAy[i] = new sSimpleInfo(true);
+            TPacket.GetBufToType(ref buf, ref infoAy[i]);
+        }
+        return infoAy;
+    }
+
+    /// <summary>
+    /// 010-030: the hall of fame of the role's guild: [byte count]{[word sub kind][byte rank][dword man id]}
+    /// (the sub kind is the rank board's, which UI138's titles are keyed by).
+    /// </summary>
+    static void Rec_GuildCelebrity(ref ByteArray buf)
+    {
+        byte count = TPacket.GetBufToByte(ref buf);
+        List<GuilCelebrity> list = new List<GuilCelebrity>();
+        for (int i = 0; i < count; i++)
+        {
+            GuilCelebrity c = new GuilCelebrity();
+            c.SubKind = TPacket.GetBufToWord(ref buf);
+            c.Rank = TPacket.GetBufToByte(ref buf);
+            c.ManID = TPacket.GetBufToDWord(ref buf);
+            list.Add(c);
+        }
+        Singleton<FactionActivitySys>.Inst.GetGuilCelebrityList(list);
+    }
+
+    /// <summary>
+    /// 023-002: [byte system (ESys)][byte count] sSimpleInfo each, in the order the ids were asked: the hall of
+    /// fame's names go to an open UI138.
+    /// </summary>
+    static void Rec_SummonList(ref ByteArray buf)
+    {
+        byte sys = TPacket.GetBufToByte(ref buf);
+        sSimpleInfo[] infoAy = ReadSimpleInfos(ref buf, TPacket.GetBufToByte(ref buf));
+        if (sys == (byte)ESys.Summon && MonoSingleton<UGUIManager>.Inst.IsUIVisible(138))
+            (MonoSingleton<UGUIManager>.Inst.GetUIComponent(138) as UI138_FactionActivity).SendCelebrityInfo(infoAy);
     }
 
     #endregion

@@ -98,6 +98,12 @@ public sealed partial class GameServer
                 return Team(s, me, (eNetTeam)sub, ref buf);
             case (byte)NetCmdSysType.CmdGuild:
                 return Guild(s, me, (EGuildSubCmd)sub, ref buf);
+            case 10:
+                if (sub == 30) { Celebrity(s, me); return true; }
+                break;
+            case (byte)EMsgCM.RequestSummonList:
+                if (sub == (byte)EMsgSC.RequestSummonList) { SummonList(s, ref buf); return true; }
+                break;
             case (byte)NetCmdSysType.CmdConfig:
                 if (sub == (byte)EConfigSubCmd.GetGuildBounsStatus) { Send(s, m, sub, new Reply().Byte(0)); return true; }
                 break;
@@ -1107,6 +1113,48 @@ public sealed partial class GameServer
                 return true;
         }
         return false;
+    }
+
+    #endregion
+    #region 010-030 guild hall of fame
+
+    // the rank boards whose first places make a guild's hall of fame: [kind, sub] (the level board, the contest's, the tourney's)
+    static readonly ushort[][] CELEBRITY_BOARDS = { new ushort[] { 1, 0 }, new ushort[] { ACT_BOARD, CONTEST_ACT }, new ushort[] { ACT_BOARD, TOURNEY_ACT } };
+    const int CELEBRITY_PLACES = 10;
+
+    /// <summary>
+    /// 010-030: the hall of fame of the role's guild: [byte n]{[word board's sub][byte place][dword role]}, each member
+    /// placed in the first CELEBRITY_PLACES of a CELEBRITY_BOARDS board with points on it, board by board (none for a
+    /// guildless role).
+    /// </summary>
+    void Celebrity(Session s, Role me)
+    {
+        GuildRec g = GuildOf(me.ManID);
+        var fame = new List<Tuple<ushort, byte, uint>>();
+        foreach (ushort[] b in CELEBRITY_BOARDS)
+        {
+            List<Role> board = Board((byte)b[0], b[1]).Where(x => RankPoints(x, (byte)b[0], b[1]) > 0).Take(CELEBRITY_PLACES).ToList();
+            for (int i = 0; g != null && i < board.Count; i++)
+                if (g.Ranks.ContainsKey(board[i].ManID))
+                    fame.Add(Tuple.Create(b[1], (byte)(i + 1), board[i].ManID));
+        }
+        Reply r = new Reply().Byte((byte)fame.Count);
+        foreach (var f in fame)
+            r.Word(f.Item1).Byte(f.Item2).DWord(f.Item3);
+        Send(s, 10, 30, r);
+    }
+
+    /// <summary>
+    /// 023-002 [byte system (ESys)][byte n]{[dword role]} -> [byte system][byte n] sSimpleInfo each, in the order asked.
+    /// </summary>
+    void SummonList(Session s, ref ByteArray buf)
+    {
+        byte sys = TPacket.GetBufToByte(ref buf);
+        byte n = TPacket.GetBufToByte(ref buf);
+        Reply r = new Reply().Byte(sys).Byte(n);
+        for (int i = 0; i < n; i++)
+            PutSimple(r, RoleByID(TPacket.GetBufToDWord(ref buf)));
+        Send(s, (byte)EMsgCM.RequestSummonList, (byte)EMsgSC.RequestSummonList, r);
     }
 
     #endregion
