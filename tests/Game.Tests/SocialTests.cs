@@ -355,4 +355,23 @@ public class SocialTests : IDisposable
         Assert.True(page.FactionObj.activeSelf);
         Assert.Equal("Oak" + sRoles, page.FactionName.text);
     }
+    /// <summary>
+    /// UI138's hall of fame (kind 4, as UI999's faction activity button opens it): the guild's members placed on
+    /// the rank boards (010-030), titled by act 34's tiers and named by 023-002; a guild's only member leads the
+    /// level board. The page draws once the guild's members arrive (FactionSys hands them on).
+    /// </summary>
+    [Fact]
+    public void HallOfFameListsTheGuildsMembersPlacedOnTheBoardsByName()
+    {
+        string me = "Famed" + sRoles++;
+        NewRole(me);
+        PvpTests.LoadPage<NetWork.UI137_Faction>(137);
+        Singleton<FactionSys>.Inst.SendCreateFaction("Elm" + sRoles, 0);
+        Pump(() => Singleton<FactionSys>.Inst.MembersCount == 1);
+        UI138_FactionActivity page = PvpTests.LoadPage<UI138_FactionActivity>(138);
+        MonoSingleton<UGUIManager>.Inst.NextPage(138, new int[] { 4 });
+        UnityEngine.Transform row = page.transform.Find("mWelfareInfo/GroupSelf/Scroll/mScrollSys/0/conditionItem");
+        Pump(() => row.Find("mConditionInfo").GetComponent<UnityEngine.UI.Text>().text == me);
+        Assert.Equal("等級榜第1名", row.Find("mTitle").GetComponent<UnityEngine.UI.Text>().text);
+    }
 }
