@@ -74,10 +74,7 @@ public class PlayTests
             Assert.Equal(0, Singleton<GPlayerData>.Inst.GetStageAttack(stage.Challenge, 1));
             Assert.Empty(box.Rewards);
 
-            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
-            Pump(() => !GSocket.ProtocalFlag);
-            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
-            Pump(() => Singleton<GPlayerData>.Inst.CheckStageAchieve(stage.ThreeStarFlag));
+            TestGame.WinStage(stage);
 
             Singleton<ChapterLevelSys>.Inst.CleanLevelSocket(stage, 2);
             Pump(() => box.Rewards.Count != 0);
@@ -102,10 +99,7 @@ public class PlayTests
             sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
             GPlayerData player = Singleton<GPlayerData>.Inst;
             // one fight won with three stars and four clears use the day's five tries
-            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
-            Pump(() => !GSocket.ProtocalFlag);
-            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
-            Pump(() => player.CheckStageAchieve(stage.ThreeStarFlag));
+            TestGame.WinStage(stage);
             Singleton<ChapterLevelSys>.Inst.CleanLevelSocket(stage, 4);
             Pump(() => player.GetStageAttack(stage.Challenge, 1) == stage.ChallengeTime);
             Assert.Equal(stage.ChallengeTime, player.GetStageAttack(stage.Challenge, 1));
@@ -185,10 +179,7 @@ public class PlayTests
         {
             sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
             LvUpGuideSys guide = Singleton<LvUpGuideSys>.Inst;
-            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
-            Pump(() => !GSocket.ProtocalFlag);
-            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
-            Pump(() => Singleton<GPlayerData>.Inst.CheckStageAchieve(stage.ThreeStarFlag));
+            TestGame.WinStage(stage);
             Assert.Equal(1, Singleton<GPlayerData>.Inst.Lv);
             Assert.Equal(0, guide.LvUpDataListCount);
             sMainBtnType next = guide.GetNextFunction();
@@ -276,10 +267,7 @@ public class PlayTests
             // the guide watches the level from the main screen's first drawing (its next function)
             Singleton<LvUpGuideSys>.Inst.GetNextFunction();
             Assert.True(GFunction.CheckFunctionLock(EFunctionNum.Auction));
-            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
-            Pump(() => !GSocket.ProtocalFlag);
-            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
-            Pump(() => Singleton<GPlayerData>.Inst.CheckStageAchieve(stage.ThreeStarFlag));
+            TestGame.WinStage(stage);
             Singleton<ChapterLevelSys>.Inst.CleanLevelSocket(stage, 2);
             Pump(() => Singleton<GPlayerData>.Inst.Lv == 2);
             Assert.False(GFunction.CheckFunctionLock(EFunctionNum.Auction));

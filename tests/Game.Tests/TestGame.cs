@@ -140,6 +140,17 @@ public static class TestGame
         }
     }
 
+    /// <summary>
+    /// The stage fought and won as the chapter page starts and ends it, till its three stars are set.
+    /// </summary>
+    public static void WinStage(sChapterStage stage)
+    {
+        MonoSingleton<BattleSys>.Inst.SendBattleStart(stage.ID);
+        Pump(() => !GSocket.ProtocalFlag);
+        MonoSingleton<BattleSys>.Inst.SendBattleEnd();
+        Pump(() => Singleton<GPlayerData>.Inst.CheckStageAchieve(stage.ThreeStarFlag));
+    }
+
     public static void Connect(int port)
     {
         GSocket.Initialization();

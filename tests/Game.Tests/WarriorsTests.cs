@@ -317,10 +317,7 @@ public class WarriorsTests
 
             // a stage won and cleared twice brings the role to level 2
             sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
-            MonoSingleton<BattleSys>.Inst.SendBattleStart(STAGE);
-            Pump(() => !GSocket.ProtocalFlag);
-            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
-            Pump(() => player.CheckStageAchieve(stage.ThreeStarFlag));
+            TestGame.WinStage(stage);
             Singleton<ChapterLevelSys>.Inst.CleanLevelSocket(stage, 2);
             Pump(() => player.Lv == 2);
             uint money = player.Money;
