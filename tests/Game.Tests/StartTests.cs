@@ -35,6 +35,7 @@ public class StartTests
             catch (SocketException) when (i < 20) { game = null; }
         }
         game.DataDir = Path.Combine(assets, "Data");
+        game.LoadShopData(assets);
         File.WriteAllBytes(Path.Combine(assets, "Data", "Server.bytes"), ServerTable(ip));
         // A fresh game (earlier tests leave the statics); the download addresses are fixed for the
         // process by TestGame before the resource server reads them.
@@ -51,9 +52,10 @@ public class StartTests
         try
         {
             Assert.True(Until(host, "UI101/AccInput", 40), "the login screen did not open" + Tail(host));
-            host.Execute("call UI101 OnClick_KeyInAccount");
+            I23bTests.ClosesTheNoticeAndOpensTheAccountPage(host);
             RejectsAShortPasswordWithARisingMessage(host);
             MakesARole(host, "starter01", "Starter");
+            I23bTests.OpensTheFirstDailyChestAndClosesItsReward(host);
             RefusesTheMagicBoxWithoutEnergy(host);
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
             WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
@@ -76,7 +78,7 @@ public class StartTests
     {
         host.Execute("type UI101/AccInput starter01");
         host.Execute("type UI101/PwdInput 123");
-        host.Execute("call UI101 OnClick_Login");
+        host.Execute("click UI101/CreateGroup/KeyInOK");
         Assert.True(Until(host, "UI005/m_rtCenterMessageAy0/m_txtCenterMessageAy0", 2), "no centre message" + Tail(host));
         UI005_AllMessage messages = UnityEngine.Object.FindObjectOfType<UI005_AllMessage>();
         UnityEngine.Transform slot = messages.m_rtCenterMessageAy[0];
@@ -107,7 +109,7 @@ public class StartTests
         Assert.True(Until(host, "UI053", 5), "the settings did not open" + Tail(host));
         host.Execute("call UI053 OnClick_Btn 1");
         Assert.True(Until(host, "UI101/AccInput", 15), "the login screen did not come back" + Tail(host));
-        host.Execute("call UI101 OnClick_KeyInAccount");
+        I23bTests.LogsInAgainThenOpensTheAccountPage(host, "Starter");
         MakesARole(host, "starter02", "Second");
         Stopwatch sw = Stopwatch.StartNew();
         // until the town has loaded (the role stands in it)
@@ -121,7 +123,7 @@ public class StartTests
     {
         host.Execute("type UI101/AccInput " + account);
         host.Execute("type UI101/PwdInput 123456");
-        host.Execute("call UI101 OnClick_Login");
+        host.Execute("click UI101/CreateGroup/KeyInOK");
         Assert.True(Until(host, "UI102/PlayerName", 15), "the create-role screen did not open" + Tail(host));
         host.Execute("type UI102/PlayerName " + name);
         host.Execute("call UI102 OnClick_OK");
