@@ -126,7 +126,7 @@ public class StartTests
         host.Execute("click UI101/CreateGroup/KeyInOK");
         Assert.True(Until(host, "UI102/PlayerName", 15), "the create-role screen did not open" + Tail(host));
         host.Execute("type UI102/PlayerName " + name);
-        host.Execute("call UI102 OnClick_OK");
+        host.Execute("click UI102/BtnOK");
         Assert.True(Until(host, "UI002/mNameText \"" + name + "\"", 20), "the main screen does not show the role" + Tail(host));
     }
 
