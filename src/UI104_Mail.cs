@@ -688,16 +688,22 @@ public class UI104_Mail : BaseUGUI
 		{
 		case EMail.System:
 			this.SystemSCRsys.gameObject.SetActive(checkB);
+			this.MailSCRsys.gameObject.SetActive(false);
+			this.GMSCRsys.gameObject.SetActive(false);
 			this.Prize_GridSCRsys.gameObject.SetActive(checkB);
 			this.GmPrize_GridSCRsys.gameObject.SetActive(false);
 			break;
 		case EMail.Mail:
 			this.MailSCRsys.gameObject.SetActive(checkB);
+			this.SystemSCRsys.gameObject.SetActive(false);
+			this.GMSCRsys.gameObject.SetActive(false);
 			this.Prize_GridSCRsys.gameObject.SetActive(false);
 			this.GmPrize_GridSCRsys.gameObject.SetActive(false);
 			break;
 		case EMail.GM:
 			this.GMSCRsys.gameObject.SetActive(checkB);
+			this.SystemSCRsys.gameObject.SetActive(false);
+			this.MailSCRsys.gameObject.SetActive(false);
 			this.Prize_GridSCRsys.gameObject.SetActive(false);
 			this.GmPrize_GridSCRsys.gameObject.SetActive(checkB);
 			break;
