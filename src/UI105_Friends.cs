@@ -56,6 +56,9 @@ public class UI105_Friends : BaseUGUI
     public bool isAllCall;
     public Vector3 showV3 = Vector3.zero;
 
+    /// <summary>The roles whose infos the list last asked for (GetFriendsInfo).</summary>
+    string mInfoAsked;
+
     public override string ResName { get { return "UI105"; } }
 
     protected override void OnLoadComplete()
@@ -141,6 +144,7 @@ public class UI105_Friends : BaseUGUI
             case EFriends.List:
                 if (all != null)
                     mFrList.AddRange(all);
+                GetFriendsInfo();
                 break;
             case EFriends.Greet:
                 if (all != null)
@@ -164,6 +168,8 @@ public class UI105_Friends : BaseUGUI
                 }
                 if (missing && Singleton<FriendsSys>.Inst.isSearch)
                     GetSearchList();
+                else
+                    Singleton<FriendsSys>.Inst.isSearch = false;   // nothing asked: the next infos are not the search's
                 break;
         }
         FriendCountText.text = string.Format("{0}/{1}", all == null ? 0 : all.Count, Singleton<FriendsSys>.Inst.FriendsCount);
@@ -171,6 +177,27 @@ public class UI105_Friends : BaseUGUI
             return;
         FriendsListSCRsys.CommonExpand(mFrList.Count);
         FriendsListSCRsys.RefreshData();
+    }
+
+    /// <summary>
+    /// Asks the server for the infos (name, level, warrior: 008-012 kind 4) of the listed roles
+    /// while one of them is unknown; each list is asked once (the answer replaces FriendsSys'
+    /// infos and redraws the tab).
+    /// </summary>
+    void GetFriendsInfo()
+    {
+        ArrayList ids = new ArrayList();
+        bool missing = false;
+        for (int i = 0; i < mFrList.Count; i++)
+        {
+            ids.Add(mFrList[i].ManID);
+            missing |= Singleton<FriendsSys>.Inst.GetFrInfoData(mFrList[i].ManID).ManID == 0;
+        }
+        string key = string.Join(",", ids.ToArray());
+        if (!missing || key == mInfoAsked)
+            return;
+        mInfoAsked = key;
+        Singleton<FriendsSys>.Inst.SendFriendsHandler(4, ids);
     }
 
     /// <summary>
@@ -224,6 +251,7 @@ public class UI105_Friends : BaseUGUI
         if (isShow)
         {
             Singleton<FriendsSys>.Inst.isFriendsUI = true;
+            mInfoAsked = null;
             Button_ChangeMissionOnClick((int)EFriends.List);
         }
         else
