@@ -45,7 +45,7 @@ public class SocialTests : IDisposable
     /// <summary>
     /// Another player: its own connection, account and role.
     /// </summary>
-    sealed class OtherPlayer : IDisposable
+    internal sealed class OtherPlayer : IDisposable
     {
         readonly TcpClient mClient = new TcpClient();
         readonly NetworkStream mStream;

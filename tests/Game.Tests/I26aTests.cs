@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using MyIails;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Mail (UI104), friends (UI105, UI113), team (UI035) and guild (UI137) pages through their
+/// shipped prefabs' wiring, with a second role (SocialTests.OtherPlayer or the client's own second
+/// login) where a job needs two.
+/// </summary>
+public class I26aTests : IDisposable
+{
+    readonly GameServer mServer;
+
+    public I26aTests()
+    {
+        mServer = TestGame.StartServer();
+    }
+
+    public void Dispose()
+    {
+        TestGame.Stop(mServer);
+    }
+
+    static void Click(Component page, string path)
+    {
+        page.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+    }
+
+    static string TextAt(Component page, string path)
+    {
+        return page.transform.Find(path).GetComponent<Text>().text;
+    }
+
+    /// <summary>
+    /// One role writes on UI104 (write button, name, text, send); the other opens UI104: the
+    /// system tab shows none of the player-mail rows, the mail tab lists the mail, a row opens it
+    /// and the tab's delete button deletes it.
+    /// </summary>
+    [Fact]
+    public void MailWrittenOnTheMailPageIsReadAndDeletedByTheOtherRole()
+    {
+        TestGame.Enter(mServer.Port, "I26aMailTo");
+        GSocket.Disconnect(true);
+        TestGame.Enter(mServer.Port, "I26aMailFrom");
+        UI104_Mail page = PvpTests.LoadPage<UI104_Mail>(104);
+        MonoSingleton<UGUIManager>.Inst.NextPage(104);
+        TestGame.Pump(() => true);
+        Click(page, "SendMailBtn");
+        page.SendName.text = "I26aMailTo";
+        page.SendText.text = "明日城門見";
+        Click(page, "SendMailObj/Button_OK");
+        TestGame.Pump(() => !page.SendMailObj.activeSelf);
+        Assert.False(page.SendMailObj.activeSelf);
+        Click(page, "BtnClose");
+
+        GSocket.Disconnect(true);
+        TestGame.Enter(mServer.Port, "I26aMailTo");
+        MailSys mail = Singleton<MailSys>.Inst;
+        MonoSingleton<UGUIManager>.Inst.NextPage(104);
+        TestGame.Pump(() => mail.mMailList.Count == 1);
+        Assert.False(page.MailSCRsys.gameObject.activeInHierarchy);
+
+        Click(page, "ButtonAy1");
+        Assert.Equal("I26aMailFrom", TextAt(page, "MailScroll/MailSCRsys/0/Text_Chapter"));
+        Click(page, "MailScroll/MailSCRsys/0/Button_Chapter");
+        Assert.Equal("明日城門見", page.MailContent.text);
+        Click(page, "ButtonAy1/BtnObj/Button_Del");
+        TestGame.Pump(() => mail.mMailList.Count == 0);
+        Assert.Empty(mail.mMailList);
+    }
+
+    /// <summary>
+    /// Another player asks the role to be friends and the role takes the ask; returns that player.
+    /// </summary>
+    SocialTests.OtherPlayer Friend(string me, string other)
+    {
+        TestGame.Enter(mServer.Port, me);
+        FriendsSys fs = Singleton<FriendsSys>.Inst;
+        SocialTests.OtherPlayer p = new SocialTests.OtherPlayer(mServer.Port, other);
+        p.Send(8, 12, new byte[] { 1 }, BitConverter.GetBytes(Singleton<GPlayerData>.Inst.ManID));
+        TestGame.Pump(() => fs.GetMenuData(p.ID).TFriendStatus == 2);
+        fs.SendFrHandler(3, p.ID);
+        TestGame.Pump(() => fs.GetMenuData(p.ID).TFriendStatus == 3);
+        return p;
+    }
+
+    /// <summary>
+    /// The friends page's list asks for its roles' infos: the friend's row shows name and level.
+    /// </summary>
+    [Fact]
+    public void FriendsPageRowShowsTheFriendsNameAndLevel()
+    {
+        using (Friend("I26aLiu", "I26aGuan"))
+        {
+            UI105_Friends page = PvpTests.LoadPage<UI105_Friends>(105);
+            MonoSingleton<UGUIManager>.Inst.NextPage(105);
+            TestGame.Pump(() => TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Name") != string.Empty);
+            Assert.Equal("I26aGuan", TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Name"));
+            Assert.Equal("1級", TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Lv"));
+        }
+    }
+
+    /// <summary>
+    /// A search that finds nobody asks no infos; the sworn page's infos (008-012 kind 4) that come
+    /// after it are the sworn page's, not the search's (which threw on the closed friends page).
+    /// </summary>
+    [Fact]
+    public void SwornPageAfterASearchThatFindsNobodyThrowsNothing()
+    {
+        using (SocialTests.OtherPlayer zhao = Friend("I26aZhang", "I26aZhao"))
+        {
+            UI105_Friends friends = PvpTests.LoadPage<UI105_Friends>(105);
+            MonoSingleton<UGUIManager>.Inst.NextPage(105);
+            TestGame.Pump(() => true);
+            Click(friends, "ButtonAy2");
+            friends.SearchInput.text = "I26aNobody";
+            Click(friends, "PageAy2/BtnSearch");
+            TestGame.Pump(() => false, 1000);   // the search's answer (008-012 asks for no wait)
+            MonoSingleton<UGUIManager>.Inst.CloseUI(105);
+
+            // the sworn page's ask for its friends' infos (UI113_Sworn.OnShow)
+            FriendsSys fs = Singleton<FriendsSys>.Inst;
+            List<string> errors = new List<string>();
+            Action<LogType, string> log = (type, text) => { if (type != LogType.Log && type != LogType.Warning) errors.Add(text); };
+            UnityEngine.Debug.logged += log;
+            try
+            {
+                fs.SendFriendsHandler(4, new System.Collections.ArrayList { zhao.ID });
+                TestGame.Pump(() => false, 1000);
+            }
+            finally
+            {
+                UnityEngine.Debug.logged -= log;
+            }
+            Assert.DoesNotContain(errors, x => x.Contains("UI105_Friends"));
+            Assert.Equal("I26aZhao", fs.GetFrInfoData(zhao.ID).manName);
+        }
+    }
+
+    /// <summary>
+    /// The team page shows its members' names once a team is made, and its close button closes it.
+    /// </summary>
+    [Fact]
+    public void TeamPageShowsTheMembersNamesAndCloses()
+    {
+        TestGame.Enter(mServer.Port, "I26aSeeker");
+        uint me = Singleton<GPlayerData>.Inst.ManID;
+        UI035_TeamMember page = PvpTests.LoadPage<UI035_TeamMember>(35);
+        TeamMemberSys team = Singleton<TeamMemberSys>.Inst;
+        using (SocialTests.OtherPlayer chief = new SocialTests.OtherPlayer(mServer.Port, "I26aChief"))
+        {
+            new GameObject("UI002").AddComponent<UI002_Main>().OnTeamInformationClickEvent();
+            TestGame.Pump(() => team.GetSimpleTeamMenuData(0).CaptainID != 0);
+            Click(page, "m_rtSimpleTeamInfo/Scroll/m_isSTMenuScrollSys/0/m_MultiGroupManager/btnWant");
+            chief.Wait(7, 4);
+            chief.Send(7, 7, new byte[] { 1 }, BitConverter.GetBytes(me));
+            TestGame.Pump(() => team.HaveTeam);
+            TestGame.Pump(() => TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo1/txtHeroName") != string.Empty);
+            Assert.Equal("I26aChief", TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo0/txtHeroName"));
+            Assert.Equal("I26aSeeker", TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo1/txtHeroName"));
+
+            Click(page, "m_rtTeamMemberInfo/m_btnTeamMemberInfoClose");
+            Assert.False(MonoSingleton<UGUIManager>.Inst.IsUIVisible(35));
+        }
+    }
+
+    /// <summary>
+    /// The guild page's top tabs switch its pages: the members tab lists the role.
+    /// </summary>
+    [Fact]
+    public void GuildPageTabsSwitchItsPages()
+    {
+        TestGame.QuickRole(mServer.Port, "I26aOath");
+        NetWork.UI137_Faction page = PvpTests.LoadPage<NetWork.UI137_Faction>(137);
+        Singleton<FactionSys>.Inst.ObtainFactionData(true);
+        page.m_ifFactionName.text = "I26a桃園";
+        page.BtnCreate.onClick.Invoke();
+        TestGame.Pump(() => Singleton<FactionSys>.Inst.MembersCount == 1);
+
+        Click(page, "FactionObj/PageTab1");
+        Assert.True(page.PageObjAy[1].activeSelf);
+        Assert.False(page.PageObjAy[0].activeSelf);
+        Assert.Equal("I26aOath", TextAt(page, "FactionObj/PageObjAy1/MembersScroll/MembersScrollSys/0/Name"));
+        Click(page, "FactionObj/PageTab0");
+        Assert.True(page.PageObjAy[0].activeSelf);
+    }
+}
