@@ -55,7 +55,7 @@ public static partial class NetMsgRegister
         Buf(procs, 4, 23, (ref ByteArray b) => Singleton<ChangeSkillSys>.Inst.Protocol_RecSkillUp(ref b));
         Buf(procs, 4, 24, (ref ByteArray b) => Singleton<ChangeSkillSys>.Inst.Protocol_RecSkillChange(ref b));
         Buf(procs, 4, 25, (ref ByteArray b) => Singleton<ChangeSkillSys>.Inst.Protocol_RecSkillLv(ref b));
-        Buf(procs, 4, 15, (ref ByteArray b) => Singleton<ArchSys>.Inst.Protocol_RecTakePrize(ref b));
+        Buf(procs, 4, 15, (ref ByteArray b) => { Singleton<ArchSys>.Inst.Protocol_RecTakePrize(ref b); ReadRoleGrowth(ref b); });
         Buf(procs, 4, 16, (ref ByteArray b) => Singleton<ArchSys>.Inst.Protocol_RecReached(ref b));
         Buf(procs, 4, 20, (ref ByteArray b) => Singleton<FormationSys>.Inst.Protocol_RecFormation(ref b));
         Buf(procs, 4, 40, (ref ByteArray b) => Singleton<MagicBoxSys>.Inst.Protocol_Rec(ref b));

@@ -252,8 +252,8 @@ public class UI108_Info : BaseUGUI
     }
 
     /// <summary>
-    /// Opening closes UI110 and marks the info popup as open. Closing reopens UI110 unless a battle
-    /// is running. When the popup was reached from chat (103), closing also reopens chat on page 2.
+    /// Opening closes UI110 and marks the info popup as open. Closing reopens UI110 as a page (its exit,
+    /// LastPage, goes back) unless a battle is running. When the popup was reached from chat (103), closing also reopens chat on page 2.
     /// lastUI is reset to 0 afterwards, so a later open without pageAy[1] has no return target.
     /// </summary>
     public void InitUI(bool isOpen)
@@ -270,7 +270,7 @@ public class UI108_Info : BaseUGUI
         {
             if (!MonoSingleton<BattleSys>.Inst.IsInBattle)
             {
-                MonoSingleton<UGUIManager>.Inst.OpenUI(UGUIManager.EUI.UI110, new int[0]);
+                MonoSingleton<UGUIManager>.Inst.NextPage(UGUIManager.EUI.UI110, new int[0]);
             }
             
 

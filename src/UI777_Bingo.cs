@@ -150,4 +150,13 @@ public class UI777_Bingo : BaseUGUI
             Singleton<BingoSys>.Inst.OpenBingoMap();
         }
     }
+
+    /// <summary>
+    /// Opened with a page (a daily mission's link on UI109 gives its parameter): the page has one
+    /// view, so it opens as it does without one.
+    /// </summary>
+    protected override void OnShow( params int[] pageAy )
+    {
+        OnShow( true );
+    }
 }

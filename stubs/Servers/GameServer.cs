@@ -669,7 +669,8 @@ public sealed partial class GameServer
     /// <summary>
     /// 004-016 an achievement reached is kept; 004-015 its prize (the Achievement row's ItemID, a
     /// PrizeType) is taken once, only when it was reached: the bag's slots and the values it gave
-    /// come first (GiveRewards), then the answer; 004-118 the title worn (any, 0 none) is echoed.
+    /// come first (GiveRewards), then the answer [word id][byte 1 taken][word lv][dword exp][dword
+    /// money] (the role's growth, read as other prizes' answers are); 004-118 the title worn (any, 0 none) is echoed.
     /// At every entry ArchEnter pushes the flags of those reached and taken (015-040).
     /// </summary>
     void Achievement(Session s, byte sub, ref ByteArray buf)
@@ -692,7 +693,10 @@ public sealed partial class GameServer
                 bool ok = role != null && arch.ID != 0 && role.ArchReached.Contains(id) && role.ArchTaken.Add(id);
                 if (ok)
                     GivePrize(s, role, arch.ItemID, 1, new List<sPrizeReward>());
-                Send(s, 4, 15, new Reply().Word(id).Byte((byte)(ok ? 1 : 0)));
+                Reply r = new Reply().Word(id).Byte((byte)(ok ? 1 : 0));
+                if (role != null)
+                    r.Word(role.Lv).DWord(role.Exp).DWord(role.Money);   // the role's growth, as other prizes' answers end
+                Send(s, 4, 15, r);
                 break;
             default:
                 if (role != null)
