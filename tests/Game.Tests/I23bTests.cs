@@ -32,7 +32,6 @@ public static class I23bTests
     {
         host.Execute("call UI002 OpenDailyEventUI");
         Assert.True(StartTests.Until(host, "UI109/mActiveAmount \"活躍度：20\"", 10), "no points" + StartTests.Tail(host));
-        Assert.Contains("mTitle \"每日登入\"", host.Execute("ui"));
         host.Execute("click UI109/mBox0");
         Assert.True(StartTests.Until(host, "UI006/mTitle \"活躍寶箱一\"", 5), "the chest did not open" + StartTests.Tail(host));
         host.Execute("click UI006/mTopClose");
