@@ -106,12 +106,13 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// At entry, before the scene: 015-040 the new-hand flag (ENEWHAND) of a role no longer new.
+    /// At entry, before the scene: 015-040 the new-hand flag (ENEWHAND) of a role no longer new,
+    /// with the tutorial flags it was given (034-001).
     /// </summary>
     void NewHandEnter(Session s)
     {
         if (World(s.Account.Role).NewHandDone)
-            SendActFlags(s, new List<ushort> { (ushort)ENEWHAND.HUIHEB });
+            SendActFlags(s, new List<ushort>(World(s.Account.Role).TeachFlags) { (ushort)ENEWHAND.HUIHEB });
     }
 
     #endregion
