@@ -85,6 +85,11 @@ public class UI018_WarriorMulti : BaseUGUI
                     mMeltingEquip = new MeltingEquip();
                 UISwitch = mMeltingEquip;
                 break;
+            case MeltingSys.eMeltingKind.Exchange:
+                // The exchange tab is the exchange store: its goods are asked for, and the answer
+                // (GetExcangeDataSuccess) leaves this page for the store.
+                Singleton<MeltingSys>.Inst.SendInquiryExcangeData();
+                return;
             default:
                 if (mMeltingWarrior == null)
                     mMeltingWarrior = new MeltingWarrior();
