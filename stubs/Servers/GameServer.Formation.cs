@@ -136,6 +136,15 @@ public sealed partial class GameServer
     #region training and express
 
     /// <summary>
+    /// A training's three lengths are paid in money (UI028_FormationLvUp.StartTrain weighs their price
+    /// against the role's money); the quick finish stays gold.
+    /// </summary>
+    static bool IsFormationTrain(EUISell f)
+    {
+        return f == EUISell.FormationTrain1Hr || f == EUISell.FormationTrain4Hr || f == EUISell.FormationTrain8Hr;
+    }
+
+    /// <summary>
     /// 004-052 [byte slot 1-2][byte 1]: the level-up slot's [byte warrior][word book][byte skill
     /// bonus][dword lead][byte time kind 1-3], all 0 when nothing trains there. Lead is the
     /// warrior's leading (its WarriorType's base LED).

@@ -332,7 +332,7 @@ public sealed partial class GameServer
 
     static byte UIPriceKind(byte id)
     {
-        return IsWarriorsFeature((EUISell)id) ? (byte)ItemSys.eItemValueKind.Money_3 : UI_PRICE_KIND;
+        return IsWarriorsFeature((EUISell)id) || IsFormationTrain((EUISell)id) ? (byte)ItemSys.eItemValueKind.Money_3 : UI_PRICE_KIND;
     }
 
     /// <summary>
