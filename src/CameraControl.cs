@@ -82,7 +82,7 @@ public class CameraControl : MonoBehaviourEx, IWatcher<sUIEvent>
     void Update()
     {
         if (mTarget == null || !AutoFollowTarget) return;
-        // Stays off until the BattleDialog UI opens, see OnStateChange.
+        // Stays off until the joystick screen (UI049, the field's touch screen) opens, see OnStateChange.
         if(!mCanChangeView )return;
         mLerpDeltaTime = Time.deltaTime * mDamping;
 
@@ -308,8 +308,8 @@ public class CameraControl : MonoBehaviourEx, IWatcher<sUIEvent>
 
 
     public void OnStateChange(sUIEvent state) {
-        if (state.UID == (int)EUINum.UI011_Battle) {
-            // Zoom is enabled only while BattleDialog is open, and other UIs leave it as is.
+        if (state.UID == (int)EUINum.UI049_Joystick) {
+            // Follow and zoom are enabled only while the joystick screen is open, and other UIs leave it as is.
             mCanChangeView = state.Action == EUIAct.OpenUI;
         }
     }

@@ -101,6 +101,7 @@ public static partial class NetMsgRegister
         RegisterPvp(procs);
         RegisterFormation(procs);
         RegisterEvents(procs);
+        RegisterDebug(procs);
     }
 
     static void Buf(TNetMessageProc[,] procs, byte msgNo, byte subNo, TBufProc proc)

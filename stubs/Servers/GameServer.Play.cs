@@ -320,7 +320,7 @@ public sealed partial class GameServer
             if (sub == 2)
                 seconds = TPacket.GetBufToWord(ref buf);
         }
-        if (DungeonBattleEnd(s, role, sub) || PageBattleEnd(s, role, sub))
+        if (DungeonBattleEnd(s, role, sub) || PageBattleEnd(s, role, sub) || PartyBattleEnd(s, role, sub))
             return;
 
         sChapterStage st;

@@ -316,6 +316,7 @@ public sealed partial class GameServer
         if (HandleFormation(s, m, sub, ref buf)) return;
         if (HandleEvents(s, m, sub, ref buf)) return;
         if (HandleTreasure(s, m, sub, ref buf)) return;
+        if (HandleDebug(s, m, sub, ref buf)) return;
         Console.WriteLine(string.Format("[GameServer] no rule for {0:D3}-{1:D3} ({2} bytes), no reply", m, sub, buf.Size));
     }
 
