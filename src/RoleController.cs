@@ -499,13 +499,11 @@ public class RoleController : BaseRoleController, IRecycled, ITrain, IHUD, IMode
         if (sceneID != 0 && sceneID != MonoSingleton<SceneSys>.Inst.SceneID)
         {
             StopMove();
+            // The move goes on in the target scene (GPlayerData.ResumeMoveToTarget), whose
+            // arrival ends it: ending it here dropped the target before the scene changed.
             if (IsMainRole())
             {
                 MonoSingleton<SceneSys>.Inst.SendChangeScene(sceneID, pos.x, pos.z);
-            }
-            if (EndCallBack != null)
-            {
-                EndCallBack(false);
             }
             return;
         }
