@@ -122,7 +122,7 @@ public sealed partial class GameServer
 
     /// <summary>
     /// After entering the game: a new role gets full stamina, and every role its stage records
-    /// (006-001).
+    /// (006-001) and its stamina (StaminaTick: the client's PowerSys asks for nothing until then).
     /// </summary>
     void SendPlayEnter(Session s)
     {
@@ -135,6 +135,7 @@ public sealed partial class GameServer
         r.Word(STAGE_RECORD_SIZE);
         foreach (byte b in p.StageAttack) r.Byte(b);
         Send(s, NetMsgRegister.MSG_STAGE_RECORD, NetMsgRegister.SUB_STAGE_RECORD_ALL, r);
+        StaminaTick(s, role);
     }
 
     #region Stage records

@@ -26,6 +26,10 @@ public class PlayTests
         GameServer server = TestGame.StartAndEnter("PlayWin");
         try
         {
+            // the entry pushes the stamina that UI045's challenge weighs the stage's cost against
+            PowerSys power = Singleton<PowerSys>.Inst;
+            Pump(() => power.MaxPower != 0);
+            Assert.True(power.MaxPower != 0 && power.NowPower == power.MaxPower);
             sChapterStage stage = Singleton<GData>.Inst.GetsChapterStage(STAGE);
             BattleSys battle = MonoSingleton<BattleSys>.Inst;
             battle.BattleLimit = new sBattleLimit(false);
