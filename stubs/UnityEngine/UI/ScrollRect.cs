@@ -29,6 +29,7 @@ namespace UnityEngine.UI
 
         [NonSerialized] private Vector2 m_Velocity;
         [NonSerialized] private bool m_Dragging;
+        [NonSerialized] private Vector2 m_PrevPosition;
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
@@ -196,8 +197,19 @@ namespace UnityEngine.UI
             return offset;
         }
 
+        /// <summary>
+        /// As Unity's LateUpdate: content moved since the last report (by code too, e.g. its
+        /// anchoredPosition set or tweened) reports its new position through onValueChanged.
+        /// </summary>
+        protected virtual void LateUpdate()
+        {
+            if (m_Content != null && m_Content.anchoredPosition != m_PrevPosition)
+                ValueChanged();
+        }
+
         private void ValueChanged()
         {
+            if (m_Content != null) m_PrevPosition = m_Content.anchoredPosition;
             Vector2 n = normalizedPosition;
             if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.Set(n.x, false);
             if (m_VerticalScrollbar != null) m_VerticalScrollbar.Set(n.y, false);
