@@ -1,0 +1,113 @@
+using System;
+using System.Linq;
+using MyIails;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 24 (1-4): UI015's skill level-up and its arrows, the skill points the first stage's prize
+/// gives, UI022's arrows; a role logs in to the game server stand-in over loopback.
+/// </summary>
+public class I24aTests
+{
+    const ushort TOKEN = 6451;          // recruit token (SeekWarriorSys.ITEM_ID_SEEKWARRIOR)
+    const byte SEEK_AREA = 1;           // seek area 1 (Assets/Data/SeekWarrior)
+    const uint STAGE = 101011;          // the first stage: PrizeType 1, 5 skill points among its prizes
+
+    static GameServer LogIn(string account)
+    {
+        GameServer server = TestGame.StartServer(items: true);
+        TestGame.Enter(server.Port, account, "pw1234");
+        TestGame.Pump(() => Singleton<GPlayerData>.Inst.mCanInitManTemp);
+        return server;
+    }
+
+    static byte Recruit(GameServer server, string account)
+    {
+        Assert.True(server.GiveItem(account, TOKEN, 1));
+        TPacket.PushByte(SEEK_AREA);
+        TPacket.PushByte(0);
+        GSocket.SendMsg(MSG_C_W.SeekWarror, MSG_W_C.B_SeekWarrior_UseItem, true, null);
+        TestGame.Pump(() => !GSocket.ProtocalFlag);
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        return Enumerable.Range(1, GConst.Max_GETWARRIORNUM - 1).Select(i => (byte)i).Single(i => player.GetWarrior(i).ID != 0);
+    }
+
+    /// <summary>
+    /// UI015 as UI002's warriors button opens it (the main warrior's skill page).
+    /// </summary>
+    static UI015_RoleInfo OpenRoleInfo()
+    {
+        UI015_RoleInfo page = PvpTests.LoadPage<UI015_RoleInfo>(15);
+        Singleton<WarriorSys>.Inst.NowRoleListIdx = 0;
+        MonoSingleton<UGUIManager>.Inst.NextPage((ushort)EUINum.WarriorInfoUI, 1, 0);
+        EngineLoop.Tick();
+        return page;
+    }
+
+    /// <summary>
+    /// The first stage won pays its skill points; pressing the main warrior's first skill on UI015
+    /// shows the raise at the skill's show point (it threw there) and, released, sends 004-022:
+    /// the class skill goes up and a point is spent.
+    /// </summary>
+    [Fact]
+    public void MainWarriorsSkillIsRaisedOnUI015WithTheStagesSkillPoints()
+    {
+        GameServer server = LogIn("I24Skill");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            Assert.Equal(0u, player.SkillPoint);
+            TestGame.WinStage(Singleton<GData>.Inst.GetsChapterStage(STAGE));
+            TestGame.Pump(() => player.SkillPoint == 5);
+            Assert.Equal(5u, player.SkillPoint);
+
+            UI015_RoleInfo page = OpenRoleInfo();
+            page.DoClickSkillLvUpBtn(page.transform.Find("mSkillPageObj/mSkillIconInfo0/S01").gameObject);
+            Assert.Equal(UI015_RoleInfo.CountState.Doing, page.mState);
+            page.SendSkillLvUp();
+            TestGame.Pump(() => player.GetWarrior(GConst.MainRole).SkillAy[0].Lv == 2);
+            Assert.Equal(2, player.GetWarrior(GConst.MainRole).SkillAy[0].Lv);
+            Assert.Equal(4u, player.SkillPoint);
+        }
+        finally { TestGame.Stop(server); }
+    }
+
+    /// <summary>
+    /// UI015's arrows move the list, and the warrior moved to is the one shown (its skills priced
+    /// in money, not skill points); UI022's arrows likewise change the warrior its pages show.
+    /// </summary>
+    [Fact]
+    public void ArrowsShowTheWarriorMovedTo()
+    {
+        GameServer server = LogIn("I24Arrows");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            byte idx = Recruit(server, "I24Arrows");
+            UI015_RoleInfo page = OpenRoleInfo();
+            Assert.Equal(player.SkillPoint.ToString(), page.mPlayerMoney.text);
+            page.DoClickMoveToNext();
+            EngineLoop.Tick();
+            Assert.Equal(player.Money.ToString(), page.mPlayerMoney.text);
+            page.DoClickMoveToLast();
+            EngineLoop.Tick();
+            Assert.Equal(player.SkillPoint.ToString(), page.mPlayerMoney.text);
+
+            // the training button: UI022's star page of the warrior shown; its arrows switch it
+            page.DoClickMoveToNext();
+            EngineLoop.Tick();
+            UI022_WarriorUpgrade upgrade = PvpTests.LoadPage<UI022_WarriorUpgrade>(22);
+            Singleton<TrainOverviewSys>.Inst.GetPageInfor();
+            page.GoTrainUI();
+            Assert.Equal(idx, upgrade.GetNowManID());
+            upgrade.onChangeLeft();
+            TestGame.Pump(() => { EngineLoop.Tick(); return upgrade.mNowManIdx == GConst.MainRole; }, 3000);
+            Assert.Equal(GConst.MainRole, upgrade.mNowManIdx);
+            upgrade.onChangeRight();
+            TestGame.Pump(() => { EngineLoop.Tick(); return upgrade.mNowManIdx == idx; }, 3000);
+            Assert.Equal(idx, upgrade.mNowManIdx);
+        }
+        finally { TestGame.Stop(server); }
+    }
+}
