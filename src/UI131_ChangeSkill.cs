@@ -27,7 +27,7 @@ public class UI131_ChangeSkill : BaseUGUI
 
     protected override void InitBtnFunc()
     {
-        BtnSkillUp.onClick.AddListener(() => Singleton<ChangeSkillSys>.Inst.Protocol_SendSkillUp(Singleton<ChangeSkillSys>.Inst.SelectSkillIdx));
+        BtnSkillUp.onClick.AddListener(() => Singleton<ChangeSkillSys>.Inst.Protocol_SendSkillUp(Singleton<ChangeSkillSys>.Inst.GetClassSkill(Singleton<ChangeSkillSys>.Inst.SelectSkillIdx).Sort));
         BtnClose.onClick.AddListener(() => MonoSingleton<UGUIManager>.Inst.LastPage());
     }
 

@@ -110,4 +110,30 @@ public class I24aTests
         }
         finally { TestGame.Stop(server); }
     }
+
+    /// <summary>
+    /// UI131 (UI014's class button) raises its selected class skill with its level-up button,
+    /// spending the skill point the level takes (it sent the row's index where the Sort is asked).
+    /// </summary>
+    [Fact]
+    public void ChangeSkillPagesLevelUpButtonRaisesTheSelectedClassSkill()
+    {
+        GameServer server = LogIn("I24Class");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            TestGame.WinStage(Singleton<GData>.Inst.GetsChapterStage(STAGE));
+            TestGame.Pump(() => player.SkillPoint == 5);
+            UI131_ChangeSkill page = PvpTests.LoadPage<UI131_ChangeSkill>(131);
+            UI014_PlayerInfo info = PvpTests.LoadPage<UI014_PlayerInfo>(14);
+            info.GoClassUI();
+            TestGame.Pump(() => !GSocket.ProtocalFlag);
+            Assert.True(page.Visible);
+            page.BtnSkillUp.onClick.Invoke();
+            TestGame.Pump(() => player.SkillPoint == 4);
+            Assert.Equal(4u, player.SkillPoint);
+            Assert.Equal(2, player.GetWarrior(GConst.MainRole).SkillAy[0].Lv);
+        }
+        finally { TestGame.Stop(server); }
+    }
 }
