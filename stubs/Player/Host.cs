@@ -195,7 +195,7 @@ namespace Player
             var parts = new List<string>();
             for (; t != null; t = t.parent)
             {
-                parts.Add(t.name);
+                parts.Add(t.name + Twin(t));
                 if (t == root) break;
             }
             parts.Reverse();
@@ -234,6 +234,16 @@ namespace Player
             return go != null ? go : throw new CommandException("no active object at " + path);
         }
 
+        /// "#k" for the k-th (k > 0) of siblings of one name (clones of a template): the way `ui` prints and PATH takes it.
+        static string Twin(Transform t)
+        {
+            if (t.parent == null) return "";
+            int k = 0;
+            for (int i = 0; i < t.parent.childCount && t.parent.GetChild(i) != t; i++)
+                if (t.parent.GetChild(i).name == t.name) k++;
+            return k > 0 ? "#" + k : "";
+        }
+
         static Transform FindActive(Transform from, string path)
         {
             Transform cur = from;
@@ -244,6 +254,7 @@ namespace Player
                 {
                     Transform c = cur.GetChild(i);
                     if (c.name == part && (next == null || c.gameObject.activeInHierarchy && !next.gameObject.activeInHierarchy)) next = c;
+                    else if (c.name + Twin(c) == part) next = c;
                 }
                 if (next == null) return null;
                 cur = next;
