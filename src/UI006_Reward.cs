@@ -182,6 +182,7 @@ public class UI006_Reward : BaseUGUI
         else
         {
             Singleton<GetWarriorSys>.Inst.Clear();
+            Singleton<RewardSys>.Inst.IsDynamicShow = false;
         }
     }
 
