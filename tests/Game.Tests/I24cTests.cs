@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using MyIails;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -56,6 +57,69 @@ public class I24cTests
             Frames(() => false, 1);
             Assert.False(ui.IsUIVisible(86));
             Assert.False(ui.IsUIVisible(6));
+        }
+        finally { TestGame.Stop(server); }
+    }
+
+    /// <summary>
+    /// A recruit at level 1 (its skills at 1) and a role above it with an exp pool: the game
+    /// guide's second row leads to UI022's level page, whose one-level button (a tap through its
+    /// EventTrigger) raises the recruit's level alone; on UI015 the recruit's first skill then
+    /// goes up by its level-up button (004-022), paid in money.
+    /// </summary>
+    [Fact]
+    public void ARecruitsLevelRaisedOnUI022LetsUI015RaiseItsSkill()
+    {
+        const string ACCOUNT = "I24cLevel";
+        GameServer server = TestGame.StartServer(items: true);
+        TestGame.Enter(server.Port, ACCOUNT, "pw1234");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
+            Singleton<SerialNumberInputSys>.Inst.SerialNumber = "LV45";
+            Singleton<SerialNumberInputSys>.Inst.ChangePrize();
+            TestGame.Pump(() => !GSocket.ProtocalFlag);
+            byte idx = (byte)server.GiveWarrior(ACCOUNT, 21, 1);     // 趙雲 (ids 1-10 are the roles' own)
+            Assert.True(server.GiveItem(ACCOUNT, (ushort)ItemSys.eItemValueKind.Exp_6, 100));
+            TPacket.PushByte(1);
+            GSocket.SendMsg(1, 86);
+            TestGame.Pump(() => player.GetWarrior(idx).ID == 21 && player.Lv > 1 && player.ExpPoolValue == 100);
+
+            UI134_GameGuide guide = PvpTests.LoadPage<UI134_GameGuide>(134);
+            UI022_WarriorUpgrade upgrade = PvpTests.LoadPage<UI022_WarriorUpgrade>(22);
+            MonoSingleton<SceneSys>.Inst.IsLoadingComplete = true;
+            Singleton<TrainOverviewSys>.Inst.GetPageInfor();    // as the main screen's training dot builds it
+            ui.NextPage(134, new int[0]);
+            Singleton<ReddotSys>.Inst.OnSubPageClick(1);
+            Press(guide, "BtnAction");
+            Assert.True(upgrade.Visible);
+            Assert.Equal(UI022_WarriorUpgrade.eUIType.Updategrade, upgrade.UIState);
+            Assert.Equal(idx, upgrade.mNowManIdx);
+
+            uint money = player.Money;
+            EventTrigger tap = upgrade.transform.Find("UpdateBtn0").GetComponent<EventTrigger>();
+            tap.OnPointerDown(new PointerEventData(null));
+            tap.OnPointerUp(new PointerEventData(null));
+            TestGame.Pump(() => player.GetWarrior(idx).Level.Lv == 2);
+            Assert.Equal(2, player.GetWarrior(idx).Level.Lv);
+            Assert.Equal(1, player.GetWarrior(idx).SkillAy[0].Lv);
+            Assert.Equal(money - 50, player.Money);
+
+            Press(upgrade, "BtnClose");
+            Assert.False(upgrade.Visible);
+            UI015_RoleInfo info = PvpTests.LoadPage<UI015_RoleInfo>(15);
+            Singleton<WarriorSys>.Inst.NowRoleListIdx = 0;
+            ui.NextPage((ushort)EUINum.WarriorInfoUI, 1, 0);
+            EngineLoop.Tick();
+            info.DoClickMoveToNext();
+            EngineLoop.Tick();
+            info.DoClickSkillLvUpBtn(info.transform.Find("mSkillPageObj/mSkillIconInfo0/S01").gameObject);
+            Assert.Equal(UI015_RoleInfo.CountState.Doing, info.mState);
+            info.SendSkillLvUp();
+            TestGame.Pump(() => player.GetWarrior(idx).SkillAy[0].Lv == 2);
+            Assert.Equal(2, player.GetWarrior(idx).SkillAy[0].Lv);
+            Assert.Equal(money - 50 - 100, player.Money);
         }
         finally { TestGame.Stop(server); }
     }
