@@ -53,9 +53,10 @@ public class GConst
     public const byte MainRole = 0;
     public const int Max_GETWARRIORNUM = 100;
     /// <summary>
-    /// Warrior IDs up to this one are player characters, above it warriors.
+    /// Warrior IDs up to this one are player characters, above it warriors (as WarriorSys.GetSkillDot
+    /// tells them apart: ID 10 or lower).
     /// </summary>
-    public const ushort MAX_PLAYER_WARRIOR_ID = 100;
+    public const ushort MAX_PLAYER_WARRIOR_ID = 10;
     // The next four sizes match the myatt counts on sWarriorType (3, 2, 3, 4).
     public const int Max_EvoLevel = 3;
     public const int Num_BaseSkill = 2;

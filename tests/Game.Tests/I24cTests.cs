@@ -96,12 +96,13 @@ public class I24cTests
             Assert.True(upgrade.Visible);
             Assert.Equal(UI022_WarriorUpgrade.eUIType.Updategrade, upgrade.UIState);
             Assert.Equal(idx, upgrade.mNowManIdx);
+            Assert.Equal(GText.Get(12021), upgrade.mNameText.text);  // 趙雲, not the role's name
 
             uint money = player.Money;
             EventTrigger tap = upgrade.transform.Find("UpdateBtn0").GetComponent<EventTrigger>();
             tap.OnPointerDown(new PointerEventData(null));
             tap.OnPointerUp(new PointerEventData(null));
-            TestGame.Pump(() => player.GetWarrior(idx).Level.Lv == 2);
+            TestGame.Pump(() => player.GetWarrior(idx).Level.Lv == 2 && player.Money == money - 50);
             Assert.Equal(2, player.GetWarrior(idx).Level.Lv);
             Assert.Equal(1, player.GetWarrior(idx).SkillAy[0].Lv);
             Assert.Equal(money - 50, player.Money);
@@ -120,6 +121,63 @@ public class I24cTests
             TestGame.Pump(() => player.GetWarrior(idx).SkillAy[0].Lv == 2);
             Assert.Equal(2, player.GetWarrior(idx).SkillAy[0].Lv);
             Assert.Equal(money - 50 - 100, player.Money);
+        }
+        finally { TestGame.Stop(server); }
+    }
+
+    /// <summary>
+    /// A formation book trains for an hour (UI028, paid in money) and, the hour over, is taken
+    /// back by the slot's button (004-051) and rises a level: the only way without gold, which
+    /// the quick finish (FormationQuickL) asks and the role never has. The hour's end is moved to
+    /// now on the server (the test does not wait it out).
+    /// </summary>
+    [Fact]
+    public void AFormationBookRisesWhenItsTrainingHourIsOverWithoutGold()
+    {
+        const string ACCOUNT = "I24cBook";
+        GameServer server = TestGame.StartServer(items: true);
+        TestGame.Enter(server.Port, ACCOUNT, "pw1234");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            FormationSys formation = Singleton<FormationSys>.Inst;
+            byte w = (byte)server.GiveWarrior(ACCOUNT, 21, 1);
+            TPacket.PushByte(1);
+            GSocket.SendMsg(1, 86);
+            TestGame.Pump(() => player.GetWarrior(w).ID == 21 && player.GetBagItemAy.Any(x => x.ID == 5401));
+            UI028_FormationLvUp page = PvpTests.LoadPage<UI028_FormationLvUp>(28);
+            UI029_FormationList list = PvpTests.LoadPage<UI029_FormationList>(29);
+            // the portable formation item opens the page (003-035, BagSys.ProcessPortable)
+            TPacket.PushWord(6567);
+            TPacket.PushWord(1);
+            GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_USE_ITEM, true);
+            TestGame.Pump(() => false, 3000);
+            Press(page, "mFormaSlotAy0/FormaIcon/IconBtn");
+            Assert.True(list.Visible);
+            list.DoClickEnter();
+            formation.mFormaLvUpAy[0].WIdx = w;     // UI016's pick (SelectWarrior)
+            Press(page, "mFormaSlotAy0/DoBtn");
+            TestGame.Pump(() => page.CostInfo[0].text != "");
+            Assert.True(page.mSubUI.activeSelf, page.CostInfo[0].text);
+            Press(page, "mSubUI/B02");
+            TestGame.Pump(() => player.GetWarrior(w).State == 2 && !page.mSubUI.activeSelf);   // the purchase's answer
+            Assert.Equal(2, player.GetWarrior(w).State);
+
+            // the hour is over: the end moved to the past on the server, and the page's countdown
+            // at 00:00:00 (StartTime) asks the slot's time again
+            var accounts = (System.Collections.IDictionary)typeof(GameServer).GetField("mAccounts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+            object role = accounts[ACCOUNT].GetType().GetField("Role").GetValue(accounts[ACCOUNT]);
+            var times = (System.Collections.Generic.Dictionary<byte, double>)role.GetType().GetField("TimeCounts").GetValue(role);
+            times[5] = DateTime.Now.AddMinutes(-1).ToOADate();
+            Singleton<RoleCountSys>.Inst.ClearRoleTimeCount(5);
+            typeof(UI028_FormationLvUp).GetMethod("GetReciprocal", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { (byte)0 });
+            TestGame.Pump(() => page.mFormaSlotAy[0].eBtnState == UI028_FormationLvUp.PracticeState.Finish);
+            Assert.Equal(UI028_FormationLvUp.PracticeState.Finish, page.mFormaSlotAy[0].eBtnState);
+            Press(page, "mFormaSlotAy0/DoBtn");
+            TestGame.Pump(() => player.GetBagItemAy.First(x => x.ID == 5401).GrowLv > 0);
+            Assert.True(player.GetBagItemAy.First(x => x.ID == 5401).GrowLv > 0);
+            Assert.Equal(0, player.GetWarrior(w).State);
+            Assert.Equal(0u, player.GoldMoney);
         }
         finally { TestGame.Stop(server); }
     }
