@@ -1,0 +1,184 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using MyIails;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Issue 24's loose ends: the new warrior's show (UI086) over the recruit's reward, a recruit's
+/// skill raised once UI022's level page has raised its level; a role logs in to the game server
+/// stand-in over loopback and the screens are the shipped prefabs.
+/// </summary>
+public class I24cTests
+{
+    static void Press(BaseUGUI page, string path)
+    {
+        page.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+        TestGame.Pump(() => !GSocket.ProtocalFlag);
+    }
+
+    static void Frames(Func<bool> done, double seconds = 3)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (!done() && DateTime.Now < end)
+        {
+            EngineLoop.Tick();
+            System.Threading.Thread.Sleep(10);
+        }
+    }
+
+    /// <summary>
+    /// A recruit's reward that reveals 趙雲 (rarity 2) stops on his show; once it is closed by its
+    /// button the reveal is over, so the reward page's click closes the reward page (it showed
+    /// UI086 again, each close of the reward page bringing it back).
+    /// </summary>
+    [Fact]
+    public void TheNewWarriorsShowClosesAndTheRewardPageAfterIt()
+    {
+        GameServer server = TestGame.StartAndEnter("I24cShow");
+        try
+        {
+            UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
+            UI006_Reward reward = PvpTests.LoadPage<UI006_Reward>(6);
+            UI086_GetWarrior show = PvpTests.LoadPage<UI086_GetWarrior>(86);
+            Singleton<RewardSys>.Inst.SetRewardData(new[] { new sPrizeReward { ItemID = SeekWarriorSys.ITEM_ID_WARRIOR, Num = 21 } }, RewardSys.eSortKind.Sort, true);
+            Singleton<RewardSys>.Inst.OpenRewardUI("");
+            Frames(() => ui.IsUIVisible(86));
+            Assert.True(ui.IsUIVisible(86));
+            // the body's load ends (no resource server here serves the model)
+            typeof(UI086_GetWarrior).GetMethod("EndLoadModel", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(show, new object[] { 10, null });
+
+            Press(show, "BtnClose");
+            Assert.False(ui.IsUIVisible(86));
+            Press(reward, "mTopClose");
+            Frames(() => false, 1);
+            Assert.False(ui.IsUIVisible(86));
+            Assert.False(ui.IsUIVisible(6));
+        }
+        finally { TestGame.Stop(server); }
+    }
+
+    /// <summary>
+    /// A recruit at level 1 (its skills at 1) and a role above it with an exp pool: the game
+    /// guide's second row leads to UI022's level page, whose one-level button (a tap through its
+    /// EventTrigger) raises the recruit's level alone; on UI015 the recruit's first skill then
+    /// goes up by its level-up button (004-022), paid in money.
+    /// </summary>
+    [Fact]
+    public void ARecruitsLevelRaisedOnUI022LetsUI015RaiseItsSkill()
+    {
+        const string ACCOUNT = "I24cLevel";
+        GameServer server = TestGame.StartServer(items: true);
+        TestGame.Enter(server.Port, ACCOUNT, "pw1234");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
+            Singleton<SerialNumberInputSys>.Inst.SerialNumber = "LV45";
+            Singleton<SerialNumberInputSys>.Inst.ChangePrize();
+            TestGame.Pump(() => !GSocket.ProtocalFlag);
+            byte idx = (byte)server.GiveWarrior(ACCOUNT, 21, 1);     // 趙雲 (ids 1-10 are the roles' own)
+            Assert.True(server.GiveItem(ACCOUNT, (ushort)ItemSys.eItemValueKind.Exp_6, 100));
+            TPacket.PushByte(1);
+            GSocket.SendMsg(1, 86);
+            TestGame.Pump(() => player.GetWarrior(idx).ID == 21 && player.Lv > 1 && player.ExpPoolValue == 100);
+
+            UI134_GameGuide guide = PvpTests.LoadPage<UI134_GameGuide>(134);
+            UI022_WarriorUpgrade upgrade = PvpTests.LoadPage<UI022_WarriorUpgrade>(22);
+            MonoSingleton<SceneSys>.Inst.IsLoadingComplete = true;
+            Singleton<TrainOverviewSys>.Inst.GetPageInfor();    // as the main screen's training dot builds it
+            ui.NextPage(134, new int[0]);
+            Singleton<ReddotSys>.Inst.OnSubPageClick(1);
+            Press(guide, "BtnAction");
+            Assert.True(upgrade.Visible);
+            Assert.Equal(UI022_WarriorUpgrade.eUIType.Updategrade, upgrade.UIState);
+            Assert.Equal(idx, upgrade.mNowManIdx);
+            Assert.Equal(GText.Get(12021), upgrade.mNameText.text);  // 趙雲, not the role's name
+
+            uint money = player.Money;
+            EventTrigger tap = upgrade.transform.Find("UpdateBtn0").GetComponent<EventTrigger>();
+            tap.OnPointerDown(new PointerEventData(null));
+            tap.OnPointerUp(new PointerEventData(null));
+            TestGame.Pump(() => player.GetWarrior(idx).Level.Lv == 2 && player.Money == money - 50);
+            Assert.Equal(2, player.GetWarrior(idx).Level.Lv);
+            Assert.Equal(1, player.GetWarrior(idx).SkillAy[0].Lv);
+            Assert.Equal(money - 50, player.Money);
+
+            Press(upgrade, "BtnClose");
+            Assert.False(upgrade.Visible);
+            UI015_RoleInfo info = PvpTests.LoadPage<UI015_RoleInfo>(15);
+            Singleton<WarriorSys>.Inst.NowRoleListIdx = 0;
+            ui.NextPage((ushort)EUINum.WarriorInfoUI, 1, 0);
+            EngineLoop.Tick();
+            info.DoClickMoveToNext();
+            EngineLoop.Tick();
+            info.DoClickSkillLvUpBtn(info.transform.Find("mSkillPageObj/mSkillIconInfo0/S01").gameObject);
+            Assert.Equal(UI015_RoleInfo.CountState.Doing, info.mState);
+            info.SendSkillLvUp();
+            TestGame.Pump(() => player.GetWarrior(idx).SkillAy[0].Lv == 2);
+            Assert.Equal(2, player.GetWarrior(idx).SkillAy[0].Lv);
+            Assert.Equal(money - 50 - 100, player.Money);
+        }
+        finally { TestGame.Stop(server); }
+    }
+
+    /// <summary>
+    /// A formation book trains for an hour (UI028, paid in money) and, the hour over, is taken
+    /// back by the slot's button (004-051) and rises a level: the only way without gold, which
+    /// the quick finish (FormationQuickL) asks and the role never has. The hour's end is moved to
+    /// now on the server (the test does not wait it out).
+    /// </summary>
+    [Fact]
+    public void AFormationBookRisesWhenItsTrainingHourIsOverWithoutGold()
+    {
+        const string ACCOUNT = "I24cBook";
+        GameServer server = TestGame.StartServer(items: true);
+        TestGame.Enter(server.Port, ACCOUNT, "pw1234");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            FormationSys formation = Singleton<FormationSys>.Inst;
+            byte w = (byte)server.GiveWarrior(ACCOUNT, 21, 1);
+            TPacket.PushByte(1);
+            GSocket.SendMsg(1, 86);
+            TestGame.Pump(() => player.GetWarrior(w).ID == 21 && player.GetBagItemAy.Any(x => x.ID == 5401));
+            UI028_FormationLvUp page = PvpTests.LoadPage<UI028_FormationLvUp>(28);
+            UI029_FormationList list = PvpTests.LoadPage<UI029_FormationList>(29);
+            // the portable formation item opens the page (003-035, BagSys.ProcessPortable)
+            TPacket.PushWord(6567);
+            TPacket.PushWord(1);
+            GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_USE_ITEM, true);
+            TestGame.Pump(() => false, 3000);
+            Press(page, "mFormaSlotAy0/FormaIcon/IconBtn");
+            Assert.True(list.Visible);
+            list.DoClickEnter();
+            formation.mFormaLvUpAy[0].WIdx = w;     // UI016's pick (SelectWarrior)
+            Press(page, "mFormaSlotAy0/DoBtn");
+            TestGame.Pump(() => page.CostInfo[0].text != "");
+            Assert.True(page.mSubUI.activeSelf, page.CostInfo[0].text);
+            Press(page, "mSubUI/B02");
+            TestGame.Pump(() => player.GetWarrior(w).State == 2 && !page.mSubUI.activeSelf);   // the purchase's answer
+            Assert.Equal(2, player.GetWarrior(w).State);
+
+            // the hour is over: the end moved to the past on the server, and the page's countdown
+            // at 00:00:00 (StartTime) asks the slot's time again
+            var accounts = (System.Collections.IDictionary)typeof(GameServer).GetField("mAccounts", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+            object role = accounts[ACCOUNT].GetType().GetField("Role").GetValue(accounts[ACCOUNT]);
+            var times = (System.Collections.Generic.Dictionary<byte, double>)role.GetType().GetField("TimeCounts").GetValue(role);
+            times[5] = DateTime.Now.AddMinutes(-1).ToOADate();
+            Singleton<RoleCountSys>.Inst.ClearRoleTimeCount(5);
+            typeof(UI028_FormationLvUp).GetMethod("GetReciprocal", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, new object[] { (byte)0 });
+            TestGame.Pump(() => page.mFormaSlotAy[0].eBtnState == UI028_FormationLvUp.PracticeState.Finish);
+            Assert.Equal(UI028_FormationLvUp.PracticeState.Finish, page.mFormaSlotAy[0].eBtnState);
+            Press(page, "mFormaSlotAy0/DoBtn");
+            TestGame.Pump(() => player.GetBagItemAy.First(x => x.ID == 5401).GrowLv > 0);
+            Assert.True(player.GetBagItemAy.First(x => x.ID == 5401).GrowLv > 0);
+            Assert.Equal(0, player.GetWarrior(w).State);
+            Assert.Equal(0u, player.GoldMoney);
+        }
+        finally { TestGame.Stop(server); }
+    }
+}
