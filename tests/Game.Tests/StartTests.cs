@@ -52,10 +52,10 @@ public class StartTests
         try
         {
             Assert.True(Until(host, "UI101/AccInput", 40), "the login screen did not open" + Tail(host));
-            I23bTests.ClosesTheNoticeAndOpensTheAccountPage(host);
+            LoginAndDailyButtonsTests.ClosesTheNoticeAndOpensTheAccountPage(host);
             RejectsAShortPasswordWithARisingMessage(host);
             MakesARole(host, "starter01", "Starter");
-            I23bTests.OpensTheFirstDailyChestAndClosesItsReward(host);
+            LoginAndDailyButtonsTests.OpensTheFirstDailyChestAndClosesItsReward(host);
             RefusesTheMagicBoxWithoutEnergy(host);
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
             WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
@@ -109,7 +109,7 @@ public class StartTests
         Assert.True(Until(host, "UI053", 5), "the settings did not open" + Tail(host));
         host.Execute("call UI053 OnClick_Btn 1");
         Assert.True(Until(host, "UI101/AccInput", 15), "the login screen did not come back" + Tail(host));
-        I23bTests.LogsInAgainThenOpensTheAccountPage(host, "Starter");
+        LoginAndDailyButtonsTests.LogsInAgainThenOpensTheAccountPage(host, "Starter");
         MakesARole(host, "starter02", "Second");
         Stopwatch sw = Stopwatch.StartNew();
         // until the town has loaded (the role stands in it)

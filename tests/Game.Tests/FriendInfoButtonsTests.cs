@@ -7,11 +7,11 @@ using Xunit;
 /// <summary>
 /// The info page UI108 through its shipped prefab: the buttons InitUI clones from its template.
 /// </summary>
-public class I26cTests : IDisposable
+public class FriendInfoButtonsTests : IDisposable
 {
     readonly GameServer mServer;
 
-    public I26cTests()
+    public FriendInfoButtonsTests()
     {
         mServer = TestGame.StartServer();
     }

@@ -10,7 +10,7 @@ using Xunit;
 /// logs in to the game server stand-in, the screens are the shipped prefabs and their buttons are
 /// pressed as their wiring calls.
 /// </summary>
-public class I24bTests
+public class GrowCardsPubFormationTests
 {
     static void Pump(Func<bool> done)
     {

@@ -12,7 +12,7 @@ using Xunit;
 /// skill raised once UI022's level page has raised its level; a role logs in to the game server
 /// stand-in over loopback and the screens are the shipped prefabs.
 /// </summary>
-public class I24cTests
+public class RecruitSkillAndRevealTests
 {
     static void Press(BaseUGUI page, string path)
     {

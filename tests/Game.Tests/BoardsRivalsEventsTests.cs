@@ -10,7 +10,7 @@ using Xunit;
 /// the celebration's recycled rows, feed BoBo's exit after the info page, an achievement's
 /// experience and the daily page's links to treasure, continuous battles and bingo.
 /// </summary>
-public class I26bTests
+public class BoardsRivalsEventsTests
 {
     static void Pump(Func<bool> done, int ms = 10000)
     {

@@ -10,11 +10,11 @@ using Xunit;
 /// shipped prefabs' wiring, with a second role (SocialTests.OtherPlayer or the client's own second
 /// login) where a job needs two.
 /// </summary>
-public class I26aTests : IDisposable
+public class MailFriendsTeamGuildTests : IDisposable
 {
     readonly GameServer mServer;
 
-    public I26aTests()
+    public MailFriendsTeamGuildTests()
     {
         mServer = TestGame.StartServer();
     }

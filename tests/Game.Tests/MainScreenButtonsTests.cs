@@ -10,7 +10,7 @@ using static TestGame;
 /// Issue 23 (helper i23a): the main screen's buttons as UI002.prefab wires them and the MainBtnType rows place them,
 /// and the buff icon's page UI007.
 /// </summary>
-public class I23aTests
+public class MainScreenButtonsTests
 {
     static void Press(GameObject button)
     {

@@ -8,7 +8,7 @@ using Xunit;
 /// Issue 25 (helper i25b): the stage pages' and the mission navigation's buttons, mission 9003's
 /// end, the game guide's action, the camera's follow and the debug page's requests.
 /// </summary>
-public class I25bTests
+public class StagePagesAndDebugTests
 {
     static void Pump(Func<bool> done)
     {

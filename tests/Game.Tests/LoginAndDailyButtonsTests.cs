@@ -5,7 +5,7 @@ using Xunit;
 /// Steps of StartTests' run (the one player process): the login screen's, the notice's, the reward
 /// page's and the daily chests' buttons, pressed with `click` as a player presses them.
 /// </summary>
-public static class I23bTests
+public static class LoginAndDailyButtonsTests
 {
     /// The notice opens over the login screen and its OK closes it; the new player's view picks the
     /// server from the server list (UI116) and opens the account page, whose cancel goes back.

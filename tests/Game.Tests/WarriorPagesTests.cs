@@ -8,7 +8,7 @@ using Xunit;
 /// Issue 24 (1-4): UI015's skill level-up and its arrows, the skill points the first stage's prize
 /// gives, UI022's arrows; a role logs in to the game server stand-in over loopback.
 /// </summary>
-public class I24aTests
+public class WarriorPagesTests
 {
     const ushort TOKEN = 6451;          // recruit token (SeekWarriorSys.ITEM_ID_SEEKWARRIOR)
     const byte SEEK_AREA = 1;           // seek area 1 (Assets/Data/SeekWarrior)
