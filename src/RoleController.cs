@@ -6,7 +6,7 @@ using MyIails;
 
 /// <summary>
 /// A role in the scene (player, NPC, battle role, passenger, picking). RoleFactory pools copies
-/// of the MakePrefab object: DoStart builds the model (under the "Model" child, through
+/// of the MakePrefab object: DoStart builds the model (under the role, through its
 /// ModelController) and takes a HUD from HUDManager; DoClear gives both back. The role walks by
 /// itself in Update: to a position, in a direction (one frame at a time), to a navigation target,
 /// or by a short lerp; the local player's role also tells the server and the listeners where it
@@ -62,7 +62,10 @@ public class RoleController : BaseRoleController, IRecycled, ITrain, IHUD, IMode
     #region 建立
 
     /// <summary>
-    /// The pool template: root with the role, a capsule collider and the "Model" and "HUD" children.
+    /// The pool template: root with the role, its model controller (one object, as RenderTextureManager's
+    /// Model makes them and the battle treats them: BattleSys.InitBattleModel names and places the model,
+    /// UI011 takes a tapped collider's object with a RoleController as the role of that id), a capsule
+    /// collider and the "HUD" child.
     /// </summary>
     public static GameObject MakePrefab()
     {
@@ -72,9 +75,7 @@ public class RoleController : BaseRoleController, IRecycled, ITrain, IHUD, IMode
         role.mCollider = roleObj.AddComponent<CapsuleCollider>();
         role.mCollider.isTrigger = true;
 
-        GameObject model = new GameObject("Model");
-        model.transform.SetParent(roleObj.transform);
-        role.modelController = model.AddComponent<ModelController>();
+        role.modelController = roleObj.AddComponent<ModelController>();
 
         role.mHUDAnchor = new GameObject("HUD");
         role.mHUDAnchor.transform.SetParent(roleObj.transform);

@@ -286,7 +286,8 @@ namespace Player
             foreach (var h in down) Guard(() => h.OnPointerDown(e));
             foreach (var h in Handlers<IPointerUpHandler>(target)) Guard(() => h.OnPointerUp(e));
             var click = Handlers<IPointerClickHandler>(target);
-            if (click.Count == 0 && down.Count == 0) throw new CommandException("nothing at " + PathOf(target.transform, null) + " takes a click");
+            if (click.Count == 0 && down.Count == 0 && at == null) throw new CommandException("nothing at " + PathOf(target.transform, null) + " takes a click");
+            Input.Tap(e.position);   // on the touch screen a click is a tap, which the scripts read too (Input.GetTouch)
             e.pointerPress = (click.FirstOrDefault() as Component)?.gameObject ?? e.pointerPress;
             foreach (var h in click) Guard(() => h.OnPointerClick(e));
         }

@@ -53,7 +53,7 @@ namespace UnityEngine
                 float hb = Vector3.Dot(d, oc), hc = Vector3.Dot(oc, oc) - r * r, h = hb * hb - hc;
                 if (h >= 0f && -hb - Mathf.Sqrt(h) >= 0f) distance = Mathf.Min(distance, -hb - Mathf.Sqrt(h));
             }
-            if (distance > maxDistance) return false;
+            if (float.IsPositiveInfinity(distance) || distance > maxDistance) return false;   // no hit (also with no limit)
             Vector3 p = o + d * distance;
             normal = (p - ClosestOnSegment(p, a, ab, abab)).normalized;
             return true;

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: Input - no touch screen; keys pressed by the host's `key` command last one frame
-// (released in the next: GetMouseButtonUp); the pointer (mousePosition) is where the host's click and drag put it.
+// Stand-in for the Unity engine: Input - keys pressed by the host's `key` command last one frame (released in the next:
+// GetMouseButtonUp); the pointer (mousePosition) is where the host's click and drag put it; the host's click is a tap of
+// the touch screen (Android): one finger down in the next frame (Began), lifted in the one after (Ended).
 using System;
 using System.Collections.Generic;
 
@@ -35,9 +36,18 @@ namespace UnityEngine
         /// Puts the pointer at a screen position (the host's click and drag), where it stays.
         public static void MovePointer(Vector2 position) { mousePosition = position; }
 
+        /// A tap at a screen position: touchCount is 1 in the next frame (phase Began) and the one after (Ended).
+        public static void Tap(Vector2 position) { lock (s_Queued) s_Tap = position; }
+        static Vector2? s_Tap;
+        static Touch s_Touch;
+        static int s_TouchFrames;   // 0 no finger, 1 pressed in this frame, 2 lifted in this frame
+
         internal static void BeginFrame()
         {
-            lock (s_Queued) { s_Up.Clear(); s_Up.UnionWith(s_Down); s_Up.ExceptWith(s_Queued); s_Down.Clear(); s_Down.UnionWith(s_Queued); s_Queued.Clear(); }
+            lock (s_Queued) { s_Up.Clear(); s_Up.UnionWith(s_Down); s_Up.ExceptWith(s_Queued); s_Down.Clear(); s_Down.UnionWith(s_Queued); s_Queued.Clear();
+                s_TouchFrames = s_TouchFrames == 1 ? 2 : s_Tap != null ? 1 : 0;
+                if (s_TouchFrames == 1) { s_Touch = new Touch { position = s_Tap.Value, phase = TouchPhase.Began }; s_Tap = null; }
+                if (s_TouchFrames == 2) s_Touch.phase = TouchPhase.Ended; }
         }
         internal static void EndFrame() { }
 
@@ -49,7 +59,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => s_Up.Contains(KeyCode.Mouse0 + button);
         public static Vector3 mousePosition { get; internal set; }
 
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        public static int touchCount => s_TouchFrames > 0 ? 1 : 0;
+        public static Touch GetTouch(int index) => index == 0 && s_TouchFrames > 0 ? s_Touch : throw new ArgumentException("Index out of bounds.");
     }
 }
