@@ -60,7 +60,7 @@ public class StartTests
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
             WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
             WorldTests.WorldMapsNpcListWalksTheRoleToTheNpc(host);
-            I25cTests.ATapOnTheRivalIsThePickedSkillsTarget(host);
+            BattleTapTests.ATapOnTheRivalIsThePickedSkillsTarget(host);
         }
         finally
         {

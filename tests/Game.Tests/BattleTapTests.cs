@@ -7,7 +7,7 @@ using Xunit;
 /// A target picked by a tap (issue 25): on the touch screen the host's click is a tap, UI011 reads the
 /// lifted finger (Input.GetTouch) and casts a ray from the battle camera; the role hit is the target.
 /// </summary>
-public static class I25cTests
+public static class BattleTapTests
 {
     /// <summary>
     /// (Run by StartTests' player.) In stage 101011 the role picks the common attack (拳擊), and a
