@@ -19,13 +19,7 @@ public sealed partial class GameServer
     readonly Dictionary<Role, DebugState> mDebug = new Dictionary<Role, DebugState>();
     readonly HashSet<Role> mPartyFights = new HashSet<Role>();
 
-    DebugState Debug(Role role)
-    {
-        DebugState d;
-        if (!mDebug.TryGetValue(role, out d))
-            mDebug[role] = d = new DebugState();
-        return d;
-    }
+    DebugState Debug(Role role) => StateOf(mDebug, role);
 
     bool HandleDebug(Session s, byte m, byte sub, ref ByteArray buf)
     {

@@ -229,7 +229,16 @@ public sealed partial class GameServer
 
     static Reply PrizeReply(Reply r, List<sPrizeReward> prize, Role role)
     {
-        return PrizeList(r, prize).Word(role.Lv).DWord(role.Exp).DWord(role.Money);
+        return RoleGrowth(PrizeList(r, prize), role);
+    }
+
+    /// <summary>
+    /// The role's growth after a prize, [word lv][dword exp][dword money], as the client's
+    /// ReadRoleGrowth reads it at the end of a prize's answer.
+    /// </summary>
+    static Reply RoleGrowth(Reply r, Role role)
+    {
+        return r.Word(role.Lv).DWord(role.Exp).DWord(role.Money);
     }
 
     static Reply PrizeList(Reply r, List<sPrizeReward> prize)

@@ -696,7 +696,7 @@ public sealed partial class GameServer
                     GivePrize(s, role, arch.ItemID, 1, new List<sPrizeReward>());
                 Reply r = new Reply().Word(id).Byte((byte)(ok ? 1 : 0));
                 if (role != null)
-                    r.Word(role.Lv).DWord(role.Exp).DWord(role.Money);   // the role's growth, as other prizes' answers end
+                    RoleGrowth(r, role);   // as other prizes' answers end
                 Send(s, 4, 15, r);
                 break;
             default:
