@@ -341,9 +341,7 @@ public class ActiveTests
         try
         {
             server.GiveItem("ActBuff", 5902, 1);
-            TPacket.PushByte(1);
-            GSocket.SendMsg(1, 86);
-            Pump(() => Count(5902) == 1);
+            TestGame.Reenter(() => Count(5902) == 1);
             sSaveItem[] bag = Singleton<GPlayerData>.Inst.GetBagItemAy;
             Singleton<BagSys>.Inst.UseItemPretreatment(GFunction.GetBagItemInfoData((ushort)Array.FindIndex(bag, x => x.ID == 5902)));
             Pump(() => Count(5902) == 0 && bufs.buffInfoList.Count == 1);

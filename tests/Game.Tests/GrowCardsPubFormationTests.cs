@@ -163,9 +163,7 @@ public class GrowCardsPubFormationTests
         try
         {
             int w = server.GiveWarrior("i24b-formation", 21, 1);
-            TPacket.PushByte(1);
-            GSocket.SendMsg(1, 86);
-            Pump(() => Singleton<GPlayerData>.Inst.GetWarrior((byte)w).ID == 21);
+            TestGame.Reenter(() => Singleton<GPlayerData>.Inst.GetWarrior((byte)w).ID == 21);
             UI028_FormationLvUp page = PvpTests.LoadPage<UI028_FormationLvUp>(28);
             UI029_FormationList list = PvpTests.LoadPage<UI029_FormationList>(29);
             Use(6567);

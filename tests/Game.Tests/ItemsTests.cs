@@ -153,16 +153,6 @@ public class ItemsTests
         return Singleton<GPlayerData>.Inst.GetBagItem((ushort)Slot(itemID));
     }
 
-    /// <summary>
-    /// Enters the game again (001-086), so 001-073 lists the role's warriors anew.
-    /// </summary>
-    static void Reenter(Func<bool> done)
-    {
-        TPacket.PushByte(1);
-        GSocket.SendMsg(1, 86);
-        Pump(done);
-    }
-
     static void Sell(ushort itemID, byte num)
     {
         Singleton<StoreSys>.Inst.SoldOutFlag = true;
@@ -286,7 +276,7 @@ public class ItemsTests
         try
         {
             Assert.Equal(1, server.GiveWarrior("items-warrior", 2, 3));
-            Reenter(() => Singleton<GPlayerData>.Inst.GetWarrior(1).ID == 2);
+            TestGame.Reenter(() => Singleton<GPlayerData>.Inst.GetWarrior(1).ID == 2);
             Assert.Equal(2, Singleton<GPlayerData>.Inst.GetWarrior(1).ID);
 
             TPacket.PushByte(1);
@@ -318,7 +308,7 @@ public class ItemsTests
             server.GiveItem("items-evolve", 5005, 1);
             server.SetGold("items-evolve", 100);
             GPlayerData player = Singleton<GPlayerData>.Inst;
-            Reenter(() => Count(5005) == 2 && player.GoldMoney == 100);
+            TestGame.Reenter(() => Count(5005) == 2 && player.GoldMoney == 100);
             sSaveItem[] bag = player.GetBagItemAy;
             ushort item = (ushort)Array.FindIndex(bag, x => x.ID == 5005), twin = (ushort)Array.FindLastIndex(bag, x => x.ID == 5005);
             uint money = player.Money;

@@ -78,9 +78,7 @@ public class MainScreenButtonsTests
             Assert.False(main.btnBuf.gameObject.activeSelf);
 
             server.GiveItem("I23aBuff", 5902, 1);
-            TPacket.PushByte(1);
-            GSocket.SendMsg(1, 86);
-            Pump(() => GFunction.GetBagItemTotalNum(5902) == 1);
+            TestGame.Reenter(() => GFunction.GetBagItemTotalNum(5902) == 1);
             sSaveItem[] bag = Singleton<GPlayerData>.Inst.GetBagItemAy;
             Singleton<BagSys>.Inst.UseItemPretreatment(GFunction.GetBagItemInfoData((ushort)Array.FindIndex(bag, x => x.ID == 5902)));
             Pump(() => main.btnBuf.gameObject.activeSelf);

@@ -82,9 +82,7 @@ public class RecruitSkillAndRevealTests
             TestGame.Pump(() => !GSocket.ProtocalFlag);
             byte idx = (byte)server.GiveWarrior(ACCOUNT, 21, 1);     // 趙雲 (ids 1-10 are the roles' own)
             Assert.True(server.GiveItem(ACCOUNT, (ushort)ItemSys.eItemValueKind.Exp_6, 100));
-            TPacket.PushByte(1);
-            GSocket.SendMsg(1, 86);
-            TestGame.Pump(() => player.GetWarrior(idx).ID == 21 && player.Lv > 1 && player.ExpPoolValue == 100);
+            TestGame.Reenter(() => player.GetWarrior(idx).ID == 21 && player.Lv > 1 && player.ExpPoolValue == 100);
 
             UI134_GameGuide guide = PvpTests.LoadPage<UI134_GameGuide>(134);
             UI022_WarriorUpgrade upgrade = PvpTests.LoadPage<UI022_WarriorUpgrade>(22);
@@ -142,9 +140,7 @@ public class RecruitSkillAndRevealTests
             GPlayerData player = Singleton<GPlayerData>.Inst;
             FormationSys formation = Singleton<FormationSys>.Inst;
             byte w = (byte)server.GiveWarrior(ACCOUNT, 21, 1);
-            TPacket.PushByte(1);
-            GSocket.SendMsg(1, 86);
-            TestGame.Pump(() => player.GetWarrior(w).ID == 21 && player.GetBagItemAy.Any(x => x.ID == 5401));
+            TestGame.Reenter(() => player.GetWarrior(w).ID == 21 && player.GetBagItemAy.Any(x => x.ID == 5401));
             UI028_FormationLvUp page = PvpTests.LoadPage<UI028_FormationLvUp>(28);
             UI029_FormationList list = PvpTests.LoadPage<UI029_FormationList>(29);
             // the portable formation item opens the page (003-035, BagSys.ProcessPortable)

@@ -141,6 +141,17 @@ public static class TestGame
     }
 
     /// <summary>
+    /// Enters the game again (001-086), so 001-073 lists the role's warriors and bag anew (what the
+    /// server gave meanwhile), until done.
+    /// </summary>
+    public static void Reenter(Func<bool> done)
+    {
+        TPacket.PushByte(1);
+        GSocket.SendMsg(1, 86);
+        Pump(done);
+    }
+
+    /// <summary>
     /// The stage fought and won as the chapter page starts and ends it, till its three stars are set.
     /// </summary>
     public static void WinStage(sChapterStage stage)
