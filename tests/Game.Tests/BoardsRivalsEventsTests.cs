@@ -4,6 +4,7 @@ using MyIails;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Issue 26's screens as the player reaches them: the leaderboard's rows, the rivals' own buttons,
@@ -21,11 +22,6 @@ public class BoardsRivalsEventsTests
     {
         Transform t = page.transform.Find(path);
         return t == null ? null : t.GetComponent<Text>().text;
-    }
-
-    static void Click(Component page, string path)
-    {
-        page.transform.Find(path).GetComponent<Button>().onClick.Invoke();
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using MyIails;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Issue 24's melting exchange tab, pub pages, cards, growing items and formation books: a new role
@@ -23,12 +24,6 @@ public class GrowCardsPubFormationTests
         TestGame.Enter(server.Port, account, "pw1234");
         Pump(() => Singleton<GPlayerData>.Inst.GetBagItemAy.Any(x => x.ID == 5004));
         return server;
-    }
-
-    static void Press(BaseUGUI page, string path)
-    {
-        page.transform.Find(path).GetComponent<Button>().onClick.Invoke();
-        Pump(() => !GSocket.ProtocalFlag);
     }
 
     static void Use(ushort itemID)

@@ -4,6 +4,7 @@ using MyIails;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Mail (UI104), friends (UI105, UI113), team (UI035) and guild (UI137) pages through their
@@ -22,11 +23,6 @@ public class MailFriendsTeamGuildTests : IDisposable
     public void Dispose()
     {
         TestGame.Stop(mServer);
-    }
-
-    static void Click(Component page, string path)
-    {
-        page.transform.Find(path).GetComponent<Button>().onClick.Invoke();
     }
 
     static string TextAt(Component page, string path)

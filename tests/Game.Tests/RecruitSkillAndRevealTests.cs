@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Issue 24's loose ends: the new warrior's show (UI086) over the recruit's reward, a recruit's
@@ -14,12 +15,6 @@ using Xunit;
 /// </summary>
 public class RecruitSkillAndRevealTests
 {
-    static void Press(BaseUGUI page, string path)
-    {
-        page.transform.Find(path).GetComponent<Button>().onClick.Invoke();
-        TestGame.Pump(() => !GSocket.ProtocalFlag);
-    }
-
     static void Frames(Func<bool> done, double seconds = 3)
     {
         DateTime end = DateTime.Now.AddSeconds(seconds);

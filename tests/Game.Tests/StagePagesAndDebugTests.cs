@@ -3,6 +3,7 @@ using MyIails;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 /// <summary>
 /// Issue 25 (helper i25b): the stage pages' and the mission navigation's buttons, mission 9003's
@@ -13,11 +14,6 @@ public class StagePagesAndDebugTests
     static void Pump(Func<bool> done)
     {
         TestGame.Pump(done);
-    }
-
-    static void Click(BaseUGUI page, string path)
-    {
-        page.transform.Find(path).GetComponent<Button>().onClick.Invoke();
     }
 
     static void Event(int eventID)

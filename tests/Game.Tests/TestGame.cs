@@ -7,6 +7,8 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using MyIails;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -138,6 +140,23 @@ public static class TestGame
             TPacket.Handle_Commands(ref GSocket.Cmds);
             Thread.Sleep(5);
         }
+    }
+
+    /// <summary>
+    /// The button at path under page pressed, as its click does.
+    /// </summary>
+    public static void Click(Component page, string path)
+    {
+        page.transform.Find(path).GetComponent<Button>().onClick.Invoke();
+    }
+
+    /// <summary>
+    /// The button pressed, then the client run until what it asked is answered.
+    /// </summary>
+    public static void Press(Component page, string path)
+    {
+        Click(page, path);
+        Pump(() => !GSocket.ProtocalFlag);
     }
 
     /// <summary>
