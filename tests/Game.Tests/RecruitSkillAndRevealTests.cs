@@ -66,8 +66,7 @@ public class RecruitSkillAndRevealTests
     public void ARecruitsLevelRaisedOnUI022LetsUI015RaiseItsSkill()
     {
         const string ACCOUNT = "I24cLevel";
-        GameServer server = TestGame.StartServer(items: true);
-        TestGame.Enter(server.Port, ACCOUNT, "pw1234");
+        GameServer server = TestGame.StartAndEnter(ACCOUNT, items: true);
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
@@ -128,8 +127,7 @@ public class RecruitSkillAndRevealTests
     public void AFormationBookRisesWhenItsTrainingHourIsOverWithoutGold()
     {
         const string ACCOUNT = "I24cBook";
-        GameServer server = TestGame.StartServer(items: true);
-        TestGame.Enter(server.Port, ACCOUNT, "pw1234");
+        GameServer server = TestGame.StartAndEnter(ACCOUNT, items: true);
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;

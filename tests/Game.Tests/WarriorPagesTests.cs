@@ -14,14 +14,6 @@ public class WarriorPagesTests
     const byte SEEK_AREA = 1;           // seek area 1 (Assets/Data/SeekWarrior)
     const uint STAGE = 101011;          // the first stage: PrizeType 1, 5 skill points among its prizes
 
-    static GameServer LogIn(string account)
-    {
-        GameServer server = TestGame.StartServer(items: true);
-        TestGame.Enter(server.Port, account, "pw1234");
-        TestGame.Pump(() => Singleton<GPlayerData>.Inst.mCanInitManTemp);
-        return server;
-    }
-
     static byte Recruit(GameServer server, string account)
     {
         Assert.True(server.GiveItem(account, TOKEN, 1));
@@ -53,7 +45,7 @@ public class WarriorPagesTests
     [Fact]
     public void MainWarriorsSkillIsRaisedOnUI015WithTheStagesSkillPoints()
     {
-        GameServer server = LogIn("I24Skill");
+        GameServer server = WarriorsTests.LogIn("I24Skill");
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
@@ -80,7 +72,7 @@ public class WarriorPagesTests
     [Fact]
     public void ArrowsShowTheWarriorMovedTo()
     {
-        GameServer server = LogIn("I24Arrows");
+        GameServer server = WarriorsTests.LogIn("I24Arrows");
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
@@ -118,7 +110,7 @@ public class WarriorPagesTests
     [Fact]
     public void ChangeSkillPagesLevelUpButtonRaisesTheSelectedClassSkill()
     {
-        GameServer server = LogIn("I24Class");
+        GameServer server = WarriorsTests.LogIn("I24Class");
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;

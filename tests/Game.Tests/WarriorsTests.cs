@@ -29,7 +29,7 @@ public class WarriorsTests
     /// The shipped tables in GData, a server, and a client logged in with a new role (its
     /// warriors read).
     /// </summary>
-    static GameServer LogIn(string account)
+    internal static GameServer LogIn(string account)
     {
         GameServer server = TestGame.StartServer(items: true);
         TestGame.Enter(server.Port, account, "pw1234");
