@@ -22,7 +22,7 @@ public sealed partial class GameServer
     /// The codes a role can change for a prize (at most SerialNumberInputSys.CHANGE_PRIZE_LIMITE
     /// characters) and the prize row of each.
     /// </summary>
-    public Dictionary<string, ushort> SerialCodes = new Dictionary<string, ushort> { { "SANGO2026", 1101 }, { "LV45", 5450 } };
+    public Dictionary<string, ushort> SerialCodes = new Dictionary<string, ushort> { { "GIFT2026", 1101 }, { "LV45", 5450 } };
 
     readonly Dictionary<uint, HashSet<string>> mSerialsUsed = new Dictionary<uint, HashSet<string>>();
     readonly Dictionary<uint, DateTime> mRankMailDay = new Dictionary<uint, DateTime>();

@@ -380,7 +380,7 @@ public class ItemsTests
             SerialNumberInputSys serial = Singleton<SerialNumberInputSys>.Inst;
             for (int i = 0; i < 2; i++)
             {
-                serial.SerialNumber = "SANGO2026";
+                serial.SerialNumber = "GIFT2026";
                 serial.ChangePrize();
                 Pump(() => !GSocket.ProtocalFlag);
             }
