@@ -48,6 +48,7 @@ public static class LoginAndDailyButtonsTests
         host.Execute("click UI058/BtnNoticeOK");
         host.Execute("click UI101/LoginGroup/BtnLogin");
         Assert.True(StartTests.Until(host, "UI002/mNameText \"" + name + "\"", 20), "the role did not come back" + StartTests.Tail(host));
+        Assert.True(StartTests.InTown(host, 20), "the town did not load" + StartTests.Tail(host));
         host.Execute("call UI002 OpenSysSetting");
         Assert.True(StartTests.Until(host, "UI053", 5), "the settings did not open" + StartTests.Tail(host));
         host.Execute("call UI053 OnClick_Btn 1");

@@ -102,7 +102,7 @@ public class StartTests
     }
 
     /// Logging out from UI053 leads back to UI101, where a second account logs in again and makes
-    /// a role: it leaves the new-hand training ground for the town as the first one did.
+    /// a role: it leaves the new-hand training ground for the town as the first one did (MakesARole).
     static void LogsOutAndASecondRoleLeavesTheTrainingGround(Host host)
     {
         Assert.True(Until(host, "UI002/mNameText", 5), "the main screen did not come back" + Tail(host));
@@ -112,11 +112,6 @@ public class StartTests
         Assert.True(Until(host, "UI101/AccInput", 15), "the login screen did not come back" + Tail(host));
         LoginAndDailyButtonsTests.LogsInAgainThenOpensTheAccountPage(host, "Starter");
         MakesARole(host, "starter02", "Second");
-        Stopwatch sw = Stopwatch.StartNew();
-        // until the town has loaded (the role stands in it)
-        while (!(MonoSingleton<SceneSys>.Inst.SceneID == 1 && MonoSingleton<SceneSys>.Inst.IsLoadingComplete) && sw.Elapsed.TotalSeconds < 20)
-            host.Wait(0.2);
-        Assert.Equal(1, MonoSingleton<SceneSys>.Inst.SceneID);
     }
 
     /// A new account logs in on UI101 and makes its role on UI102: the main screen shows it.
@@ -129,6 +124,20 @@ public class StartTests
         host.Execute("type UI102/PlayerName " + name);
         host.Execute("click UI102/BtnOK");
         Assert.True(Until(host, "UI002/mNameText \"" + name + "\"", 20), "the main screen does not show the role" + Tail(host));
+        Assert.True(InTown(host, 30), "the role did not leave the training ground for the town" + Tail(host));
+    }
+
+    /// Runs frames until the role stands in the loaded town (true) or the seconds are up (false):
+    /// till then the loading screen covers the main screen, and a player presses nothing. A second
+    /// more lets the screens the town opens load (a logout stops every load still running, and a
+    /// stopped bundle load is never taken up again).
+    internal static bool InTown(Host host, double seconds)
+    {
+        Stopwatch sw = Stopwatch.StartNew();
+        while (!(MonoSingleton<SceneSys>.Inst.SceneID == 1 && MonoSingleton<SceneSys>.Inst.IsLoadingComplete) && sw.Elapsed.TotalSeconds < seconds)
+            host.Wait(0.2);
+        host.Wait(1);
+        return MonoSingleton<SceneSys>.Inst.SceneID == 1 && MonoSingleton<SceneSys>.Inst.IsLoadingComplete;
     }
 
     /// Runs frames until `ui` shows the text (true) or the seconds are up (false).
