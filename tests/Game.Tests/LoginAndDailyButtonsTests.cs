@@ -51,6 +51,7 @@ public static class LoginAndDailyButtonsTests
         Assert.True(StartTests.InTown(host, 20), "the town did not load" + StartTests.Tail(host));
         host.Execute("call UI002 OpenSysSetting");
         Assert.True(StartTests.Until(host, "UI053", 5), "the settings did not open" + StartTests.Tail(host));
+        StartTests.UntilNoBundleFetching(host);
         host.Execute("call UI053 OnClick_Btn 1");
         Assert.True(StartTests.Until(host, "UI101/LogoutBtn", 15), "the login screen did not come back" + StartTests.Tail(host));
         host.Execute("click UI101/LogoutBtn");

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using Player;
@@ -108,6 +111,7 @@ public class StartTests
         Assert.True(Until(host, "UI002/mNameText", 5), "the main screen did not come back" + Tail(host));
         host.Execute("call UI002 OpenSysSetting");
         Assert.True(Until(host, "UI053", 5), "the settings did not open" + Tail(host));
+        UntilNoBundleFetching(host);
         host.Execute("call UI053 OnClick_Btn 1");
         Assert.True(Until(host, "UI101/AccInput", 15), "the login screen did not come back" + Tail(host));
         LoginAndDailyButtonsTests.LogsInAgainThenOpensTheAccountPage(host, "Starter");
@@ -128,16 +132,25 @@ public class StartTests
     }
 
     /// Runs frames until the role stands in the loaded town (true) or the seconds are up (false):
-    /// till then the loading screen covers the main screen, and a player presses nothing. A second
-    /// more lets the screens the town opens load (a logout stops every load still running, and a
-    /// stopped bundle load is never taken up again).
+    /// till then the loading screen covers the main screen, and a player presses nothing.
     internal static bool InTown(Host host, double seconds)
     {
         Stopwatch sw = Stopwatch.StartNew();
         while (!(MonoSingleton<SceneSys>.Inst.SceneID == 1 && MonoSingleton<SceneSys>.Inst.IsLoadingComplete) && sw.Elapsed.TotalSeconds < seconds)
             host.Wait(0.2);
-        host.Wait(1);
         return MonoSingleton<SceneSys>.Inst.SceneID == 1 && MonoSingleton<SceneSys>.Inst.IsLoadingComplete;
+    }
+
+    /// Runs frames until no resource bundle is being fetched (at most 10 s), as a player's logout
+    /// comes after what the screen shows has loaded: the logout stops every load still running,
+    /// and a bundle whose fetch was stopped stays fetching for each later load from it.
+    internal static void UntilNoBundleFetching(Host host)
+    {
+        var bundles = (Dictionary<string, UsingAssetsInfo>)typeof(RMSData)
+            .GetField("mUsingAssetsList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(RMS.RD);
+        Stopwatch sw = Stopwatch.StartNew();
+        while (bundles.Values.Any(b => b.State == ELoadState.Loading) && sw.Elapsed.TotalSeconds < 10)
+            host.Frame();
     }
 
     /// Runs frames until `ui` shows the text (true) or the seconds are up (false).
