@@ -49,10 +49,7 @@ public static class LoginAndDailyButtonsTests
         host.Execute("click UI101/LoginGroup/BtnLogin");
         Assert.True(StartTests.Until(host, "UI002/mNameText \"" + name + "\"", 20), "the role did not come back" + StartTests.Tail(host));
         Assert.True(StartTests.InTown(host, 20), "the town did not load" + StartTests.Tail(host));
-        host.Execute("call UI002 OpenSysSetting");
-        Assert.True(StartTests.Until(host, "UI053", 5), "the settings did not open" + StartTests.Tail(host));
-        StartTests.UntilNoBundleFetching(host);
-        host.Execute("call UI053 OnClick_Btn 1");
+        StartTests.LogsOut(host);
         Assert.True(StartTests.Until(host, "UI101/LogoutBtn", 15), "the login screen did not come back" + StartTests.Tail(host));
         host.Execute("click UI101/LogoutBtn");
         host.Execute("click UI101/LogoutGroup/BtnKeyIn");

@@ -109,10 +109,7 @@ public class StartTests
     static void LogsOutAndASecondRoleLeavesTheTrainingGround(Host host)
     {
         Assert.True(Until(host, "UI002/mNameText", 5), "the main screen did not come back" + Tail(host));
-        host.Execute("call UI002 OpenSysSetting");
-        Assert.True(Until(host, "UI053", 5), "the settings did not open" + Tail(host));
-        UntilNoBundleFetching(host);
-        host.Execute("call UI053 OnClick_Btn 1");
+        LogsOut(host);
         Assert.True(Until(host, "UI101/AccInput", 15), "the login screen did not come back" + Tail(host));
         LoginAndDailyButtonsTests.LogsInAgainThenOpensTheAccountPage(host, "Starter");
         MakesARole(host, "starter02", "Second");
@@ -135,22 +132,27 @@ public class StartTests
     /// till then the loading screen covers the main screen, and a player presses nothing.
     internal static bool InTown(Host host, double seconds)
     {
+        Func<bool> inTown = () => MonoSingleton<SceneSys>.Inst.SceneID == 1 && MonoSingleton<SceneSys>.Inst.IsLoadingComplete;
         Stopwatch sw = Stopwatch.StartNew();
-        while (!(MonoSingleton<SceneSys>.Inst.SceneID == 1 && MonoSingleton<SceneSys>.Inst.IsLoadingComplete) && sw.Elapsed.TotalSeconds < seconds)
+        while (!inTown() && sw.Elapsed.TotalSeconds < seconds)
             host.Wait(0.2);
-        return MonoSingleton<SceneSys>.Inst.SceneID == 1 && MonoSingleton<SceneSys>.Inst.IsLoadingComplete;
+        return inTown();
     }
 
-    /// Runs frames until no resource bundle is being fetched (at most 10 s), as a player's logout
-    /// comes after what the screen shows has loaded: the logout stops every load still running,
-    /// and a bundle whose fetch was stopped stays fetching for each later load from it.
-    internal static void UntilNoBundleFetching(Host host)
+    /// The settings page's logout (UI053 button 1), pressed once no resource bundle is being fetched
+    /// (at most 10 s), as a player's logout comes after what the screen shows has loaded: the logout
+    /// stops every load still running, and a bundle whose fetch was stopped stays fetching for each
+    /// later load from it.
+    internal static void LogsOut(Host host)
     {
+        host.Execute("call UI002 OpenSysSetting");
+        Assert.True(Until(host, "UI053", 5), "the settings did not open" + Tail(host));
         var bundles = (Dictionary<string, UsingAssetsInfo>)typeof(RMSData)
             .GetField("mUsingAssetsList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(RMS.RD);
         Stopwatch sw = Stopwatch.StartNew();
         while (bundles.Values.Any(b => b.State == ELoadState.Loading) && sw.Elapsed.TotalSeconds < 10)
             host.Frame();
+        host.Execute("call UI053 OnClick_Btn 1");
     }
 
     /// Runs frames until `ui` shows the text (true) or the seconds are up (false).
