@@ -1,4 +1,4 @@
-# Battle rows (issue 16, parts 1-3), put into rows.TABLES by the one line at the end of rows.py
+# Battle rows, put into rows.TABLES by the one line at the end of rows.py
 # (extend: the shipped skills get what a fight reads of them).
 # - the warriors' body: BattleSys.LoadSingleModel builds a warrior's Appearance from the
 #   SimpleAppearanceData row of its EvoModule (model 1, the C00001 body);

@@ -1,4 +1,4 @@
-# A new role's battle choices (issue 25, items 1-2), merged into rows.TABLES by the one line at the end of rows.py.
+# A new role's battle choices, merged into rows.TABLES by the one line at the end of rows.py.
 # A battle starts every fighter at SP 0 (sBattleInfo.NowSp; nothing sets it at the start, AttrValue.InitAction is
 # never read in battle), so in the first round only skills of SpExpend 0 can be chosen: the common page's common
 # attack and idle (UI011.SetSkillBtn), which stay locked until the teaching flags 844 and 806 (TEACH_ENDLOCK_FLAGE,

@@ -1,4 +1,4 @@
-# Feed BoBo's models (issue 19, UI110): GConst.FEEDBOBO_ID picks SimpleAppearanceData 1-3 at random; 1 is the warriors'
+# Feed BoBo's models (UI110): GConst.FEEDBOBO_ID picks SimpleAppearanceData 1-3 at random; 1 is the warriors'
 # body (rows_battle, model C00001), 2 and 3 blank bodies of their own (models/C00002, C00003), all played with BoBo's
 # animator A50001.
 ROWS = {

@@ -1,4 +1,4 @@
-# Daily rows (issue 26, helper i26b): missions of the day whose link (Movement 1, MovementID, Parameter as the page)
+# Daily rows: missions of the day whose link (Movement 1, MovementID, Parameter as the page)
 # opens the treasure page (UI060 page 0), the continuous battles (UI060 page 1) and bingo (UI777) from the daily
 # page UI109, as rows_screens.LINK does for UI125/UI130; merged into rows.TABLES by the one line at the end of rows.py.
 TEXTS = {992800: '尋寶探險', 992801: '連續戰役', 992802: '賓果抽獎'}

@@ -1,4 +1,4 @@
-# Issue 14 rows (the bag's open light and evolution), merged into rows.TABLES by the one line at the
+# Rows of the bag's open light and evolution, merged into rows.TABLES by the one line at the
 # end of rows.py. UI071's evolution (EFunctionNum.EquipEvolution 46) opens at level 35 and its open
 # light (EquipLight 47) at level 45, the levels UI071_Bag asks for after the function lock; the
 # LvUpGuideType row of a level lists the functions it opens (GameServer.OpenedFunctions,

@@ -1,4 +1,4 @@
-# Event rows of issue 19 (the celebration UI088, feed BoBo UI110, bingo UI777, buffs UI007, the
+# Event rows (the celebration UI088, feed BoBo UI110, bingo UI777, buffs UI007, the
 # sign-in chest's prizes), merged into rows.TABLES by the one line at the end of rows.py.
 # Items: 5901 a bun (feed BoBo's prize), 5902 a buff item (AgingItem 184: Speed = BuffType 1,
 # BaseValueAy[0].UpBound = minutes it lasts). Flags: 5901-5902 the celebration's level rows (kept),

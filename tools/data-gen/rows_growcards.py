@@ -1,5 +1,5 @@
 # Grow levels to the top of GrowItemSys.GROW_UP_LIMIT (20), a second warrior card and combination,
-# and the portable formation item (issue 24), merged into rows.TABLES by the one line at the end of
+# and the portable formation item, merged into rows.TABLES by the one line at the end of
 # rows.py (extend: the shipped GrowItem rows stop at level 2 and the start prize gets two items).
 TEXTS = {
     992400: '趙雲卡', 992401: '桃園之組', 992402: '隨身陣法台', 992403: '主公與趙雲同心，全軍智力提升。',

@@ -1,4 +1,4 @@
-# Rows of the screens of issue 15. The new-hand book's tips (TipType, UI057: a root title per MaxIdx, its tips' titles and texts) and the game
+# The new-hand book's tips (TipType, UI057: a root title per MaxIdx, its tips' titles and texts) and the game
 # guide's entries (ReddotInfo, UI134: one guide of kind 0 with prize 1), added to rows.TABLES by the one line
 # at the end of rows.py (ReddotInfo is a table of its own: GData hands its rows to ReddotSys).
 TEXTS = {

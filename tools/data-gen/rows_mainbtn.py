@@ -1,4 +1,4 @@
-# Issue 23 (helper i23a): the main screen's function buttons, one MainBtnType row each (Idx = place in
+# The main screen's function buttons, one MainBtnType row each (Idx = place in
 # UI002_Main.mMainBtnAy + 1; UI002.prefab wires mMainBtnAy<Idx-1>.onClick to its opener). Merged by the one line
 # at the end of rows.py; rows_levelup.py keeps Idx 2-4 (warriors, leaderboard, bag).
 # PlaceKind (EMainBtnPlaceKind): 1 top right, 2 the right panel (btn_Ctrl_G_right folds it), 3 the bottom panel,

@@ -1,4 +1,4 @@
-# Issue 20 rows (item details, the rank prize mail, the serial number answers), merged into
+# Rows of item details, the rank prize mail, the serial number answers, merged into
 # rows.TABLES by the one line at the end of rows.py: the wooden sword (2) and the iron helmet (5001)
 # are one equipment set (SetOfEquip 1), whose row the detail screen (UI072) needs to open.
 TEXTS = {

@@ -1,4 +1,4 @@
-# Rows of helper i26a: texts the mail page (UI104) and the team page (UI035) ask for by the code's own ids.
+# Texts the mail page (UI104) and the team page (UI035) ask for by the code's own ids.
 ROWS = {}
 TEXTS = {
     21303: '{0}',            # UI035_TeamMember.GetCampName: a role without a camp

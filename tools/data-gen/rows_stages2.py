@@ -1,4 +1,4 @@
-# Issue 25's rows (helper i25b), added to rows.TABLES by the one line at the end of rows.py; changes shipped rows
+# Mission 9003's and the game guide's rows, added to rows.TABLES by the one line at the end of rows.py; changes shipped rows
 # of rows_worldmap (mission 9003) and rows_guide (the game guide's row), so it runs after them.
 # - Mission 9003 (許昌之行) ends at Xuchang's guard: its step waits for his event 9604 (the reading bar, then the
 #   report: the server moves a mission by its step's EventID), its navigation leads to him (scene 2, NPC index 3,

@@ -12,7 +12,7 @@ TEXTS = {
 STEP = {'FingerDir': 1, 'DirPoint': 3, 'ModelX': -400, 'ModelY': -150, 'MessageX': -150, 'MessageY': -100,
         'MessageW': 320, 'MessageH': 160}
 ROWS = {
-    # the helper who talks on the page (UI056_Teach.teachModelID 11002), with model 1's body
+    # the talker on the page (UI056_Teach.teachModelID 11002), with model 1's body
     'NpcBasic': [{'NpcID': 11002, 'ActGroup': 1, 'ModelAppear': 1, 'ModelSize': 100}],
     'TeachInfo': [{'ID': 1, 'IsOpen': 1, 'TeachKind': 2, 'CheckFlag': 751, 'TitleNo': 16100, 'StepNo': 1}],
     'TeachStepInfo': [

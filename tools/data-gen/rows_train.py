@@ -1,4 +1,4 @@
-# Rows of the warriors' skills, training and recruiting (issue 17), merged into rows.TABLES by the
+# Rows of the warriors' skills, training and recruiting, merged into rows.TABLES by the
 # one line at the end of rows.py: a third class skill of each job (what UI131 changes a worn one
 # for), the recruit token (SeekWarriorSys.ITEM_ID_SEEKWARRIOR, kind 164 solicitation), the warrior
 # reward's item row, and the gold-ingot store's goods that are the source of the pub's gift (5201),

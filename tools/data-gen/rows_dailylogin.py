@@ -1,4 +1,4 @@
-# The daily page's activity (UI109, helper i23b), merged into rows.TABLES by the one line at the end of rows.py.
+# The daily page's activity (UI109), merged into rows.TABLES by the one line at the end of rows.py.
 # The day's login mission (DayMission 1: no condition, so done once logged in; 20 points, the first chest's limit)
 # was named by text 16001, which rows.py had already given the level board: it gets a name of its own. The page's
 # activity total (110074) and each chest's limit (110076) get their texts, so a player sees the points a chest needs.

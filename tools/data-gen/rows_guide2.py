@@ -1,4 +1,4 @@
-# Issue 24's loose ends (helper i24c), added to rows.TABLES by the one line at the end of rows.py.
+# The game guide's second row and the formation item in store 1, added to rows.TABLES by the one line at the end of rows.py.
 # - The game guide (UI134) gets a second row of the training kind, 武將升級: its action runs event 9621, effect 272
 #   (panel shortcut) mode 1, TrainOverviewSys.OpenUIPage(WarriorLvUp): UI022's level page, where a recruit's level
 #   rises from the exp pool (its skills stay; UI015's skill level-up then raises them up to the new level). Nothing
