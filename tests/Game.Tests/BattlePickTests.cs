@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A new role's choices in a stage battle (issue 25): the new-hand teaching that Liu Bei's talk
+/// A new role's choices in a stage battle: the new-hand teaching that Liu Bei's talk
 /// runs gives the flags that unlock the common page's skills and the right-hand settings, and
 /// UI011's pause page resumes and gives the battle up.
 /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A target picked by a tap (issue 25): on the touch screen the host's click is a tap, UI011 reads the
+/// A target picked by a tap: on the touch screen the host's click is a tap, UI011 reads the
 /// lifted finger (Input.GetTouch) and casts a ray from the battle camera; the role hit is the target.
 /// </summary>
 public static class BattleTapTests

@@ -7,7 +7,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// Issue 26's screens as the player reaches them: the leaderboard's rows, the rivals' own buttons,
+/// Screens as the player reaches them: the leaderboard's rows, the rivals' own buttons,
 /// the celebration's recycled rows, feed BoBo's exit after the info page, an achievement's
 /// experience and the daily page's links to treasure, continuous battles and bingo.
 /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// Issue 24's melting exchange tab, pub pages, cards, growing items and formation books: a new role
+/// The melting exchange tab, pub pages, cards, growing items and formation books: a new role
 /// logs in to the game server stand-in, the screens are the shipped prefabs and their buttons are
 /// pressed as their wiring calls.
 /// </summary>

@@ -7,7 +7,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// Issue 23 (helper i23a): the main screen's buttons as UI002.prefab wires them and the MainBtnType rows place them,
+/// The main screen's buttons as UI002.prefab wires them and the MainBtnType rows place them,
 /// and the buff icon's page UI007.
 /// </summary>
 public class MainScreenButtonsTests

@@ -9,7 +9,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// Issue 24's loose ends: the new warrior's show (UI086) over the recruit's reward, a recruit's
+/// The new warrior's show (UI086) over the recruit's reward, a recruit's
 /// skill raised once UI022's level page has raised its level; a role logs in to the game server
 /// stand-in over loopback and the screens are the shipped prefabs.
 /// </summary>

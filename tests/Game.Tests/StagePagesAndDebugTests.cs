@@ -6,7 +6,7 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// Issue 25 (helper i25b): the stage pages' and the mission navigation's buttons, mission 9003's
+/// The stage pages' and the mission navigation's buttons, mission 9003's
 /// end, the game guide's action, the camera's follow and the debug page's requests.
 /// </summary>
 public class StagePagesAndDebugTests

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 24 (1-4): UI015's skill level-up and its arrows, the skill points the first stage's prize
+/// UI015's skill level-up and its arrows, the skill points the first stage's prize
 /// gives, UI022's arrows; a role logs in to the game server stand-in over loopback.
 /// </summary>
 public class WarriorPagesTests
