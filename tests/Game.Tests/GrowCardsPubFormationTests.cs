@@ -50,7 +50,7 @@ public class GrowCardsPubFormationTests
     [Fact]
     public void AnItemIsGrownThreeTimesAndItsPageCloses()
     {
-        GameServer server = LogIn("i24b-grow");
+        GameServer server = LogIn("acc-grow");
         try
         {
             UI032_GrowItem page = PvpTests.LoadPage<UI032_GrowItem>(32);
@@ -74,7 +74,7 @@ public class GrowCardsPubFormationTests
     [Fact]
     public void TheMeltingExchangeTabOpensTheExchangeStoreWithItsGoods()
     {
-        GameServer server = LogIn("i24b-exchange");
+        GameServer server = LogIn("acc-exchange");
         try
         {
             UI018_WarriorMulti melting = PvpTests.LoadPage<UI018_WarriorMulti>(18);
@@ -94,7 +94,7 @@ public class GrowCardsPubFormationTests
     [Fact]
     public void ThePubsEnterPageAndThePubClose()
     {
-        GameServer server = LogIn("i24b-pub");
+        GameServer server = LogIn("acc-pub");
         try
         {
             UI012_PubAndJail pub = PvpTests.LoadPage<UI012_PubAndJail>(12);
@@ -120,7 +120,7 @@ public class GrowCardsPubFormationTests
     [Fact]
     public void ACardIsLevelledAndASecondCombinationWorn()
     {
-        GameServer server = LogIn("i24b-card");
+        GameServer server = LogIn("acc-card");
         try
         {
             CardSys cards = Singleton<CardSys>.Inst;
@@ -154,10 +154,10 @@ public class GrowCardsPubFormationTests
     [Fact]
     public void APortableItemOpensUI028WhereABookIsLearnedAndRaised()
     {
-        GameServer server = LogIn("i24b-formation");
+        GameServer server = LogIn("acc-formation");
         try
         {
-            int w = server.GiveWarrior("i24b-formation", 21, 1);
+            int w = server.GiveWarrior("acc-formation", 21, 1);
             TestGame.Reenter(() => Singleton<GPlayerData>.Inst.GetWarrior((byte)w).ID == 21);
             UI028_FormationLvUp page = PvpTests.LoadPage<UI028_FormationLvUp>(28);
             UI029_FormationList list = PvpTests.LoadPage<UI029_FormationList>(29);
@@ -177,7 +177,7 @@ public class GrowCardsPubFormationTests
             Pump(() => Singleton<GPlayerData>.Inst.GetWarrior((byte)w).State == 2);
             Assert.Equal(2, Singleton<GPlayerData>.Inst.GetWarrior((byte)w).State);
 
-            Assert.True(server.SetGold("i24b-formation", 10));
+            Assert.True(server.SetGold("acc-formation", 10));
             Singleton<GPlayerData>.Inst.GoldMoney = 10;
             Singleton<UIConsumeSys>.Inst.Send_UIQuery(EUISell.FormationQuickL, null);
             Pump(() => Singleton<UIConsumeSys>.Inst.GetUIConsumerNextPrice(EUISell.FormationQuickL) > 0);
