@@ -387,14 +387,15 @@ public static partial class NetMsgRegister
     const uint TEXT_BAG_FULL = 28097;
 
     /// <summary>
-    /// 028-001 (SerialNumberInputSys.ChangePrize): [byte result][word prize row]: 1 the code's
-    /// prize was given (the bag's slots and values came before; each reward is told), 2 no such
-    /// code, 3 the role has used it, 4 the bag can't take it.
+    /// 028-001 (SerialNumberInputSys.ChangePrize): [byte result][word prize row] and the role's growth
+    /// (ReadRoleGrowth): 1 the code's prize was given (the bag's slots and values came before; each
+    /// reward is told), 2 no such code, 3 the role has used it, 4 the bag can't take it.
     /// </summary>
     static void Rec_SerialNumber(ref ByteArray buf)
     {
         byte result = TPacket.GetBufToByte(ref buf);
         ushort prize = TPacket.GetBufToWord(ref buf);
+        ReadRoleGrowth(ref buf);
         switch (result)
         {
             case 1:

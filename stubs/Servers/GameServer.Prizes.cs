@@ -88,8 +88,9 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// 028-001 [string code] -> [byte result][word prize row]: a known code not used by the role yet
-    /// gives its prize row (slots and values pushed first).
+    /// 028-001 [string code] -> [byte result][word prize row][word lv][dword exp][dword money]: a known
+    /// code not used by the role yet gives its prize row (slots and values pushed first); the role's
+    /// growth ends the answer, as other prizes' answers end.
     /// </summary>
     void SerialNumber(Session s, ref ByteArray buf)
     {
@@ -115,6 +116,7 @@ public sealed partial class GameServer
                 SendSlots(s, BagOf(role), changed, true);
             SendValues(s, role, values);
         }
-        Send(s, MSG_C_W.SerialNumber, MSG_W_C.SerialNumber_ChangePrize, new Reply().Byte(result).Word(result == SERIAL_OK ? prize : (ushort)0));
+        Send(s, MSG_C_W.SerialNumber, MSG_W_C.SerialNumber_ChangePrize,
+            RoleGrowth(new Reply().Byte(result).Word(result == SERIAL_OK ? prize : (ushort)0), role));
     }
 }

@@ -369,7 +369,7 @@ public class ItemsTests
 
     /// <summary>
     /// A serial number (SerialNumberInputSys.ChangePrize, 028-001) gives its prize once; the answer
-    /// ends the wait either way.
+    /// ends the wait either way, and brings the role's growth (LV45's level at once).
     /// </summary>
     [Fact]
     public void ASerialNumberGivesItsPrizeOnce()
@@ -385,6 +385,10 @@ public class ItemsTests
                 Pump(() => !GSocket.ProtocalFlag);
             }
             Assert.Equal(1, Count(5101));
+            serial.SerialNumber = "LV45";
+            serial.ChangePrize();
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(45, Singleton<GPlayerData>.Inst.Lv);
         }
         finally { Done(server); }
     }
