@@ -225,6 +225,7 @@ public sealed partial class GameServer
             role.Exp -= lv.Exp;
             role.Lv++;
         }
+        ReachLevelArchs(role);
     }
 
     static Reply PrizeReply(Reply r, List<sPrizeReward> prize, Role role)

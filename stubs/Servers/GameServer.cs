@@ -668,7 +668,8 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// 004-016 an achievement reached is kept; 004-015 its prize (the Achievement row's ItemID, a
+    /// 004-016 an achievement reached is kept (the level ones the server reaches itself,
+    /// ReachLevelArchs); 004-015 its prize (the Achievement row's ItemID, a
     /// PrizeType) is taken once, only when it was reached: the bag's slots and the values it gave
     /// come first (GiveRewards), then the answer [word id][byte 1 taken][word lv][dword exp][dword
     /// money] (the role's growth, read as other prizes' answers are); 004-118 the title worn (any, 0 none) is echoed.
@@ -712,6 +713,17 @@ public sealed partial class GameServer
     sAchievement[] Archs
     {
         get { return mArchs ?? (mArchs = StructReader.ReadsAchievementArray(Table("Achievement"))); }
+    }
+
+    /// <summary>
+    /// The role's level rose: each level achievement (LvCheck, level r1) it now meets is reached and
+    /// told as 004-016's yes, when the role is on line.
+    /// </summary>
+    void ReachLevelArchs(Role role)
+    {
+        foreach (sAchievement arch in Archs.Where(x => x.condition == (byte)ArchSys.EArchType.LvCheck && role.Lv >= x.r1))
+            if (role.ArchReached.Add(arch.ID))
+                SendTo(role.ManID, 4, 16, new Reply().Word(arch.ID).Byte(1));
     }
 
     /// <summary>

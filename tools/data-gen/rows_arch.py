@@ -1,6 +1,6 @@
 # Achievement rows (UI036, ArchSys/NormalArch), merged into rows.TABLES by the one line at the end of rows.py.
 # Two categories (archClass 1, 2; names Bstring AppellationCategory + class) with achievements whose
-# conditions the client checks (EArchType: 25 total battle point, 6 player level, 3 friends), each
+# conditions the client checks (EArchType: 25 total battle point, 3 friends) or the server (6 player level), each
 # paying PrizeType 1; two count milestones (condition 15: r1 achievements reached) shown in the strip;
 # one title (Appellation). Name/intro texts: Bstring kind base + ID; the intro formats the role's
 # current value ({0}). Flags 5101-5121 are the achievements' reached/taken flags and the title's.
