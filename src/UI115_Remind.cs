@@ -32,7 +32,7 @@ public class UI115_Remind : BaseUGUI
 
     protected override void InitBtnFunc()
     {
-        BtnClose.onClick.AddListener(() => MonoSingleton<UGUIManager>.Inst.CloseUI(UINum, true));
+        BtnClose.onClick.AddListener(() => MonoSingleton<UGUIManager>.Inst.LastPage());
     }
 
     public void UpdateUnit(int count, ref RemindUnit.RemindItem unit)

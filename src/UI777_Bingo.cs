@@ -37,7 +37,7 @@ public class UI777_Bingo : BaseUGUI
         switch((EBingo_OnClick)(byte)idx)
         {
             case EBingo_OnClick.Back:
-                MonoSingleton<UGUIManager>.Inst.CloseUI( 777 );
+                MonoSingleton<UGUIManager>.Inst.LastPage();
                 break;
 
             case EBingo_OnClick.Start:

@@ -233,7 +233,7 @@ public class UI999_DebugUI : BaseUGUI
     {
         if (MonoSingleton<UGUIManager>.Inst.IsUIVisible( 999 ))
             MonoSingleton<UGUIManager>.Inst.CloseUI( 999 );
-        MonoSingleton<UGUIManager>.Inst.OpenUI( 777 );
+        MonoSingleton<UGUIManager>.Inst.NextPage( 777 );
     }
     public void OpenGrowItemUI()
     {
