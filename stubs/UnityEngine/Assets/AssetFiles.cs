@@ -118,7 +118,17 @@ namespace UnityEngine
             }
             foreach (string[] w in wires) Wire(name, go, w[0], w[1]);
             foreach (string[] r in refs) Refer(name, go, r[0], r[1]);
-            foreach (GameObject g in go.Walk(true)) g.m_Placeholder = true;
+            foreach (GameObject g in go.Walk(true))
+            {
+                g.m_Placeholder = true;
+                // A ScrollRect's child is its content, which starts at the view's top-left as the editor's Scroll View lays
+                // it out (anchors and pivot at (0, 1)): a list sized to its rows ends, for the ScrollRect, at its last row.
+                if (g.transform.m_Parent is RectTransform p && p.m_GameObject.FindComponent(typeof(UI.ScrollRect)) != null && g.transform is RectTransform rt)
+                {
+                    rt.m_AnchorMin = rt.m_AnchorMax = rt.m_Pivot = new Vector2(0f, 1f);
+                    rt.anchoredPosition = Vector2.zero;
+                }
+            }
             return go;
         }
 
