@@ -247,6 +247,11 @@ public class CashFlowManager : Singleton<CashFlowManager>
         if (mSwitch == null || mSwitch.Account == string.Empty)
         {
             Singleton<CashFlowManager>.Inst.InitData();
+            // The region's setup leaves its last flow active: the flow asked for is taken again.
+            if (customVersionKind != eCashFlowType.None)
+            {
+                SetSwitchSystem(customVersionKind);
+            }
         }
 
         if (mSwitch != null)

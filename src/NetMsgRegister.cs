@@ -102,6 +102,7 @@ public static partial class NetMsgRegister
         RegisterFormation(procs);
         RegisterEvents(procs);
         RegisterDebug(procs);
+        RegisterPurchase(procs);
     }
 
     static void Buf(TNetMessageProc[,] procs, byte msgNo, byte subNo, TBufProc proc)

@@ -9,7 +9,8 @@ using MyIails;
 /// <summary>
 /// Stores (003-010 buy, 003-034 exchange list), the auction house (009-001..004), daily missions
 /// and their boxes (004-017..019) and the online time (015-024), answered in the layouts
-/// NetMsgRegister.Shop reads. Prices and goods come from the shipped data tables (LoadShopData);
+/// NetMsgRegister.Shop reads; a payment's step report (001-101, OrderTransferSys) is logged, not
+/// answered. Prices and goods come from the shipped data tables (LoadShopData);
 /// each role has a bag of its own here, filled by what it buys or is given, and spends only the
 /// money it has: nothing is given for money not paid.
 /// </summary>
@@ -89,6 +90,7 @@ public sealed partial class GameServer
             case 4 * 256 + 18: MissionDone(s, st, ref buf); return true;
             case 4 * 256 + 19: DailyBox(s, role, st, ref buf); return true;
             case 15 * 256 + 24: OnlineTime(s, st, ref buf); return true;
+            case 1 * 256 + 101: Console.WriteLine("[GameServer] {0} reports a payment's step (not paid here): {1} chars", s.Account.Name, TPacket.GetBufToStr(ref buf).Length); return true;
         }
         return false;
     }

@@ -1,4 +1,4 @@
-// Stand-in for the game's download server: serves the version list, the patch and base package lists, the encrypted resource list, each Assets/Bundles/<bundle>/ folder as a zip bundle, and the data tables of Assets/Data, over HTTP on 127.0.0.1.
+// Stand-in for the game's download server: serves the version list, the patch and base package lists, the encrypted resource list, each Assets/Bundles/<bundle>/ folder as a zip bundle, the data tables of Assets/Data and the MyCard order page's auth code, over HTTP on 127.0.0.1.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +22,7 @@ using Newtonsoft.Json;
 ///   .../&lt;ver&gt;/ResourcesAndroid/&lt;bundle&gt;.unity3d          a bundle folder as a zip
 ///   .../&lt;ver&gt;/Data/&lt;table&gt;.dat                          one data table (Assets/Data/&lt;table&gt;.bytes)
 ///   .../&lt;ver&gt;/Notice.txt                                 the notice (Assets/Data/Notice.txt)
+///   .../MyCard/GetAuthCode?FacTradeSeq=...                  a MyCard order's auth code (MyCardAuth)
 /// Everything is built once at Start from the files on disk; bundle zips get fixed entry times
 /// so the same files always give the same bytes, CRC and size.
 /// </summary>
@@ -196,6 +197,23 @@ public sealed class ResourceServer
         return Get(("/" + path).Substring(index + marker.Length));
     }
 
+    /// <summary>
+    /// The game's MyCard order page (CashFlowDataMyCard.MyCardAuthUrl): an order's auth code, which
+    /// the client hands to the MyCard SDK, made of the order's trade number. The order is not paid by
+    /// it: the SDK (the engine's stand-in) answers cancelled, and the points page (MyCard/AddPoint)
+    /// is not answered (404).
+    /// </summary>
+    private static byte[] MyCardAuth(Uri uri)
+    {
+        if (!uri.AbsolutePath.EndsWith("/MyCard/GetAuthCode", StringComparison.Ordinal))
+            return null;
+        string query = uri.Query.TrimStart('?');
+        foreach (string part in query.Split('&'))
+            if (part.StartsWith("FacTradeSeq=", StringComparison.Ordinal))
+                return Encoding.UTF8.GetBytes("AUTH_" + Uri.UnescapeDataString(part.Substring("FacTradeSeq=".Length)));
+        return null;
+    }
+
     private byte[] Get(string key)
     {
         byte[] bytes;
@@ -248,7 +266,7 @@ public sealed class ResourceServer
                 if (!Uri.TryCreate(target, UriKind.Absolute, out uri))
                     uri = new Uri(new Uri("http://127.0.0.1/"), target);
 
-                byte[] body = (method == "GET" || method == "HEAD") ? Lookup(uri.AbsolutePath) : null;
+                byte[] body = (method == "GET" || method == "HEAD") ? Lookup(uri.AbsolutePath) ?? MyCardAuth(uri) : null;
                 int status = body != null ? 200 : 404;
                 if (body == null)
                     body = Encoding.UTF8.GetBytes("Not Found");

@@ -60,6 +60,7 @@ public class StartTests
             MakesARole(host, "starter01", "Starter");
             LoginAndDailyButtonsTests.OpensTheFirstDailyChestAndClosesItsReward(host);
             RefusesTheMagicBoxWithoutEnergy(host);
+            PurchasesTests.FirstPurchasesPaymentChoiceEndsUnpaid(host);
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
             WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
             WorldTests.WorldMapsNpcListWalksTheRoleToTheNpc(host);

@@ -49,6 +49,7 @@ namespace UnityEngine
                 try { Send(scripts, "FixedUpdate"); }
                 finally { Time.s_InFixedStep = false; }
             }
+            AndroidDevice.Deliver();
             Send(scripts, "Update");
             RunInvokes();
             RunCoroutines(false);
@@ -68,6 +69,7 @@ namespace UnityEngine
             s_Coroutines.Clear();
             s_Invokes.Clear();
             s_Destroys.Clear();
+            AndroidDevice.Clear();
         }
 
         /// Runs n frames back to back (no waiting).

@@ -159,13 +159,15 @@ namespace UnityEngine
         }
     }
 
-    /// A Java class on the device. There is no Java VM here: nothing is called and calls return the type's default.
+    /// A Java class on the device. There is no Java VM here: calls return the type's default; a static call of a
+    /// payment SDK is answered by its stand-in (AndroidDevice).
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { }
+        readonly string m_ClassName;
+        public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
         public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) => default;
-        public void CallStatic(string methodName, params object[] args) { }
+        public void CallStatic(string methodName, params object[] args) { AndroidDevice.CallStatic(m_ClassName, methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) => default;
         public T Get<T>(string fieldName) => default;
         public T GetStatic<T>(string fieldName) => default;
