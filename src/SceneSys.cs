@@ -719,13 +719,15 @@ public class SceneSys : MonoSingleton<SceneSys>, IWatcher<ESceneStatus>
     public void EnterScene()
     {
         // The guild data fetch runs only on the first entry after Init or
-        // ResetFirstTimeEnterScene, and only for players in a guild.
+        // ResetFirstTimeEnterScene, and only for players in a guild; the limited product's page
+        // opens there too, while its show flag is unset (a role past the new-hand part).
         if (mFirstTimeEnterScene)
         {
             if (GPlayerData.Inst.Role.GuildID > 0)
             {
                 FactionSys.Inst.ObtainFactionData();
             }
+            Singleton<LimitedProductSys>.Inst.OpenUIShowControl(LimitedProductSys.eLimitedKind.LimitedProdcut);
             mFirstTimeEnterScene = false;
         }
         this.InitSceneFloor();

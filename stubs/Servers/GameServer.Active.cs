@@ -63,6 +63,8 @@ public sealed partial class GameServer
                 r.DWord((uint)t.Ticks).DWord((uint)(t.Ticks >> 32));
             r.Byte(4).Word(3).Byte(0).Byte(0).Byte(0);
         }
+        if (asked == LIMITED_PRODUCT_ACT)
+            SendLimitedGoods(s);
         Send(s, 15, 1, r);
     }
 

@@ -8,9 +8,9 @@ using MyIails;
 
 /// <summary>
 /// Stores (003-010 buy, 003-034 exchange list), the auction house (009-001..004), daily missions
-/// and their boxes (004-017..019) and the online time (015-024), answered in the layouts
-/// NetMsgRegister.Shop reads; a payment's step report (001-101, OrderTransferSys) is logged, not
-/// answered. Prices and goods come from the shipped data tables (LoadShopData);
+/// and their boxes (004-017..019), the online time (015-024) and the limited product (015-050,
+/// 032-001), answered in the layouts NetMsgRegister.Shop and .Purchase read; a payment's step
+/// report (001-101, OrderTransferSys) is logged, not answered. Prices and goods come from the shipped data tables (LoadShopData);
 /// each role has a bag of its own here, filled by what it buys or is given, and spends only the
 /// money it has: nothing is given for money not paid.
 /// </summary>
@@ -91,6 +91,7 @@ public sealed partial class GameServer
             case 4 * 256 + 19: DailyBox(s, role, st, ref buf); return true;
             case 15 * 256 + 24: OnlineTime(s, st, ref buf); return true;
             case 1 * 256 + 101: Console.WriteLine("[GameServer] {0} reports a payment's step (not paid here): {1} chars", s.Account.Name, TPacket.GetBufToStr(ref buf).Length); return true;
+            case (int)ReqSubGType.Active * 256 + (int)ReqGActive.SetOpenFlag: LimitedShowControl(s, role, ref buf); return true;
         }
         return false;
     }
@@ -534,6 +535,55 @@ public sealed partial class GameServer
         Reply r = new Reply().Byte(kind).DWord(seconds);
         if (kind == 1) r.Byte(CardsPaid(s.Account.Role)); else r.Word(1);
         Send(s, 15, 24, r);
+    }
+
+    #endregion
+
+    #region the limited product (act 40)
+
+    /// <summary>
+    /// The limited product's activity: ActData Idx 50 (LimitedProductSys.eLimitedKind), act 40. It
+    /// runs as every activity does; nothing of it is paid here.
+    /// </summary>
+    public const ushort LIMITED_PRODUCT_ACT = 40;
+
+    sActData LimitedProductRow => ActRows.Find(x => x.ActID == LIMITED_PRODUCT_ACT);
+
+    /// <summary>
+    /// 015-050, sent before the answer (015-001) to the limited product's query (015-002 [word 40]):
+    /// [byte count] then [byte product][word item][dword num], the goods of each product (the first
+    /// reward of its prize row), numbered as LimitedProductSys counts them: its ActPrize rows with a
+    /// price (Value), in order.
+    /// </summary>
+    void SendLimitedGoods(Session s)
+    {
+        List<sActPrizeInfo> products = ActPrizeOf(LimitedProductRow.PrizeID).InfoAy.Where(x => x.Value != 0).ToList();
+        Reply r = new Reply().Byte((byte)products.Count);
+        for (int i = 0; i < products.Count; i++)
+        {
+            sPrizeType prize;
+            sPrizeReward goods = mPrizes.TryGetValue(products[i].PrizeID, out prize) && prize.Reward.Length > 0 ? prize.Reward[0] : new sPrizeReward();
+            r.Byte((byte)i).Word(goods.ItemID).DWord(goods.Num);
+        }
+        Send(s, 15, NetMsgRegister.SUB_LIMITED_GOODS, r);
+    }
+
+    /// <summary>
+    /// 032-001 [word act] (UI079's "don't show again"): sets the limited product's show flag (its
+    /// ActData ValueAy[7], a flag of the day) -> 015-040, then [byte 1][word act] (2 another act).
+    /// </summary>
+    void LimitedShowControl(Session s, Role role, ref ByteArray buf)
+    {
+        ushort id = TPacket.GetBufToWord(ref buf);
+        byte result = ACT_WRONG;
+        if (id == LIMITED_PRODUCT_ACT)
+        {
+            List<ushort> flags = new List<ushort>();
+            SetActFlag(ActiveOf(role), (ushort)LimitedProductRow.ValueAy[7], flags);
+            SendActFlags(s, flags);
+            result = ACT_OK;
+        }
+        Send(s, (byte)ReqSubGType.Active, (byte)ReqGActive.SetOpenFlag, new Reply().Byte(result).Word(id));
     }
 
     #endregion

@@ -106,13 +106,18 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// At entry, before the scene: 015-040 the new-hand flag (ENEWHAND) of a role no longer new,
-    /// with the tutorial flags it was given (034-001).
+    /// The flag of the new-hand part's end (LimitedProductSys: the limited product is offered after it).
+    /// </summary>
+    public const ushort NEWHAND_MISSION_END = 1359;
+
+    /// <summary>
+    /// At entry, before the scene: 015-040 the new-hand flags (ENEWHAND, and NEWHAND_MISSION_END) of a
+    /// role no longer new, with the tutorial flags it was given (034-001).
     /// </summary>
     void NewHandEnter(Session s)
     {
         if (World(s.Account.Role).NewHandDone)
-            SendActFlags(s, new List<ushort>(World(s.Account.Role).TeachFlags) { (ushort)ENEWHAND.HUIHEB });
+            SendActFlags(s, new List<ushort>(World(s.Account.Role).TeachFlags) { (ushort)ENEWHAND.HUIHEB, NEWHAND_MISSION_END });
     }
 
     #endregion
