@@ -123,7 +123,8 @@ public class CardSys : Singleton<CardSys>
         {
             if (Singleton<GPlayerData>.Inst.CheckFlagAy(cardType[key].Flag))
             {
-                mHaveList.Add(cardType[key].Index);
+                // a card gained before this first show (RecMsg_001) is held already
+                Add_HaveList(cardType[key].Index);
                 // Must run after every combination list is filled above, or owned cards would stay
                 // listed as missing.
                 Del_NoCombinDic(cardType[key].Index);
