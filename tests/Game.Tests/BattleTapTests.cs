@@ -10,15 +10,16 @@ using Xunit;
 public static class BattleTapTests
 {
     /// <summary>
-    /// (Run by StartTests' player.) In stage 101011 the role picks the common attack (拳擊), and a
-    /// click at the rival's screen point makes the rival the target of the round's choice.
+    /// (Run by StartTests' player.) In stage 101011, started by the main screen's stage button, the role
+    /// picks the common attack (拳擊), and a click at the rival's screen point makes the rival the
+    /// target of the round's choice.
     /// </summary>
     internal static void ATapOnTheRivalIsThePickedSkillsTarget(Host host)
     {
         BattleSys battle = MonoSingleton<BattleSys>.Inst;
         BattleActShow show = MonoSingleton<BattleActShow>.Inst;
         Singleton<GPlayerData>.Inst.AddFlag(844);
-        host.Execute("call UI002 EnterBattle");
+        host.Execute("click UI002/Button_EnterBattle");
         for (int i = 0; i < 900 && show.BattleStatus != EBattleStatus.SelectSkill; i++)
             host.Frame();
         host.Wait(1);   // the skill page slides in

@@ -64,6 +64,7 @@ public class StartTests
             WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
             WorldTests.WorldMapsNpcListWalksTheRoleToTheNpc(host);
             BattleTapTests.ATapOnTheRivalIsThePickedSkillsTarget(host);
+            FirstStageTests.TheWonFirstStageOpensTheChapterSelectWithItsChapter(host);
         }
         finally
         {
