@@ -254,7 +254,7 @@ public class PvpTests
     /// <summary>
     /// A second role on the same server, which the role entering next meets as a rival.
     /// </summary>
-    static GameServer StartWithRival(string rival, string name)
+    internal static GameServer StartWithRival(string rival, string name)
     {
         GameServer server = TestGame.StartAndEnter(rival, shop: true);
         GSocket.Disconnect(true);
