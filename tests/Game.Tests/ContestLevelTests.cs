@@ -28,7 +28,7 @@ public class ContestLevelTests
             Singleton<SerialNumberInputSys>.Inst.SerialNumber = "LV45";
             Singleton<SerialNumberInputSys>.Inst.ChangePrize();
             TestGame.Pump(() => !GSocket.ProtocalFlag);
-            TestGame.Reenter(() => Singleton<GPlayerData>.Inst.Lv == 45);
+            TestGame.Reenter(() => !GFunction.CheckFunctionLock(EFunctionNum.BattleContest));
             TestGame.Click(tile, "Click");
             Assert.True(page.Visible);
             TestGame.Pump(() => page.RivalAy[0].Name.text == "ContestRival");
