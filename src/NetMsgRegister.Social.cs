@@ -37,6 +37,8 @@ public static partial class NetMsgRegister
             byte s = (byte)sub;
             Buf(procs, (byte)eNetGroup.Team, s, (ref ByteArray b) => Rec_Team(s, ref b));
         }
+        // a new leader (008) is answered by the team as it is now (002)
+        GSocket.SetReplyOf((byte)eNetGroup.Team, (byte)eNetTeam.TeamMemberUpdate, (byte)eNetGroup.Team, (byte)eNetTeam.ChangeLeaderRequest);
 
         // 020 guild, 021-001 guild event dot, 022-001 a member's simple info
         for (int sub = (int)EGuildSubCmd.Create; sub <= (int)EGuildSubCmd.UpdateTask; sub++)
