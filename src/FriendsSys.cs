@@ -533,6 +533,11 @@ public class FriendsSys : Singleton<FriendsSys>
 			{
 				this.friendsUI.Button_ChangeMissionOnClick((byte)this.friendsUI.NowStage);
 			}
+			UI104_Mail mail = MonoSingleton<UGUIManager>.Inst.GetUIComponent(104) as UI104_Mail;
+			if (mail != null && mail.FriendGObj.activeInHierarchy)
+			{
+				mail.ShowFriendsList();
+			}
 		}
 		else
 		{
