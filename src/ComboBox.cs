@@ -35,6 +35,11 @@ public class ComboBox : MonoBehaviour
 
     public List<ComboBoxItem> items = new List<ComboBoxItem>();
 
+    /// <summary>
+    /// Raised when an item is picked by its click, after it is selected (the inspector wires the owner's handler).
+    /// </summary>
+    public UnityEngine.Events.UnityEvent onValueChanged = new UnityEngine.Events.UnityEvent();
+
     ComboBoxItem mSelected;
     public ComboBoxItem selected
     {
@@ -69,7 +74,8 @@ public class ComboBox : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds an item with the given label at position index (clamped to the list).
+    /// Adds an item with the given label after the others (index: the caller's number for it; UI101 reads the k-th
+    /// added item as items[k]).
     /// </summary>
     public void AddItem(string text, int index)
     {
@@ -80,7 +86,8 @@ public class ComboBox : MonoBehaviour
         {
             selected = item;
             state = PanelState.Collapsed;
+            onValueChanged.Invoke();
         });
-        items.Insert(Mathf.Clamp(index, 0, items.Count), item);
+        items.Add(item);
     }
 }
