@@ -71,11 +71,11 @@ public class MailFriendsTeamGuildTests : IDisposable
     /// <summary>
     /// Another player asks the role to be friends and the role takes the ask; returns that player.
     /// </summary>
-    SocialTests.OtherPlayer Friend(string me, string other)
+    internal static SocialTests.OtherPlayer Friend(int port, string me, string other)
     {
-        TestGame.Enter(mServer.Port, me);
+        TestGame.Enter(port, me);
         FriendsSys fs = Singleton<FriendsSys>.Inst;
-        SocialTests.OtherPlayer p = new SocialTests.OtherPlayer(mServer.Port, other);
+        SocialTests.OtherPlayer p = new SocialTests.OtherPlayer(port, other);
         p.Send(8, 12, new byte[] { 1 }, BitConverter.GetBytes(Singleton<GPlayerData>.Inst.ManID));
         TestGame.Pump(() => fs.GetMenuData(p.ID).TFriendStatus == 2);
         fs.SendFrHandler(3, p.ID);
@@ -89,7 +89,7 @@ public class MailFriendsTeamGuildTests : IDisposable
     [Fact]
     public void FriendsPageRowShowsTheFriendsNameAndLevel()
     {
-        using (Friend("I26aLiu", "I26aGuan"))
+        using (Friend(mServer.Port, "I26aLiu", "I26aGuan"))
         {
             UI105_Friends page = PvpTests.LoadPage<UI105_Friends>(105);
             MonoSingleton<UGUIManager>.Inst.NextPage(105);
@@ -106,7 +106,7 @@ public class MailFriendsTeamGuildTests : IDisposable
     [Fact]
     public void SwornPageAfterASearchThatFindsNobodyThrowsNothing()
     {
-        using (SocialTests.OtherPlayer zhao = Friend("I26aZhang", "I26aZhao"))
+        using (SocialTests.OtherPlayer zhao = Friend(mServer.Port, "I26aZhang", "I26aZhao"))
         {
             UI105_Friends friends = PvpTests.LoadPage<UI105_Friends>(105);
             MonoSingleton<UGUIManager>.Inst.NextPage(105);
