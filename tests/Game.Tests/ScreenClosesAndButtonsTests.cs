@@ -184,12 +184,14 @@ public class ScreenClosesAndButtonsTests
         }
         finally
         {
+            ChatRoomSys.curPostBox = ChatRoomSys.EChatroom_PostBox.PicBox;   // a static: the next chat page loads on it
             Stop(server);
         }
     }
 
     /// <summary>
-    /// A saved account picked in the login view's list becomes the one shown and logged in with.
+    /// The login view's list shows the saved accounts in their order (after the hidden blank); one picked there becomes
+    /// the one shown and logged in with (accounts saved by earlier logins of the process may come before).
     /// </summary>
     [Fact]
     public void AccountPickedInTheLoginListIsTheOneToLogInWith()
@@ -199,9 +201,10 @@ public class ScreenClosesAndButtonsTests
         Singleton<SettingSys>.Inst.SaveAccount("closeacc2", "123456");
         UI101_Login page = PvpTests.LoadPage<UI101_Login>(101);
         page.ShowComboBoxAccData();
-        Assert.Equal("closeacc1", page.CBSelAccount.items[1].textComponent.text);
+        ComboBox.ComboBoxItem first = page.CBSelAccount.items.Find(x => x.textComponent.text == "closeacc1");
+        Assert.Equal(page.CBSelAccount.items.IndexOf(first), Singleton<SettingSys>.Inst.AccountsList().FindIndex(x => x.account == "closeacc1") + 1);
 
-        page.CBSelAccount.items[1].buttonComponent.onClick.Invoke();
+        first.buttonComponent.onClick.Invoke();
         Assert.Equal("closeacc1", Singleton<GPlayerData>.Inst.LastAccount);
         Assert.Equal("closeacc1", page.LoginAccText.text);
     }
