@@ -1,20 +1,60 @@
 using MyIails;
 
 /// <summary>
-/// Formation books' training and rank (UI028, UI031). The teams themselves are 004-020
-/// (FormationSys.Protocol_RecFormation), which the server also sends for every team it keeps
-/// as the role enters.
+/// Formation books' training and rank (UI028, UI031) and a training team's party formation
+/// (UI013's party page). The teams themselves are 004-020 (FormationSys.Protocol_RecFormation),
+/// which the server also sends for every team it keeps as the role enters.
 /// </summary>
 public static partial class NetMsgRegister
 {
     const int UI_FORMATION_LVUP = 28;
     const int UI_FORMATION_EXPRESS = 31;
+    const int UI_FORMATION = 13;
 
     static void RegisterFormation(TNetMessageProc[,] procs)
     {
         Buf(procs, 4, 51, Rec_FormationTrainTaken);
         Buf(procs, 4, 52, Rec_FormationTrainSlot);
         Buf(procs, 4, 53, (ref ByteArray b) => FormationPage<UI031_FormationExpress>(UI_FORMATION_EXPRESS)?.Rcv_4_53(TPacket.GetBufToByte(ref b)));
+        Buf(procs, 4, 152, Rec_PartyFormation);
+        Buf(procs, 4, 153, Rec_PartyPlaces);
+    }
+
+    /// <summary>
+    /// 004-152 (asked by the party page, UI013_Formation.TeamParty.Init): the team's three member
+    /// places in its order, the leader first (an empty one role 0): [dword role][string name],
+    /// then its two warriors, its own and its sub warrior, each a FormationSys.MemberVaule [word
+    /// warrior, 0 none][byte place 1-9, 0 none][byte evolution lv][word lv][dword battle point].
+    /// </summary>
+    static void Rec_PartyFormation(ref ByteArray buf)
+    {
+        UI013_Formation page = FormationPage<UI013_Formation>(UI_FORMATION);
+        for (byte k = 0; k < (int)eTeamMemberNumber.TMN_Other; k++)
+        {
+            uint role = TPacket.GetBufToDWord(ref buf);
+            string name = TPacket.GetBufToStr(ref buf);
+            FormationSys.MemberVaule[] men = new FormationSys.MemberVaule[2];
+            TPacket.GetBufToType(ref buf, ref men[0]);
+            TPacket.GetBufToType(ref buf, ref men[1]);
+            page?.mTeamPartyUI.UpdatePlayerState(role, name, men, k);
+        }
+        page?.mTeamPartyUI.OverridePartyFormation();
+    }
+
+    /// <summary>
+    /// 004-153 (the leader's drop, TeamParty.SendTeamMemberPos): the party's places as the server
+    /// keeps them, [6 x byte place 1-9, 0 none] by slot (member k's warriors 2k and 2k + 1).
+    /// </summary>
+    static void Rec_PartyPlaces(ref ByteArray buf)
+    {
+        byte[] places = new byte[FormationSys.MAX_PARTY];
+        for (int i = 0; i < places.Length; i++)
+            places[i] = TPacket.GetBufToByte(ref buf);
+        UI013_Formation page = FormationPage<UI013_Formation>(UI_FORMATION);
+        if (page == null)
+            return;
+        page.mTeamPartyUI.SetAllTeamMemberPos(places);
+        page.mTeamPartyUI.OverridePartyFormation();
     }
 
     static T FormationPage<T>(int id) where T : BaseUGUI

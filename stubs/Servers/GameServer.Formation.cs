@@ -43,6 +43,7 @@ public sealed partial class GameServer
     sealed class FormationState
     {
         public SortedDictionary<byte, TeamLayout> Teams = new SortedDictionary<byte, TeamLayout>();
+        public byte Now;                                    // the team in use: the last one kept
         public TrainSlot[] Train = { new TrainSlot(), new TrainSlot() };
     }
 
@@ -59,6 +60,8 @@ public sealed partial class GameServer
         {
             case 51: TrainTaken(s, role, ref buf); return true;
             case 52: TrainSlotInfo(s, role, ref buf); return true;
+            case 152: PartyFormation(s, role); return true;
+            case 153: PartyPlaces(s, role, ref buf); return true;
         }
         return false;
     }
@@ -130,8 +133,83 @@ public sealed partial class GameServer
             return;
         }
         FormationOf(role).Teams[team] = t;
+        FormationOf(role).Now = team;
         Send(s, 4, 20, TeamReply(1, team, t));
     }
+
+    #region party (a training team's formation, UI013's party page)
+
+    /// <summary>
+    /// The party's six warriors by slot (member k's own 2k, its sub warrior 2k + 1: the second of
+    /// the team it uses; ID 0 none), each on the team's kept place (1-9) while free, else on the
+    /// first free one. The battle point is the level's hundredfold, as Fight.
+    /// </summary>
+    FormationSys.MemberVaule[] PartyMen(TeamRec team)
+    {
+        FormationSys.MemberVaule[] men = new FormationSys.MemberVaule[2 * TEAM_MAX];
+        bool[] used = new bool[TEAM_POS + 1];
+        for (int j = 0; j < men.Length; j++)
+        {
+            Role m = team != null && j / 2 < team.Members.Count ? RoleByID(team.Members[j / 2]) : null;
+            TeamLayout t;
+            byte w = j % 2 == 0 ? (byte)GConst.MainRole : m != null && FormationOf(m).Teams.TryGetValue(FormationOf(m).Now, out t) ? t.WIdx[1] : byte.MaxValue;
+            sSaveMan man = m != null ? ManOf(m, w) : new sSaveMan(true);
+            if (man.ID == 0)
+                continue;
+            men[j] = new FormationSys.MemberVaule { ID = man.ID, EvoLevel = (byte)Math.Max(1, (int)man.EvoLevel.Lv), Lv = man.Level.Lv, BattlePoint = man.Level.Lv * 100u };
+            if (team.Places[j] >= 1 && team.Places[j] <= TEAM_POS && !used[team.Places[j]])
+                used[men[j].Pos = team.Places[j]] = true;
+        }
+        for (int j = 0; j < men.Length; j++)
+            if (men[j].ID != 0 && men[j].Pos == 0)
+                used[men[j].Pos = (byte)Array.IndexOf(used, false, 1)] = true;
+        return men;
+    }
+
+    /// <summary>
+    /// 004-152: the party of the asker's team, its three member places in the team's order (the
+    /// leader first; an empty one role 0) [dword role][string name], each followed by its two
+    /// warriors (PartyMen) [word warrior][byte place 1-9, 0 none][byte evolution lv][word lv]
+    /// [dword battle point].
+    /// </summary>
+    void PartyFormation(Session s, Role role)
+    {
+        TeamRec team = TeamOfOrNull(role.ManID);
+        FormationSys.MemberVaule[] men = PartyMen(team);
+        Reply r = new Reply();
+        for (int k = 0; k < TEAM_MAX; k++)
+        {
+            Role m = team != null && k < team.Members.Count ? RoleByID(team.Members[k]) : null;
+            r.DWord(m != null ? m.ManID : 0).Str(m != null ? m.Name : string.Empty);
+            Put(r, men[2 * k], null);
+            Put(r, men[2 * k + 1], null);
+        }
+        Send(s, 4, 152, r);
+    }
+
+    /// <summary>
+    /// 004-153 [6 x byte place 1-9, 255 none] (the party's slots, a drop on the party page): kept
+    /// when the asker leads a training team and its warriors stand on six different places. The
+    /// answer is the places as 004-152 gives them [6 x byte place, 0 none].
+    /// </summary>
+    void PartyPlaces(Session s, Role role, ref ByteArray buf)
+    {
+        TeamRec team = TeamOfOrNull(role.ManID);
+        byte[] places = new byte[2 * TEAM_MAX];
+        for (int j = 0; j < places.Length; j++)
+            places[j] = TPacket.GetBufToByte(ref buf);
+        FormationSys.MemberVaule[] men = PartyMen(team);
+        List<byte> standing = Enumerable.Range(0, men.Length).Where(j => men[j].ID != 0).Select(j => places[j]).ToList();
+        if (team != null && team.Members[0] == role.ManID && team.Kind == (byte)ETeamKind.BeTrain
+            && standing.All(p => p >= 1 && p <= TEAM_POS) && standing.Distinct().Count() == standing.Count)
+            team.Places = places;
+        Reply r = new Reply();
+        foreach (FormationSys.MemberVaule m in PartyMen(team))
+            r.Byte(m.Pos);
+        Send(s, 4, 153, r);
+    }
+
+    #endregion
 
     #region training and express
 

@@ -20,7 +20,7 @@ public sealed partial class GameServer
     // Prize: a system item mail of that prize row (GameServer.Prizes), else a player's mail
     sealed class MailRec { public uint ID; public string From; public string Text; public double Date; public bool Read; public ushort Prize; }
 
-    sealed class TeamRec { public List<uint> Members = new List<uint>(); public byte Limit; public byte Kind; }
+    sealed class TeamRec { public List<uint> Members = new List<uint>(); public byte Limit; public byte Kind; public byte[] Places = new byte[2 * TEAM_MAX]; }
 
     sealed class GuildRec
     {
