@@ -137,29 +137,65 @@ public class MailFriendsTeamGuildTests : IDisposable
     }
 
     /// <summary>
+    /// The role, entered as seeker, asks from the team page's list to make a team with another
+    /// player (the chief), who takes the ask and leads; returns that player.
+    /// </summary>
+    static SocialTests.OtherPlayer JoinTeam(int port, string seeker, string chief, out UI035_TeamMember page)
+    {
+        TestGame.Enter(port, seeker);
+        page = PvpTests.LoadPage<UI035_TeamMember>(35);
+        TeamMemberSys team = Singleton<TeamMemberSys>.Inst;
+        SocialTests.OtherPlayer p = new SocialTests.OtherPlayer(port, chief);
+        new GameObject("UI002").AddComponent<UI002_Main>().OnTeamInformationClickEvent();
+        TestGame.Pump(() => team.GetSimpleTeamMenuData(0).CaptainID != 0);
+        Click(page, "m_rtSimpleTeamInfo/Scroll/m_isSTMenuScrollSys/0/m_MultiGroupManager/btnWant");
+        p.Wait(7, 4);
+        p.Send(7, 7, new byte[] { 1 }, BitConverter.GetBytes(Singleton<GPlayerData>.Inst.ManID));
+        TestGame.Pump(() => team.HaveTeam);
+        return p;
+    }
+
+    /// <summary>
     /// The team page shows its members' names once a team is made, and its close button closes it.
     /// </summary>
     [Fact]
     public void TeamPageShowsTheMembersNamesAndCloses()
     {
-        TestGame.Enter(mServer.Port, "I26aSeeker");
-        uint me = Singleton<GPlayerData>.Inst.ManID;
-        UI035_TeamMember page = PvpTests.LoadPage<UI035_TeamMember>(35);
-        TeamMemberSys team = Singleton<TeamMemberSys>.Inst;
-        using (SocialTests.OtherPlayer chief = new SocialTests.OtherPlayer(mServer.Port, "I26aChief"))
+        UI035_TeamMember page;
+        using (JoinTeam(mServer.Port, "I26aSeeker", "I26aChief", out page))
         {
-            new GameObject("UI002").AddComponent<UI002_Main>().OnTeamInformationClickEvent();
-            TestGame.Pump(() => team.GetSimpleTeamMenuData(0).CaptainID != 0);
-            Click(page, "m_rtSimpleTeamInfo/Scroll/m_isSTMenuScrollSys/0/m_MultiGroupManager/btnWant");
-            chief.Wait(7, 4);
-            chief.Send(7, 7, new byte[] { 1 }, BitConverter.GetBytes(me));
-            TestGame.Pump(() => team.HaveTeam);
             TestGame.Pump(() => TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo1/txtHeroName") != string.Empty);
             Assert.Equal("I26aChief", TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo0/txtHeroName"));
             Assert.Equal("I26aSeeker", TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo1/txtHeroName"));
 
             Click(page, "m_rtTeamMemberInfo/m_btnTeamMemberInfoClose");
             Assert.False(MonoSingleton<UGUIManager>.Inst.IsUIVisible(35));
+        }
+    }
+
+    /// <summary>
+    /// When the leader makes the team a training one, the member's formation button opens UI013's
+    /// party page, which asks the party (004-152): the leader's own warrior and the member's stand
+    /// on the first free places, the leader's sub warrior slot is empty, and the member may not
+    /// move them.
+    /// </summary>
+    [Fact]
+    public void TrainingTeamsFormationPageShowsTheParty()
+    {
+        UI035_TeamMember page;
+        using (SocialTests.OtherPlayer chief = JoinTeam(mServer.Port, "I26bSeeker", "I26bChief", out page))
+        {
+            chief.Send(7, 9, new byte[] { (byte)ETeamKind.BeTrain });
+            TestGame.Pump(() => Singleton<TeamMemberSys>.Inst.isBeTrain);
+            UI013_Formation party = PvpTests.LoadPage<UI013_Formation>(13);
+            Press(page, "m_rtTeamMemberInfo/Btuuton_Faction");
+
+            sPartyPosMan[] men = Singleton<FormationSys>.Inst.GetPartyFormation();
+            ushort warrior = Singleton<GPlayerData>.Inst.GetWarrior(GConst.MainRole).ID;
+            Assert.Equal(new[] { warrior, (ushort)0, warrior }, new[] { men[0].WarID, men[1].WarID, men[2].WarID });
+            Assert.Equal(new byte[] { 0, 255, 1 }, new[] { men[0].Pos, men[1].Pos, men[2].Pos });
+            Assert.Equal(UI013_Formation.UIState.Party, party.mUIState);
+            Assert.False(party.mTeamPartyUI.IsLeader);
         }
     }
 
