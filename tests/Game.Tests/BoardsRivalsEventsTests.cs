@@ -31,17 +31,17 @@ public class BoardsRivalsEventsTests
     [Fact]
     public void LeaderboardListsTheRoleUnderTheBoardsTitles()
     {
-        GameServer server = TestGame.StartAndEnter("I26bLead");
+        GameServer server = TestGame.StartAndEnter("Lead");
         try
         {
             var page = PvpTests.LoadPage<_HotfixScripts.UI106_Leaderboard>(106);
             Singleton<LeaderboardSys>.Inst.OpenLeaderBoardUI(LeaderboardSys.EBoardKind.All);
-            Pump(() => TextAt(page, "PlayerScrollRect/PlayerScroll/0/mItem/Self/Name") == "I26bLead");
-            Assert.Equal("I26bLead", TextAt(page, "PlayerScrollRect/PlayerScroll/0/mItem/Self/Name"));
+            Pump(() => TextAt(page, "PlayerScrollRect/PlayerScroll/0/mItem/Self/Name") == "Lead");
+            Assert.Equal("Lead", TextAt(page, "PlayerScrollRect/PlayerScroll/0/mItem/Self/Name"));
             Assert.Equal(GText.Get(16101), TextAt(page, "TitleScrollRect/TitleScroll/0/mLeaderTitleUnit/Self/Name"));
             Click(page, "TitleScrollRect/TitleScroll/0/mLeaderTitleUnit/Self/Btn");
             Pump(() => true, 500);
-            Assert.Equal("I26bLead", page.SelfRow.Name.text);
+            Assert.Equal("Lead", page.SelfRow.Name.text);
         }
         finally { TestGame.Stop(server); }
     }
@@ -53,10 +53,10 @@ public class BoardsRivalsEventsTests
     [Fact]
     public void ContestsThirdRivalIsChosenByItsOwnButtonAndFought()
     {
-        GameServer server = TestGame.StartAndEnter("I26bRivalA");
+        GameServer server = TestGame.StartAndEnter("RivalA");
         try
         {
-            foreach (string name in new[] { "I26bRivalB", "I26bRivalC", "I26bContest" })
+            foreach (string name in new[] { "RivalB", "RivalC", "Contest" })
             {
                 GSocket.Disconnect(true);
                 TestGame.Enter(server.Port, name);
@@ -83,7 +83,7 @@ public class BoardsRivalsEventsTests
     [Fact]
     public void CelebrationRowsShowOnlyTheirOwnPrizesAfterAClaim()
     {
-        GameServer server = TestGame.StartAndEnter("I26bCele", items: true);
+        GameServer server = TestGame.StartAndEnter("Cele", items: true);
         try
         {
             var page = PvpTests.LoadPage<UI088_Celebration>(88);
@@ -106,7 +106,7 @@ public class BoardsRivalsEventsTests
     [Fact]
     public void FeedBoBoOpenedByClosingTheInfoPageClosesOnItsExit()
     {
-        GameServer server = TestGame.StartAndEnter("I26bBoBo");
+        GameServer server = TestGame.StartAndEnter("BoBo");
         try
         {
             var info = PvpTests.LoadPage<UI108_Info>(108);
@@ -126,7 +126,7 @@ public class BoardsRivalsEventsTests
     [Fact]
     public void AnAchievementsExperienceReachesTheRoleWithItsPrize()
     {
-        GameServer server = TestGame.StartAndEnter("I26bArch", items: true);
+        GameServer server = TestGame.StartAndEnter("Arch", items: true);
         GPlayerData player = Singleton<GPlayerData>.Inst;
         try
         {
@@ -147,7 +147,7 @@ public class BoardsRivalsEventsTests
     [Fact]
     public void DailyRowsOpenTreasureContinuousAndBingo()
     {
-        GameServer server = TestGame.StartAndEnter("I26bDaily", items: true);
+        GameServer server = TestGame.StartAndEnter("Daily", items: true);
         try
         {
             var treasure = PvpTests.LoadPage<UI060_Treasure>(60);

@@ -28,15 +28,15 @@ public class FriendInfoButtonsTests : IDisposable
     [Fact]
     public void InfoPagesFirstButtonAsksTheRoleToBeFriends()
     {
-        TestGame.Enter(mServer.Port, "I26cLiu");
+        TestGame.Enter(mServer.Port, "Liu");
         FriendsSys fs = Singleton<FriendsSys>.Inst;
         PvpTests.LoadPage<UI103_ChatRoom>(103);   // the chat page, always there, redraws on an info
         UI108_Info page = PvpTests.LoadPage<UI108_Info>(108);
-        using (SocialTests.OtherPlayer other = new SocialTests.OtherPlayer(mServer.Port, "I26cGuan"))
+        using (SocialTests.OtherPlayer other = new SocialTests.OtherPlayer(mServer.Port, "Guan"))
         {
             fs.GetFriendInfo(other.ID);
-            TestGame.Pump(() => page.lblPersonName.text == "I26cGuan");
-            Assert.Equal("I26cGuan", page.lblPersonName.text);
+            TestGame.Pump(() => page.lblPersonName.text == "Guan");
+            Assert.Equal("Guan", page.lblPersonName.text);
 
             Transform add = page.transform.Find("pnlPersonInfo/BtnGrid/ObjBtnInfo(Clone)");
             add.GetComponent<Button>().onClick.Invoke();

@@ -38,14 +38,14 @@ public class MailFriendsTeamGuildTests : IDisposable
     [Fact]
     public void MailWrittenOnTheMailPageIsReadAndDeletedByTheOtherRole()
     {
-        TestGame.Enter(mServer.Port, "I26aMailTo");
+        TestGame.Enter(mServer.Port, "MailTo");
         GSocket.Disconnect(true);
-        TestGame.Enter(mServer.Port, "I26aMailFrom");
+        TestGame.Enter(mServer.Port, "MailFrom");
         UI104_Mail page = PvpTests.LoadPage<UI104_Mail>(104);
         MonoSingleton<UGUIManager>.Inst.NextPage(104);
         TestGame.Pump(() => true);
         Click(page, "SendMailBtn");
-        page.SendName.text = "I26aMailTo";
+        page.SendName.text = "MailTo";
         page.SendText.text = "明日城門見";
         Click(page, "SendMailObj/Button_OK");
         TestGame.Pump(() => !page.SendMailObj.activeSelf);
@@ -53,14 +53,14 @@ public class MailFriendsTeamGuildTests : IDisposable
         Click(page, "BtnClose");
 
         GSocket.Disconnect(true);
-        TestGame.Enter(mServer.Port, "I26aMailTo");
+        TestGame.Enter(mServer.Port, "MailTo");
         MailSys mail = Singleton<MailSys>.Inst;
         MonoSingleton<UGUIManager>.Inst.NextPage(104);
         TestGame.Pump(() => mail.mMailList.Count == 1);
         Assert.False(page.MailSCRsys.gameObject.activeInHierarchy);
 
         Click(page, "ButtonAy1");
-        Assert.Equal("I26aMailFrom", TextAt(page, "MailScroll/MailSCRsys/0/Text_Chapter"));
+        Assert.Equal("MailFrom", TextAt(page, "MailScroll/MailSCRsys/0/Text_Chapter"));
         Click(page, "MailScroll/MailSCRsys/0/Button_Chapter");
         Assert.Equal("明日城門見", page.MailContent.text);
         Click(page, "ButtonAy1/BtnObj/Button_Del");
@@ -89,12 +89,12 @@ public class MailFriendsTeamGuildTests : IDisposable
     [Fact]
     public void FriendsPageRowShowsTheFriendsNameAndLevel()
     {
-        using (Friend(mServer.Port, "I26aLiu", "I26aGuan"))
+        using (Friend(mServer.Port, "Liu", "Guan"))
         {
             UI105_Friends page = PvpTests.LoadPage<UI105_Friends>(105);
             MonoSingleton<UGUIManager>.Inst.NextPage(105);
             TestGame.Pump(() => TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Name") != string.Empty);
-            Assert.Equal("I26aGuan", TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Name"));
+            Assert.Equal("Guan", TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Name"));
             Assert.Equal("1級", TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Lv"));
         }
     }
@@ -106,13 +106,13 @@ public class MailFriendsTeamGuildTests : IDisposable
     [Fact]
     public void SwornPageAfterASearchThatFindsNobodyThrowsNothing()
     {
-        using (SocialTests.OtherPlayer zhao = Friend(mServer.Port, "I26aZhang", "I26aZhao"))
+        using (SocialTests.OtherPlayer zhao = Friend(mServer.Port, "Zhang", "Zhao"))
         {
             UI105_Friends friends = PvpTests.LoadPage<UI105_Friends>(105);
             MonoSingleton<UGUIManager>.Inst.NextPage(105);
             TestGame.Pump(() => true);
             Click(friends, "ButtonAy2");
-            friends.SearchInput.text = "I26aNobody";
+            friends.SearchInput.text = "Nobody";
             Click(friends, "PageAy2/BtnSearch");
             TestGame.Pump(() => false, 1000);   // the search's answer (008-012 asks for no wait)
             MonoSingleton<UGUIManager>.Inst.CloseUI(105);
@@ -132,7 +132,7 @@ public class MailFriendsTeamGuildTests : IDisposable
                 UnityEngine.Debug.logged -= log;
             }
             Assert.DoesNotContain(errors, x => x.Contains("UI105_Friends"));
-            Assert.Equal("I26aZhao", fs.GetFrInfoData(zhao.ID).manName);
+            Assert.Equal("Zhao", fs.GetFrInfoData(zhao.ID).manName);
         }
     }
 
@@ -162,11 +162,11 @@ public class MailFriendsTeamGuildTests : IDisposable
     public void TeamPageShowsTheMembersNamesAndCloses()
     {
         UI035_TeamMember page;
-        using (JoinTeam(mServer.Port, "I26aSeeker", "I26aChief", out page))
+        using (JoinTeam(mServer.Port, "Seeker", "Chief", out page))
         {
             TestGame.Pump(() => TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo1/txtHeroName") != string.Empty);
-            Assert.Equal("I26aChief", TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo0/txtHeroName"));
-            Assert.Equal("I26aSeeker", TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo1/txtHeroName"));
+            Assert.Equal("Chief", TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo0/txtHeroName"));
+            Assert.Equal("Seeker", TextAt(page, "m_rtTeamMemberInfo/m_tmuInfo1/txtHeroName"));
 
             Click(page, "m_rtTeamMemberInfo/m_btnTeamMemberInfoClose");
             Assert.False(MonoSingleton<UGUIManager>.Inst.IsUIVisible(35));
@@ -183,7 +183,7 @@ public class MailFriendsTeamGuildTests : IDisposable
     public void TrainingTeamsFormationPageShowsTheParty()
     {
         UI035_TeamMember page;
-        using (SocialTests.OtherPlayer chief = JoinTeam(mServer.Port, "I26bSeeker", "I26bChief", out page))
+        using (SocialTests.OtherPlayer chief = JoinTeam(mServer.Port, "TrainSeeker", "TrainChief", out page))
         {
             chief.Send(7, 9, new byte[] { (byte)ETeamKind.BeTrain });
             TestGame.Pump(() => Singleton<TeamMemberSys>.Inst.isBeTrain);
@@ -205,17 +205,17 @@ public class MailFriendsTeamGuildTests : IDisposable
     [Fact]
     public void GuildPageTabsSwitchItsPages()
     {
-        TestGame.QuickRole(mServer.Port, "I26aOath");
+        TestGame.QuickRole(mServer.Port, "Oath");
         NetWork.UI137_Faction page = PvpTests.LoadPage<NetWork.UI137_Faction>(137);
         Singleton<FactionSys>.Inst.ObtainFactionData(true);
-        page.m_ifFactionName.text = "I26a桃園";
+        page.m_ifFactionName.text = "桃園";
         page.BtnCreate.onClick.Invoke();
         TestGame.Pump(() => Singleton<FactionSys>.Inst.MembersCount == 1);
 
         Click(page, "FactionObj/PageTab1");
         Assert.True(page.PageObjAy[1].activeSelf);
         Assert.False(page.PageObjAy[0].activeSelf);
-        Assert.Equal("I26aOath", TextAt(page, "FactionObj/PageObjAy1/MembersScroll/MembersScrollSys/0/Name"));
+        Assert.Equal("Oath", TextAt(page, "FactionObj/PageObjAy1/MembersScroll/MembersScrollSys/0/Name"));
         Click(page, "FactionObj/PageTab0");
         Assert.True(page.PageObjAy[0].activeSelf);
     }

@@ -25,7 +25,7 @@ public class MainScreenButtonsTests
     [Fact]
     public void FunctionButtonsTakeTheirRowsPlacesAndOpenTheirScreens()
     {
-        GameServer server = StartAndEnter("I23aButtons");
+        GameServer server = StartAndEnter("Buttons");
         try
         {
             UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
@@ -68,7 +68,7 @@ public class MainScreenButtonsTests
     [Fact]
     public void BuffIconOpensTheBuffPageWhoseCloseShutsIt()
     {
-        GameServer server = StartAndEnter("I23aBuff", items: true);
+        GameServer server = StartAndEnter("Buff", items: true);
         try
         {
             UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
@@ -77,7 +77,7 @@ public class MainScreenButtonsTests
             ui.OpenUI(2);
             Assert.False(main.btnBuf.gameObject.activeSelf);
 
-            server.GiveItem("I23aBuff", 5902, 1);
+            server.GiveItem("Buff", 5902, 1);
             TestGame.Reenter(() => GFunction.GetBagItemTotalNum(5902) == 1);
             sSaveItem[] bag = Singleton<GPlayerData>.Inst.GetBagItemAy;
             Singleton<BagSys>.Inst.UseItemPretreatment(GFunction.GetBagItemInfoData((ushort)Array.FindIndex(bag, x => x.ID == 5902)));

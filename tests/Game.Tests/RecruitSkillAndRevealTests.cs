@@ -33,7 +33,7 @@ public class RecruitSkillAndRevealTests
     [Fact]
     public void TheNewWarriorsShowClosesAndTheRewardPageAfterIt()
     {
-        GameServer server = TestGame.StartAndEnter("I24cShow");
+        GameServer server = TestGame.StartAndEnter("Show");
         try
         {
             UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
@@ -65,7 +65,7 @@ public class RecruitSkillAndRevealTests
     [Fact]
     public void ARecruitsLevelRaisedOnUI022LetsUI015RaiseItsSkill()
     {
-        const string ACCOUNT = "I24cLevel";
+        const string ACCOUNT = "Level";
         GameServer server = TestGame.StartAndEnter(ACCOUNT, items: true);
         try
         {
@@ -126,7 +126,7 @@ public class RecruitSkillAndRevealTests
     [Fact]
     public void AFormationBookRisesWhenItsTrainingHourIsOverWithoutGold()
     {
-        const string ACCOUNT = "I24cBook";
+        const string ACCOUNT = "Book";
         GameServer server = TestGame.StartAndEnter(ACCOUNT, items: true);
         try
         {

@@ -32,7 +32,7 @@ public class StagePagesAndDebugTests
     [Fact]
     public void StagePagesMoveBetweenDifficultiesAndStagesAndClose()
     {
-        GameServer server = TestGame.StartAndEnter("I25bStages");
+        GameServer server = TestGame.StartAndEnter("Stages");
         try
         {
             UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
@@ -69,7 +69,7 @@ public class StagePagesAndDebugTests
     [Fact]
     public void NavigationOpensTheDiaryAndStartsTheAutoRunInADungeon()
     {
-        GameServer server = TestGame.StartAndEnter("I25bNavigation", shop: true);
+        GameServer server = TestGame.StartAndEnter("Navigation", shop: true);
         try
         {
             PvpTests.LoadPage<UI002_Main>(2);
@@ -103,7 +103,7 @@ public class StagePagesAndDebugTests
     [Fact]
     public void XuchangMissionEndsAtTheGuardsReport()
     {
-        GameServer server = TestGame.StartAndEnter("I25bXuchang", shop: true);
+        GameServer server = TestGame.StartAndEnter("Xuchang", shop: true);
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
@@ -139,7 +139,7 @@ public class StagePagesAndDebugTests
     [Fact]
     public void GuideActionOpensTheWarriorsPage()
     {
-        GameServer server = TestGame.StartAndEnter("I25bGuide");
+        GameServer server = TestGame.StartAndEnter("Guide");
         try
         {
             UI134_GameGuide guide = PvpTests.LoadPage<UI134_GameGuide>(134);
@@ -184,7 +184,7 @@ public class StagePagesAndDebugTests
     [Fact]
     public void DebugPageRequestsAreAnswered()
     {
-        GameServer server = TestGame.StartAndEnter("I25bDebug");
+        GameServer server = TestGame.StartAndEnter("Debug");
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;

@@ -45,7 +45,7 @@ public class WarriorPagesTests
     [Fact]
     public void MainWarriorsSkillIsRaisedOnUI015WithTheStagesSkillPoints()
     {
-        GameServer server = WarriorsTests.LogIn("I24Skill");
+        GameServer server = WarriorsTests.LogIn("Skill");
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
@@ -72,11 +72,11 @@ public class WarriorPagesTests
     [Fact]
     public void ArrowsShowTheWarriorMovedTo()
     {
-        GameServer server = WarriorsTests.LogIn("I24Arrows");
+        GameServer server = WarriorsTests.LogIn("Arrows");
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
-            byte idx = Recruit(server, "I24Arrows");
+            byte idx = Recruit(server, "Arrows");
             UI015_RoleInfo page = OpenRoleInfo();
             Assert.Equal(player.SkillPoint.ToString(), page.mPlayerMoney.text);
             page.DoClickMoveToNext();
@@ -110,7 +110,7 @@ public class WarriorPagesTests
     [Fact]
     public void ChangeSkillPagesLevelUpButtonRaisesTheSelectedClassSkill()
     {
-        GameServer server = WarriorsTests.LogIn("I24Class");
+        GameServer server = WarriorsTests.LogIn("Class");
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
