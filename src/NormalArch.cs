@@ -896,7 +896,8 @@ public class NormalArch : IArchUI, IArchUnit, IArchPage
 
 	/// <summary>
 	/// Resets the page state so the next InitUI starts on the first tab and category, with the
-	/// owned-only toggle off.
+	/// owned-only toggle off. The toggle is reset without its selectUpdate: the title list is
+	/// rebuilt when the title page shows again (a refresh of the hidden list threw).
 	/// </summary>
 	public void CloseUI()
 	{
@@ -904,7 +905,7 @@ public class NormalArch : IArchUI, IArchUnit, IArchPage
 		cTitleNo = 0;
 		mNowPage = 0;
 		mIsShow = false;
-        Singleton<ArchSys>.Inst.ArchUI.HaveTog.isOn = false;
+        Singleton<ArchSys>.Inst.ArchUI.HaveTog.SetIsOnWithoutNotify(false);
 		MonoSingleton<UGUIManager>.Inst.LastPage();
 	}
 	public void InitUI()

@@ -109,7 +109,7 @@ public class UI090_CelebrationEvent : BaseUGUI
 
     /// <summary>
     /// Row index of the tab: the task in that place of the page's order (claimable first), with its
-    /// prize row's text, its count, its state and its claim.
+    /// prize row's text, its count, its prizes' icons, its state and its claim.
     /// </summary>
     void FillEventUnit(int index, GameObject go)
     {
@@ -125,6 +125,14 @@ public class UI090_CelebrationEvent : BaseUGUI
         unit.ID = data.ID;
         unit.Title = string.Format(GText.Get(explan), data.ProgressRate[1]);
         unit.ProgressRate = string.Format("{0}/{1}", data.ProgressRate[0], data.ProgressRate[1]);
+        RewardSys.sRewardInfo[] reward = Singleton<RewardSys>.Inst.GetRewardDataNoSort(Singleton<GData>.Inst.GetPrize(data.RewardID).Reward);
+        for (int i = 0; i < unit.m_ItemReward.Length; i++)
+        {
+            if (i < reward.Length)
+                ItemIconManager.ProcessReward(ref unit.m_ItemReward[i], reward[i], false, false);
+            else
+                ItemIconManager.ProcessClose(ref unit.m_ItemReward[i]);
+        }
         unit.ShowBtn(data.GetFlag);
         unit.SetClickEvent(sys.ActiveEventClickEvent, data.ID);
     }
