@@ -165,6 +165,30 @@ public class ActiveTests
         finally { Leave(server); }
     }
 
+    /// <summary>
+    /// The first seven days' page (UI090) shows each task's prizes; a prize icon's click shows that prize's hint (UI084).
+    /// </summary>
+    [Fact]
+    public void AnEventRowsPrizeIconsShowThePrizesAndTheirHints()
+    {
+        GameServer server = Enter("ActEventIcons");
+        try
+        {
+            UI090_CelebrationEvent page = PvpTests.LoadPage<UI090_CelebrationEvent>(90);
+            UI084_ItemHint hint = PvpTests.LoadPage<UI084_ItemHint>(84);
+            Singleton<CelebrationEventSys>.Inst.OpenUIReday(CelebrationEventSys.EReDayRankType.sevenAct);
+            InfiniteScrollSys rows = page.transform.Find("EventScroll/m_ActiveEventScrollSys").GetComponent<InfiniteScrollSys>();
+            Func<UnityEngine.Transform> icon = () => rows.mItemList.Count > 0 ? rows.mItemList[0].Find("m_ItemReward0/Self") : null;
+            Pump(() => page.Visible && icon() != null && icon().Find("Name").GetComponent<UnityEngine.UI.Text>().text != "", 3000);
+            Assert.Equal("簽到錦囊", icon().Find("Name").GetComponent<UnityEngine.UI.Text>().text);
+
+            icon().Find("Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.True(hint.Visible);
+            Assert.Equal("簽到錦囊", hint.transform.Find("Name").GetComponent<UnityEngine.UI.Text>().text);
+        }
+        finally { Leave(server); }
+    }
+
     [Fact]
     public void TheFirstPurchaseOfferShowsItsUnpaidStageAndGivesNothing()
     {

@@ -111,6 +111,59 @@ public class ScreenExitsAndButtonsTests
     }
 
     /// <summary>
+    /// The achievements page's title tab lists the titles, its toggle only the held ones (none); the page's close, with
+    /// the toggle left on and the achievements tab shown, turns it off and shows the main screen again.
+    /// </summary>
+    [Fact]
+    public void AchievementsTitleTabsToggleListsTheHeldTitlesAndTheCloseResetsIt()
+    {
+        GameServer server = WarriorsTests.LogIn("ExitsTitles");
+        try
+        {
+            UI002_Main main = ShowMain();
+            UI036_Arch arch = PvpTests.LoadPage<UI036_Arch>(36);
+            Press(main.mMainBtnAy[14]);
+            Click(arch, "B02");
+            Assert.True(arch.mTitlePageObj.activeSelf);
+            Assert.Single(arch.gTitleList);
+            arch.HaveTog.isOn = true;
+            Assert.Empty(arch.gTitleList);
+
+            Click(arch, "B01");
+            Click(arch, "BtnClose");
+            Assert.False(arch.Visible);
+            Assert.True(main.Visible);
+            Assert.False(arch.HaveTog.isOn);
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>
+    /// The talent page (UI042's talent button, NextPage) opens on its first page, the one page the data names (its list
+    /// and page buttons are the prefab's: before, its show threw); its back button returns to the page under it.
+    /// </summary>
+    [Fact]
+    public void TalentPageOpensOnItsNamedPageAndGoesBack()
+    {
+        GameServer server = WarriorsTests.LogIn("ExitsTalent");
+        try
+        {
+            UI002_Main main = ShowMain();
+            UI033_OfficeTalent talent = PvpTests.LoadPage<UI033_OfficeTalent>(33);
+            MonoSingleton<UGUIManager>.Inst.NextPage(33, new int[1]);
+            Pump(() => true);
+            Assert.True(talent.Visible);
+            Assert.Equal("武勇", talent.BtnName[0].text);
+            Assert.False(talent.PgaeButton[1].gameObject.activeSelf);
+
+            Click(talent, "BtnBack");
+            Assert.False(talent.Visible);
+            Assert.True(main.Visible);
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>
     /// The bag (the main screen's bag button) shows the iron helmet, whose detail button opens UI072 with its set;
     /// UI072's close goes back to the bag, the bag's close to the main screen.
     /// </summary>

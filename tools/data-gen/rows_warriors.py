@@ -44,8 +44,9 @@ ROWS = {
                   'Item': [{'ID': 5202, 'Num': 1}], 'Lvlimit': 1},
                  {'ID': 2, 'OfficeType': 1, 'OfficeLevel': 2, 'StringNum': 13702, 'Prop': [{'Kind': 1, 'Value': 10}],
                   'Item': [{'ID': 5202, 'Num': 2}, {'ID': 65535, 'Num': 1}], 'Lvlimit': 2}],
-    # talent page 0: 0 at place 1, 1 at place 2 asking place 1 at level 1
+    # talent page 0: 0 at place 1, 1 at place 2 asking place 1 at level 1; the page's name on its first talent only
+    # (UI033 hides the other pages' tabs when the table's last row has no name)
     'OfficeTanlent': [{'ID': 0, 'OfficeID': 1, 'OfficeType': 0, 'PageName': 13801, 'PagePos': 1, 'SkillID': 201},
-                      {'ID': 1, 'OfficeID': 1, 'OfficeType': 0, 'PageName': 13801, 'PagePos': 2, 'SkillID': 202,
+                      {'ID': 1, 'OfficeID': 1, 'OfficeType': 0, 'PagePos': 2, 'SkillID': 202,
                        'Require': [{'Id': 1, 'Lv': 1}]}],
 }
