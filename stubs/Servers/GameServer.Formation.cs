@@ -150,7 +150,7 @@ public sealed partial class GameServer
         bool[] used = new bool[TEAM_POS + 1];
         for (int j = 0; j < men.Length; j++)
         {
-            Role m = team != null && j / 2 < team.Members.Count ? RoleByID(team.Members[j / 2]) : null;
+            Role m = MemberAt(team, j / 2);
             TeamLayout t;
             byte w = j % 2 == 0 ? (byte)GConst.MainRole : m != null && FormationOf(m).Teams.TryGetValue(FormationOf(m).Now, out t) ? t.WIdx[1] : byte.MaxValue;
             sSaveMan man = m != null ? ManOf(m, w) : new sSaveMan(true);
@@ -167,6 +167,14 @@ public sealed partial class GameServer
     }
 
     /// <summary>
+    /// The team's k-th member (the leader 0), null past its members or with no team.
+    /// </summary>
+    Role MemberAt(TeamRec team, int k)
+    {
+        return team != null && k < team.Members.Count ? RoleByID(team.Members[k]) : null;
+    }
+
+    /// <summary>
     /// 004-152: the party of the asker's team, its three member places in the team's order (the
     /// leader first; an empty one role 0) [dword role][string name], each followed by its two
     /// warriors (PartyMen) [word warrior][byte place 1-9, 0 none][byte evolution lv][word lv]
@@ -179,7 +187,7 @@ public sealed partial class GameServer
         Reply r = new Reply();
         for (int k = 0; k < TEAM_MAX; k++)
         {
-            Role m = team != null && k < team.Members.Count ? RoleByID(team.Members[k]) : null;
+            Role m = MemberAt(team, k);
             r.DWord(m != null ? m.ManID : 0).Str(m != null ? m.Name : string.Empty);
             Put(r, men[2 * k], null);
             Put(r, men[2 * k + 1], null);

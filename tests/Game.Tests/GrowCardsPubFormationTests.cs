@@ -26,7 +26,7 @@ public class GrowCardsPubFormationTests
         return server;
     }
 
-    static void Use(ushort itemID)
+    internal static void Use(ushort itemID)
     {
         TPacket.PushWord(itemID); TPacket.PushWord(1);
         GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_USE_ITEM, true);

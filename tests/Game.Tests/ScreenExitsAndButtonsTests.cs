@@ -11,13 +11,6 @@ using static TestGame;
 /// </summary>
 public class ScreenExitsAndButtonsTests
 {
-    static void Use(ushort itemID)
-    {
-        TPacket.PushWord(itemID); TPacket.PushWord(1);
-        GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_USE_ITEM, true);
-        Pump(() => !GSocket.ProtocalFlag);
-    }
-
     /// <summary>
     /// The main screen (the loading page it asks when it hides, as the start loads it) shown as the first page.
     /// </summary>
@@ -29,12 +22,6 @@ public class ScreenExitsAndButtonsTests
         UI002_Main main = PvpTests.LoadPage<UI002_Main>(2);
         ui.NextPage(2);
         return main;
-    }
-
-    static void Press(GameObject button)
-    {
-        button.GetComponent<Button>().onClick.Invoke();
-        Pump(() => !GSocket.ProtocalFlag);
     }
 
     /// <summary>
@@ -248,8 +235,8 @@ public class ScreenExitsAndButtonsTests
         GameServer server = StartAndEnter("ExitsCards", items: true);
         try
         {
-            Use(5006);
-            Use(5008);
+            GrowCardsPubFormationTests.Use(5006);
+            GrowCardsPubFormationTests.Use(5008);
             UI127_Card page = PvpTests.LoadPage<UI127_Card>(127);
             MonoSingleton<UGUIManager>.Inst.NextPage(127);
             CardSys cards = Singleton<CardSys>.Inst;

@@ -155,7 +155,12 @@ public static class TestGame
     /// </summary>
     public static void Press(Component page, string path)
     {
-        Click(page, path);
+        Press(page.transform.Find(path).gameObject);
+    }
+
+    public static void Press(GameObject button)
+    {
+        button.GetComponent<Button>().onClick.Invoke();
         Pump(() => !GSocket.ProtocalFlag);
     }
 
