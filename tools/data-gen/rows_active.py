@@ -20,8 +20,8 @@ SIGN_DAYS = [{'PrizeID': 1103 if d == 27 else 1101 + d % 2} for d in range(31)]
 ROWS = {
     'ItemType': [{'ID': 5101, 'Name': 13611, 'Kind': 158, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 5},
                  {'ID': 5102, 'Name': 13612, 'Kind': 158, 'ColorLv': 3, 'NumStack': 99, 'SellMoney': 50}],
-    # 1101 a sign-in pouch, 1102 500 money, 1103 / 1122 the month's box
-    'PrizeType': [{'ID': 1101, 'Reward': [{'ItemID': 5101, 'Num': 1}]}, {'ID': 1102, 'Reward': [{'ItemID': 3, 'Num': 500}]},
+    # 1101 a sign-in pouch and 30 gold, 1102 500 money, 1103 / 1122 the month's box
+    'PrizeType': [{'ID': 1101, 'Reward': [{'ItemID': 5101, 'Num': 1}, {'ItemID': 1, 'Num': 30}]}, {'ID': 1102, 'Reward': [{'ItemID': 3, 'Num': 500}]},
                   {'ID': 1103, 'Reward': [{'ItemID': 5102, 'Num': 1}]}, {'ID': 1122, 'Reward': [{'ItemID': 5102, 'Num': 1}]}],
     'ActData': [
         # sign-in: ValueAy [0] today's flag, [1] the month's sign-in count, [2] its make-up count
