@@ -69,7 +69,8 @@ public class UI018_WarriorMulti : BaseUGUI
         {
             if (UISwitch != null)
                 UISwitch.CloseUI();
-            MonoSingleton<UGUIManager>.Inst.LastPage();
+            else
+                MonoSingleton<UGUIManager>.Inst.LastPage();
         });
     }
 

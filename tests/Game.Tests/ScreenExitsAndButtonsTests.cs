@@ -12,15 +12,19 @@ using static TestGame;
 public class ScreenExitsAndButtonsTests
 {
     /// <summary>
-    /// The main screen (the loading page it asks when it hides, as the start loads it) shown as the first page.
+    /// The main screen (the loading page it asks when it hides, as the start loads it) shown as the first page; not
+    /// pushed, it is shown as the page the entry put on the page stack, the one page there (as after a new login).
     /// </summary>
-    static UI002_Main ShowMain()
+    static UI002_Main ShowMain(bool push = true)
     {
         UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
         ((System.Collections.Generic.Dictionary<int, BaseUGUI>)typeof(UGUIManager).GetField("mComAy",
             System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui)).Add(4, new GameObject("UI004").AddComponent<UI004_Loading>());
         UI002_Main main = PvpTests.LoadPage<UI002_Main>(2);
-        ui.NextPage(2);
+        if (push)
+            ui.NextPage(2);
+        else
+            ui.OpenUI(2);
         return main;
     }
 
@@ -92,6 +96,27 @@ public class ScreenExitsAndButtonsTests
             Press(main.mTopValueAy[1]);
             Click(vip, "BtnClose");
             Assert.False(vip.Visible);
+            Assert.True(main.Visible);
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>
+    /// The melting page (the main screen's melting button) closes back to the main screen, the one page under it (as
+    /// after a new login): the close goes back a page once.
+    /// </summary>
+    [Fact]
+    public void MeltingPageClosesBackToTheMainScreen()
+    {
+        GameServer server = WarriorsTests.LogIn("ExitsMelting");
+        try
+        {
+            UI002_Main main = ShowMain(false);
+            UI018_WarriorMulti melting = PvpTests.LoadPage<UI018_WarriorMulti>(18);
+            Press(main.mMainBtnAy[8]);
+            Assert.True(melting.Visible);
+            Click(melting, "BtnClose");
+            Assert.False(melting.Visible);
             Assert.True(main.Visible);
         }
         finally { Stop(server); }

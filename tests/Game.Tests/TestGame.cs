@@ -59,6 +59,8 @@ public static class TestGame
         typeof(RMS).GetField("asyncLoadCount", STATIC).SetValue(null, 0);
         ((System.Collections.IList)typeof(RMS).GetField("asyncWaitingLoad", STATIC).GetValue(null)).Clear();
         RMSGlobal.ResetRMS();
+        object pages = typeof(UGUIManager).GetField("mMyStack", STATIC).GetValue(null);   // no page on the page stack
+        pages.GetType().GetMethod("Clear").Invoke(pages, null);
         foreach (Type t in typeof(GData).Assembly.GetTypes())
         {
             if (t.IsAbstract || t.ContainsGenericParameters)
