@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using MyIails;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using static TestGame;
@@ -187,6 +188,50 @@ public class ScreenClosesAndButtonsTests
             ChatRoomSys.curPostBox = ChatRoomSys.EChatroom_PostBox.PicBox;   // a static: the next chat page loads on it
             Stop(server);
         }
+    }
+
+    /// <summary>
+    /// The chat's post box pages and settings pages are groups of their own, its block toggles in none: a post box page
+    /// leaves the team channel chosen, so a phrase there with no team is refused (none comes back); two blocked channels
+    /// stay on together through a settings tab, and the settings' close keeps them.
+    /// </summary>
+    [Fact]
+    public void ChatPagesLeaveTheChannelAndBlockTogglesHoldTogether()
+    {
+        GameServer server = StartAndEnter("CloseToggles");
+        try
+        {
+            UI103_ChatRoom page = PvpTests.LoadPage<UI103_ChatRoom>(103);
+            UI.OpenUI(103, 3);
+            Tap(page, "PnlChatUI/PnlChannel/GridChannel/ToggleChannel4");
+            Click(page, "pnlChatUI/btnPostBox");
+            Tap(page, "pnlPostBox/togglePostBoxAy1");
+            Assert.Equal(4, page.curChannael);
+            string phrase = Singleton<ChatRoomSys>.Inst.TextBoxAy[1];
+            Press(page, "pnlPostBox/pnlTextBox/showTextBoxAy1");
+            Pump(() => Singleton<ChatRoomSys>.Inst.mAllChannelList.Any(x => x.chatMSG == phrase), 1500);
+            Assert.DoesNotContain(Singleton<ChatRoomSys>.Inst.mAllChannelList, x => x.chatMSG == phrase);
+
+            Click(page, "pnlChatUI/btnSetting");
+            Tap(page, "pnlSetting/toggleSettingPageAy1");
+            Tap(page, "pnlSetting/pnlBlockChannelAndPlayTalking/pnlBlockChannel/toggleBlockChamnnelAy1");
+            Tap(page, "pnlSetting/pnlBlockChannelAndPlayTalking/pnlBlockChannel/toggleBlockChamnnelAy2");
+            Tap(page, "pnlSetting/toggleSettingPageAy2");
+            Click(page, "pnlSetting/btnCloseSetting");
+            Assert.Equal(new[] { false, true, true, false, false }, Singleton<ChatRoomSys>.Inst.blockChannelAy.Take(5));
+            Assert.Equal(4, page.curChannael);
+        }
+        finally
+        {
+            ChatRoomSys.curPostBox = ChatRoomSys.EChatroom_PostBox.PicBox;   // statics: the next chat page loads on them
+            ChatRoomSys.curSettingPage = ChatRoomSys.EChatroom_SettingPage.BlockPlayer;
+            Stop(server);
+        }
+    }
+
+    static void Tap(Component page, string path)
+    {
+        page.transform.Find(path).GetComponent<Toggle>().OnPointerClick(new PointerEventData(null));
     }
 
     /// <summary>

@@ -81,7 +81,7 @@ namespace UnityEngine
         /// A line `path/to/child.field[.field] = path/to/other` links a serialized field (also one inside a struct/class
         /// field; `field[k]` an array's element k) to the other object, as the inspector does for an object whose name is not the
         /// field's; for a field of an enum, number or string the right side is the value the inspector sets
-        /// (e.g. `Cell.mItem.UnitType = Change`).
+        /// (e.g. `Cell.mItem.UnitType = Change`); `= none` leaves the component's field empty (e.g. a toggle's m_Group: in no group).
         static GameObject LoadPrefab(string name, string text)
         {
             var go = new GameObject(name, true, true);
@@ -287,8 +287,16 @@ namespace UnityEngine
         {
             string[] fields = from.Split('.');
             foreach (Component c in Child(root, fields[0]).m_Components)
-                if (SetRef(c, fields, 1, root, to)) return;
+                if (to == "none" ? LeaveEmpty(c, fields) : SetRef(c, fields, 1, root, to)) return;
             Debug.LogWarning("Prefab '" + name + "': cannot link '" + from + " = " + to + "'");
+        }
+
+        // `field = none`: the component's own field stays empty, as the inspector's None (no object of its name, no blank one).
+        static bool LeaveEmpty(Component c, string[] fields)
+        {
+            if (fields.Length != 2 || Cloner.SerializedFields(c.GetType()).Find(f => f.Name == fields[1]) == null) return false;
+            (c.m_LeftEmpty ??= new List<string>()).Add(fields[1]);
+            return true;
         }
 
         // Sets fields[i] of target (through struct/class fields and `name[k]` array elements down to the last name) to the

@@ -64,6 +64,7 @@ namespace UnityEngine
                 var nc = (Component)Activator.CreateInstance(c.GetType(), true);
                 nc.m_GameObject = go;
                 if (c is Behaviour b) ((Behaviour)nc).m_Enabled = b.m_Enabled;
+                nc.m_LeftEmpty = c.m_LeftEmpty;
                 go.m_Components.Add(nc);
                 map[c] = nc;
             }

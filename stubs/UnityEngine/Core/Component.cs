@@ -7,6 +7,7 @@ namespace UnityEngine
     public class Component : Object
     {
         [NonSerialized] internal GameObject m_GameObject;
+        [NonSerialized] internal List<string> m_LeftEmpty;   // fields a prefab file leaves empty (`field = none`): no wiring, no blank
 
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.transform;

@@ -112,6 +112,7 @@ namespace UnityEngine
                 object v = f.GetValue(target);
                 if (CanFill(ft))
                 {
+                    if (target == owner && owner.m_LeftEmpty != null && owner.m_LeftEmpty.Contains(f.Name)) continue;
                     if (v == null || v is Object o && !Object.IsAlive(o)) f.SetValue(target, Named(owner, ft, f.Name, start) ?? (ft == typeof(UI.ToggleGroup) ? null : Make(owner, ft, f.Name, depth)));   // a toggle in no group is common: only a group the file names is wired
                 }
                 else if (ft.IsArray)
