@@ -33,7 +33,7 @@ public class PurchasesTests
         host.Execute("click UI092/mUnitAy2/Self/NineCardBtn");
         Assert.True(StartTests.Until(host, "UI093/mBtn", 5), "no card page" + StartTests.Tail(host));
         host.Execute("type UI093/mSerialNumber 1234567890");
-        host.Execute("type UI093/mPassWord 1234567890");
+        host.Execute("type UI093/mPWObj/mPassWord 1234567890");
         host.Execute("click UI093/mBtn");
         Assert.True(StartTests.Until(host, failed, 5), "the card did not end" + StartTests.Tail(host));
         host.Execute("click UI001/InquiryBtnAy0");

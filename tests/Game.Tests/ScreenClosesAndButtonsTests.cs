@@ -235,6 +235,21 @@ public class ScreenClosesAndButtonsTests
     }
 
     /// <summary>
+    /// The serial code's form shows its one field, the card code's form the password field too (in mPWObj).
+    /// </summary>
+    [Fact]
+    public void SerialFormShowsThePasswordFieldForCardCodesOnly()
+    {
+        Reset();
+        UI093_SerialNumberInput page = PvpTests.LoadPage<UI093_SerialNumberInput>(93);
+        Singleton<SerialNumberInputSys>.Inst.OpenUI(SerialNumberInputSys.eSNKind.ChangePrize);
+        Assert.Single(page.GetComponentsInChildren<InputField>());
+        Click(page, "BtnClose");
+        Singleton<SerialNumberInputSys>.Inst.OpenUI(SerialNumberInputSys.eSNKind.NineCard);
+        Assert.Equal(2, page.GetComponentsInChildren<InputField>().Length);
+    }
+
+    /// <summary>
     /// The login view's list shows the saved accounts in their order (after the hidden blank); one picked there becomes
     /// the one shown and logged in with (accounts saved by earlier logins of the process may come before).
     /// </summary>
