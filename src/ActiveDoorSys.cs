@@ -29,10 +29,13 @@ public class ActiveDoorSys : Singleton<ActiveDoorSys>
 
     /// <summary>
     /// Only rows with UIID 2 are sorted into tabs, by UIKind 1, 2 or 3; other kinds are dropped.
-    /// The lists are never cleared, so calling this again adds duplicates.
+    /// The lists are filled afresh at each call (each entry into the game sends the activities).
     /// </summary>
     public void SetData()
     {
+        mShowWelfareList.Clear();
+        mShowAdventureList.Clear();
+        mShowSportsList.Clear();
         Dictionary<ushort,sActData> temp = Singleton<GData>.Inst.GetActData();
         sActData[] aryTemp = new sActData[temp.Count];
         temp.Values.CopyTo(aryTemp,0);

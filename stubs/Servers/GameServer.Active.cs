@@ -131,17 +131,14 @@ public sealed partial class GameServer
     /// After entering: the flags of the activities that still hold (after the day's reset of
     /// 001-074), and the month's counts restarted when the month turned. Then 015-002, the
     /// activity rows the server changed from the shipped data ([byte count], none here): after it
-    /// the client sorts its activities into the activity door (ActiveDoorSys.SetData), once a
-    /// connection, as a later entry (the town after the new-hand part) would sort them twice.
+    /// the client sorts its activities into the activity door afresh (ActiveDoorSys.SetData).
     /// </summary>
     void ActiveEnter(Session s)
     {
         ActiveState a = ActiveOf(s.Account.Role);
         MonthTurn(s.Account.Role, a);
         SendActFlags(s, a.Flags.Keys.Where(f => HasActFlag(a, f)).ToList());
-        if (!s.ActRowsSent)
-            Send(s, 15, 2, new Reply().Byte(0));
-        s.ActRowsSent = true;
+        Send(s, 15, 2, new Reply().Byte(0));
     }
 
     #region flags and counts

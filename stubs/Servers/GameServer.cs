@@ -130,7 +130,6 @@ public sealed partial class GameServer
     {
         public NetworkStream Stream;
         public Account Account;
-        public bool ActRowsSent;        // 015-002 goes once a connection (the client adds its rows again each time)
     }
 
     void Serve(TcpClient client)

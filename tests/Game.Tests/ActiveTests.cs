@@ -292,6 +292,26 @@ public class ActiveTests
     }
 
     /// <summary>
+    /// A second entry in the session (logout and login, 001-086) brings the activities again: the door lists each tile once.
+    /// </summary>
+    [Fact]
+    public void TheActiveDoorListsEachTileOnceAfterASecondEntry()
+    {
+        GameServer server = Enter("ActDoorTwice");
+        ActiveDoorSys door = Singleton<ActiveDoorSys>.Inst;
+        try
+        {
+            Pump(() => door.GetCount(EActiveDoorKind.Sports) > 0);
+            int sorted = 0;
+            TNetMessageProc rows = GSocket.Cmds.NetMsgProcs[15, 2];
+            GSocket.Cmds.NetMsgProcs[15, 2] = (ref TNetMsg m) => { rows(ref m); sorted++; };
+            TestGame.Reenter(() => sorted == 1);
+            Assert.Equal(new[] { 1, 1, 2 }, new[] { door.GetCount(0), door.GetCount(1), door.GetCount(2) });
+        }
+        finally { Leave(server); }
+    }
+
+    /// <summary>
     /// The battle-point achievement (Achievement 1) is reached in the new-hand part (UI002 checks
     /// it); the part's end drops the client's flags and the client reports it once a session, so
     /// the server's entry (015-040) brings its flag back; taking it pays PrizeType 1 into the bag.
