@@ -189,6 +189,31 @@ public sealed partial class GameServer
         Send(s, 2, 10, new Reply().Word(role.SceneID).Byte(1).Float(role.X).Float(role.Z).DWord(portal.Facedirection));
     }
 
+    /// <summary>
+    /// The diary's teleport (UIUse MissionTeleport, before it is paid; false: refused, nothing paid):
+    /// [word scene][byte search kind][word scene index], the mission step's place; an NPC (kind 1) of
+    /// the scene's NPC table takes the role to where it stands (on line 1), as a town portal does.
+    /// </summary>
+    bool UseWorldFeature(Session s, Role role, EUISell feature, ref ByteArray buf)
+    {
+        if (feature != EUISell.MissionTeleport)
+            return true;
+        ushort scene = TPacket.GetBufToWord(ref buf);
+        byte kind = TPacket.GetBufToByte(ref buf);
+        ushort index = TPacket.GetBufToWord(ref buf);
+        if (mSceneNpcs == null)
+            mSceneNpcs = new List<sClientGrow>(StructReader.ReadsClientGrowArray(Table("ClientGrow")));
+        int at = mSceneNpcs.FindIndex(g => g.SceneID == scene && g.SceneIndex == index && g.Open == 0);
+        if (kind != 1 || at < 0)
+            return false;
+        role.SceneID = scene;
+        role.X = mSceneNpcs[at].InitPos.X / 1000f;
+        role.Z = mSceneNpcs[at].InitPos.Y / 1000f;
+        World(role).Branch = 1;
+        Send(s, 2, 10, new Reply().Word(role.SceneID).Byte(1).Float(role.X).Float(role.Z).DWord(0));
+        return true;
+    }
+
     #endregion
 
     #region scene events, tutorial flags, battle quotes

@@ -71,6 +71,42 @@ public class WorldTests
         }
     }
 
+    /// <summary>
+    /// The diary's teleport (UI044 -> GPlayerData.GetPortalCommand, UIUse MissionTeleport) takes the
+    /// role to its step's NPC for 10 gold: mission 9003's, Xuchang's guard (scene 2, NPC 3 at (8, 5)).
+    /// A place with no NPC is refused and costs nothing (the gold then pays the right one).
+    /// </summary>
+    [Fact]
+    public void DiaryTeleportTakesTheRoleToTheStepsNpcForGold()
+    {
+        GameServer server = TestGame.StartAndEnter("WorldDiaryTeleport");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            Assert.True(server.SetGold("WorldDiaryTeleport", 10));
+            player.GoldMoney = 10;
+            sPathFindNpc step = Singleton<GData>.Inst.GetMissionData(9003).StepAy[1].PathFindNpcAy[0];
+            sPathFindNpc nowhere = step;
+            nowhere.SceneIndex = 99;
+            int sent = 0;
+            foreach (sPathFindNpc place in new[] { nowhere, step })
+            {
+                player.GetPortalCommand(new sMissionPortalConsume(place), cmd => { cmd.Invoke(null); sent++; });
+                Pump(() => sent > 0);
+                sent = 0;
+            }
+            Pump(() => player.LocalSceneID == 2 && player.GoldMoney == 0);
+
+            Assert.Equal(2, player.LocalSceneID);
+            Assert.Equal(new Vector3(8f, 0f, 5f), player.Position);
+            Assert.Equal(0u, player.GoldMoney);
+        }
+        finally
+        {
+            Stop(server);
+        }
+    }
+
     [Fact]
     public void LineListGivesTheScenesLines()
     {

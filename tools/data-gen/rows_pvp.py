@@ -86,6 +86,8 @@ ROWS['ActData'] = [{'Idx': 58, 'ActID': 58, 'PrizeID': 1958},
 ROWS['ActPrize'] = [{'ID': 1958, 'InfoAy': [{'Value': 1, 'Explan': 960201, 'PrizeID': 1901, 'PrizeFlag': 59}]}]
 # the mission diary (UI044): both missions in chapter 1 (its name Bstring MissionChapter + 1)
 TEXTS.update({20368: '任務說明', 20369: '任務獎勵', 20371: '傳送', 160725: '任務日誌', 21311: '尚未接受', 960301: '第一章'})
+# its teleport's confirm box (UI044_MissionDiary.GetMissionTeleportCommand: title, message, the price's label, the button)
+TEXTS.update({21702: '傳送', 161511: '花費金元寶傳送到任務地點？', 21699: '到達目的地', 20674: '確定'})
 ROWS['Diary'] = [{'ID': 9001, 'Chapter': 1}, {'ID': 9002, 'Chapter': 1}]
 ROWS['Bstring'] = [{'Kind': 1, 'StringBaseId': 960300}]
 # experience (value item 7, BattleResultSys.EXP_ITEM_ID) as a prize box shows it
