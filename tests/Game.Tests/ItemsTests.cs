@@ -368,7 +368,7 @@ public class ItemsTests
     }
 
     /// <summary>
-    /// A serial number (SerialNumberInputSys.ChangePrize, 028-001) gives its prize once; the answer
+    /// A serial number (SerialNumberInputSys.ChangePrize, 028-001) gives its prize once (GIFT2026's 30 gold too); the answer
     /// ends the wait either way, and brings the role's growth (LV45's level at once).
     /// </summary>
     [Fact]
@@ -385,6 +385,9 @@ public class ItemsTests
                 Pump(() => !GSocket.ProtocalFlag);
             }
             Assert.Equal(1, Count(5101));
+            // its prize 1101 carries the role's gold, once; no VIP comes with it
+            Assert.Equal(30u, Singleton<GPlayerData>.Inst.GoldMoney);
+            Assert.Equal(0, Singleton<GPlayerData>.Inst.VipLv);
             serial.SerialNumber = "LV45";
             serial.ChangePrize();
             Pump(() => !GSocket.ProtocalFlag);
