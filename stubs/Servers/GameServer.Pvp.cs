@@ -579,11 +579,14 @@ public sealed partial class GameServer
 
     /// <summary>
     /// The price of a paid UI feature: the contest's first refreshes of the day are free.
+    /// The plural coin draw costs one price for each of the day's draws left.
     /// </summary>
     uint UIPrice(Role role, byte id)
     {
         if ((EUISell)id == EUISell.ContestReFresh && role != null && ByteCount(role, ERoleCount.ContestReFresh) < CONTEST_FREE_REFRESH)
             return 0;
+        if ((EUISell)id == EUISell.MidasTouchPluralTimes)
+            return UI_PRICE * (uint)MidasDraws(role, id);
         return UI_PRICE;
     }
 

@@ -564,21 +564,22 @@ public sealed partial class GameServer
 
     /// <summary>
     /// Prices and use counts of paid UI features: 10 gold (UI_PRICE_KIND) but the warriors' (UIPrice,
-    /// UIPriceKind), none used today.
+    /// UIPriceKind), none used today; the last field is the money a coin draw gives (MidasDraws).
     /// </summary>
     void UIQuery(Session s, ref ByteArray buf)
     {
         byte count = TPacket.GetBufToByte(ref buf);
         DateTime now = DateTime.Now;
         Reply r = new Reply().Byte(count);
+        Role role = s.Account != null ? s.Account.Role : null;
         for (int i = 0; i < count; i++)
         {
             byte id = TPacket.GetBufToByte(ref buf);
             ushort universal = TPacket.GetBufToWord(ref buf);
-            r.Byte(id).Word(universal).Byte(UIPriceKind(id)).DWord(UIPrice(s.Account != null ? s.Account.Role : null, id, universal));
+            r.Byte(id).Word(universal).Byte(UIPriceKind(id)).DWord(UIPrice(role, id, universal));
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
-            r.Byte(0).Double(0).DWord(0);
+            r.Byte(0).Double(0).DWord(MIDAS_MONEY * (uint)MidasDraws(role, id));
         }
         Send(s, (byte)PacketCMDType.PCMD_TYPE_UI_USE_TIMES, (byte)PacketCMD.PCMD_UI_USE_TIMES, r);
     }
@@ -600,7 +601,7 @@ public sealed partial class GameServer
         byte kind = UIPriceKind(id);
         if (role == null || Balance(role, kind) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf)
             || !UseFormationFeature(s, role, (EUISell)id, ref buf) || !UseWarriorsFeature(s, role, (EUISell)id, universal, ref buf)
-            || !UseTreasureFeature(s, role, (EUISell)id, universal))
+            || !UseTreasureFeature(s, role, (EUISell)id, universal) || !UseMidasTouch(s, role, (EUISell)id))
         {
             r.Byte(255);
         }
