@@ -447,16 +447,18 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// count warriors recruited in an area (SeekWarrior rows of Kind = area with a warrior, not
-    /// hidden, whose Lv the role reaches), each drawn at random and joining at its table star;
-    /// the warriors (003-020) go first, then 026-002 [byte result][byte n] then [word item 15]
-    /// [dword warrior] each. Refused (false, nothing given): 3 nobody to recruit there,
-    /// SEEK_FULL the role has no room for them.
+    /// count draws in an area (SeekWarrior rows of Kind = area with a warrior, or without one and
+    /// with an ItemID - one of that item -, not hidden, whose Lv the role reaches), each drawn at
+    /// random, a warrior joining at its table star; the warriors (003-020) and bag slots (003-001)
+    /// go first, then 026-002 [byte result][byte n] then [word item 15][dword warrior] each
+    /// warrior, [word item][dword 1] each item. Refused (false, nothing given): 3 nobody to
+    /// recruit there, SEEK_FULL the role has no room for that many warriors.
     /// </summary>
     bool Recruit(Session s, Role role, byte area, int count)
     {
         List<sSeekWarrior> rows = WarriorTables.Seek.Values
-            .Where(x => x.Kind == area && mWarriorTypes.ContainsKey(x.WarriorID) && x.IsHide == 0 && role.Lv >= x.Lv).OrderBy(x => x.ID).ToList();
+            .Where(x => x.Kind == area && (mWarriorTypes.ContainsKey(x.WarriorID) || x.WarriorID == 0 && mItemTypes.ContainsKey(x.ItemID))
+                && x.IsHide == 0 && role.Lv >= x.Lv).OrderBy(x => x.ID).ToList();
         byte result = rows.Count == 0 ? (byte)3 : GConst.Max_GETWARRIORNUM - 1 - ItemsOf(role).Warriors.Count < count ? SEEK_FULL : (byte)1;
         Reply r = new Reply().Byte(result);
         if (result != 1)
@@ -465,17 +467,26 @@ public sealed partial class GameServer
             return false;
         }
         List<byte> got = new List<byte>();
-        List<ushort> ids = new List<ushort>();
+        List<ushort> ids = new List<ushort>(), items = new List<ushort>(), changed = new List<ushort>();
         for (int i = 0; i < count; i++)
         {
-            ushort id = rows[mRandom.Next(rows.Count)].WarriorID;
-            got.Add((byte)GiveWarrior(s.Account.Name, id, mWarriorTypes[id].Rank));
-            ids.Add(id);
+            sSeekWarrior row = rows[mRandom.Next(rows.Count)];
+            if (row.WarriorID == 0 && AddToBag(role, BagOf(role), row.ItemID, 1, changed))
+                items.Add(row.ItemID);
+            else if (row.WarriorID != 0)
+            {
+                got.Add((byte)GiveWarrior(s.Account.Name, row.WarriorID, mWarriorTypes[row.WarriorID].Rank));
+                ids.Add(row.WarriorID);
+            }
         }
         SendWarriors(s, role, got, false);
-        r.Byte((byte)ids.Count);
+        if (changed.Count > 0)
+            SendSlots(s, BagOf(role), changed, true);
+        r.Byte((byte)(ids.Count + items.Count));
         foreach (ushort id in ids)
             r.Word((ushort)ItemSys.eItemKind.Warrior_15).DWord(id);
+        foreach (ushort id in items)
+            r.Word(id).DWord(1);
         Send(s, MSG_C_W.SeekWarror, MSG_W_C.B_SeekWarrior_UseItem, r);
         return true;
     }

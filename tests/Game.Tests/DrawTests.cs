@@ -54,4 +54,39 @@ public class DrawTests
         }
         finally { TestGame.Stop(server); }
     }
+
+    /// <summary>
+    /// From level 2 a token draw may give an item; one that does may meet the sudden event, whose
+    /// prize button shows the item, which is in the bag.
+    /// </summary>
+    [Fact]
+    public void RecruitDrawOfAnItemMeetsTheSuddenEventAndItsPrizeIsTaken()
+    {
+        GameServer server = WarriorsTests.LogIn("SuddenDraw");
+        try
+        {
+            Serial("LV45");
+            Assert.True(server.GiveItem("SuddenDraw", SeekWarriorSys.ITEM_ID_SEEKWARRIOR, 99));
+            TestGame.Reenter(() => Singleton<SeekWarriorSys>.Inst.GetSeekWarriorItemNum() == 99);
+            UI073_SeekWarrior page = PvpTests.LoadPage<UI073_SeekWarrior>(73);
+            page.name = "UI073";    // as the game names a loaded screen (the page finds its parts by it)
+            UI006_Reward reward = PvpTests.LoadPage<UI006_Reward>(6);
+            MonoSingleton<UGUIManager>.Inst.NextPage((ushort)EUINum.SeekWarriorUI);   // UI002's recruiting button
+            EngineLoop.Tick();
+            Assert.False(page.pnlSudden.activeSelf);
+            for (int i = 0; i < 99 && !page.pnlSudden.activeSelf; i++)
+            {
+                TestGame.Press(page, "pnlSeekByItem/btnSeek_One");
+                TestGame.Pump(() => !Singleton<SeekWarriorSys>.Inst.isSeeking);
+            }
+            Assert.True(page.pnlSudden.activeSelf);
+            TestGame.Press(page, "pnlSudden/btnSuddenReward");
+            EngineLoop.Tick();
+            Assert.True(reward.Visible);
+            string item = reward.transform.Find("Scroll/mScroll/0/mReward0/Self/Name").GetComponent<Text>().text;
+            ushort got = Array.Find(new ushort[] { 6501, 6502, 5202 }, id => GText.Get(Singleton<GData>.Inst.GetItemType(id).Name) == item);
+            Assert.True(GFunction.GetBagItemTotalNum(got) > 0);
+        }
+        finally { TestGame.Stop(server); }
+    }
 }
