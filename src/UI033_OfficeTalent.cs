@@ -104,7 +104,7 @@ public class UI033_OfficeTalent : BaseUGUI
 		{
 			for(int j = 0; j < Singleton<GData>.Inst.OfficeTanlent.Count; j++)
 			{
-				temp = Singleton<GData>.Inst.GetTanlentData((ushort)j);
+				temp = Singleton<GData>.Inst.GetTanlentData((ushort)(j + 1));
 				if(i == temp.OfficeType && temp.PageName != 0)
 				{
 					PgaeButton[i].gameObject.SetActive(true);
@@ -514,7 +514,7 @@ public class UI033_OfficeTalent : BaseUGUI
             }
 
             // 升到滿等，不顯示色塊 & 升等按鈕。
-            if (nowLv == 10)
+            if (nowLv >= NowTanlent.Lvlimlt)
             {
                 UpdateGroup.SetActive(false);
                 LimitGroup.SetActive(false);

@@ -345,6 +345,7 @@ public sealed partial class GameServer
     /// the named twin warrior, which leaves; 65535 nothing; else bag items); the client raises the
     /// star itself on the answer, the twins gone (003-020) and the items (003-001) are sent.
     /// SeekWarriorOne/Ten [byte area][byte buy kind]: a recruit (Recruit) paid in gold.
+    /// TalentRestLv: every talent page of the main warrior cleared (the client clears its own on the answer).
     /// </summary>
     bool UseWarriorsFeature(Session s, Role role, EUISell feature, ushort universal, ref ByteArray buf)
     {
@@ -422,6 +423,9 @@ public sealed partial class GameServer
                 SendWarriors(s, role, twins, false);
             return true;
         }
+        if (feature == EUISell.TalentRestLv)
+            foreach (byte[] page in WarriorsOf(role).Talents)
+                Array.Clear(page, 0, page.Length);
         return true;
     }
 
@@ -686,9 +690,9 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// 004-036 [word talent]: the talent (OfficeTanlent) goes up a level when the role's level
-    /// opens its page (GConst.TALENT_NEED_PAGE_LIMIT) and the talent, the talents it requires on
-    /// its page have their levels, and the points left and the money pay for the level.
+    /// 004-036 [word talent]: the talent (OfficeTanlent) goes up a level when it is below its top
+    /// level (Lvlimlt), the role's level opens its page (GConst.TALENT_NEED_PAGE_LIMIT), the talents
+    /// it requires on its page have their levels, and the points left and the money pay for the level.
     /// [byte result][word talent][byte level]: 1 learnt, 2 points or money short, 3 not open.
     /// </summary>
     void LearnTalent(Session s, Role role, ref ByteArray buf)
@@ -704,7 +708,7 @@ public sealed partial class GameServer
             byte[] page = w.Talents[t.OfficeType];
             lv = page[t.PagePos - 1];
             uint money = TALENT_MONEY * (1u + lv);
-            if (lv >= TALENT_MAX || role.Lv < GConst.TALENT_NEED_PAGE_LIMIT[t.OfficeType] || role.Lv < t.Lvlimlt
+            if (lv >= TALENT_MAX || lv >= t.Lvlimlt || role.Lv < GConst.TALENT_NEED_PAGE_LIMIT[t.OfficeType]
                 || (t.Require ?? new sTanlentRequire[0]).Any(q => (q.Id != 0 || q.Lv != 0) && (q.Id == 0 || q.Id > 48 || page[q.Id - 1] < q.Lv)))
                 result = 3;
             else if (TalentPoints(role) < TalentPointsUsed(w) + TALENT_STARS[lv] || role.Money < money)

@@ -151,6 +151,52 @@ public class ScreenExitsAndButtonsTests
     }
 
     /// <summary>
+    /// At level 45 with the first stage's three stars, 2000 money and the GIFT2026 gold, the talent page shows its first
+    /// talent at 0 of its top level 1, learns it (the learn box leaves at the top) and the gold-priced reset clears it on the
+    /// server too: the page opened again still shows 0.
+    /// </summary>
+    [Fact]
+    public void TalentPageLearnsItsFirstTalentToItsTopAndTheResetClearsIt()
+    {
+        GameServer server = WarriorsTests.LogIn("ExitsTalentLearn");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            foreach (string code in new[] { "LV45", "GIFT2026" })
+            {
+                Singleton<SerialNumberInputSys>.Inst.SerialNumber = code;
+                Singleton<SerialNumberInputSys>.Inst.ChangePrize();
+                Pump(() => !GSocket.ProtocalFlag);
+            }
+            WinStage(Singleton<GData>.Inst.GetsChapterStage(101011));
+            Assert.True(server.GiveItem("ExitsTalentLearn", (ushort)ItemSys.eItemValueKind.Money_3, 1000));
+            Reenter(() => player.Money == 2000);
+            ShowMain();
+            UI033_OfficeTalent talent = PvpTests.LoadPage<UI033_OfficeTalent>(33);
+            MonoSingleton<UGUIManager>.Inst.NextPage(33, new int[1]);
+            Pump(() => talent.JobPoint.text == "3");
+            Text first = talent.transform.Find("Scroll/mScrollSys/0/mItem0/obj/Num").GetComponent<Text>();
+            Assert.Equal("0/1", first.text);
+
+            Click(talent, "UpdateGroup/Learn");
+            Pump(() => first.text == "1/1");
+            Assert.Equal("1/1", talent.SkillLv.text);
+            Assert.False(talent.UpdateGroup.activeSelf);
+
+            Click(talent, "Rest");
+            talent.SendClearMsg(null, 0);
+            Pump(() => player.GoldMoney == 20);
+            Assert.Equal("0/1", first.text);
+            Click(talent, "BtnBack");
+            MonoSingleton<UGUIManager>.Inst.NextPage(33, new int[1]);
+            Pump(() => false, 300);
+            Assert.Equal(0, player.GetJobSkill(0).lv[0]);
+            Assert.Equal("0/1", first.text);
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>
     /// The bag (the main screen's bag button) shows the iron helmet, whose detail button opens UI072 with its set;
     /// UI072's close goes back to the bag, the bag's close to the main screen.
     /// </summary>

@@ -148,11 +148,24 @@ public class WarriorsTests
             Assert.Equal(3u, player.JobSkillPoint);
 
             // The first page opens at level 20: the talent stays unlearnt.
-            TPacket.PushWord(0);
+            TPacket.PushWord(1);
             GSocket.SendMsg(4, 36);
             Pump(() => false, 300);
             Assert.Equal(0, player.GetJobSkill(0).lv[0]);
             MonoSingleton<BattleSys>.Inst.BattleClear();
+
+            // At level 45, with six points and money for two levels, it is learnt once: its top level (Lvlimlt) is 1.
+            Singleton<SerialNumberInputSys>.Inst.SerialNumber = "LV45";
+            Singleton<SerialNumberInputSys>.Inst.ChangePrize();
+            TestGame.WinStage(Singleton<GData>.Inst.GetsChapterStage(101021));
+            Assert.True(server.GiveItem("WarTalent", (ushort)ItemSys.eItemValueKind.Money_3, 5000));
+            for (int i = 0; i < 2; i++)
+            {
+                TPacket.PushWord(1);
+                GSocket.SendMsg(4, 36);
+                Pump(() => false, 300);
+            }
+            Assert.Equal(1, player.GetJobSkill(0).lv[0]);
         }
         finally { LogOut(server); }
     }

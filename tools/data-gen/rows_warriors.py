@@ -5,6 +5,8 @@ TEXTS = {
     12021: '趙雲', 13601: '美食', 13602: '虎符', 13701: '校尉', 13702: '都尉', 13801: '武勇',
     13901: '趙雲喜歡美食', 13902: '趙雲送你一份禮物', 14201: '強攻', 14202: '堅守',
     28100: '收下失敗', 100126: '點數不足', 20117: '酒館',
+    # the talent reset's box (UI033 Rest): the points given back, the gold held
+    20716: '重置天賦', 20725: '重置返還{0}點天賦點數（金元寶：{1}）', 20001: '確定',
 }
 ROWS = {
     'WarriorType': [
@@ -44,9 +46,10 @@ ROWS = {
                   'Item': [{'ID': 5202, 'Num': 1}], 'Lvlimit': 1},
                  {'ID': 2, 'OfficeType': 1, 'OfficeLevel': 2, 'StringNum': 13702, 'Prop': [{'Kind': 1, 'Value': 10}],
                   'Item': [{'ID': 5202, 'Num': 2}, {'ID': 65535, 'Num': 1}], 'Lvlimit': 2}],
-    # talent page 0: 0 at place 1, 1 at place 2 asking place 1 at level 1; the page's name on its first talent only
+    # talent page 0: 1 at place 1, 2 at place 2 asking place 1 at level 1 (ID 0 is an empty place to UI033);
+    # Lvlimlt the talent's top level; the page's name on its first talent only
     # (UI033 hides the other pages' tabs when the table's last row has no name)
-    'OfficeTanlent': [{'ID': 0, 'OfficeID': 1, 'OfficeType': 0, 'PageName': 13801, 'PagePos': 1, 'SkillID': 201},
-                      {'ID': 1, 'OfficeID': 1, 'OfficeType': 0, 'PagePos': 2, 'SkillID': 202,
+    'OfficeTanlent': [{'ID': 1, 'OfficeID': 1, 'OfficeType': 0, 'PageName': 13801, 'PagePos': 1, 'SkillID': 201, 'Lvlimlt': 1},
+                      {'ID': 2, 'OfficeID': 1, 'OfficeType': 0, 'PagePos': 2, 'SkillID': 202, 'Lvlimlt': 3,
                        'Require': [{'Id': 1, 'Lv': 1}]}],
 }
