@@ -197,6 +197,37 @@ public class ScreenExitsAndButtonsTests
     }
 
     /// <summary>
+    /// The recruit page's town warrior (UI073: the first town, its warriors, Zhao Yun's button) opens UI017, whose
+    /// skill icons S09-S11 show his three skill lines (WarriorType SkillAy_1..3, third place) in UI039, which stays.
+    /// </summary>
+    [Fact]
+    public void TownWarriorsSkillIconsShowHisSkillLines()
+    {
+        GameServer server = WarriorsTests.LogIn("ExitsLines");
+        try
+        {
+            UI002_Main main = ShowMain();
+            UI073_SeekWarrior seek = PvpTests.LoadPage<UI073_SeekWarrior>(73);
+            seek.name = "UI073";    // its own name, as UGUIManager names a page it loads (UI073 finds its parts by it)
+            UI017_SimpleRoleInfo info = PvpTests.LoadPage<UI017_SimpleRoleInfo>(17);
+            UI039_SkillShow skill = PvpTests.LoadPage<UI039_SkillShow>(39);
+            Press(main.mMainBtnAy[7]);
+            Press(seek, "ToggleArea/Drag/Mask/Scroll/DragObjTown(Clone)");
+            Press(seek, "btnTownWarrior");
+            Press(seek, "pnlTownWarrior/SeekScroll/SeekSCRsys/0/seekWarriorInfoItem0/BtnWarrior");
+            Assert.Equal("趙雲", info.mName.text);
+            string[] lines = { "連斬", "鐵壁", "鼓舞" };
+            for (int k = 0; k < 3; k++)
+            {
+                Press(info, "mInfoPageObj/mSkillIcon" + k + "/S" + (9 + k).ToString("00"));
+                Assert.True(skill.Visible);
+                Assert.Equal(lines[k], skill.Name.text);
+            }
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>
     /// The bag (the main screen's bag button) shows the iron helmet, whose detail button opens UI072 with its set;
     /// UI072's close goes back to the bag, the bag's close to the main screen.
     /// </summary>
