@@ -210,8 +210,8 @@ public class ScreenExitsAndButtonsTests
 
             Click(talent, "Rest");
             talent.SendClearMsg(null, 0);
-            Pump(() => player.GoldMoney == 20);
-            Assert.Equal("0/1", first.text);
+            Pump(() => first.text == "0/1");
+            Assert.Equal(20u, player.GoldMoney);
             Click(talent, "BtnBack");
             MonoSingleton<UGUIManager>.Inst.NextPage(33, new int[1]);
             Pump(() => false, 300);
