@@ -1432,7 +1432,8 @@ public class FactionSys : Singleton<FactionSys>
             }
 
             m_MembersDataInfo.RequestManID = 0;
-            SendFactionNews();
+            // The guild is fetched again, so the members tab lists the new member at once.
+            ObtainFactionData(false);
         }
     }
 

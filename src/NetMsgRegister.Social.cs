@@ -53,6 +53,9 @@ public static partial class NetMsgRegister
         // 010-030 the guild's hall of fame, 023-002 its roles' simple info
         Buf(procs, 10, 30, Rec_GuildCelebrity);
         Buf(procs, (byte)EMsgCM.RequestSummonList, (byte)EMsgSC.RequestSummonList, Rec_SummonList);
+        // 023-001 / 023-003 the guild fight's sign-up: [byte signed up], to an open UI138
+        Buf(procs, (byte)EMsgCM.RequestActTime, (byte)EMsgSC.RequestFightActTime, Rec_FightSignUp);
+        Buf(procs, (byte)EMsgCM.ReceiveActivePrize, (byte)EMsgSC.RoleActivePeizeChangeInfo, Rec_FightSignUp);
     }
 
     #region 008 chat
@@ -230,6 +233,13 @@ public static partial class NetMsgRegister
         sSimpleInfo[] infoAy = ReadSimpleInfos(ref buf, TPacket.GetBufToByte(ref buf));
         if (sys == (byte)ESys.Summon && MonoSingleton<UGUIManager>.Inst.IsUIVisible(138))
             (MonoSingleton<UGUIManager>.Inst.GetUIComponent(138) as UI138_FactionActivity).SendCelebrityInfo(infoAy);
+    }
+
+    static void Rec_FightSignUp(ref ByteArray buf)
+    {
+        bool signed = TPacket.GetBufToByte(ref buf) == 1;
+        if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(138))
+            (MonoSingleton<UGUIManager>.Inst.GetUIComponent(138) as UI138_FactionActivity).FightSignUp(signed);
     }
 
     #endregion
@@ -505,11 +515,11 @@ public static partial class NetMsgRegister
     /// 002 [byte count] FactionMenuData each; 003, 004 [byte result];
     /// 005 [byte found][byte camp] FactionMenuData; 006 [byte left];
     /// 007 [word id][dword leader][string name][byte camp][dword level][dword num][dword money]
-    ///     [string bulletin][byte member max];
+    ///     [string bulletin][byte member max][byte boxes][byte hall of fame prizes][byte punch-ins today][byte yesterday];
     /// 008 [byte result][string bulletin]; 009 [byte state][byte limit idx][byte n][word] x n
     ///     [byte ranks][byte kinds] then ranks x kinds [byte] now, the same again operable;
     /// 012 [byte count] then each [dword id][string name][byte rank][word lv][byte job]
-    ///     [dword contribution][byte online];
+    ///     [dword contribution][byte online][dword this week's][dword last week's][byte box given];
     /// 013 [dword id][byte rank]; 014 [byte type][dword id]; 015 [byte count] then each
     ///     [dword id][string name][word lv][byte job][string recommend];
     /// 016, 017, 018, 019, 021 [byte result]; 020 [byte count] then each [byte kind]
@@ -578,6 +588,10 @@ public static partial class NetMsgRegister
                     data.Money = TPacket.GetBufToDWord(ref buf);
                     data.Bulletin = TPacket.GetBufToStr(ref buf);
                     data.ManCountMax = TPacket.GetBufToByte(ref buf);
+                    data.ActBoxdNum = TPacket.GetBufToByte(ref buf);
+                    data.ActRankdNum = TPacket.GetBufToByte(ref buf);
+                    data.PunchCardToday = TPacket.GetBufToByte(ref buf);
+                    data.PunchCardYesterday = TPacket.GetBufToByte(ref buf);
                     fs.ObtainFactionDataResults(data, true);
                     break;
                 }
@@ -623,6 +637,9 @@ public static partial class NetMsgRegister
                         members[i].Job = TPacket.GetBufToByte(ref buf);
                         members[i].ContributionAll = TPacket.GetBufToDWord(ref buf);
                         members[i].IsOnline = TPacket.GetBufToByte(ref buf) != 0;
+                        members[i].ContributionWeek = TPacket.GetBufToDWord(ref buf);
+                        members[i].ContributionLastWeek = TPacket.GetBufToDWord(ref buf);
+                        members[i].GetAward = TPacket.GetBufToByte(ref buf);
                     }
                     fs.ObtainFactionMembersResults(members);
                     break;

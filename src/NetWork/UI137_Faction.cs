@@ -16,6 +16,7 @@ namespace NetWork
         public const int TOP_TAB_COUNT = 4;
         /// <summary>Top tab values from 50 on redraw page (value - 50).</summary>
         public const int REDRAW_TAB_BASE = 50;
+        public const uint FACTION_ACTIVITY_UI = 138;
 
         [System.Serializable]
         public class ApplyAddedMenuTab
@@ -54,6 +55,8 @@ namespace NetWork
         public Text FactionBulletin;
         public Text MissionStatus;
         public FactionMemberUI m_FactionMemberUI = new FactionMemberUI();
+        /// <summary>The guild's activities and services (FactionActivityUnit rows), each following its link.</summary>
+        public InfiniteScrollSys ActivitiesScrollSys;
         public Button BtnClose;
 
         public int m_ShowPage;
@@ -70,6 +73,7 @@ namespace NetWork
             ExistingScrollSys.Init();
             m_FactionMemberUI.MembersScrollSys.Init();
             m_FactionMemberUI.m_ApplyAddedMenuTab.isAddedFactionChecklistScrollSys.Init();
+            ActivitiesScrollSys.Init();
         }
 
         protected override void InitBtnFunc()
@@ -103,7 +107,8 @@ namespace NetWork
         }
 
         /// <summary>
-        /// Tab 0 is the guild info; tab N (or 50 + N to redraw it) shows page N.
+        /// Tab 0 is the guild info with its activities; tab N (or 50 + N to redraw it) shows page N;
+        /// the salaries tab opens the activity page UI138 on its salaries (its kind is the page).
         /// </summary>
         public void OnTopTabPageClickEvent(int tab)
         {
@@ -119,8 +124,13 @@ namespace NetWork
                 case (int)eFactionPage.ApplyAdded:
                     UpdateApplyAddedScrollSystemView(0);
                     break;
+                case (int)eFactionPage.Salaries:
+                    GFunction.ClickUINavigate(InstructionType.UI, FACTION_ACTIVITY_UI, m_ShowPage);
+                    break;
                 default:
                     SetFactionData(Singleton<FactionSys>.Inst.MyFaction);
+                    ActivitiesScrollSys.CommonExpand(Singleton<FactionSys>.Inst.ActivitiesListCount + Singleton<FactionSys>.Inst.ServiceListCount);
+                    ActivitiesScrollSys.RefreshData();
                     break;
             }
         }

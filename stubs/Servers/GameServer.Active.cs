@@ -90,6 +90,8 @@ public sealed partial class GameServer
         byte result;
         if (evt.ActKind != 0 && sub == 4)
             result = EventTask(role, evt, act, ref buf, flags, slots, values);
+        else if (sub == 4 && IsGuildAct(id))
+            result = GuildAct(role, act, ref buf, flags, slots, values);
         else if (act.ActKind == 0)
             result = act.ActID == 0 ? ACT_WRONG : ACT_CLOSED;
         else if (sub == 3)
@@ -154,7 +156,7 @@ public sealed partial class GameServer
         if (flag == 0 || !a.Flags.TryGetValue(flag, out set))
             return false;
         DateTime now = GameDay(DateTime.Now), then = GameDay(set);
-        if (flag >= 7001 && flag <= 7900)
+        if (flag >= 7001 && flag <= 7900 || flag == SALARY_FLAG)
             return now == then;
         if (flag >= 7901 && flag <= 8000)
             return now.Year == then.Year && now.Month == then.Month;

@@ -584,7 +584,7 @@ public sealed partial class GameServer
     {
         if ((EUISell)id == EUISell.ContestReFresh && role != null && ByteCount(role, ERoleCount.ContestReFresh) < CONTEST_FREE_REFRESH)
             return 0;
-        return UI_PRICE;
+        return IsDonation(id) ? DonatePrice(id) : UI_PRICE;
     }
 
     /// <summary>

@@ -103,9 +103,10 @@ public sealed partial class GameServer
                 break;
             case (byte)EMsgCM.RequestSummonList:
                 if (sub == (byte)EMsgSC.RequestSummonList) { SummonList(s, ref buf); return true; }
+                if (sub == (byte)EMsgSC.RequestFightActTime || sub == (byte)EMsgSC.RoleActivePeizeChangeInfo) { GuildFight(s, me, sub, ref buf); return true; }
                 break;
             case (byte)NetCmdSysType.CmdConfig:
-                if (sub == (byte)EConfigSubCmd.GetGuildBounsStatus) { Send(s, m, sub, new Reply().Byte(0)); return true; }
+                if (sub == (byte)EConfigSubCmd.GetGuildBounsStatus) { Send(s, m, sub, new Reply().Byte((byte)(SalaryDue(me) ? 1 : 0))); return true; }
                 break;
             case (byte)NetCmdSysType.CmdGwoup:
                 if (sub == (byte)EReqBasicSubCmd.PlayerInfo)
@@ -1009,12 +1010,13 @@ public sealed partial class GameServer
                 {
                     Reply r = new Reply();
                     if (mine == null)
-                        r.Word(0).DWord(0).Str(string.Empty).Byte(0).DWord(0).DWord(0).DWord(0).Str(string.Empty).Byte(0);
+                        r.Word(0).DWord(0).Str(string.Empty).Byte(0).DWord(0).DWord(0).DWord(0).Str(string.Empty).Byte(0).DWord(0);
                     else
                     {
                         uint lead = mine.Ranks.First(x => x.Value == (byte)eFAMembers.Leader).Key;
-                        r.Word(mine.ID).DWord(lead).Str(mine.Name).Byte(mine.Camp).DWord(1).DWord((uint)mine.Ranks.Count).DWord(0);
+                        r.Word(mine.ID).DWord(lead).Str(mine.Name).Byte(mine.Camp).DWord(1).DWord((uint)mine.Ranks.Count).DWord(WelfareOf(mine).Money);
                         r.Str(mine.Bulletin).Byte(GUILD_MEMBER_MAX);
+                        PutWelfare(r, mine);
                     }
                     Send(s, m, (byte)sub, r);
                     return true;
@@ -1049,8 +1051,9 @@ public sealed partial class GameServer
                         foreach (KeyValuePair<uint, byte> x in mine.Ranks)
                         {
                             Role role = RoleByID(x.Key);
-                            r.DWord(role.ManID).Str(role.Name).Byte(x.Value).Word(role.Lv).Byte(role.Arms).DWord(0);
+                            r.DWord(role.ManID).Str(role.Name).Byte(x.Value).Word(role.Lv).Byte(role.Arms).DWord(Dues(WelfareOf(mine).All, x.Key));
                             r.Byte((byte)(OnLine(role.ManID) != null ? 1 : 0));
+                            PutDues(r, mine, x.Key);
                         }
                     }
                     Send(s, m, (byte)sub, r);
@@ -1129,7 +1132,15 @@ public sealed partial class GameServer
     /// </summary>
     void Celebrity(Session s, Role me)
     {
-        GuildRec g = GuildOf(me.ManID);
+        List<Tuple<ushort, byte, uint>> fame = Fame(GuildOf(me.ManID));
+        Reply r = new Reply().Byte((byte)fame.Count);
+        foreach (var f in fame)
+            r.Word(f.Item1).Byte(f.Item2).DWord(f.Item3);
+        Send(s, 10, 30, r);
+    }
+
+    List<Tuple<ushort, byte, uint>> Fame(GuildRec g)
+    {
         var fame = new List<Tuple<ushort, byte, uint>>();
         foreach (ushort[] b in CELEBRITY_BOARDS)
         {
@@ -1138,10 +1149,7 @@ public sealed partial class GameServer
                 if (g.Ranks.ContainsKey(board[i].ManID))
                     fame.Add(Tuple.Create(b[1], (byte)(i + 1), board[i].ManID));
         }
-        Reply r = new Reply().Byte((byte)fame.Count);
-        foreach (var f in fame)
-            r.Word(f.Item1).Byte(f.Item2).DWord(f.Item3);
-        Send(s, 10, 30, r);
+        return fame;
     }
 
     /// <summary>

@@ -601,7 +601,7 @@ public sealed partial class GameServer
         byte kind = UIPriceKind(id);
         if (role == null || Balance(role, kind) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf)
             || !UseFormationFeature(s, role, (EUISell)id, ref buf) || !UseWarriorsFeature(s, role, (EUISell)id, universal, ref buf)
-            || !UseTreasureFeature(s, role, (EUISell)id, universal))
+            || !UseTreasureFeature(s, role, (EUISell)id, universal) || !UseGuildFeature(s, role, id))
         {
             r.Byte(255);
         }
