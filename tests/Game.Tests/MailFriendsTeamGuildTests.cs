@@ -219,4 +219,31 @@ public class MailFriendsTeamGuildTests : IDisposable
         Click(page, "FactionObj/PageTab0");
         Assert.True(page.PageObjAy[0].activeSelf);
     }
+
+    /// <summary>
+    /// The leader takes an applicant in on the applicants tab: the members tab lists the new member at once.
+    /// </summary>
+    [Fact]
+    public void AcceptedApplicantIsOnTheMembersTabAtOnce()
+    {
+        TestGame.QuickRole(mServer.Port, "Liege");
+        NetWork.UI137_Faction page = PvpTests.LoadPage<NetWork.UI137_Faction>(137);
+        FactionSys fs = Singleton<FactionSys>.Inst;
+        fs.ObtainFactionData(true);
+        page.m_ifFactionName.text = "Peach";
+        Press(page, "NoFactionObj/BtnCreate");
+        TestGame.Pump(() => fs.MembersCount == 1);
+        using (SocialTests.OtherPlayer other = new SocialTests.OtherPlayer(mServer.Port, "Vassal"))
+        {
+            other.Send(20, 3, BitConverter.GetBytes(Singleton<GPlayerData>.Inst.FactionID));
+            other.Wait(20, 3);
+            fs.SendFactionApplyAddedData();
+            TestGame.Pump(() => fs.ApplyAddedListCount == 1);
+            Click(page, "FactionObj/PageTab2");
+            Press(page, "FactionObj/PageObjAy2/ApplyScroll/isAddedFactionChecklistScrollSys/0/btnAddConfirm");
+            TestGame.Pump(() => fs.MembersCount == 2);
+            Click(page, "FactionObj/PageTab1");
+            Assert.Equal("Vassal", TextAt(page, "FactionObj/PageObjAy1/MembersScroll/MembersScrollSys/1/Name"));
+        }
+    }
 }
