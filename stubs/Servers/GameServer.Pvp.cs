@@ -587,7 +587,7 @@ public sealed partial class GameServer
             return 0;
         if ((EUISell)id == EUISell.MidasTouchPluralTimes)
             return UI_PRICE * (uint)MidasDraws(role, id);
-        return UI_PRICE;
+        return IsDonation(id) ? DonatePrice(id) : UI_PRICE;
     }
 
     /// <summary>

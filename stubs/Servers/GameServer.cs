@@ -602,7 +602,7 @@ public sealed partial class GameServer
         if (role == null || Balance(role, kind) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf)
             || !UseFormationFeature(s, role, (EUISell)id, ref buf) || !UseWarriorsFeature(s, role, (EUISell)id, universal, ref buf)
             || !UseTreasureFeature(s, role, (EUISell)id, universal) || !UseWorldFeature(s, role, (EUISell)id, ref buf)
-            || !UseMidasTouch(s, role, (EUISell)id))
+            || !UseMidasTouch(s, role, (EUISell)id) || !UseGuildFeature(s, role, id))
         {
             r.Byte(255);
         }
