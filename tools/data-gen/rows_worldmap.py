@@ -13,9 +13,11 @@ ROWS = {
                'RB': {'X': 50000, 'Y': -50000}, 'NameID': 991800, 'defaultVisible': 1}],
     # into Xuchang at (5, 5)
     'PortalStorage': [{'ID': 3, 'portalkind': 1, 'SceneID': 2, 'X': 5000, 'Y': 5000}],
-    # world map places (Locate / 1000 on the map), the towns' portals
+    # world map places (Locate / 1000 on the map), the towns' portals; Xuchang's pub is pub kind 101 (its
+    # warriors, from 003-021, show on its panel: WorldMapSys.GetPubNoWarriorList)
     'WorldMapTown': [{'SceneID': 1, 'TextureNo': 1, 'Locate': {'X': -100000, 'Y': 0}, 'PortalIndex': 1, 'cityNameID': 11001},
-                     {'SceneID': 2, 'TextureNo': 2, 'Locate': {'X': 100000, 'Y': 50000}, 'PortalIndex': 3, 'cityNameID': 991800}],
+                     {'SceneID': 2, 'TextureNo': 2, 'Locate': {'X': 100000, 'Y': 50000}, 'PortalIndex': 3, 'cityNameID': 991800,
+                      'PubNo': 101}],
 }
 # the main mission after 9002 (opened by its flag 902), for level 10: the navigation tracks it (UI051 adds
 # the level it needs) and the diary (UI044, MissionDiarySys.PreSelect) opens on it, chapter 1
