@@ -27,7 +27,6 @@ public sealed partial class GameServer
         public byte[] StageAchieve = new byte[STAGE_RECORD_SIZE];
         public byte[] StageAttack = new byte[STAGE_RECORD_SIZE];
         public HashSet<ushort> Flags = new HashSet<ushort>();
-        public HashSet<uint> BonusTaken = new HashSet<uint>();
         public uint BattleStage;
         public int BattleWaves;
         public int BattleWave;
@@ -310,7 +309,7 @@ public sealed partial class GameServer
     /// 005-002 [byte n][n x (awid, round, word skill, dcid, dwid)][word seconds] a wave fought
     /// out; 005-005 the same, skipped (the rest is ruled at once); 005-006 given up, lost.
     /// A win of the last wave takes a try, sets the stars (3 within 60 seconds, 2 within 120,
-    /// else 1), is kept as a war report of the stage and gives the stage's prize. A dungeon monster's battle ends by
+    /// else 1; an award stage 2: its pass and its bonus waiting), is kept as a war report of the stage and gives the stage's prize. A dungeon monster's battle ends by
     /// DungeonBattleEnd, a treasure's or continuous stage's by PageBattleEnd.
     /// </summary>
     void BattleEnd(Session s, Role role, byte sub, ref ByteArray buf)
@@ -352,6 +351,8 @@ public sealed partial class GameServer
 
         p.BattleStage = 0;
         int stars = sub == 5 ? 1 : 1 + (seconds <= 120 ? 1 : 0) + (seconds <= 60 ? 1 : 0);
+        if (st.Kind == EChapterBaseKind.Award)
+            stars = 2;
         RecordStage(s, p, st, stars, 1);
         AddWarReport((byte)PacketCMD.PCMD_WATCH_WAR_THE_LEVEL, st.ID, new[] { role });
         GivePrize(s, role, st.PrizedID, 1, prize);
@@ -483,8 +484,9 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// 006-005 [dword stage][byte kind]: the bonus of a passed award stage, once; kind 0 takes it
-    /// plain, a bigger one (kind + 1 times) is paid for and is never paid here.
+    /// 006-005 [dword stage][byte kind]: the bonus of an award stage, once a win: its TwoStarFlag (set by the
+    /// win, what UI045 shows the bonus by) is cleared (006-002); kind 0 takes it plain, a bigger one (kind + 1
+    /// times) is paid for and is never paid here.
     /// </summary>
     void StageBonus(Session s, Role role, ref ByteArray buf)
     {
@@ -492,12 +494,14 @@ public sealed partial class GameServer
         byte kind = TPacket.GetBufToByte(ref buf);
         PlayState p = Play(role);
         sChapterStage st;
-        if (!Tables.Stages.TryGetValue(stageID, out st) || st.Kind != EChapterBaseKind.Award || !HasFlag(p.StageAchieve, st.PassFlag)
-            || kind != 0 || !p.BonusTaken.Add(stageID))
+        if (!Tables.Stages.TryGetValue(stageID, out st) || st.Kind != EChapterBaseKind.Award || !HasFlag(p.StageAchieve, st.TwoStarFlag)
+            || kind != 0)
         {
             Send(s, 6, 5, new Reply().Byte(0));
             return;
         }
+        p.StageAchieve.SetFlag(st.TwoStarFlag, false);
+        Send(s, NetMsgRegister.MSG_STAGE_RECORD, NetMsgRegister.SUB_STAGE_RECORD_CHANGE, new Reply().Byte(1).Byte(2).Word(st.TwoStarFlag).Byte(0));
         List<sPrizeReward> prize = new List<sPrizeReward>();
         GivePrize(s, role, st.PrizedID, 1, prize);
         Send(s, 6, 5, PrizeList(new Reply().Byte(1).DWord(stageID), prize));

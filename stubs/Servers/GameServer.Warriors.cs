@@ -644,13 +644,14 @@ public sealed partial class GameServer
     #region 004-036, 004-060 talents
 
     /// <summary>
-    /// Talent points: one for each star the role has won in the chapter stages.
+    /// Talent points: one for each star the role has won in the chapter stages (an award stage's flags are no
+    /// stars, as the client's star sums leave them out).
     /// </summary>
     uint TalentPoints(Role role)
     {
         PlayState p = Play(role);
         uint stars = 0;
-        foreach (sChapterStage st in Tables.Stages.Values)
+        foreach (sChapterStage st in Tables.Stages.Values.Where(x => x.Kind != EChapterBaseKind.Award))
         {
             foreach (ushort f in new[] { st.PassFlag, st.TwoStarFlag, st.ThreeStarFlag })
                 if (f != 0 && HasFlag(p.StageAchieve, f))

@@ -63,6 +63,50 @@ public class StagePagesAndDebugTests
     }
 
     /// <summary>
+    /// The award stage (1-1-3, two arrows on from 1-1-1, open once it is passed): won, its bonus rows show; the paid
+    /// row is refused and the bonus still waits, the plain row gives the stage's prize again and the rows are gone.
+    /// </summary>
+    [Fact]
+    public void AwardStagesBonusRowIsTakenOnceAWin()
+    {
+        GameServer server = TestGame.StartAndEnter("Award");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            UI045_ChapterLevel stage = PvpTests.LoadPage<UI045_ChapterLevel>(45);
+            sChapterStage award = Singleton<GData>.Inst.GetsChapterStage(101031);
+            WinStage(Singleton<GData>.Inst.GetsChapterStage(101011));
+            MonoSingleton<UGUIManager>.Inst.NextPage(45, 101011, int.MaxValue, 0, 0, 0, 0, 0, 1);
+            Click(stage, "Button_StageClickR");
+            Click(stage, "Button_StageClickR");
+            Assert.Equal(GText.Get(award.StageName), stage.Text_Title.text);
+            Assert.False(stage.Obj_RewardRoot.activeSelf);
+            Press(stage, "Button_Challenge");
+            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
+            Pump(() => player.CheckStageAchieve(award.TwoStarFlag));
+            Click(stage, "Button_StageClickL");
+            Click(stage, "Button_StageClickR");
+            Assert.True(stage.Obj_RewardRoot.activeSelf);
+
+            Press(stage, "Obj_RewardRoot/DoubleRewardAy1/Button_Receive");
+            Assert.True(player.CheckStageAchieve(award.TwoStarFlag));
+            Assert.Empty(Singleton<RewardBoxSys>.Inst.Rewards);
+            Click(stage, "Button_StageClickL");
+            Click(stage, "Button_StageClickR");
+            Press(stage, "Obj_RewardRoot/DoubleRewardAy0/Button_Receive");
+            Assert.Contains(Singleton<RewardBoxSys>.Inst.Rewards, r => r.ItemID == 6501 && r.Num == 5);
+            Assert.False(player.CheckStageAchieve(award.TwoStarFlag));
+            Click(stage, "Button_StageClickL");
+            Click(stage, "Button_StageClickR");
+            Assert.False(stage.Obj_RewardRoot.activeSelf);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
     /// The navigation's help button opens the mission diary; in a dungeon its auto button turns the
     /// auto run on.
     /// </summary>

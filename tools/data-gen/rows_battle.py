@@ -21,7 +21,9 @@
 from rows_pvp import V, OP, DYN, NULL
 TEXTS = {991600: '拳擊', 991601: '捕捉', 991602: '山寨',
          # the war report page (UI050): title, a stage report's power, a dungeon report's
-         20551: '戰報', 20141: '戰力：{0}', 20077: '隊伍戰力：{0}'}
+         20551: '戰報', 20141: '戰力：{0}', 20077: '隊伍戰力：{0}',
+         # the award stage and its bonus rows (UI045: title, the paid row's button and its line)
+         994101: '山寨寶庫', 20562: '關卡獎勵', 20563: '加倍領取', 20660: '加倍領取需付費'}
 ATTACK = {'UseType': 1, 'TargetType': 9, 'Target': 1, 'Range': 1, 'Order': 1, 'HitRate': 100, 'EffectID': 1}
 SKILLS = {1: ATTACK, 2: ATTACK, 6: dict(ATTACK, Name=991600, Rank=1, Kind=1), 128: {'TargetType': 1, 'EffectID': 2},
           251: {'Name': 991601, 'Rank': 1, 'Kind': 1, 'TargetType': 9, 'Target': 1, 'HitRate': 100, 'EffectID': 2}}
@@ -32,7 +34,13 @@ ROWS = {
                     {'ID': 2}],
     'ChapterStage': [{'ID': 101021, 'StageName': 991602, 'Type': 1, 'Kind': 1, 'Power': 1, 'BattleNumber': 1601,
                       'PrizedID': 1, 'Level': 5, 'Challenge': 9, 'ChallengeTime': 5, 'StageIcon': 1,
-                      'PassFlag': 4, 'TwoStarFlag': 5, 'ThreeStarFlag': 6}],
+                      'PassFlag': 4, 'TwoStarFlag': 5, 'ThreeStarFlag': 6},
+                     # stage 1-1-3 (101031), an award stage (Kind 4), open once 1-1-1 is passed: the bandit again, once a
+                     # day (group 10); a win sets its pass flag and its TwoStarFlag, the bonus waiting (UI045's
+                     # DoubleRewardAy rows show while it is set; 006-005 gives the prize again and clears it); no three stars
+                     {'ID': 101031, 'StageName': 994101, 'Type': 1, 'Kind': 4, 'Power': 1, 'BattleNumber': 1,
+                      'PrizedID': 1, 'Level': 1, 'Challenge': 10, 'ChallengeTime': 1, 'StageIcon': 1, 'StageOpenFlag': 1,
+                      'PassFlag': 31, 'TwoStarFlag': 32}],
     'BattleStageType': [{'ID': 1601, 'Kind': 1, 'NameNo': 991602, 'MeshKind': 1, 'TextureKind': 1, 'Team': 1,
                          'NpcAy': [{}, {}, {}, {}, {'ID': 1, 'NpcValueID': 1601}]},
                         {'ID': 1602, 'Kind': 1, 'NameNo': 12001, 'MeshKind': 1, 'TextureKind': 1, 'Team': 1,
