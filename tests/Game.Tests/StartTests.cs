@@ -64,6 +64,7 @@ public class StartTests
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
             WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
             WorldTests.WorldMapsNpcListWalksTheRoleToTheNpc(host);
+            WorldTests.XuchangsPanelShowsItsPubWarrior(host);
             BattleTapTests.ATapOnTheRivalIsThePickedSkillsTarget(host);
             FirstStageTests.TheWonFirstStageOpensTheChapterSelectWithItsChapter(host);
         }

@@ -245,4 +245,24 @@ public class WorldTests
         Assert.True(StartTests.Until(host, "screen UI002", 5), "the main screen did not come back" + StartTests.Tail(host));
         Assert.DoesNotContain("screen UI041", host.Execute("ui"));
     }
+
+    /// <summary>
+    /// (A step of StartTests' run.) On the world map Xuchang's panel lists its pub's warrior (pub 101, the pub list
+    /// the map asks for first); the slot opens his view, and the pages close back to the main screen.
+    /// </summary>
+    internal static void XuchangsPanelShowsItsPubWarrior(Player.Host host)
+    {
+        host.Execute("click UI002/mMiniMapBG");
+        Assert.True(StartTests.Until(host, "UI041/SwitchButton", 5), "the map did not open" + StartTests.Tail(host));
+        host.Execute("click UI041/SwitchButton");
+        Assert.True(StartTests.Until(host, "WorldMapBtnRoot/TownBtn_2", 5), "no Xuchang on the world map" + StartTests.Tail(host));
+        host.Execute("click UI041/WorldMapGroup/WorldMapContainer/mapImage/WorldMapBtnRoot/TownBtn_2");
+        const string SLOT = "UI041/WorldMapGroup/TownWarriorRect/TownWarriorBtnContainer/mTownWarriorBtnImgAy0";
+        Assert.True(StartTests.Until(host, SLOT + " [click]", 5), "Xuchang's panel lists no warrior" + StartTests.Tail(host));
+        host.Execute("click " + SLOT);
+        Assert.True(StartTests.Until(host, "UI017/mName \"趙雲\"", 5), "the slot showed no warrior" + StartTests.Tail(host));
+        host.Execute("click UI017/BtnClose");
+        host.Execute("click UI041/BtnClose");
+        Assert.True(StartTests.Until(host, "screen UI002", 5), "the main screen did not come back" + StartTests.Tail(host));
+    }
 }
