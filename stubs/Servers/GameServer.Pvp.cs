@@ -37,7 +37,7 @@ public sealed partial class GameServer
     uint mNextReport = 1;
     const ushort ATTACK_CITY_ACT = 58;      // AttackCitySys.AttackCityActiveID
     readonly Dictionary<ushort, List<uint>> mSiege = new Dictionary<ushort, List<uint>>();
-    HashSet<ushort> mCities;
+    Dictionary<ushort, sActData> mCities;
 
     readonly Dictionary<Role, PvpState> mPvp = new Dictionary<Role, PvpState>();
     Dictionary<ushort, sMissionStorage> mMissions;
@@ -623,9 +623,9 @@ public sealed partial class GameServer
     #region attack city
 
     /// <summary>
-    /// The cities' activities: ActData 58's prize rows name them (PrizeFlag the ActData index).
+    /// The cities' activities by their ActID: ActData 58's prize rows name them (PrizeFlag the ActData index).
     /// </summary>
-    HashSet<ushort> Cities
+    Dictionary<ushort, sActData> Cities
     {
         get
         {
@@ -633,14 +633,14 @@ public sealed partial class GameServer
             {
                 Dictionary<ushort, sActData> acts = StructReader.ReadsActDataArray(Table("ActData")).GroupBy(x => x.Idx).ToDictionary(g => g.Key, g => g.First());
                 sActData main;
-                mCities = new HashSet<ushort>();
+                mCities = new Dictionary<ushort, sActData>();
                 if (acts.TryGetValue(ATTACK_CITY_ACT, out main))
                 {
                     sActPrize prize = StructReader.ReadsActPrizeArray(Table("ActPrize")).FirstOrDefault(x => x.ID == main.PrizeID);
                     sActData city;
                     foreach (sActPrizeInfo info in prize.InfoAy ?? new sActPrizeInfo[0])
                         if (info.Value != 0 && acts.TryGetValue(info.PrizeFlag, out city) && city.ActID != 0)
-                            mCities.Add(city.ActID);
+                            mCities[city.ActID] = city;
                 }
             }
             return mCities;
@@ -650,13 +650,14 @@ public sealed partial class GameServer
     /// <summary>
     /// 015-005 [word city]: the role joins the siege of a city (2 it is in no guild, 3 no such
     /// city); the answer is the city's camps: each guild with joined members, [word id][string
-    /// name][byte camp][byte most members][byte members joined].
+    /// name][byte camp][byte most members][byte members joined]; the city joined (015-029) comes first. Joined,
+    /// the role is taken onto the siege ground, the place of the portal the city's ValueAy[7] names (002-010).
     /// </summary>
     void AttackCity(Session s, Role role, ref ByteArray buf)
     {
         ushort city = TPacket.GetBufToWord(ref buf);
         GuildRec guild = GuildOf(role.ManID);
-        byte result = !Cities.Contains(city) ? (byte)3 : guild == null ? (byte)2 : (byte)1;
+        byte result = !Cities.ContainsKey(city) ? (byte)3 : guild == null ? (byte)2 : (byte)1;
         if (result != 1)
         {
             Send(s, 15, 5, new Reply().Byte(result));
@@ -672,7 +673,16 @@ public sealed partial class GameServer
         Reply r = new Reply().Byte(1).Byte((byte)camps.Count);
         foreach (GuildRec g in camps)
             r.Word(g.ID).Str(g.Name).Byte(g.Camp).Byte(GUILD_MEMBER_MAX).Byte((byte)list.Count(id => g.Ranks.ContainsKey(id)));
+        Send(s, 15, 29, new Reply().Byte(1).Word(city));
         Send(s, 15, 5, r);
+        sPortalStorage ground = StructReader.ReadsPortalStorageArray(Table("PortalStorage")).FirstOrDefault(x => x.ID == Cities[city].ValueAy[7]);
+        if (ground.SceneID == 0)
+            return;
+        role.SceneID = ground.SceneID;
+        role.X = ground.X / 1000f;
+        role.Z = ground.Y / 1000f;
+        World(role).Branch = 1;
+        Send(s, 2, 10, new Reply().Word(role.SceneID).Byte(1).Float(role.X).Float(role.Z).DWord(ground.Facedirection));
     }
 
     #endregion

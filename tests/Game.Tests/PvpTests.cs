@@ -395,6 +395,48 @@ public class PvpTests
     }
 
     /// <summary>
+    /// (A step of StartTests' run, from the chapter select.) A role that made a guild joins Luoyang's siege on UI118
+    /// (the activity door's adventure tab) and is taken onto the siege ground, an activity scene: UI051 shows the
+    /// city's board (UI106, the level board) and the boss's item, whose price is asked and refused without gold;
+    /// UI002's exit takes the role back to Luoyang.
+    /// </summary>
+    internal static void TheSiegeGroundsBoardAndItemAreAnswered(Player.Host host)
+    {
+        Action<string> Do = c =>
+        {
+            Assert.True(StartTests.Until(host, c.Split(' ')[1], 10), "no " + c.Split(' ')[1] + StartTests.Tail(host));
+            host.Execute(c);
+        };
+        Do("click UI042/Button_Close");
+        Do("click UI002/btn_Ctrl_G_right");
+        Do("click UI002/pnl_G_Right/mMainBtnParentAy2/mMainBtnAy17");
+        Do("type UI137/NoFactionObj/m_ifFactionName Siege");
+        Do("click UI137/NoFactionObj/BtnCreate");
+        for (int i = 0; i < 50 && Singleton<GPlayerData>.Inst.FactionID == 0; i++)
+            host.Wait(0.2);
+        for (int i = 0; i < 3 && StartTests.Until(host, "UI137/BtnClose", 2); i++)
+            host.Execute("click UI137/BtnClose");
+        Do("click UI002/pnl_G_Down/mMainBtnParentAy3/mMainBtnAy12");
+        Do("click UI140/Tabs/mTabBtn1");
+        Do("click UI140/DoorScroll/mScrollSys/0/mItem0/Self/Click");
+        Assert.True(StartTests.Until(host, "UI118/CityName \"洛陽城\"", 10), "no city on the siege page" + StartTests.Tail(host));
+        host.Execute("click UI118/BtnAttack");
+        Assert.True(StartTests.Until(host, "UI061/PeaceScenetxt \"洛陽攻城戰\"", 20), "the role is not on the siege ground" + StartTests.Tail(host));
+        Assert.True(StartTests.Until(host, "UI051/Button_UseActiveItem/Text_UseActiveItemName \"城主補血\"", 10), "no item button" + StartTests.Tail(host));
+        host.Execute("click UI051/Button_OpenLeaderboard");
+        Assert.True(StartTests.Until(host, "UI106/SelfRow/Self/Name \"Second\"", 5), "no city board" + StartTests.Tail(host));
+        Assert.Contains("Self/Name \"等級榜\"", host.Execute("ui"));
+        host.Execute("click UI106/BtnClose");
+        host.Execute("click UI051/Button_UseActiveItem");
+        Assert.True(StartTests.Until(host, "UI001/InquiryMessage \"為城主補血（已補0次），花費10金元寶？\"", 5), "no price asked" + StartTests.Tail(host));
+        host.Execute("click UI001/InquiryBtnAy2");
+        Assert.True(StartTests.Until(host, "m_txtCenterMessageAy0 \"金元寶不足\"", 5), "no refusal" + StartTests.Tail(host));
+        host.Execute("click UI002/btnExitDungeon");
+        host.Execute("click UI001/InquiryBtnAy2");
+        Assert.True(StartTests.InTown(host, 20), "the exit did not take the role back to Luoyang" + StartTests.Tail(host));
+    }
+
+    /// <summary>
     /// The siege page (UI118, a daily mission's link) lists the cities of activity 58's prize rows
     /// and asks which city the role's guild attacks (015-029); the answer (none yet) selects the
     /// first, whose name, prize text and holder (none) the page shows.

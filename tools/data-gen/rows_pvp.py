@@ -82,8 +82,18 @@ ROWS['EventStorage'] = [
 ]
 TEXTS.update({960201: '洛陽城', 960202: '攻下洛陽城可得獎勵', 21461: '無', 210613: '尚未加入公會'})
 ROWS['ActData'] = [{'Idx': 58, 'ActID': 58, 'PrizeID': 1958},
-                   {'Idx': 59, 'ActID': 59, 'ValueAy': [0, 0, 960202, 0, 0, 1, 1]}]
+                   {'Idx': 59, 'ActID': 59, 'ValueAy': [0, 0, 960202, 0, 0, 1, 1, 4]}]
 ROWS['ActPrize'] = [{'ID': 1958, 'InfoAy': [{'Value': 1, 'Explan': 960201, 'PrizeID': 1901, 'PrizeFlag': 59}]}]
+# the siege ground (scene 4, an activity scene: Kind 2, scene limit 23 = the siege, no maps): joining a city's siege
+# (015-005) takes the role through the portal of the city activity's ValueAy[7] (4, to (5, 5)); UI051 shows the city's
+# board (ValueAy[5]) and the boss's item (EUISell.AttackCityAddBossHp), UI002's exit takes portal 10027 back to Luoyang
+TEXTS.update({994102: '洛陽攻城戰', 100517: '擊殺：{0}　戰功：{1}　排名：{2}', 100521: '攻城戰況', 100533: '城主補血',
+              100490: '城主補血', 100491: '為城主補血（已補{0}次），花費{1}金元寶？'})
+ROWS['SceneType'] = [{'ID': 4, 'NameNo': 994102, 'Kind': 2, 'MeshKind': 1, 'TextureKind': 1, 'CityNo': 1,
+                      'TerrainNo': 1, 'MusicNo': 1, 'BattleMusicNo': 2, 'CheckNo': 23}]
+ROWS['SceneLimit'] = [{'ID': 23, 'LimitLv': 0, 'LimitFlag': 0}]
+ROWS['PortalStorage'] = [{'ID': 4, 'portalkind': 1, 'SceneID': 4, 'X': 5000, 'Y': 5000},
+                         {'ID': 10027, 'portalkind': 1, 'SceneID': 1, 'X': 12500, 'Y': 8000, 'Facedirection': 90000}]
 # the mission diary (UI044): both missions in chapter 1 (its name Bstring MissionChapter + 1)
 TEXTS.update({20368: '任務說明', 20369: '任務獎勵', 20371: '傳送', 160725: '任務日誌', 21311: '尚未接受', 960301: '第一章'})
 ROWS['Diary'] = [{'ID': 9001, 'Chapter': 1}, {'ID': 9002, 'Chapter': 1}]
