@@ -88,7 +88,8 @@ ROWS['ActPrize'] = [{'ID': 1958, 'InfoAy': [{'Value': 1, 'Explan': 960201, 'Priz
 # (015-005) takes the role through the portal of the city activity's ValueAy[7] (4, to (5, 5)); UI051 shows the city's
 # board (ValueAy[5]) and the boss's item (EUISell.AttackCityAddBossHp), UI002's exit takes portal 10027 back to Luoyang
 TEXTS.update({994102: '洛陽攻城戰', 100517: '擊殺：{0}　戰功：{1}　排名：{2}', 100521: '攻城戰況', 100533: '城主補血',
-              100490: '城主補血', 100491: '為城主補血（已補{0}次），花費{1}金元寶？'})
+              100490: '城主補血', 100491: '為城主補血（已補{0}次），花費{1}金元寶？',
+              100486: '加入公會即可參加攻城戰：擊敗守軍得戰功，戰功排名決定獎勵。'})
 ROWS['SceneType'] = [{'ID': 4, 'NameNo': 994102, 'Kind': 2, 'MeshKind': 1, 'TextureKind': 1, 'CityNo': 1,
                       'TerrainNo': 1, 'MusicNo': 1, 'BattleMusicNo': 2, 'CheckNo': 23}]
 ROWS['SceneLimit'] = [{'ID': 23, 'LimitLv': 0, 'LimitFlag': 0}]
