@@ -345,6 +345,7 @@ public sealed partial class GameServer
     /// the named twin warrior, which leaves; 65535 nothing; else bag items); the client raises the
     /// star itself on the answer, the twins gone (003-020) and the items (003-001) are sent.
     /// SeekWarriorOne/Ten [byte area][byte buy kind]: a recruit (Recruit) paid in gold.
+    /// TalentRestLv: every talent page of the main warrior cleared (the client clears its own on the answer).
     /// </summary>
     bool UseWarriorsFeature(Session s, Role role, EUISell feature, ushort universal, ref ByteArray buf)
     {
@@ -422,6 +423,9 @@ public sealed partial class GameServer
                 SendWarriors(s, role, twins, false);
             return true;
         }
+        if (feature == EUISell.TalentRestLv)
+            foreach (byte[] page in WarriorsOf(role).Talents)
+                Array.Clear(page, 0, page.Length);
         return true;
     }
 
@@ -447,16 +451,18 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// count warriors recruited in an area (SeekWarrior rows of Kind = area with a warrior, not
-    /// hidden, whose Lv the role reaches), each drawn at random and joining at its table star;
-    /// the warriors (003-020) go first, then 026-002 [byte result][byte n] then [word item 15]
-    /// [dword warrior] each. Refused (false, nothing given): 3 nobody to recruit there,
-    /// SEEK_FULL the role has no room for them.
+    /// count draws in an area (SeekWarrior rows of Kind = area with a warrior, or without one and
+    /// with an ItemID - one of that item -, not hidden, whose Lv the role reaches), each drawn at
+    /// random, a warrior joining at its table star; the warriors (003-020) and bag slots (003-001)
+    /// go first, then 026-002 [byte result][byte n] then [word item 15][dword warrior] each
+    /// warrior, [word item][dword 1] each item. Refused (false, nothing given): 3 nobody to
+    /// recruit there, SEEK_FULL the role has no room for that many warriors.
     /// </summary>
     bool Recruit(Session s, Role role, byte area, int count)
     {
         List<sSeekWarrior> rows = WarriorTables.Seek.Values
-            .Where(x => x.Kind == area && mWarriorTypes.ContainsKey(x.WarriorID) && x.IsHide == 0 && role.Lv >= x.Lv).OrderBy(x => x.ID).ToList();
+            .Where(x => x.Kind == area && (mWarriorTypes.ContainsKey(x.WarriorID) || x.WarriorID == 0 && mItemTypes.ContainsKey(x.ItemID))
+                && x.IsHide == 0 && role.Lv >= x.Lv).OrderBy(x => x.ID).ToList();
         byte result = rows.Count == 0 ? (byte)3 : GConst.Max_GETWARRIORNUM - 1 - ItemsOf(role).Warriors.Count < count ? SEEK_FULL : (byte)1;
         Reply r = new Reply().Byte(result);
         if (result != 1)
@@ -465,17 +471,26 @@ public sealed partial class GameServer
             return false;
         }
         List<byte> got = new List<byte>();
-        List<ushort> ids = new List<ushort>();
+        List<ushort> ids = new List<ushort>(), items = new List<ushort>(), changed = new List<ushort>();
         for (int i = 0; i < count; i++)
         {
-            ushort id = rows[mRandom.Next(rows.Count)].WarriorID;
-            got.Add((byte)GiveWarrior(s.Account.Name, id, mWarriorTypes[id].Rank));
-            ids.Add(id);
+            sSeekWarrior row = rows[mRandom.Next(rows.Count)];
+            if (row.WarriorID == 0 && AddToBag(role, BagOf(role), row.ItemID, 1, changed))
+                items.Add(row.ItemID);
+            else if (row.WarriorID != 0)
+            {
+                got.Add((byte)GiveWarrior(s.Account.Name, row.WarriorID, mWarriorTypes[row.WarriorID].Rank));
+                ids.Add(row.WarriorID);
+            }
         }
         SendWarriors(s, role, got, false);
-        r.Byte((byte)ids.Count);
+        if (changed.Count > 0)
+            SendSlots(s, BagOf(role), changed, true);
+        r.Byte((byte)(ids.Count + items.Count));
         foreach (ushort id in ids)
             r.Word((ushort)ItemSys.eItemKind.Warrior_15).DWord(id);
+        foreach (ushort id in items)
+            r.Word(id).DWord(1);
         Send(s, MSG_C_W.SeekWarror, MSG_W_C.B_SeekWarrior_UseItem, r);
         return true;
     }
@@ -687,9 +702,9 @@ public sealed partial class GameServer
     }
 
     /// <summary>
-    /// 004-036 [word talent]: the talent (OfficeTanlent) goes up a level when the role's level
-    /// opens its page (GConst.TALENT_NEED_PAGE_LIMIT) and the talent, the talents it requires on
-    /// its page have their levels, and the points left and the money pay for the level.
+    /// 004-036 [word talent]: the talent (OfficeTanlent) goes up a level when it is below its top
+    /// level (Lvlimlt), the role's level opens its page (GConst.TALENT_NEED_PAGE_LIMIT), the talents
+    /// it requires on its page have their levels, and the points left and the money pay for the level.
     /// [byte result][word talent][byte level]: 1 learnt, 2 points or money short, 3 not open.
     /// </summary>
     void LearnTalent(Session s, Role role, ref ByteArray buf)
@@ -705,7 +720,7 @@ public sealed partial class GameServer
             byte[] page = w.Talents[t.OfficeType];
             lv = page[t.PagePos - 1];
             uint money = TALENT_MONEY * (1u + lv);
-            if (lv >= TALENT_MAX || role.Lv < GConst.TALENT_NEED_PAGE_LIMIT[t.OfficeType] || role.Lv < t.Lvlimlt
+            if (lv >= TALENT_MAX || lv >= t.Lvlimlt || role.Lv < GConst.TALENT_NEED_PAGE_LIMIT[t.OfficeType]
                 || (t.Require ?? new sTanlentRequire[0]).Any(q => (q.Id != 0 || q.Lv != 0) && (q.Id == 0 || q.Id > 48 || page[q.Id - 1] < q.Lv)))
                 result = 3;
             else if (TalentPoints(role) < TalentPointsUsed(w) + TALENT_STARS[lv] || role.Money < money)

@@ -12,15 +12,19 @@ using static TestGame;
 public class ScreenExitsAndButtonsTests
 {
     /// <summary>
-    /// The main screen (the loading page it asks when it hides, as the start loads it) shown as the first page.
+    /// The main screen (the loading page it asks when it hides, as the start loads it) shown as the first page; not
+    /// pushed, it is shown as the page the entry put on the page stack, the one page there (as after a new login).
     /// </summary>
-    static UI002_Main ShowMain()
+    static UI002_Main ShowMain(bool push = true)
     {
         UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
         ((System.Collections.Generic.Dictionary<int, BaseUGUI>)typeof(UGUIManager).GetField("mComAy",
             System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui)).Add(4, new GameObject("UI004").AddComponent<UI004_Loading>());
         UI002_Main main = PvpTests.LoadPage<UI002_Main>(2);
-        ui.NextPage(2);
+        if (push)
+            ui.NextPage(2);
+        else
+            ui.OpenUI(2);
         return main;
     }
 
@@ -98,6 +102,27 @@ public class ScreenExitsAndButtonsTests
     }
 
     /// <summary>
+    /// The melting page (the main screen's melting button) closes back to the main screen, the one page under it (as
+    /// after a new login): the close goes back a page once.
+    /// </summary>
+    [Fact]
+    public void MeltingPageClosesBackToTheMainScreen()
+    {
+        GameServer server = WarriorsTests.LogIn("ExitsMelting");
+        try
+        {
+            UI002_Main main = ShowMain(false);
+            UI018_WarriorMulti melting = PvpTests.LoadPage<UI018_WarriorMulti>(18);
+            Press(main.mMainBtnAy[8]);
+            Assert.True(melting.Visible);
+            Click(melting, "BtnClose");
+            Assert.False(melting.Visible);
+            Assert.True(main.Visible);
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>
     /// The achievements page's title tab lists the titles, its toggle only the held ones (none); the page's close, with
     /// the toggle left on and the achievements tab shown, turns it off and shows the main screen again.
     /// </summary>
@@ -146,6 +171,83 @@ public class ScreenExitsAndButtonsTests
             Click(talent, "BtnBack");
             Assert.False(talent.Visible);
             Assert.True(main.Visible);
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>
+    /// At level 45 with the first stage's three stars, 2000 money and the GIFT2026 gold, the talent page shows its first
+    /// talent at 0 of its top level 1, learns it (the learn box leaves at the top) and the gold-priced reset clears it on the
+    /// server too: the page opened again still shows 0.
+    /// </summary>
+    [Fact]
+    public void TalentPageLearnsItsFirstTalentToItsTopAndTheResetClearsIt()
+    {
+        GameServer server = WarriorsTests.LogIn("ExitsTalentLearn");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            foreach (string code in new[] { "LV45", "GIFT2026" })
+            {
+                Singleton<SerialNumberInputSys>.Inst.SerialNumber = code;
+                Singleton<SerialNumberInputSys>.Inst.ChangePrize();
+                Pump(() => !GSocket.ProtocalFlag);
+            }
+            WinStage(Singleton<GData>.Inst.GetsChapterStage(101011));
+            Assert.True(server.GiveItem("ExitsTalentLearn", (ushort)ItemSys.eItemValueKind.Money_3, 1000));
+            Reenter(() => player.Money == 2000);
+            ShowMain();
+            UI033_OfficeTalent talent = PvpTests.LoadPage<UI033_OfficeTalent>(33);
+            MonoSingleton<UGUIManager>.Inst.NextPage(33, new int[1]);
+            Pump(() => talent.JobPoint.text == "3");
+            Text first = talent.transform.Find("Scroll/mScrollSys/0/mItem0/obj/Num").GetComponent<Text>();
+            Assert.Equal("0/1", first.text);
+
+            Click(talent, "UpdateGroup/Learn");
+            Pump(() => first.text == "1/1");
+            Assert.Equal("1/1", talent.SkillLv.text);
+            Assert.False(talent.UpdateGroup.activeSelf);
+
+            Click(talent, "Rest");
+            talent.SendClearMsg(null, 0);
+            Pump(() => player.GoldMoney == 20);
+            Assert.Equal("0/1", first.text);
+            Click(talent, "BtnBack");
+            MonoSingleton<UGUIManager>.Inst.NextPage(33, new int[1]);
+            Pump(() => false, 300);
+            Assert.Equal(0, player.GetJobSkill(0).lv[0]);
+            Assert.Equal("0/1", first.text);
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>
+    /// The recruit page's town warrior (UI073: the first town, its warriors, Zhao Yun's button) opens UI017, whose
+    /// skill icons S09-S11 show his three skill lines (WarriorType SkillAy_1..3, third place) in UI039, which stays.
+    /// </summary>
+    [Fact]
+    public void TownWarriorsSkillIconsShowHisSkillLines()
+    {
+        GameServer server = WarriorsTests.LogIn("ExitsLines");
+        try
+        {
+            UI002_Main main = ShowMain();
+            UI073_SeekWarrior seek = PvpTests.LoadPage<UI073_SeekWarrior>(73);
+            seek.name = "UI073";    // its own name, as UGUIManager names a page it loads (UI073 finds its parts by it)
+            UI017_SimpleRoleInfo info = PvpTests.LoadPage<UI017_SimpleRoleInfo>(17);
+            UI039_SkillShow skill = PvpTests.LoadPage<UI039_SkillShow>(39);
+            Press(main.mMainBtnAy[7]);
+            Press(seek, "ToggleArea/Drag/Mask/Scroll/DragObjTown(Clone)");
+            Press(seek, "btnTownWarrior");
+            Press(seek, "pnlTownWarrior/SeekScroll/SeekSCRsys/0/seekWarriorInfoItem0/BtnWarrior");
+            Assert.Equal("趙雲", info.mName.text);
+            string[] lines = { "連斬", "鐵壁", "鼓舞" };
+            for (int k = 0; k < 3; k++)
+            {
+                Press(info, "mInfoPageObj/mSkillIcon" + k + "/S" + (9 + k).ToString("00"));
+                Assert.True(skill.Visible);
+                Assert.Equal(lines[k], skill.Name.text);
+            }
         }
         finally { Stop(server); }
     }

@@ -97,6 +97,8 @@ ROWS['PortalStorage'] = [{'ID': 4, 'portalkind': 1, 'SceneID': 4, 'X': 5000, 'Y'
                          {'ID': 10027, 'portalkind': 1, 'SceneID': 1, 'X': 12500, 'Y': 8000, 'Facedirection': 90000}]
 # the mission diary (UI044): both missions in chapter 1 (its name Bstring MissionChapter + 1)
 TEXTS.update({20368: '任務說明', 20369: '任務獎勵', 20371: '傳送', 160725: '任務日誌', 21311: '尚未接受', 960301: '第一章'})
+# its teleport's confirm box (UI044_MissionDiary.GetMissionTeleportCommand: title, message, the price's label, the button)
+TEXTS.update({21702: '傳送', 161511: '花費金元寶傳送到任務地點？', 21699: '到達目的地', 20674: '確定'})
 ROWS['Diary'] = [{'ID': 9001, 'Chapter': 1}, {'ID': 9002, 'Chapter': 1}]
 ROWS['Bstring'] = [{'Kind': 1, 'StringBaseId': 960300}]
 # experience (value item 7, BattleResultSys.EXP_ITEM_ID) as a prize box shows it
