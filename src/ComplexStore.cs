@@ -330,6 +330,7 @@ public class ComplexStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage, ISto
             else
             {
                 ItemIconManager.ProcessClose(ref Unit[i].ItemIcon);
+                Unit[i].Self.gameObject.SetActive(false);
             }
 
             // These calls run for out-of-range cells as well, using the shifted index.
