@@ -514,7 +514,7 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 015-022 [byte chosen]: an arena fight; a win adds the base points to the role's arena score
-    /// (word count TourneyScore). Its report goes to both roles' reports. The changed counts are
+    /// (word count TourneyScore) and pays them in honor. Its report goes to both roles' reports. The changed counts are
     /// pushed before the answer (the client keeps what it was told).
     /// </summary>
     void TourneyFight(Session s, Role role, ref ByteArray buf, bool bought = false)
@@ -529,6 +529,7 @@ public sealed partial class GameServer
         }
         ushort points = won ? PK_BASE_POINTS : (ushort)0;
         role.WordCounts[(byte)ERoleWordCount.TourneyScore] = (ushort)(WordCount(role, ERoleWordCount.TourneyScore) + points);
+        PayPoints(s, role, ItemSys.eItemValueKind.Honor_27, points);
         SendByteCount(s, role, (byte)(bought ? ERoleCount.TourneyBuy : ERoleCount.TourneyAtk));
         SendWordCounts(s, role, (byte)ERoleWordCount.TourneyScore);
         Reply report = new Reply().DWord(mNextReport++).Byte((byte)(won ? 0 : 1));
@@ -549,7 +550,7 @@ public sealed partial class GameServer
     /// <summary>
     /// 035-001 [byte chosen][word points shown]: a contest fight; a win adds the points shown (the
     /// rival's points and the win streak, byte count ContestWin) to the contest score (word count
-    /// ContestScore) and lengthens the streak, a loss ends it. The changed counts are pushed before
+    /// ContestScore), pays them in PK coin and lengthens the streak, a loss ends it. The changed counts are pushed before
     /// the answer.
     /// </summary>
     void ContestFight(Session s, Role role, ref ByteArray buf, bool bought = false)
@@ -569,10 +570,21 @@ public sealed partial class GameServer
         ushort points = won ? shown : (ushort)0;
         role.WordCounts[(byte)ERoleWordCount.ContestScore] = (ushort)(WordCount(role, ERoleWordCount.ContestScore) + points);
         role.ByteCounts[(byte)ERoleCount.ContestWin] = won ? (byte)Math.Min(DAILY_MAX, streak + 1) : (byte)0;
+        PayPoints(s, role, ItemSys.eItemValueKind.PKCoin_28, points);
         SendByteCount(s, role, (byte)(bought ? ERoleCount.ContestAtkEx : ERoleCount.ContestAtk));
         SendByteCount(s, role, (byte)ERoleCount.ContestWin);
         SendWordCounts(s, role, (byte)ERoleWordCount.ContestScore);
         Send(s, (byte)Command.Contest, (byte)ContestCmd.Request, new Reply().Byte(1).Byte((byte)(won ? 1 : 0)).Word(points));
+    }
+
+    /// <summary>
+    /// A won fight's points are also paid in its coin (the complex store's pages are priced in them):
+    /// the arena's in honor, the contest's in PK coin; the value is pushed (003-002).
+    /// </summary>
+    void PayPoints(Session s, Role role, ItemSys.eItemValueKind coin, ushort points)
+    {
+        SetValue(role, (byte)coin, ValueOf(role, (byte)coin) + points);
+        SendValues(s, role, new[] { (byte)coin });
     }
 
     const byte CONTEST_FREE_REFRESH = 5;    // ContestSys.REFRESH_FREE_NUM
