@@ -29,4 +29,28 @@ public class LevelAchievementTests
         }
         finally { Stop(server); }
     }
+
+    /// <summary>
+    /// 新秀 (Appellation 1, "初次取得成就的稱號") is held once the first achievement is reached (the main screen's
+    /// battle point): UI036's title tab wears it by its button and shows its name; the button again takes it off.
+    /// </summary>
+    [Fact]
+    public void TheFirstAchievementsTitleIsHeldWornShownAndTakenOff()
+    {
+        GameServer server = WarriorsTests.LogIn("TitleWorn");
+        try
+        {
+            UI002_Main main = ScreenExitsAndButtonsTests.ShowMain();
+            UI036_Arch arch = PvpTests.LoadPage<UI036_Arch>(36);
+            Pump(() => Singleton<GPlayerData>.Inst.CheckFlagAy(5104));
+            Press(main.mMainBtnAy[14]);
+            Click(arch, "B02");
+            Press(arch, "mTitlePageObj/Down/Button");
+            Assert.Equal(1, Singleton<ArchSys>.Inst.manTitleID);
+            Assert.Equal("新秀", arch.mTitleNameText.text);
+            Press(arch, "mTitlePageObj/Down/Button");
+            Assert.Equal(0, Singleton<ArchSys>.Inst.manTitleID);
+        }
+        finally { Stop(server); }
+    }
 }

@@ -14,7 +14,7 @@ public class ScreenExitsAndButtonsTests
     /// <summary>
     /// The main screen (the loading page it asks when it hides, as the start loads it) shown as the first page.
     /// </summary>
-    static UI002_Main ShowMain()
+    internal static UI002_Main ShowMain()
     {
         UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
         ((System.Collections.Generic.Dictionary<int, BaseUGUI>)typeof(UGUIManager).GetField("mComAy",

@@ -6,6 +6,8 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using MyIails;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -112,6 +114,69 @@ public class ShopTests : IDisposable
         Pump(() => player.ActivityCoin != 30);
         Assert.Equal(20u, player.ActivityCoin);
         Assert.Equal(6501, player.GetBagItem(0).ID);
+    }
+
+    /// <summary>
+    /// The gold-ingot store opened and closed from the main screen, then the complex store: its merit page shows
+    /// its one goods and hides the cell beside it (the gold-ingot store's goods stayed shown there).
+    /// </summary>
+    [Fact]
+    public void ComplexStoreShowsOnlyItsOwnCellsAfterTheGoldIngotStore()
+    {
+        TestGame.Enter(mServer.Port, "shopcells");
+        UI002_Main main = ScreenExitsAndButtonsTests.ShowMain();
+        UI080_Store store = PvpTests.LoadPage<UI080_Store>(80);
+        TestGame.Press(main.mMainBtnAy[26]);
+        TestGame.Click(store, "BtnClose");
+        TestGame.Press(main.mMainBtnAy[28]);
+        Transform row = store.transform.Find("Scroll/mScrollSysG01/1");
+        Assert.Equal("小還丹X1", row.Find("mDragUnitG010/Self/Name").GetComponent<Text>().text);
+        Assert.False(row.Find("mDragUnitG011/Self").gameObject.activeInHierarchy);
+    }
+
+    /// <summary>
+    /// The complex store's 武鬥商店 and 榮譽商店 pages sell goods for PK coin and honor, refused to a new role; a
+    /// won contest fight pays its points in PK coin, an arena fight in honor, and each page's goods is then bought.
+    /// </summary>
+    [Fact]
+    public void MilitantAndHonorPagesSellForTheCoinsContestAndArenaWinsPay()
+    {
+        TestGame.Enter(mServer.Port, "shoppk");
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        UI002_Main main = ScreenExitsAndButtonsTests.ShowMain();
+        UI080_Store store = PvpTests.LoadPage<UI080_Store>(80);
+        UI001_PublicInquiry box = PvpTests.LoadPage<UI001_PublicInquiry>(1);
+        PvpTests.LoadPage<UI006_Reward>(6);   // what was bought is shown there
+        Singleton<SerialNumberInputSys>.Inst.SerialNumber = "LV45";
+        Singleton<SerialNumberInputSys>.Inst.ChangePrize();
+        Pump(() => player.Lv == 45);
+        foreach (var (page, num, coin, item) in new (PKRivalPage, int, Func<uint>, ushort)[] {
+            (PvpTests.LoadPage<UI125_Contest>(125), 1, () => player.PKCoin, 6502),
+            (PvpTests.LoadPage<UI130_Tourney>(130), 2, () => player.HonorCoin, 6501) })
+        {
+            TestGame.Press(main.mMainBtnAy[28]);
+            TestGame.Click(store, "MainPage" + num + "/Self/Btn");
+            TestGame.Click(store, "Scroll/mScrollSysG01/1/mDragUnitG010/Self");
+            Assert.False(box.Visible);
+            TestGame.Click(store, "BtnClose");
+
+            GFunction.ClickUINavigate(InstructionType.UI, (uint)page.UINum, 0);
+            Pump(() => { EngineLoop.Tick(); return page.RivalAy[0].Name.text != ""; });
+            TestGame.Click(page, "RivalAy0/Btn");
+            TestGame.Press(page.BtnFight.gameObject);
+            Pump(() => coin() > 10);
+            uint had = coin();
+            int held = GFunction.GetBagItemTotalNum(item);
+            TestGame.Click(page, "BtnClose");
+
+            TestGame.Press(main.mMainBtnAy[28]);
+            TestGame.Click(store, "MainPage" + num + "/Self/Btn");
+            TestGame.Click(store, "Scroll/mScrollSysG01/1/mDragUnitG010/Self");
+            TestGame.Press(box, "InquiryBtnAy2");
+            Assert.Equal(had - 10, coin());
+            Assert.Equal(held + 1, GFunction.GetBagItemTotalNum(item));
+            TestGame.Click(store, "BtnClose");
+        }
     }
 
     [Fact]
