@@ -15,7 +15,7 @@ public class ScreenExitsAndButtonsTests
     /// The main screen (the loading page it asks when it hides, as the start loads it) shown as the first page; not
     /// pushed, it is shown as the page the entry put on the page stack, the one page there (as after a new login).
     /// </summary>
-    static UI002_Main ShowMain(bool push = true)
+    internal static UI002_Main ShowMain(bool push = true)
     {
         UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
         ((System.Collections.Generic.Dictionary<int, BaseUGUI>)typeof(UGUIManager).GetField("mComAy",
