@@ -42,13 +42,6 @@ ROWS = {
 LISTED = {34: ACT(34, 34, 4, 4, 210293, 1034), 38: ACT(38, 38, 3, 6, 210449, 1150)}
 def extend(tables):
     for name, st, rows in tables:
-        if name == 'LoadText':
-            have = {r['stringID'] for r in rows}
-            rows += [{'stringID': k, 'Text': v} for k, v in sorted(TEXTS.items()) if k not in have]
-        elif name in ROWS:
-            have = {r.get('Idx', r.get('ID')) for r in rows}
-            assert not have & {r.get('Idx', r.get('ID')) for r in ROWS[name]}, name
-            rows += ROWS[name]
         if name == 'ActData':
             for r in rows:
                 if r['Idx'] in LISTED:
