@@ -239,7 +239,8 @@ public sealed partial class GameServer
 
     /// <summary>
     /// Gives prize rows: experience raises the role's level (PrestigeExpType), value kinds go to
-    /// the role, items to the bag (one that does not fit is not given); the bag's slots and the
+    /// the role, a warrior (item 15, num = the warrior) joins the role at its table star (003-020),
+    /// items to the bag (one that does not fit is not given); the bag's slots and the
     /// values changed are sent (003-001, 003-002). Returns what was given.
     /// </summary>
     List<sPrizeReward> GiveRewards(Session s, Role role, IEnumerable<sPrizeReward> rows)
@@ -258,6 +259,14 @@ public sealed partial class GameServer
             {
                 SetValue(role, (byte)one.ItemID, ValueOf(role, (byte)one.ItemID) + one.Num);
                 values.Add((byte)one.ItemID);
+            }
+            else if (one.ItemID == (ushort)ItemSys.eItemKind.Warrior_15)
+            {
+                sWarriorType type;
+                int idx = mWarriorTypes.TryGetValue((ushort)one.Num, out type) ? GiveWarrior(s.Account.Name, type.ID, type.Rank) : -1;
+                if (idx < 0)
+                    continue;
+                SendWarriors(s, role, new[] { (byte)idx }, false);
             }
             else if (!AddToBag(role, st, one.ItemID, (int)one.Num, changed))
                 continue;

@@ -15,6 +15,7 @@ public class PvpTests
     const ushort NEXT_MISSION = 9002;       // preset flag 901; the bandit's event 9603
     const uint DUNGEON = 1;                 // Assets/Data/Dungeon: 3 tries a day (StageAttack 2)
     const ushort RUN_MISSION = 9101;        // dungeon 1's run: one step, the bandit's event (a battle)
+    const ushort PRIZE_WARRIOR = 22;        // dungeon 1's appraisal prize (PrizeType 1903): 馬超
 
     /// <summary>
     /// A scene event of the table, run as the event manager runs it once the scene is loaded (a
@@ -505,7 +506,7 @@ public class PvpTests
     [Fact]
     public void DungeonRunFightsItsMonsterFinishesWithItsStarsAndIsThenSwept()
     {
-        GameServer server = TestGame.StartAndEnter("PvpDungeonRun", shop: true);
+        GameServer server = TestGame.StartAndEnter("PvpDungeonRun", shop: true, items: true);
         try
         {
             DungeonSys dungeon = MonoSingleton<DungeonSys>.Inst;
@@ -542,6 +543,33 @@ public class PvpTests
             page.Button_Clean();
             Pump(() => GFunction.GetBagItemTotalNum(6501) == 4);
             Assert.Equal(4, GFunction.GetBagItemTotalNum(6501));
+            // its appraisal prize is its warrior, who joins the role
+            page.Button_ReceivePrize();
+            Pump(() => Singleton<GPlayerData>.Inst.GetWarrior(1).ID == PRIZE_WARRIOR);
+            Assert.Equal(PRIZE_WARRIOR, Singleton<GPlayerData>.Inst.GetWarrior(1).ID);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
+    /// The warrior dungeons' page (UI048 page 1, as the daily link opens it) shows its warrior view:
+    /// UI017 on the prize warrior (with an item prize it opened warrior 65535 and threw).
+    /// </summary>
+    [Fact]
+    public void WarriorDungeonsViewShowsItsPrizeWarrior()
+    {
+        GameServer server = TestGame.StartAndEnter("PvpPrizeWarrior", shop: true);
+        try
+        {
+            UI048_Dungeon page = LoadPage<UI048_Dungeon>(48);
+            UI017_SimpleRoleInfo info = LoadPage<UI017_SimpleRoleInfo>(17);
+            GFunction.ClickUINavigate(InstructionType.UI, 48, 1);
+            page.Button_WarriorInfo.onClick.Invoke();
+            Assert.True(info.Visible);
+            Assert.Equal(GText.Get(Singleton<GData>.Inst.GetWarriorData(PRIZE_WARRIOR).Name), info.mName.text);
         }
         finally
         {

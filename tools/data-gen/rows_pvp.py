@@ -45,7 +45,7 @@ ROWS = {
     # stars are stage flags 11-13, the appraisal prize's flag 14; the warrior page (UI048 page 1) lists it by WarriorName
     'Dungeon': [
         {'ID': 1, 'Kind': 2, 'WarriorKind': 1, 'Name': 960101, 'Contents': 960102, 'SceneID': 1, 'PosX': 5000, 'PosY': 5000,
-         'WarriorName': 960101, 'PassPrize': 1901, 'AppraisalPrize': 1902, 'AppraisalPrizeFlag': 14, 'Level': 1, 'LimitTimes': 3, 'LimitTimesIndex': 2,
+         'WarriorName': 960101, 'PassPrize': 1901, 'AppraisalPrize': 1903, 'AppraisalPrizeFlag': 14, 'Level': 1, 'LimitTimes': 3, 'LimitTimesIndex': 2,
          'PassTime': 30, 'PassStarFlag': 11, 'TwoStarFlag': 12, 'TwoStarName': 960103, 'ThreeStarFlag': 13, 'ThreeStarName': 960104},
     ],
     # a mission of the day whose link opens the warrior dungeons (UI048 page 1), as rows_screens.LINK
