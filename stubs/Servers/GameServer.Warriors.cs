@@ -581,12 +581,28 @@ public sealed partial class GameServer
 
     #region 004-026 promotion
 
+    const uint PROMOTE_MONEY = 1000;                            // money a promotion takes (UI022 WarriorOffice.mPayCoin)
+
     /// <summary>
-    /// 004-026 [byte warrior][4 x byte]: the warrior takes the next rank (RankType officer + 1)
-    /// when the role's level reaches its Lvlimit and the rank's four slots are paid: items from the
-    /// bag, or for a slot asking a warrior (65535) the warrior of the role named there, a twin of
-    /// the one promoted, which leaves. [byte result]: 1 done, 2 level, 4 items, 5 the rank or a
-    /// named warrior is wrong. The changed warriors (003-020) and bag slots (003-001) come first.
+    /// The rank after a warrior's, as UI022 shows it: from rank 1 the start of its line (the main
+    /// warrior's from 101, another's from 2; 27 further for JobKind 1), else the next one.
+    /// </summary>
+    byte NextRank(byte idx, sSaveMan man)
+    {
+        sWarriorType t;
+        mWarriorTypes.TryGetValue(man.ID, out t);
+        if (man.Officer != 1)
+            return (byte)(man.Officer + 1);
+        return (byte)(1 + (idx == GConst.MainRole ? 100 : 1) + (t.JobKind == 1 ? 27 : 0));
+    }
+
+    /// <summary>
+    /// 004-026 [byte warrior][4 x byte]: the warrior takes the next rank (NextRank) for
+    /// PROMOTE_MONEY money when the role's level reaches its Lvlimit and the rank's four slots are
+    /// paid: items from the bag, or for a slot asking a warrior (65535) the warrior of the role
+    /// named there, a twin of the one promoted, which leaves. [byte result]: 1 done, 2 level,
+    /// 3 money, 4 items, 5 the rank or a named warrior is wrong. The changed warriors (003-020),
+    /// bag slots (003-001) and money (003-002) come first.
     /// </summary>
     void Promote(Session s, Role role, ref ByteArray buf)
     {
@@ -600,10 +616,12 @@ public sealed partial class GameServer
         sRankType next = default(sRankType);
         byte result = 1;
         List<byte> twins = new List<byte>();
-        if (man.ID == 0 || !WarriorTables.Ranks.TryGetValue((byte)(man.Officer + 1), out next))
+        if (man.ID == 0 || !WarriorTables.Ranks.TryGetValue(NextRank(idx, man), out next))
             result = 5;
         else if (role.Lv < next.Lvlimit)
             result = 2;
+        else if (role.Money < PROMOTE_MONEY)
+            result = 3;
         else
         {
             for (int i = 0; i < next.Item.Length && i < pack.Length; i++)
@@ -627,6 +645,8 @@ public sealed partial class GameServer
                 TakeFromBag(st, need.ID, need.Num, changed);
             foreach (byte t in twins)
                 items.Warriors.Remove(t);
+            role.Money -= PROMOTE_MONEY;
+            SendValues(s, role, new[] { (byte)ItemSys.eItemValueKind.Money_3 });
             man.Officer = next.ID;
             if (idx == GConst.MainRole)
                 WarriorsOf(role).MainOfficer = next.ID;

@@ -441,9 +441,12 @@ public class PvpTests
     internal static T LoadPage<T>(int num) where T : BaseUGUI
     {
         string name = "UI" + num.ToString("000");
+        string file = System.IO.Path.Combine(TestGame.Assets, "Bundles", "ui", name + ".prefab");
+        if (!System.IO.File.Exists(file))
+            file = System.IO.Path.Combine(TestGame.Assets, "Resources", "FirstUI", name + ".prefab");
         var zip = new System.IO.MemoryStream();
         using (var a = new System.IO.Compression.ZipArchive(zip, System.IO.Compression.ZipArchiveMode.Create, true))
-            System.IO.Compression.ZipFileExtensions.CreateEntryFromFile(a, System.IO.Path.Combine(TestGame.Assets, "Bundles", "ui", name + ".prefab"), name + ".prefab");
+            System.IO.Compression.ZipFileExtensions.CreateEntryFromFile(a, file, name + ".prefab");
         GameObject go = (GameObject)UnityEngine.Object.Instantiate(AssetBundle.LoadFromMemory(zip.ToArray()).LoadAsset(name));
         T page = go.GetComponent<T>();
         page.ReSetTransform();

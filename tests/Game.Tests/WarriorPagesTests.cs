@@ -13,6 +13,7 @@ public class WarriorPagesTests
     const ushort TOKEN = 6451;          // recruit token (SeekWarriorSys.ITEM_ID_SEEKWARRIOR)
     const byte SEEK_AREA = 1;           // seek area 1 (Assets/Data/SeekWarrior)
     const uint STAGE = 101011;          // the first stage: PrizeType 1, 5 skill points among its prizes
+    const ushort TALLY = 5202;          // what rank 1 takes (RankType 1 校尉)
 
     static byte Recruit(GameServer server, string account)
     {
@@ -99,6 +100,32 @@ public class WarriorPagesTests
             upgrade.onChangeRight();
             TestGame.Pump(() => { EngineLoop.Tick(); return upgrade.mNowManIdx == idx; }, 3000);
             Assert.Equal(idx, upgrade.mNowManIdx);
+        }
+        finally { TestGame.Stop(server); }
+    }
+
+    /// <summary>
+    /// UI022's rank page (UI002's training button: TrainOverviewSys' rank page) promotes the main
+    /// warrior with the tally it holds: the box's OK sends 004-026 and the success page shows the new rank.
+    /// </summary>
+    [Fact]
+    public void RankPagesPromotionOpensTheSuccessPage()
+    {
+        GameServer server = WarriorsTests.LogIn("Promote");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            Assert.True(server.GiveItem("Promote", TALLY, 1));
+            TestGame.Reenter(() => GFunction.GetBagItemTotalNum(TALLY) == 1);
+            UI001_PublicInquiry box = PvpTests.LoadPage<UI001_PublicInquiry>(1);
+            UI022_WarriorUpgrade page = PvpTests.LoadPage<UI022_WarriorUpgrade>(22);
+            Singleton<TrainOverviewSys>.Inst.GetPageInfor();
+            Singleton<TrainOverviewSys>.Inst.OpenUIPage(TrainOverviewSys.eUIPage.WarriorRank, true);
+            page.mWarriorOffice.mUpdateBtn.onClick.Invoke();
+            TestGame.Press(box, "InquiryBtnAy2");
+            TestGame.Pump(() => page.SuccessPage.activeSelf);
+            Assert.Equal(string.Format(GText.Get(20845), GText.Get(Singleton<GData>.Inst.GetRankData(1).StringNum)), page.PnlGetText.text);
+            Assert.Equal(1, player.GetWarrior(GConst.MainRole).Officer);
         }
         finally { TestGame.Stop(server); }
     }

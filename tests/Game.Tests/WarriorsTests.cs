@@ -126,6 +126,18 @@ public class WarriorsTests
             Assert.Equal(1, player.GetWarrior(GConst.MainRole).Officer);
             Pump(() => Held(TALLY) == 0);
             Assert.Equal(0, Held(TALLY));
+            Assert.Equal(0u, player.Money);
+
+            // From rank 1 the main warrior's line goes on at 101 (UI022 shows it so); its 1000 money short: refused.
+            for (int k = 0; k < 2; k++)
+            {
+                TPacket.PushByte(GConst.MainRole);
+                for (int i = 0; i < 4; i++) TPacket.PushByte(255);
+                GSocket.SendMsg(4, 26, true, null);
+                Pump(() => !GSocket.ProtocalFlag);
+                Assert.Equal(k == 0 ? 1 : 101, player.GetWarrior(GConst.MainRole).Officer);
+                Assert.True(server.GiveItem("WarRank", (ushort)ItemSys.eItemValueKind.Money_3, 1000));
+            }
         }
         finally { LogOut(server); }
     }
