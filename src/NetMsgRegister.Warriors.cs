@@ -15,6 +15,7 @@ public static partial class NetMsgRegister
         Buf(procs, 3, 22, Rec_PubGift);
         Buf(procs, 4, (byte)GameStructure.Game.RoleMsg.KindEnum.Skill, Rec_WarriorSkillUp);
         Buf(procs, 4, 26, Rec_Promote);
+        Buf(procs, 4, 21, Rec_InheritSkill);
         Buf(procs, MSG_C_W.SeekWarror, MSG_W_C.B_SeekWarrior_UseItem, Rec_SeekWarrior);
         Buf(procs, 4, 36, Rec_LearnTalent);
         Buf(procs, 4, 60, Rec_Talents);
@@ -150,6 +151,18 @@ public static partial class NetMsgRegister
         UI022_WarriorUpgrade ui = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.WarriorLvUp) as UI022_WarriorUpgrade;
         if (ui != null && MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.WarriorLvUp))
             ui.mWarriorOffice.Rcv_4_26(result);
+    }
+
+    /// <summary>
+    /// 004-021: [byte result] of UI027's skill inheriting (1 learnt, 2 failed, 3 refused); the
+    /// warriors and bag slots it changed came before. An open UI027 shows it.
+    /// </summary>
+    static void Rec_InheritSkill(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        UI027_RoleSkill ui = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.WarriorSkill) as UI027_RoleSkill;
+        if (ui != null && MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.WarriorSkill))
+            ui.ResetUpdateUI(result);
     }
 
     /// <summary>

@@ -57,6 +57,7 @@ public sealed partial class GameServer
             case 4 * 256 + 24: ClassSkillChange(s, role, ref buf); return true;
             case 4 * 256 + 25: SendClassSkills(s, role, 25); return true;
             case 4 * 256 + 26: Promote(s, role, ref buf); return true;
+            case 4 * 256 + 21: InheritSkill(s, role, ref buf); return true;
             case MSG_C_W.SeekWarror * 256 + MSG_W_C.B_SeekWarrior_UseItem: SeekWithTokens(s, role, ref buf); return true;
             case 4 * 256 + 36: LearnTalent(s, role, ref buf); return true;
             case 4 * 256 + 60: SendTalents(s, role); return true;
@@ -661,6 +662,62 @@ public sealed partial class GameServer
 
     #endregion
 
+    #region 004-021 skill inheriting
+
+    const ushort SKILL_PELLET = 6551, AVOID_REEL = 6586;         // UI027's items: the rate x 1.5 / the giver kept on a failure
+
+    /// <summary>
+    /// 004-021 [byte warrior][byte giver][byte slot 2-4][word pellet or 0][word reel or 0] (UI027):
+    /// the warrior learns the giver's skill of that slot at its level, by chance: the skill's
+    /// InheritRate percent x (100 + (100 - the two's Idea gap on a circle of 256) / 2)% x 1.5 with
+    /// the pellet, as UI027 shows it. The giver leaves, unless the try fails with the reel; the
+    /// items named are used up. Neither is the main warrior, the giver is free, its skill is
+    /// inheritable, not special, of the warrior's skill's use but another, and of a level the
+    /// warrior's reaches. The warriors (003-020) and bag slots (003-001) come first, then
+    /// [byte result]: 1 learnt, 2 failed, 3 refused.
+    /// </summary>
+    void InheritSkill(Session s, Role role, ref ByteArray buf)
+    {
+        byte idx = TPacket.GetBufToByte(ref buf), from = TPacket.GetBufToByte(ref buf), slot = TPacket.GetBufToByte(ref buf);
+        ushort pellet = TPacket.GetBufToWord(ref buf), reel = TPacket.GetBufToWord(ref buf);
+        sSaveMan man = ManOf(role, idx), giver = ManOf(role, from);
+        ShopState st = BagOf(role);
+        sSkillType mine = default(sSkillType), given = default(sSkillType);
+        if (idx == GConst.MainRole || from == GConst.MainRole || idx == from || man.ID == 0 || giver.ID == 0 || slot < 2 || slot > 4
+            || giver.State != (byte)WarriorsState.Free || !WarriorTables.Skills.TryGetValue(giver.SkillAy[slot].Id, out given)
+            || !WarriorTables.Skills.TryGetValue(man.SkillAy[slot].Id, out mine) || given.InheritRate == 0
+            || given.Kind == (byte)eSkillKind.Spacial || given.UseType != mine.UseType || given.ID == mine.ID
+            || man.Level.Lv < giver.SkillAy[slot].Lv || (pellet != 0 && (pellet != SKILL_PELLET || Held(st, pellet) == 0))
+            || (reel != 0 && (reel != AVOID_REEL || Held(st, reel) == 0)))
+        {
+            Send(s, 4, 21, new Reply().Byte(3));
+            return;
+        }
+        sWarriorType a, b;
+        mWarriorTypes.TryGetValue(man.ID, out a);
+        mWarriorTypes.TryGetValue(giver.ID, out b);
+        int gap = Math.Abs(a.Idea - b.Idea);
+        gap = gap > 128 ? 256 - gap : gap;
+        bool learnt = mRandom.NextDouble() < given.InheritRate / 100.0 * (100 + (100 - gap) * 0.5) / 100 * (pellet != 0 ? 1.5 : 1);
+        List<ushort> changed = new List<ushort>();
+        foreach (ushort item in new[] { pellet, reel }.Where(x => x != 0))
+            TakeFromBag(st, item, 1, changed);
+        ItemState items = ItemsOf(role);
+        if (learnt)
+        {
+            man.SkillAy[slot] = giver.SkillAy[slot];
+            items.Warriors[idx] = man;
+        }
+        if (learnt || reel == 0)
+            items.Warriors.Remove(from);
+        if (changed.Count > 0)
+            SendSlots(s, st, changed, false);
+        SendWarriors(s, role, new[] { idx, from }, false);
+        Send(s, 4, 21, new Reply().Byte((byte)(learnt ? 1 : 2)));
+    }
+
+    #endregion
+
     #region 004-036, 004-060 talents
 
     /// <summary>
@@ -750,6 +807,7 @@ public sealed partial class GameServer
         public Dictionary<ushort, sOfficeTanlent> Talents;
         public List<sClassSkill> ClassSkills;
         public Dictionary<byte, sWarriorStar> Stars;
+        public Dictionary<ushort, sSkillType> Skills;
     }
 
     WarriorTableSet mWarriorTables;
@@ -767,6 +825,7 @@ public sealed partial class GameServer
                     Talents = StructReader.ReadsOfficeTanlentArray(Table("OfficeTanlent")).ToDictionary(x => x.ID),
                     ClassSkills = StructReader.ReadsClassSkillArray(Table("ClassSkill")).ToList(),
                     Stars = StructReader.ReadsWarriorStarArray(Table("WarriorStar")).ToDictionary(x => x.ID),
+                    Skills = StructReader.ReadsSkillTypeArray(Table("SkillType")).ToDictionary(x => x.ID),
                 };
             }
             return mWarriorTables;

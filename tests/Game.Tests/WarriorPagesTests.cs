@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using MyIails;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -14,6 +15,7 @@ public class WarriorPagesTests
     const byte SEEK_AREA = 1;           // seek area 1 (Assets/Data/SeekWarrior)
     const uint STAGE = 101011;          // the first stage: PrizeType 1, 5 skill points among its prizes
     const ushort TALLY = 5202;          // what rank 1 takes (RankType 1 校尉)
+    const ushort PELLET = 6551;         // the skill pellet (kind 174): opens UI027 from the bag, its rate x 1.5
 
     static byte Recruit(GameServer server, string account)
     {
@@ -126,6 +128,43 @@ public class WarriorPagesTests
             TestGame.Pump(() => page.SuccessPage.activeSelf);
             Assert.Equal(string.Format(GText.Get(20845), GText.Get(Singleton<GData>.Inst.GetRankData(1).StringNum)), page.PnlGetText.text);
             Assert.Equal(1, player.GetWarrior(GConst.MainRole).Officer);
+        }
+        finally { TestGame.Stop(server); }
+    }
+
+    /// <summary>
+    /// The skill pellet held opens UI027 from the bag (its use button): Zhao Yun, the first warrior listed, learns
+    /// Ma Chao's skill of their third slot (75%, sure with the pellet's 1.5) and Ma Chao, who gave it, leaves.
+    /// </summary>
+    [Fact]
+    public void SkillPelletOpensInheritingAndAWarriorLearnsTheGiversSkill()
+    {
+        GameServer server = WarriorsTests.LogIn("Inherit");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            byte zhao = (byte)server.GiveWarrior("Inherit", 21, 1), ma = (byte)server.GiveWarrior("Inherit", 22, 1);
+            Assert.True(server.GiveItem("Inherit", PELLET, 1));
+            TestGame.Reenter(() => GFunction.GetBagItemTotalNum(PELLET) == 1 && player.GetWarrior(ma).ID == 22);
+            UI001_PublicInquiry box = PvpTests.LoadPage<UI001_PublicInquiry>(1);
+            UI071_Bag bag = PvpTests.LoadPage<UI071_Bag>(71);
+            UI027_RoleSkill page = PvpTests.LoadPage<UI027_RoleSkill>(27);
+            Singleton<BagSys>.Inst.OpenBagUI(BagSys.eBagKind.Bag);
+            Text name = bag.transform.Find("mMainInfo/Name").GetComponent<Text>();
+            for (int i = 0; i < Singleton<BagSys>.Inst.ItemDataCount && name.text != GText.Get(30106); i++)
+                bag.ItemInfoDisplay(i);
+            TestGame.Click(bag, "mMainInfo/LeftBtn");
+            Assert.True(page.Visible);
+            EngineLoop.Tick();
+            TestGame.Click(page, "OfferScroll/mScrollSys/0/WarriorBut");
+            TestGame.Click(page, "storeBG0");
+            Assert.Equal("100%", page.mRate.text);
+            TestGame.Click(page, "ConfirmBG");
+            TestGame.Press(box, "InquiryBtnAy2");
+            TestGame.Pump(() => player.GetWarrior(ma).ID == 0);
+            Assert.Equal(0, player.GetWarrior(ma).ID);
+            Assert.Equal(2202, player.GetWarrior(zhao).SkillAy[2].Id);
+            Assert.Equal(0, GFunction.GetBagItemTotalNum(PELLET));
         }
         finally { TestGame.Stop(server); }
     }

@@ -4,7 +4,16 @@
 #   prize (PrizeType 1903: item 15, num = the warrior; UI048's Button_WarriorInfo shows him on UI017).
 # - UI022's promotion: its box (20249, 20844, 20245, 28053, the rank levels 69501-69503, 20001 its OK) and its success
 #   page (20845 the rank's, 21582 the star's, 21603 a star without a new skill).
+# - Skill inheriting (UI027): Zhao Yun (21) and Ma Chao (22) hold skills another may learn in their third slot
+#   (SkillAy_1[0]: 2201, 2202, InheritRate 50: 75% at their Idea gap 0, sure with the pellet's 1.5); the seek area 1
+#   recruits Ma Chao too (SeekWarrior 6). Its items, bag items that open it (BitAy 24 their detail and use buttons)
+#   sold for money in the gold-ingot store: the skill pellet 6551 (kind 174, named 30106 as UI027's hint names it)
+#   and the avoid reel 6586 (kind 181, 30057: a failed try keeps the giver). Texts: its title, labels, box, results.
 TEXTS = {12022: '馬超',
+         14221: '龍膽', 14222: '鐵騎', 30106: '技能丹', 30057: '護將符',
+         20766: '技能繼承', 20779: '繼承', 20776: '請選擇傳授技能的武將', 20764: '請先選擇傳授技能的武將',
+         20768: '技能繼承', 20769: '學會{0}', 20770: '{0}將習得此技能，傳授的武將將離開', 20775: '{0} → {1}',
+         20867: '繼承成功', 20868: '繼承失敗', 68715: '無法繼承', 68724: '沒有可繼承的技能', 20772: '招募武將可得到更多技能',
          20249: '武將晉升', 20844: '確定讓{0}晉升嗎？', 20245: '目前官職：{0}{1}', 28053: '晉升官職：{0}{1}',
          69501: '一階', 69502: '二階', 69503: '三階', 20001: '確定',
          20845: '晉升為{0}！', 21582: '{0}升至{1}星！', 21603: '此星級沒有新技能'}
@@ -15,4 +24,20 @@ ROWS = {
          'GrowProp': {'STR': 27, 'INT': 10, 'LED': 17, 'POL': 10, 'SEP': 20}, 'GrowKind': 1, 'Rank': 1,
          'EvoModule': [1, 1, 1], 'Skeleton': 1}],
     'PrizeType': [{'ID': 1903, 'Reward': [{'ItemID': 15, 'Num': 22}]}],
+    'SkillType': [{'ID': 2201, 'Name': 14221, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1, 'InheritRate': 50},
+                  {'ID': 2202, 'Name': 14222, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1, 'InheritRate': 50}],
+    'SeekWarrior': [{'ID': 6, 'Kind': 1, 'WarriorID': 22}],
+    'ItemType': [{'ID': 6551, 'BitAy': 24, 'Name': 30106, 'Kind': 174, 'ColorLv': 2, 'NumStack': 99, 'SellMoney': 1},
+                 {'ID': 6586, 'BitAy': 24, 'Name': 30057, 'Kind': 181, 'ColorLv': 2, 'NumStack': 99, 'SellMoney': 1}],
+    'Store': [{'ID': 1704 + n, 'StoreNum': 1, 'Kind': 0, 'Sort': 6 + n, 'Open': 1, 'ItemID': item, 'Num': 1, 'PriceKind': 3,
+               'Pricing': price, 'Discount': price, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1}
+              for n, (item, price) in enumerate([(6551, 100), (6586, 100)], 1)],
 }
+def extend(tables):
+    # the third slot's skill of the two (their first faction skill: GameServer.StartSkills gives it)
+    for name, st, rows in tables:
+        if name == 'WarriorType':
+            for r in rows:
+                if r['ID'] in (21, 22):
+                    r.setdefault('SkillAy_1', [0, 0, 0])
+                    r['SkillAy_1'][0] = 2200 + r['ID'] - 20
