@@ -16,6 +16,9 @@ public static partial class NetMsgRegister
         Buf(procs, 4, (byte)GameStructure.Game.RoleMsg.KindEnum.Skill, Rec_WarriorSkillUp);
         Buf(procs, 4, 26, Rec_Promote);
         Buf(procs, 4, 21, Rec_InheritSkill);
+        Buf(procs, 4, 30, Rec_TrainersRefreshed);
+        Buf(procs, 4, 31, Rec_Trainers);
+        Buf(procs, 3, 31, Rec_Trained);
         Buf(procs, MSG_C_W.SeekWarror, MSG_W_C.B_SeekWarrior_UseItem, Rec_SeekWarrior);
         Buf(procs, 4, 36, Rec_LearnTalent);
         Buf(procs, 4, 60, Rec_Talents);
@@ -163,6 +166,60 @@ public static partial class NetMsgRegister
         UI027_RoleSkill ui = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.WarriorSkill) as UI027_RoleSkill;
         if (ui != null && MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.WarriorSkill))
             ui.ResetUpdateUI(result);
+    }
+
+    static UI025_WarriorPractice PracticePage()
+    {
+        UI025_WarriorPractice ui = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.PracticeUI) as UI025_WarriorPractice;
+        return ui != null && MonoSingleton<UGUIManager>.Inst.IsUIVisible(EUINum.PracticeUI) ? ui : null;
+    }
+
+    /// <summary>
+    /// 004-031: [3 x word] the trainers of the practice page (TrainingWarrior ids, 0 none), which an open UI025 shows.
+    /// </summary>
+    static void Rec_Trainers(ref ByteArray buf)
+    {
+        ushort[] trainers = new ushort[3];
+        for (int i = 0; i < trainers.Length; i++)
+            trainers[i] = TPacket.GetBufToWord(ref buf);
+        UI025_WarriorPractice ui = PracticePage();
+        if (ui != null)
+            ui.SetWarrior(trainers);
+    }
+
+    /// <summary>
+    /// 004-030: [byte result] of the trainers' refresh (1 new ones, 2 no free refresh or item left).
+    /// </summary>
+    static void Rec_TrainersRefreshed(ref ByteArray buf)
+    {
+        byte result = TPacket.GetBufToByte(ref buf);
+        UI025_WarriorPractice ui = PracticePage();
+        if (ui != null)
+            ui.Rcv_4_30(result);
+    }
+
+    /// <summary>
+    /// 003-031: [byte n]{[byte idx][word STR][word INT][word LED][word POL][word SEP]} warriors'
+    /// trained values (TransProp); an open UI025 tells what a training moved.
+    /// </summary>
+    static void Rec_Trained(ref ByteArray buf)
+    {
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        byte count = TPacket.GetBufToByte(ref buf);
+        for (int i = 0; i < count; i++)
+        {
+            byte idx = TPacket.GetBufToByte(ref buf);
+            sSaveMan man = player.GetWarrior(idx);
+            sProperty old = man.TransProp;
+            man.TransProp.STR = TPacket.GetBufToWord(ref buf);
+            man.TransProp.INT = TPacket.GetBufToWord(ref buf);
+            man.TransProp.LED = TPacket.GetBufToWord(ref buf);
+            man.TransProp.POL = TPacket.GetBufToWord(ref buf);
+            man.TransProp.SEP = TPacket.GetBufToWord(ref buf);
+            player.SetWarrior(idx, man, true);
+            if (PracticePage() != null)
+                PracticePage().CheckProp(old, man.TransProp);
+        }
     }
 
     /// <summary>

@@ -190,7 +190,7 @@ public sealed partial class GameServer
         byte now;
         role.ByteCounts.TryGetValue(idx, out now);
         Send(s, (byte)NetProto.ProtoType.PTYPE_ARCHIVE_GETONE, (byte)NetProto.ArchiveOption.CSGetRoleCount,
-            new Reply().Byte(1).Byte(idx).Byte(now).Byte(DAILY_MAX));
+            new Reply().Byte(1).Byte(idx).Byte(now).Byte(CountMax(idx)));
     }
 
     /// <summary>

@@ -37,6 +37,7 @@ public sealed partial class GameServer
         public Dictionary<byte, byte> ClassLv = new Dictionary<byte, byte>();   // class skill Sort -> level
         public byte[][] Talents = Enumerable.Range(0, 5).Select(_ => new byte[48]).ToArray();
         public List<PubSlot> Pub = new List<PubSlot>();
+        public ushort[] Trainers;                               // UI025's three trainers (TrainingWarrior ids)
     }
 
     readonly Dictionary<Role, WarriorState> mWarriorState = new Dictionary<Role, WarriorState>();
@@ -58,6 +59,8 @@ public sealed partial class GameServer
             case 4 * 256 + 25: SendClassSkills(s, role, 25); return true;
             case 4 * 256 + 26: Promote(s, role, ref buf); return true;
             case 4 * 256 + 21: InheritSkill(s, role, ref buf); return true;
+            case 4 * 256 + 30: RefreshTrainers(s, role); return true;
+            case 4 * 256 + 31: SendTrainers(s, role); return true;
             case MSG_C_W.SeekWarror * 256 + MSG_W_C.B_SeekWarrior_UseItem: SeekWithTokens(s, role, ref buf); return true;
             case 4 * 256 + 36: LearnTalent(s, role, ref buf); return true;
             case 4 * 256 + 60: SendTalents(s, role); return true;
@@ -75,6 +78,9 @@ public sealed partial class GameServer
         Role role = s.Account.Role;
         SendTalents(s, role);
         SendWarriors(s, role, new[] { (byte)GConst.MainRole }.Concat(ItemsOf(role).Warriors.Keys), true);
+        byte[] trained = ItemsOf(role).Warriors.Where(kv => !kv.Value.TransProp.Equals(default(sProperty))).Select(kv => kv.Key).ToArray();
+        if (trained.Length > 0)
+            SendTrained(s, role, trained);
     }
 
     #region 003-020 warriors
@@ -314,7 +320,7 @@ public sealed partial class GameServer
 
     static bool IsStarFeature(EUISell f) => f >= EUISell.UI022_WarriorStarUI_0 && f <= EUISell.UI022_WarriorStarUI_5;
 
-    static bool IsWarriorsFeature(EUISell f) => f == EUISell.WarriorLvUp || f == EUISell.UI022_WarriorUpgrade || IsStarFeature(f);
+    static bool IsWarriorsFeature(EUISell f) => f == EUISell.WarriorLvUp || f == EUISell.UI022_WarriorUpgrade || IsStarFeature(f) || f == EUISell.BuyPractice;
 
     /// <summary>
     /// The price of a paid UI feature (UIQuery, UIUse): a warrior's level (universal = the
@@ -328,6 +334,8 @@ public sealed partial class GameServer
             return UIPrice(role, id);
         if (IsStarFeature(f))
             return STAR_MONEY * (uint)(f - EUISell.UI022_WarriorStarUI_0 + 2);
+        if (f == EUISell.BuyPractice)
+            return PRACTICE_MONEY;
         return WARRIOR_LV_MONEY * ManOf(role, (byte)universal).Level.Lv;
     }
 
@@ -345,10 +353,33 @@ public sealed partial class GameServer
     /// [4 x byte]: the warrior at star n + 1 takes the next (WarriorStar row n + 2: a slot 0 takes
     /// the named twin warrior, which leaves; 65535 nothing; else bag items); the client raises the
     /// star itself on the answer, the twins gone (003-020) and the items (003-001) are sent.
-    /// SeekWarriorOne/Ten [byte area][byte buy kind]: a recruit (Recruit) paid in gold.
+    /// SeekWarriorOne/Ten [byte area][byte buy kind]: a recruit (Recruit) paid in gold. UI025's
+    /// BuyPractice [byte warrior][byte trainer 1-3] a training (Practice, in money), BuyPracticeRefresh
+    /// new trainers (004-031) and PracticeGoldPay the day's trainings again (count 29 to 0, count 23
+    /// the day's resets, DAILY_MAX), both in gold.
     /// </summary>
     bool UseWarriorsFeature(Session s, Role role, EUISell feature, ushort universal, ref ByteArray buf)
     {
+        if (feature == EUISell.BuyPractice)
+            return Practice(s, role, TPacket.GetBufToByte(ref buf), TPacket.GetBufToByte(ref buf));
+        if (feature == EUISell.BuyPracticeRefresh)
+        {
+            DrawTrainers(WarriorsOf(role));
+            SendTrainers(s, role);
+            return true;
+        }
+        if (feature == EUISell.PracticeGoldPay)
+        {
+            byte resets;
+            role.ByteCounts.TryGetValue(PRACTICE_GOLD_COUNT, out resets);
+            if (resets >= DAILY_MAX)
+                return false;
+            role.ByteCounts[PRACTICE_GOLD_COUNT] = (byte)(resets + 1);
+            role.ByteCounts[PRACTICE_COUNT] = 0;
+            SendByteCount(s, role, PRACTICE_GOLD_COUNT);
+            SendByteCount(s, role, PRACTICE_COUNT);
+            return true;
+        }
         if (feature == EUISell.SeekWarriorOne || feature == EUISell.SeekWarriorTen)
         {
             byte area = TPacket.GetBufToByte(ref buf);
@@ -718,6 +749,124 @@ public sealed partial class GameServer
 
     #endregion
 
+    #region 004-030, 004-031, 003-031 warrior practice
+
+    const byte PRACTICE_COUNT = 29, PRACTICE_GOLD_COUNT = 23;  // UI025's byte counts: trainings today, gold resets today
+    const byte PRACTICE_TIME = 3;                               // its time count: the free refreshes' clock
+    const byte PRACTICE_MAX = 15;                               // trainings a day (UI025.StartTrain)
+    const uint PRACTICE_MONEY = 100;                            // money a training takes
+    const ushort PRACTICE_REFRESH_ITEM = 6556;                  // a trainers' refresh when no free one is left
+
+    /// <summary>
+    /// Three trainers (TrainingWarrior rows, different ones) drawn anew at random; 0 where the table has none.
+    /// </summary>
+    void DrawTrainers(WarriorState w)
+    {
+        List<byte> ids = WarriorTables.Trainers.Keys.OrderBy(_ => mRandom.Next()).Take(3).ToList();
+        w.Trainers = Enumerable.Range(0, 3).Select(i => i < ids.Count ? (ushort)ids[i] : (ushort)0).ToArray();
+    }
+
+    /// <summary>
+    /// 004-031 (UI025's opening) -> [3 x word] the role's trainers, drawn the first time.
+    /// </summary>
+    void SendTrainers(Session s, Role role)
+    {
+        WarriorState w = WarriorsOf(role);
+        if (w.Trainers == null)
+            DrawTrainers(w);
+        Reply r = new Reply();
+        foreach (ushort id in w.Trainers)
+            r.Word(id);
+        Send(s, 4, 31, r);
+    }
+
+    /// <summary>
+    /// 004-030: new trainers for a free refresh (one an hour, two at most: the hours since time
+    /// count 3, which each free one moves on an hour), else for a refresh item 6556 the bag holds.
+    /// The clock (012-003) or bag slots and the trainers (004-031) first, then [byte 1]; [byte 2] none left.
+    /// </summary>
+    void RefreshTrainers(Session s, Role role)
+    {
+        double now = DateTime.Now.ToOADate(), hour = 1 / 24.0, last;
+        role.TimeCounts.TryGetValue(PRACTICE_TIME, out last);
+        ShopState st = BagOf(role);
+        if (now - last >= hour)
+        {
+            role.TimeCounts[PRACTICE_TIME] = Math.Max(last, now - 2 * hour) + hour;
+            SendTimeCount(s, role, PRACTICE_TIME);
+        }
+        else if (Held(st, PRACTICE_REFRESH_ITEM) > 0)
+        {
+            List<ushort> changed = new List<ushort>();
+            TakeFromBag(st, PRACTICE_REFRESH_ITEM, 1, changed);
+            SendSlots(s, st, changed, false);
+        }
+        else
+        {
+            Send(s, 4, 30, new Reply().Byte(2));
+            return;
+        }
+        DrawTrainers(WarriorsOf(role));
+        SendTrainers(s, role);
+        Send(s, 4, 30, new Reply().Byte(1));
+    }
+
+    /// <summary>
+    /// A warrior's values by UI025's kinds (1 STR, 2 INT, 3 POL, 4 LED, 5 SEP).
+    /// </summary>
+    static int[] ByKind(sProperty p) => new int[] { 0, p.STR, p.INT, p.POL, p.LED, p.SEP };
+
+    /// <summary>
+    /// UI025's training (UIUse BuyPractice): each of the trainer's three values moves the warrior's
+    /// trained value (TransProp) by a random amount of its arrow (1-3 down by 8-10, 4-6, 1-3; 4-6 up
+    /// by 1-3, 4-6, 8-10, as UI025 shows them), within 0 and its type's TransProp; one of
+    /// PRACTICE_MAX a day (count 29, pushed). Refused (false): the main warrior, no trainer there,
+    /// the day's trainings used or no value moved. The new values (003-031) and the trainers again
+    /// (004-031: UI025 shows the warrior anew) go first.
+    /// </summary>
+    bool Practice(Session s, Role role, byte idx, byte slot)
+    {
+        WarriorState w = WarriorsOf(role);
+        sSaveMan man = ManOf(role, idx);
+        sTrainingWarrior trainer = default(sTrainingWarrior);
+        sWarriorType type;
+        byte used;
+        role.ByteCounts.TryGetValue(PRACTICE_COUNT, out used);
+        if (idx == GConst.MainRole || man.ID == 0 || slot < 1 || slot > 3 || w.Trainers == null || used >= PRACTICE_MAX
+            || !WarriorTables.Trainers.TryGetValue((byte)w.Trainers[slot - 1], out trainer) || !mWarriorTypes.TryGetValue(man.ID, out type))
+            return false;
+        int[] now = ByKind(man.TransProp), most = ByKind(type.TransProp), next = (int[])now.Clone();
+        int[] low = { 0, 8, 4, 1, 1, 4, 8 }, high = { 0, 10, 6, 3, 3, 6, 10 };
+        foreach (sTrainingPorp p in trainer.Porp.Where(x => x.Kind >= 1 && x.Kind <= 5 && x.Arrow >= 1 && x.Arrow <= 6))
+            next[p.Kind] = Math.Max(0, Math.Min(most[p.Kind], next[p.Kind] + mRandom.Next(low[p.Arrow], high[p.Arrow] + 1) * (p.Arrow >= 4 ? 1 : -1)));
+        if (next.SequenceEqual(now))
+            return false;
+        man.TransProp = new sProperty { STR = (ushort)next[1], INT = (ushort)next[2], POL = (ushort)next[3], LED = (ushort)next[4], SEP = (ushort)next[5] };
+        ItemsOf(role).Warriors[idx] = man;
+        role.ByteCounts[PRACTICE_COUNT] = (byte)(used + 1);
+        SendByteCount(s, role, PRACTICE_COUNT);
+        SendTrained(s, role, new[] { idx });
+        SendTrainers(s, role);
+        return true;
+    }
+
+    /// <summary>
+    /// 003-031 (server, unasked) warriors' trained values: [byte n]{[byte idx][word STR][word INT]
+    /// [word LED][word POL][word SEP]}; after a training and at entry (the warriors trained).
+    /// </summary>
+    void SendTrained(Session s, Role role, byte[] idxs)
+    {
+        Reply r = new Reply().Byte((byte)idxs.Length);
+        foreach (byte idx in idxs)
+        {
+            sProperty p = ManOf(role, idx).TransProp;
+            r.Byte(idx).Word(p.STR).Word(p.INT).Word(p.LED).Word(p.POL).Word(p.SEP);
+        }
+        Send(s, 3, 31, r);
+    }
+
+    #endregion
+
     #region 004-036, 004-060 talents
 
     /// <summary>
@@ -808,6 +957,7 @@ public sealed partial class GameServer
         public List<sClassSkill> ClassSkills;
         public Dictionary<byte, sWarriorStar> Stars;
         public Dictionary<ushort, sSkillType> Skills;
+        public Dictionary<byte, sTrainingWarrior> Trainers;
     }
 
     WarriorTableSet mWarriorTables;
@@ -826,6 +976,7 @@ public sealed partial class GameServer
                     ClassSkills = StructReader.ReadsClassSkillArray(Table("ClassSkill")).ToList(),
                     Stars = StructReader.ReadsWarriorStarArray(Table("WarriorStar")).ToDictionary(x => x.ID),
                     Skills = StructReader.ReadsSkillTypeArray(Table("SkillType")).ToDictionary(x => x.ID),
+                    Trainers = StructReader.ReadsTrainingWarriorArray(Table("TrainingWarrior")).ToDictionary(x => x.ID),
                 };
             }
             return mWarriorTables;

@@ -630,7 +630,7 @@ public sealed partial class GameServer
             switch ((ArchiveOption)sub)
             {
                 case ArchiveOption.CSGetRoleCount:
-                    r.Byte(role != null && role.ByteCounts.TryGetValue(idx, out b) ? b : (byte)0).Byte(DAILY_MAX);
+                    r.Byte(role != null && role.ByteCounts.TryGetValue(idx, out b) ? b : (byte)0).Byte(CountMax(idx));
                     break;
                 case ArchiveOption.CSGetRoleWordCount:
                     r.Word(role != null && role.WordCounts.TryGetValue(idx, out w) ? w : (ushort)0);
@@ -647,6 +647,11 @@ public sealed partial class GameServer
     }
 
     const byte DAILY_MAX = 5;
+
+    /// <summary>
+    /// The most a byte count reaches in a day: the trainings' PRACTICE_MAX, else DAILY_MAX.
+    /// </summary>
+    static byte CountMax(byte idx) => idx == PRACTICE_COUNT ? PRACTICE_MAX : DAILY_MAX;
 
     #endregion
 

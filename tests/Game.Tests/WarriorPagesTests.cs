@@ -16,6 +16,7 @@ public class WarriorPagesTests
     const uint STAGE = 101011;          // the first stage: PrizeType 1, 5 skill points among its prizes
     const ushort TALLY = 5202;          // what rank 1 takes (RankType 1 校尉)
     const ushort PELLET = 6551;         // the skill pellet (kind 174): opens UI027 from the bag, its rate x 1.5
+    const ushort REFRESH = 6556;        // the trainers' refresh item (kind 175): opens UI025 from the bag
 
     static byte Recruit(GameServer server, string account)
     {
@@ -133,6 +134,46 @@ public class WarriorPagesTests
     }
 
     /// <summary>
+    /// The bag item named name used (the bag's use button on it).
+    /// </summary>
+    static void UseFromBag(UI071_Bag bag, uint name)
+    {
+        Singleton<BagSys>.Inst.OpenBagUI(BagSys.eBagKind.Bag);
+        Text shown = bag.transform.Find("mMainInfo/Name").GetComponent<Text>();
+        for (int i = 0; i < Singleton<BagSys>.Inst.ItemDataCount && shown.text != GText.Get(name); i++)
+            bag.ItemInfoDisplay(i);
+        TestGame.Click(bag, "mMainInfo/LeftBtn");
+    }
+
+    /// <summary>
+    /// The trainers' refresh item held opens UI025 from the bag on the first warrior: its trainers
+    /// come (004-031), and a picked one trains the warrior for money (003-031: its trained values move).
+    /// </summary>
+    [Fact]
+    public void RefreshItemOpensPracticeAndATrainerTrainsTheWarrior()
+    {
+        GameServer server = WarriorsTests.LogIn("Practice");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            byte ma = (byte)server.GiveWarrior("Practice", 22, 1);
+            Assert.True(server.GiveItem("Practice", REFRESH, 1));
+            TestGame.Reenter(() => GFunction.GetBagItemTotalNum(REFRESH) == 1 && player.GetWarrior(ma).ID == 22);
+            UI071_Bag bag = PvpTests.LoadPage<UI071_Bag>(71);
+            UI025_WarriorPractice page = PvpTests.LoadPage<UI025_WarriorPractice>(25);
+            UseFromBag(bag, 993110);
+            Assert.True(page.Visible);
+            TestGame.Pump(() => page.MidName[0].text != "");
+            TestGame.Click(page, "G_mid/B01");
+            TestGame.Press(page, "mTrainBtn");
+            TestGame.Pump(() => player.Money == 900);
+            Assert.NotEqual(default(sProperty), player.GetWarrior(ma).TransProp);
+            Assert.Equal(900u, player.Money);
+        }
+        finally { TestGame.Stop(server); }
+    }
+
+    /// <summary>
     /// The skill pellet held opens UI027 from the bag (its use button): Zhao Yun, the first warrior listed, learns
     /// Ma Chao's skill of their third slot (75%, sure with the pellet's 1.5) and Ma Chao, who gave it, leaves.
     /// </summary>
@@ -149,11 +190,7 @@ public class WarriorPagesTests
             UI001_PublicInquiry box = PvpTests.LoadPage<UI001_PublicInquiry>(1);
             UI071_Bag bag = PvpTests.LoadPage<UI071_Bag>(71);
             UI027_RoleSkill page = PvpTests.LoadPage<UI027_RoleSkill>(27);
-            Singleton<BagSys>.Inst.OpenBagUI(BagSys.eBagKind.Bag);
-            Text name = bag.transform.Find("mMainInfo/Name").GetComponent<Text>();
-            for (int i = 0; i < Singleton<BagSys>.Inst.ItemDataCount && name.text != GText.Get(30106); i++)
-                bag.ItemInfoDisplay(i);
-            TestGame.Click(bag, "mMainInfo/LeftBtn");
+            UseFromBag(bag, 30106);
             Assert.True(page.Visible);
             EngineLoop.Tick();
             TestGame.Click(page, "OfferScroll/mScrollSys/0/WarriorBut");

@@ -9,7 +9,15 @@
 #   recruits Ma Chao too (SeekWarrior 6). Its items, bag items that open it (BitAy 24 their detail and use buttons)
 #   sold for money in the gold-ingot store: the skill pellet 6551 (kind 174, named 30106 as UI027's hint names it)
 #   and the avoid reel 6586 (kind 181, 30057: a failed try keeps the giver). Texts: its title, labels, box, results.
+# - Warrior practice (UI025): five trainers (TrainingWarrior 1-5: the warrior shown, and three values each moves,
+#   Kind 1 STR 2 INT 3 POL 4 LED 5 SEP, Arrow 1-3 down / 4-6 up), every warrior's trained values up to 30 each
+#   (WarriorType.TransProp), the trainers' refresh item 6556 (kind 175, also a bag item opening UI025) sold for money.
+#   Texts: the values' labels 21034-21038 (now/most), its buttons, counts and messages.
 TEXTS = {12022: '馬超',
+         993110: '練兵令', 21034: '武力 {0}/{1}', 21035: '智力 {0}/{1}', 21036: '統率 {0}/{1}', 21037: '政治 {0}/{1}',
+         21038: '敏捷 {0}/{1}', 21039: '請先選擇教頭', 21040: '訓練（今日剩餘{0}/{1}次）', 21041: '訓練成功：{0}',
+         21259: '免費刷新（{0}）', 21541: '教頭已刷新', 21511: '目前有稀有的教頭，確定要刷新嗎？', 21512: '刷新教頭',
+         21046: '重置訓練次數', 21047: '花費{0}金元寶重置訓練次數？（今日剩餘{1}/{2}次）',
          14221: '龍膽', 14222: '鐵騎', 30106: '技能丹', 30057: '護將符',
          20766: '技能繼承', 20779: '繼承', 20776: '請選擇傳授技能的武將', 20764: '請先選擇傳授技能的武將',
          20768: '技能繼承', 20769: '學會{0}', 20770: '{0}將習得此技能，傳授的武將將離開', 20775: '{0} → {1}',
@@ -28,16 +36,23 @@ ROWS = {
                   {'ID': 2202, 'Name': 14222, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1, 'InheritRate': 50}],
     'SeekWarrior': [{'ID': 6, 'Kind': 1, 'WarriorID': 22}],
     'ItemType': [{'ID': 6551, 'BitAy': 24, 'Name': 30106, 'Kind': 174, 'ColorLv': 2, 'NumStack': 99, 'SellMoney': 1},
-                 {'ID': 6586, 'BitAy': 24, 'Name': 30057, 'Kind': 181, 'ColorLv': 2, 'NumStack': 99, 'SellMoney': 1}],
+                 {'ID': 6586, 'BitAy': 24, 'Name': 30057, 'Kind': 181, 'ColorLv': 2, 'NumStack': 99, 'SellMoney': 1},
+                 {'ID': 6556, 'BitAy': 24, 'Name': 993110, 'Kind': 175, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 1}],
+    'TrainingWarrior': [{'ID': i + 1, 'WarType': war, 'Porp': [{'Kind': k, 'Arrow': a} for k, a in porp]}
+                        for i, (war, porp) in enumerate([(1, [(2, 5), (3, 4), (1, 3)]), (2, [(1, 5), (4, 4), (2, 3)]),
+                                                         (3, [(1, 6), (5, 4), (3, 2)]), (21, [(5, 6), (1, 5), (4, 5)]),
+                                                         (22, [(1, 6), (5, 5), (2, 1)])])],
     'Store': [{'ID': 1704 + n, 'StoreNum': 1, 'Kind': 0, 'Sort': 6 + n, 'Open': 1, 'ItemID': item, 'Num': 1, 'PriceKind': 3,
                'Pricing': price, 'Discount': price, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1}
-              for n, (item, price) in enumerate([(6551, 100), (6586, 100)], 1)],
+              for n, (item, price) in enumerate([(6551, 100), (6586, 100), (6556, 50)], 1)],
 }
 def extend(tables):
-    # the third slot's skill of the two (their first faction skill: GameServer.StartSkills gives it)
+    # the most each value of a warrior's trains to; the third slot's skill of the two (their first faction skill:
+    # GameServer.StartSkills gives it)
     for name, st, rows in tables:
         if name == 'WarriorType':
             for r in rows:
+                r.setdefault('TransProp', {'STR': 30, 'INT': 30, 'LED': 30, 'POL': 30, 'SEP': 30})
                 if r['ID'] in (21, 22):
                     r.setdefault('SkillAy_1', [0, 0, 0])
                     r['SkillAy_1'][0] = 2200 + r['ID'] - 20
