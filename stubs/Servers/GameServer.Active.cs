@@ -90,6 +90,8 @@ public sealed partial class GameServer
         byte result;
         if (evt.ActKind != 0 && sub == 4)
             result = EventTask(role, evt, act, ref buf, flags, slots, values);
+        else if (sub == 4 && IsGuildAct(id))
+            result = GuildAct(role, act, ref buf, flags, slots, values);
         else if (act.ActKind == 0)
             result = act.ActID == 0 ? ACT_WRONG : ACT_CLOSED;
         else if (sub == 3)
@@ -131,17 +133,14 @@ public sealed partial class GameServer
     /// After entering: the flags of the activities that still hold (after the day's reset of
     /// 001-074), and the month's counts restarted when the month turned. Then 015-002, the
     /// activity rows the server changed from the shipped data ([byte count], none here): after it
-    /// the client sorts its activities into the activity door (ActiveDoorSys.SetData), once a
-    /// connection, as a later entry (the town after the new-hand part) would sort them twice.
+    /// the client sorts its activities into the activity door afresh (ActiveDoorSys.SetData).
     /// </summary>
     void ActiveEnter(Session s)
     {
         ActiveState a = ActiveOf(s.Account.Role);
         MonthTurn(s.Account.Role, a);
         SendActFlags(s, a.Flags.Keys.Where(f => HasActFlag(a, f)).ToList());
-        if (!s.ActRowsSent)
-            Send(s, 15, 2, new Reply().Byte(0));
-        s.ActRowsSent = true;
+        Send(s, 15, 2, new Reply().Byte(0));
     }
 
     #region flags and counts
@@ -154,7 +153,7 @@ public sealed partial class GameServer
         if (flag == 0 || !a.Flags.TryGetValue(flag, out set))
             return false;
         DateTime now = GameDay(DateTime.Now), then = GameDay(set);
-        if (flag >= 7001 && flag <= 7900)
+        if (flag >= 7001 && flag <= 7900 || flag == SALARY_FLAG)
             return now == then;
         if (flag >= 7901 && flag <= 8000)
             return now.Year == then.Year && now.Month == then.Month;

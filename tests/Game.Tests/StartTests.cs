@@ -64,8 +64,10 @@ public class StartTests
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
             WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
             WorldTests.WorldMapsNpcListWalksTheRoleToTheNpc(host);
+            WorldTests.XuchangsPanelShowsItsPubWarrior(host);
             BattleTapTests.ATapOnTheRivalIsThePickedSkillsTarget(host);
             FirstStageTests.TheWonFirstStageOpensTheChapterSelectWithItsChapter(host);
+            PvpTests.TheSiegeGroundsBoardAndItemAreAnswered(host);
         }
         finally
         {

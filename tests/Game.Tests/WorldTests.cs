@@ -71,6 +71,42 @@ public class WorldTests
         }
     }
 
+    /// <summary>
+    /// The diary's teleport (UI044 -> GPlayerData.GetPortalCommand, UIUse MissionTeleport) takes the
+    /// role to its step's NPC for 10 gold: mission 9003's, Xuchang's guard (scene 2, NPC 3 at (8, 5)).
+    /// A place with no NPC is refused and costs nothing (the gold then pays the right one).
+    /// </summary>
+    [Fact]
+    public void DiaryTeleportTakesTheRoleToTheStepsNpcForGold()
+    {
+        GameServer server = TestGame.StartAndEnter("WorldDiaryTeleport");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            Assert.True(server.SetGold("WorldDiaryTeleport", 10));
+            player.GoldMoney = 10;
+            sPathFindNpc step = Singleton<GData>.Inst.GetMissionData(9003).StepAy[1].PathFindNpcAy[0];
+            sPathFindNpc nowhere = step;
+            nowhere.SceneIndex = 99;
+            int sent = 0;
+            foreach (sPathFindNpc place in new[] { nowhere, step })
+            {
+                player.GetPortalCommand(new sMissionPortalConsume(place), cmd => { cmd.Invoke(null); sent++; });
+                Pump(() => sent > 0);
+                sent = 0;
+            }
+            Pump(() => player.LocalSceneID == 2 && player.GoldMoney == 0);
+
+            Assert.Equal(2, player.LocalSceneID);
+            Assert.Equal(new Vector3(8f, 0f, 5f), player.Position);
+            Assert.Equal(0u, player.GoldMoney);
+        }
+        finally
+        {
+            Stop(server);
+        }
+    }
+
     [Fact]
     public void LineListGivesTheScenesLines()
     {
@@ -244,5 +280,25 @@ public class WorldTests
         host.Execute("click UI046/Center/BtnSkip");
         Assert.True(StartTests.Until(host, "screen UI002", 5), "the main screen did not come back" + StartTests.Tail(host));
         Assert.DoesNotContain("screen UI041", host.Execute("ui"));
+    }
+
+    /// <summary>
+    /// (A step of StartTests' run.) On the world map Xuchang's panel lists its pub's warrior (pub 101, the pub list
+    /// the map asks for first); the slot opens his view, and the pages close back to the main screen.
+    /// </summary>
+    internal static void XuchangsPanelShowsItsPubWarrior(Player.Host host)
+    {
+        host.Execute("click UI002/mMiniMapBG");
+        Assert.True(StartTests.Until(host, "UI041/SwitchButton", 5), "the map did not open" + StartTests.Tail(host));
+        host.Execute("click UI041/SwitchButton");
+        Assert.True(StartTests.Until(host, "WorldMapBtnRoot/TownBtn_2", 5), "no Xuchang on the world map" + StartTests.Tail(host));
+        host.Execute("click UI041/WorldMapGroup/WorldMapContainer/mapImage/WorldMapBtnRoot/TownBtn_2");
+        const string SLOT = "UI041/WorldMapGroup/TownWarriorRect/TownWarriorBtnContainer/mTownWarriorBtnImgAy0";
+        Assert.True(StartTests.Until(host, SLOT + " [click]", 5), "Xuchang's panel lists no warrior" + StartTests.Tail(host));
+        host.Execute("click " + SLOT);
+        Assert.True(StartTests.Until(host, "UI017/mName \"趙雲\"", 5), "the slot showed no warrior" + StartTests.Tail(host));
+        host.Execute("click UI017/BtnClose");
+        host.Execute("click UI041/BtnClose");
+        Assert.True(StartTests.Until(host, "screen UI002", 5), "the main screen did not come back" + StartTests.Tail(host));
     }
 }

@@ -2,11 +2,11 @@
 # merged into rows.TABLES by the one line at the end of rows.py.
 # - Warrior 22 (Ma Chao, with a body as the starting warriors have) is the first warrior dungeon's appraisal
 #   prize (PrizeType 1903: item 15, num = the warrior; UI048's Button_WarriorInfo shows him on UI017).
-# - UI022's promotion: its box (20249, 20844, 20245, 28053, the rank levels 69501-69503, 20001 its OK) and its success
+# - UI022's promotion: its box (20249, 20844, 20245, 28053, the rank levels 69501-69503) and its success
 #   page (20845 the rank's, 21582 the star's, 21603 a star without a new skill).
 # - Skill inheriting (UI027): Zhao Yun (21) and Ma Chao (22) hold skills another may learn in their third slot
 #   (SkillAy_1[0]: 2201, 2202, InheritRate 50: 75% at their Idea gap 0, sure with the pellet's 1.5); the seek area 1
-#   recruits Ma Chao too (SeekWarrior 6). Its items, bag items that open it (BitAy 24 their detail and use buttons)
+#   recruits Ma Chao too (SeekWarrior 9). Its items, bag items that open it (BitAy 24 their detail and use buttons)
 #   sold for money in the gold-ingot store: the skill pellet 6551 (kind 174, named 30106 as UI027's hint names it)
 #   and the avoid reel 6586 (kind 181, 30057: a failed try keeps the giver). Texts: its title, labels, box, results.
 # - Warrior practice (UI025): five trainers (TrainingWarrior 1-5: the warrior shown, and three values each moves,
@@ -23,7 +23,7 @@ TEXTS = {12022: '馬超',
          20768: '技能繼承', 20769: '學會{0}', 20770: '{0}將習得此技能，傳授的武將將離開', 20775: '{0} → {1}',
          20867: '繼承成功', 20868: '繼承失敗', 68715: '無法繼承', 68724: '沒有可繼承的技能', 20772: '招募武將可得到更多技能',
          20249: '武將晉升', 20844: '確定讓{0}晉升嗎？', 20245: '目前官職：{0}{1}', 28053: '晉升官職：{0}{1}',
-         69501: '一階', 69502: '二階', 69503: '三階', 20001: '確定',
+         69501: '一階', 69502: '二階', 69503: '三階',
          20845: '晉升為{0}！', 21582: '{0}升至{1}星！', 21603: '此星級沒有新技能'}
 ROWS = {
     'WarriorType': [
@@ -34,7 +34,7 @@ ROWS = {
     'PrizeType': [{'ID': 1903, 'Reward': [{'ItemID': 15, 'Num': 22}]}],
     'SkillType': [{'ID': 2201, 'Name': 14221, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1, 'InheritRate': 50},
                   {'ID': 2202, 'Name': 14222, 'Rank': 1, 'Kind': 1, 'UseType': 1, 'Target': 1, 'Range': 1, 'InheritRate': 50}],
-    'SeekWarrior': [{'ID': 6, 'Kind': 1, 'WarriorID': 22}],
+    'SeekWarrior': [{'ID': 9, 'Kind': 1, 'WarriorID': 22}],
     'ItemType': [{'ID': 6551, 'BitAy': 24, 'Name': 30106, 'Kind': 174, 'ColorLv': 2, 'NumStack': 99, 'SellMoney': 1},
                  {'ID': 6586, 'BitAy': 24, 'Name': 30057, 'Kind': 181, 'ColorLv': 2, 'NumStack': 99, 'SellMoney': 1},
                  {'ID': 6556, 'BitAy': 24, 'Name': 993110, 'Kind': 175, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 1}],
