@@ -205,6 +205,7 @@ public static partial class NetMsgRegister
     static void Rec_Trained(ref ByteArray buf)
     {
         GPlayerData player = Singleton<GPlayerData>.Inst;
+        UI025_WarriorPractice ui = PracticePage();
         byte count = TPacket.GetBufToByte(ref buf);
         for (int i = 0; i < count; i++)
         {
@@ -217,8 +218,8 @@ public static partial class NetMsgRegister
             man.TransProp.POL = TPacket.GetBufToWord(ref buf);
             man.TransProp.SEP = TPacket.GetBufToWord(ref buf);
             player.SetWarrior(idx, man, true);
-            if (PracticePage() != null)
-                PracticePage().CheckProp(old, man.TransProp);
+            if (ui != null)
+                ui.CheckProp(old, man.TransProp);
         }
     }
 

@@ -121,7 +121,7 @@ public sealed partial class GameServer
                 if (g.Ranks[role.ManID] != (byte)eFAMembers.Leader || !g.Ranks.ContainsKey(to) || w.Boxes == 0 || !w.Boxed.Add(to))
                     return ACT_NOT_MET;
                 w.Boxes--;
-                MailsOf(to).Add(new MailRec { ID = mNextMailID++, From = string.Empty, Date = DateTime.Now.ToOADate(), Prize = (ushort)act.ValueAy[0] });
+                MailPrize(to, (ushort)act.ValueAy[0]);
                 return ACT_OK;
             case GUILD_PUNCH_ACT:
                 if (HasActFlag(a, PUNCH_FLAG))

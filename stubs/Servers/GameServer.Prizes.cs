@@ -45,8 +45,16 @@ public sealed partial class GameServer
             sActPrizeInfo step = ActPrizeOf(board.ActPrize).InfoAy.FirstOrDefault(x => x.Value != 0 && place <= x.Value);
             if (step.PrizeID == 0)
                 continue;
-            MailsOf(role.ManID).Add(new MailRec { ID = mNextMailID++, From = string.Empty, Date = DateTime.Now.ToOADate(), Prize = step.PrizeID });
+            MailPrize(role.ManID, step.PrizeID);
         }
+    }
+
+    /// <summary>
+    /// A system item mail of a prize row to the role.
+    /// </summary>
+    void MailPrize(uint manID, ushort prize)
+    {
+        MailsOf(manID).Add(new MailRec { ID = mNextMailID++, From = string.Empty, Date = DateTime.Now.ToOADate(), Prize = prize });
     }
 
     /// <summary>

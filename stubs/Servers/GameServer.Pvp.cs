@@ -699,14 +699,9 @@ public sealed partial class GameServer
             r.Word(g.ID).Str(g.Name).Byte(g.Camp).Byte(GUILD_MEMBER_MAX).Byte((byte)list.Count(id => g.Ranks.ContainsKey(id)));
         Send(s, 15, 29, new Reply().Byte(1).Word(city));
         Send(s, 15, 5, r);
-        sPortalStorage ground = StructReader.ReadsPortalStorageArray(Table("PortalStorage")).FirstOrDefault(x => x.ID == Cities[city].ValueAy[7]);
-        if (ground.SceneID == 0)
-            return;
-        role.SceneID = ground.SceneID;
-        role.X = ground.X / 1000f;
-        role.Z = ground.Y / 1000f;
-        World(role).Branch = 1;
-        Send(s, 2, 10, new Reply().Word(role.SceneID).Byte(1).Float(role.X).Float(role.Z).DWord(ground.Facedirection));
+        sPortalStorage ground = PortalOf((ushort)Cities[city].ValueAy[7]);
+        if (ground.SceneID != 0)
+            MoveTo(s, role, ground.SceneID, ground.X, ground.Y, ground.Facedirection);
     }
 
     #endregion

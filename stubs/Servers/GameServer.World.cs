@@ -168,7 +168,21 @@ public sealed partial class GameServer
     /// </summary>
     void TownPortal(Session s, Role role, ref ByteArray buf)
     {
-        ushort index = TPacket.GetBufToWord(ref buf);
+        sPortalStorage portal = PortalOf(TPacket.GetBufToWord(ref buf));
+        if (portal.SceneID == 0 || portal.portalkind >= EPortalKind.Teleport_Money)
+        {
+            Send(s, (byte)ENetCmd.CS_CTA, (byte)ECTA.RequestTownPortal, new Reply().Byte(0));
+            return;
+        }
+        Send(s, (byte)ENetCmd.CS_CTA, (byte)ECTA.RequestTownPortal, new Reply().Byte(1));
+        MoveTo(s, role, portal.SceneID, portal.X, portal.Y, portal.Facedirection);
+    }
+
+    /// <summary>
+    /// The portal table's row (PortalStorage, read once); SceneID 0 where there is none.
+    /// </summary>
+    sPortalStorage PortalOf(ushort id)
+    {
         if (mPortals == null)
         {
             mPortals = new Dictionary<ushort, sPortalStorage>();
@@ -176,17 +190,20 @@ public sealed partial class GameServer
                 mPortals[p.ID] = p;
         }
         sPortalStorage portal;
-        if (!mPortals.TryGetValue(index, out portal) || portal.SceneID == 0 || portal.portalkind >= EPortalKind.Teleport_Money)
-        {
-            Send(s, (byte)ENetCmd.CS_CTA, (byte)ECTA.RequestTownPortal, new Reply().Byte(0));
-            return;
-        }
-        role.SceneID = portal.SceneID;
-        role.X = portal.X / 1000f;
-        role.Z = portal.Y / 1000f;
+        mPortals.TryGetValue(id, out portal);
+        return portal;
+    }
+
+    /// <summary>
+    /// Takes the role to a place of a scene (x, y in the tables' thousandths) on line 1 (002-010), as a portal does.
+    /// </summary>
+    void MoveTo(Session s, Role role, ushort scene, int x, int y, uint face)
+    {
+        role.SceneID = scene;
+        role.X = x / 1000f;
+        role.Z = y / 1000f;
         World(role).Branch = 1;
-        Send(s, (byte)ENetCmd.CS_CTA, (byte)ECTA.RequestTownPortal, new Reply().Byte(1));
-        Send(s, 2, 10, new Reply().Word(role.SceneID).Byte(1).Float(role.X).Float(role.Z).DWord(portal.Facedirection));
+        Send(s, 2, 10, new Reply().Word(role.SceneID).Byte(1).Float(role.X).Float(role.Z).DWord(face));
     }
 
     /// <summary>
@@ -201,16 +218,11 @@ public sealed partial class GameServer
         ushort scene = TPacket.GetBufToWord(ref buf);
         byte kind = TPacket.GetBufToByte(ref buf);
         ushort index = TPacket.GetBufToWord(ref buf);
-        if (mSceneNpcs == null)
-            mSceneNpcs = new List<sClientGrow>(StructReader.ReadsClientGrowArray(Table("ClientGrow")));
-        int at = mSceneNpcs.FindIndex(g => g.SceneID == scene && g.SceneIndex == index && g.Open == 0);
+        List<sClientGrow> npcs = OpenNpcs(scene);
+        int at = npcs.FindIndex(g => g.SceneIndex == index);
         if (kind != 1 || at < 0)
             return false;
-        role.SceneID = scene;
-        role.X = mSceneNpcs[at].InitPos.X / 1000f;
-        role.Z = mSceneNpcs[at].InitPos.Y / 1000f;
-        World(role).Branch = 1;
-        Send(s, 2, 10, new Reply().Word(role.SceneID).Byte(1).Float(role.X).Float(role.Z).DWord(0));
+        MoveTo(s, role, scene, npcs[at].InitPos.X, npcs[at].InitPos.Y, 0);
         return true;
     }
 
@@ -286,13 +298,21 @@ public sealed partial class GameServer
     /// </summary>
     Reply SceneNpcs(ushort sceneID)
     {
-        if (mSceneNpcs == null)
-            mSceneNpcs = new List<sClientGrow>(StructReader.ReadsClientGrowArray(Table("ClientGrow")));
-        List<sClientGrow> here = mSceneNpcs.FindAll(g => g.SceneID == sceneID && g.Open == 0);
+        List<sClientGrow> here = OpenNpcs(sceneID);
         Reply r = new Reply().Word((ushort)here.Count);
         foreach (sClientGrow g in here)
             r.Word(g.NpcID).Word(g.SceneIndex).Byte((byte)ENpcState.Idle).Float(g.InitPos.X / 1000f).Float(g.InitPos.Y / 1000f);
         return r;
+    }
+
+    /// <summary>
+    /// The scene's open (0) NPCs as the NPC table (ClientGrow, read once) places them.
+    /// </summary>
+    List<sClientGrow> OpenNpcs(ushort sceneID)
+    {
+        if (mSceneNpcs == null)
+            mSceneNpcs = new List<sClientGrow>(StructReader.ReadsClientGrowArray(Table("ClientGrow")));
+        return mSceneNpcs.FindAll(g => g.SceneID == sceneID && g.Open == 0);
     }
 
     #endregion
