@@ -13,6 +13,7 @@
 #   Kind 1 STR 2 INT 3 POL 4 LED 5 SEP, Arrow 1-3 down / 4-6 up), every warrior's trained values up to 30 each
 #   (WarriorType.TransProp), the trainers' refresh item 6556 (kind 175, also a bag item opening UI025) sold for money.
 #   Texts: the values' labels 21034-21038 (now/most), its buttons, counts and messages.
+from rows_train import MONEY_GOODS
 TEXTS = {12022: '馬超',
          993110: '練兵令', 21034: '武力 {0}/{1}', 21035: '智力 {0}/{1}', 21036: '統率 {0}/{1}', 21037: '政治 {0}/{1}',
          21038: '敏捷 {0}/{1}', 21039: '請先選擇教頭', 21040: '訓練（今日剩餘{0}/{1}次）', 21041: '訓練成功：{0}',
@@ -42,9 +43,7 @@ ROWS = {
                         for i, (war, porp) in enumerate([(1, [(2, 5), (3, 4), (1, 3)]), (2, [(1, 5), (4, 4), (2, 3)]),
                                                          (3, [(1, 6), (5, 4), (3, 2)]), (21, [(5, 6), (1, 5), (4, 5)]),
                                                          (22, [(1, 6), (5, 5), (2, 1)])])],
-    'Store': [{'ID': 1704 + n, 'StoreNum': 1, 'Kind': 0, 'Sort': 6 + n, 'Open': 1, 'ItemID': item, 'Num': 1, 'PriceKind': 3,
-               'Pricing': price, 'Discount': price, 'LimitKind': 1, 'BuyKind': 1, 'CheckPlayerLv': 1}
-              for n, (item, price) in enumerate([(6551, 100), (6586, 100), (6556, 50)], 1)],
+    'Store': MONEY_GOODS(1705, 7, [(6551, 100), (6586, 100), (6556, 50)]),
 }
 def extend(tables):
     # the most each value of a warrior's trains to; the third slot's skill of the two (their first faction skill:
