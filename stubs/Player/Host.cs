@@ -214,7 +214,7 @@ namespace Player
                     if (input != null && input.isActiveAndEnabled) o.AppendLine("  " + p + " [input] \"" + input.text + "\"");
                     Text text = t.GetComponents<Text>().FirstOrDefault();
                     if (text != null && text.isActiveAndEnabled && !string.IsNullOrEmpty(text.text)) o.AppendLine("  " + p + " \"" + text.text.Replace("\n", "\\n") + "\"");
-                    if (t.GetComponents<IPointerClickHandler>().Any(h => h is Behaviour b && b.isActiveAndEnabled)) o.AppendLine("  " + p + " [click]" + (t.GetComponent<Toggle>() is Toggle g && g.isOn ? " [on]" : ""));
+                    if (t.GetComponents<IPointerClickHandler>().Any(h => h is Behaviour b && b.isActiveAndEnabled)) o.AppendLine("  " + p + " [click]" + (t.GetComponents<Toggle>().FirstOrDefault() is Toggle g && g.isOn ? " [on]" : ""));
                 }
             }
         }
