@@ -392,7 +392,7 @@ public static partial class GFunction
         {
             if (reward.ItemID == 0)
                 continue;
-            Singleton<GMessage>.Inst.ShowMessage(EMessageType.System, string.Format(GText.Get(TEXT_GET_ITEM), GetPrizeRewardString(reward)));
+            Singleton<GMessage>.Inst.ShowMessage(EMessageType.Central, string.Format(GText.Get(TEXT_GET_ITEM), GetPrizeRewardString(reward)));
         }
     }
 

@@ -7,6 +7,8 @@ TEXTS = {
     992001: '排行獎勵', 992002: '排行榜名次獎勵，請收取附件。',
     # 028-001 refused: no such code, this role used it
     992003: '序號錯誤', 992004: '此序號已使用過',
+    # each reward a prize gives (GFunction.GetPrizeShowMessage): {0} is "{item name} x{count}"
+    990462: '獲得{0}',
 }
 ROWS = {
     # set 1: the sword and the helmet; worn together, +10 of value kind 1 and 2
