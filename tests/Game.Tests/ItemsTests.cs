@@ -396,6 +396,23 @@ public class ItemsTests
         finally { Done(server); }
     }
 
+    /// <summary>
+    /// (Run by StartTests' player.) GIFT2026 keyed in on UI093 (UI053's Btn5) shows each reward it gave as a
+    /// centre message (text 990462).
+    /// </summary>
+    internal static void TheGiftCodeShowsWhatItGave(Player.Host host)
+    {
+        host.Execute("call UI002 OpenSysSetting");
+        Assert.True(StartTests.Until(host, "UI053/BtnObj/Btn5", 5), "no settings" + StartTests.Tail(host));
+        host.Execute("click UI053/BtnObj/Btn5");
+        Assert.True(StartTests.Until(host, "UI093/mBtn", 5), "no serial page" + StartTests.Tail(host));
+        host.Execute("type UI093/mSerialNumber GIFT2026");
+        host.Execute("click UI093/mBtn");
+        Assert.True(StartTests.Until(host, "\"獲得金元寶 x30\"", 5), "no prize shown" + StartTests.Tail(host));
+        Assert.Contains("\"獲得簽到錦囊 x1\"", host.Execute("ui"));
+        host.Execute("click UI053/BtnClose");
+    }
+
     [Fact]
     public void AWornHelmetAddsItsRolledValueToItsWearer()
     {

@@ -61,6 +61,7 @@ public class StartTests
             LoginAndDailyButtonsTests.OpensTheFirstDailyChestAndClosesItsReward(host);
             RefusesTheMagicBoxWithoutEnergy(host);
             PurchasesTests.FirstPurchasesPaymentChoiceEndsUnpaid(host);
+            ItemsTests.TheGiftCodeShowsWhatItGave(host);
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
             WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
             WorldTests.WorldMapsNpcListWalksTheRoleToTheNpc(host);
