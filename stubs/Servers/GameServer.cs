@@ -735,13 +735,14 @@ public sealed partial class GameServer
     /// <summary>
     /// The flags of the achievements the role reached (archFlag) and whose prize it took (addFlag),
     /// as 015-040: the client drops its flags at the new-hand part's end and reports a reached one
-    /// only once a session.
+    /// only once a session; then the title worn (004-118, 0 none).
     /// </summary>
     void ArchEnter(Session s)
     {
         Role r = s.Account.Role;
         SendActFlags(s, Archs.Where(x => r.ArchReached.Contains(x.ID)).Select(x => x.archFlag)
             .Concat(Archs.Where(x => r.ArchTaken.Contains(x.ID)).Select(x => x.addFlag)).Where(f => f != 0).ToList());
+        Send(s, 4, 118, new Reply().Word(r.TitleID));
     }
 
     #endregion

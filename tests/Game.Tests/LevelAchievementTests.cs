@@ -53,4 +53,29 @@ public class LevelAchievementTests
         }
         finally { Stop(server); }
     }
+
+    /// <summary>
+    /// The title worn is the server's: at the next login it tells it (004-118), so UI036's title tab shows 新秀 still worn.
+    /// </summary>
+    [Fact]
+    public void AWornTitleStillShowsAfterLoggingInAgain()
+    {
+        GameServer server = WarriorsTests.LogIn("TitleKept");
+        try
+        {
+            UI002_Main main = ScreenExitsAndButtonsTests.ShowMain();
+            UI036_Arch arch = PvpTests.LoadPage<UI036_Arch>(36);
+            Pump(() => Singleton<GPlayerData>.Inst.CheckFlagAy(5104));
+            Press(main.mMainBtnAy[14]);
+            Click(arch, "B02");
+            Press(arch, "mTitlePageObj/Down/Button");
+            WarriorsTests.LogInAgain(server, "TitleKept");
+            main = ScreenExitsAndButtonsTests.ShowMain();
+            arch = PvpTests.LoadPage<UI036_Arch>(36);
+            Press(main.mMainBtnAy[14]);
+            Click(arch, "B02");
+            Assert.Equal("新秀", arch.mTitleNameText.text);
+        }
+        finally { Stop(server); }
+    }
 }

@@ -209,7 +209,7 @@ public class WarriorsTests
     /// <summary>
     /// The role logs in again on the same server (a fresh client, as a new process has it).
     /// </summary>
-    static void LogInAgain(GameServer server, string account)
+    internal static void LogInAgain(GameServer server, string account)
     {
         GSocket.Disconnect(true);
         TestGame.Reset();
