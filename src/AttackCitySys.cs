@@ -947,7 +947,7 @@ public class AttackCitySys : Singleton<AttackCitySys>
 
     public void ClickAddBossHp()
     {
-        Singleton<UIConsumeSys>.Inst.Send_UIQuery(EUISell.AttackCityAddBossHp, UIQueryCallBack);
+        Singleton<UIConsumeSys>.Inst.Send_UIQuery(EUISell.AttackCityAddBossHp, UIQueryCallBack, true);
     }
     #endregion
 

@@ -38,6 +38,8 @@ public sealed partial class GameServer
         public Dictionary<byte, ushort> WordCounts = new Dictionary<byte, ushort>();
         public Dictionary<byte, uint> DWordCounts = new Dictionary<byte, uint>();
         public Dictionary<byte, double> TimeCounts = new Dictionary<byte, double>();
+        public Dictionary<byte, uint> UIUses = new Dictionary<byte, uint>();    // uses of each paid UI feature (EUISell) on UIUsesDay
+        public DateTime UIUsesDay;
         public HashSet<ushort> ArchReached = new HashSet<ushort>();
         public HashSet<ushort> ArchTaken = new HashSet<ushort>();
         public ushort TitleID;
@@ -564,7 +566,7 @@ public sealed partial class GameServer
 
     /// <summary>
     /// Prices and use counts of paid UI features: 10 gold (UI_PRICE_KIND) but the warriors' (UIPrice,
-    /// UIPriceKind), none used today; the last field is the money a coin draw gives (MidasDraws).
+    /// UIPriceKind); the last field is the feature's uses today (UIUses), the money a coin draw gives (MidasDraws).
     /// </summary>
     void UIQuery(Session s, ref ByteArray buf)
     {
@@ -572,6 +574,7 @@ public sealed partial class GameServer
         DateTime now = DateTime.Now;
         Reply r = new Reply().Byte(count);
         Role role = s.Account != null ? s.Account.Role : null;
+        uint used;
         for (int i = 0; i < count; i++)
         {
             byte id = TPacket.GetBufToByte(ref buf);
@@ -579,7 +582,8 @@ public sealed partial class GameServer
             r.Byte(id).Word(universal).Byte(UIPriceKind(id)).DWord(UIPrice(role, id, universal));
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
-            r.Byte(0).Double(0).DWord(MIDAS_MONEY * (uint)MidasDraws(role, id));
+            bool midas = (EUISell)id == EUISell.MidasTouchOneTime || (EUISell)id == EUISell.MidasTouchPluralTimes;
+            r.Byte(0).Double(0).DWord(midas ? MIDAS_MONEY * (uint)MidasDraws(role, id) : role != null && UIUses(role).TryGetValue(id, out used) ? used : 0);
         }
         Send(s, (byte)PacketCMDType.PCMD_TYPE_UI_USE_TIMES, (byte)PacketCMD.PCMD_UI_USE_TIMES, r);
     }
@@ -609,10 +613,26 @@ public sealed partial class GameServer
         else
         {
             Pay(role, kind, price);
+            uint used;
+            UIUses(role).TryGetValue(id, out used);
+            role.UIUses[id] = used + 1;
             SendValues(s, role, new[] { kind });
             r.Byte(1).Byte(id).Word(universal).Byte(kind).DWord(UIPrice(role, id, universal));
         }
         Send(s, (byte)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, r);
+    }
+
+    /// <summary>
+    /// The role's uses of each paid UI feature this game day (UIQuery's count, zeroed at its reset date).
+    /// </summary>
+    static Dictionary<byte, uint> UIUses(Role role)
+    {
+        if (role.UIUsesDay != GameDay(DateTime.Now))
+        {
+            role.UIUses.Clear();
+            role.UIUsesDay = GameDay(DateTime.Now);
+        }
+        return role.UIUses;
     }
 
     /// <summary>

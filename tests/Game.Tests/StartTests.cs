@@ -68,6 +68,7 @@ public class StartTests
             BattleTapTests.ATapOnTheRivalIsThePickedSkillsTarget(host);
             FirstStageTests.TheWonFirstStageOpensTheChapterSelectWithItsChapter(host);
             PvpTests.TheSiegeGroundsBoardAndItemAreAnswered(host);
+            PvpTests.TheSiegeItemsBoxCountsAUse(host);
         }
         finally
         {
