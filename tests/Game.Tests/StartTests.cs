@@ -69,6 +69,7 @@ public class StartTests
             BattleTapTests.ATapOnTheRivalIsThePickedSkillsTarget(host);
             FirstStageTests.TheWonFirstStageOpensTheChapterSelectWithItsChapter(host);
             PvpTests.TheSiegeGroundsBoardAndItemAreAnswered(host);
+            PvpTests.TheSiegeItemsBoxCountsAUse(host);
         }
         finally
         {
