@@ -222,15 +222,18 @@ public static partial class NetMsgRegister
     }
 
     /// <summary>
-    /// 006-005: [byte] 1 the award stage's bonus is taken; on 1: [dword stage][byte count] then
-    /// [word item][dword num] each, shown in the reward box.
+    /// 006-005: [byte] 1 the award stage's bonus is taken, 2 too little gold, 0 no bonus waiting; on 1:
+    /// [dword stage][byte count] then [word item][dword num] each, shown in the reward box.
     /// </summary>
     static void Rec_StageDoubleReward(ref ByteArray buf)
     {
         byte result = TPacket.GetBufToByte(ref buf);
         if (result != 1)
         {
-            D.warn("Bonus refused: " + result);
+            if (result == 2)
+                GFunction.NotEnoughHint(ItemSys.eItemValueKind.GoldMoney_1);
+            else
+                Singleton<GMessage>.Inst.ShowMessage(EMessageType.MsgBox, string.Format(GText.Get(980073), result));
             return;
         }
         uint stageID = TPacket.GetBufToDWord(ref buf);

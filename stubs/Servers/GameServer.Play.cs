@@ -485,8 +485,8 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 006-005 [dword stage][byte kind]: the bonus of an award stage, once a win: its TwoStarFlag (set by the
-    /// win, what UI045 shows the bonus by) is cleared (006-002); kind 0 takes it plain, a bigger one (kind + 1
-    /// times) is paid for and is never paid here.
+    /// win, what UI045 shows the bonus by) is cleared (006-002); kind 0 takes it plain, a bigger one kind + 1
+    /// times for kind * UI_PRICE gold (pushed, 003-002). Refused: [byte] 2 too little gold, 0 no bonus waiting.
     /// </summary>
     void StageBonus(Session s, Role role, ref ByteArray buf)
     {
@@ -494,16 +494,22 @@ public sealed partial class GameServer
         byte kind = TPacket.GetBufToByte(ref buf);
         PlayState p = Play(role);
         sChapterStage st;
-        if (!Tables.Stages.TryGetValue(stageID, out st) || st.Kind != EChapterBaseKind.Award || !HasFlag(p.StageAchieve, st.TwoStarFlag)
-            || kind != 0)
+        byte result = 1;
+        if (!Tables.Stages.TryGetValue(stageID, out st) || st.Kind != EChapterBaseKind.Award || !HasFlag(p.StageAchieve, st.TwoStarFlag))
+            result = 0;
+        else if (role.GoldMoney < UI_PRICE * kind)
+            result = 2;
+        if (result != 1)
         {
-            Send(s, 6, 5, new Reply().Byte(0));
+            Send(s, 6, 5, new Reply().Byte(result));
             return;
         }
+        Pay(role, UI_PRICE_KIND, UI_PRICE * kind);
+        SendValues(s, role, new[] { UI_PRICE_KIND });
         p.StageAchieve.SetFlag(st.TwoStarFlag, false);
         Send(s, NetMsgRegister.MSG_STAGE_RECORD, NetMsgRegister.SUB_STAGE_RECORD_CHANGE, new Reply().Byte(1).Byte(2).Word(st.TwoStarFlag).Byte(0));
         List<sPrizeReward> prize = new List<sPrizeReward>();
-        GivePrize(s, role, st.PrizedID, 1, prize);
+        GivePrize(s, role, st.PrizedID, kind + 1, prize);
         Send(s, 6, 5, PrizeList(new Reply().Byte(1).DWord(stageID), prize));
     }
 

@@ -107,6 +107,34 @@ public class StagePagesAndDebugTests
     }
 
     /// <summary>
+    /// The award stage's paid 2x row, won with 15 gold: its price of 10 is taken and the stage's prize comes twice.
+    /// </summary>
+    [Fact]
+    public void AwardStagesPaidRowPaysTwiceForGold()
+    {
+        GameServer server = TestGame.StartAndEnter("AwardPaid");
+        try
+        {
+            UI045_ChapterLevel stage = PvpTests.LoadPage<UI045_ChapterLevel>(45);
+            WinStage(Singleton<GData>.Inst.GetsChapterStage(101011));
+            MonoSingleton<UGUIManager>.Inst.NextPage(45, 101011, int.MaxValue, 0, 0, 0, 0, 0, 1);
+            Click(stage, "Button_StageClickR");
+            Click(stage, "Button_StageClickR");
+            Press(stage, "Button_Challenge");
+            MonoSingleton<BattleSys>.Inst.SendBattleEnd();
+            Pump(() => Singleton<GPlayerData>.Inst.CheckStageAchieve(Singleton<GData>.Inst.GetsChapterStage(101031).TwoStarFlag));
+            Assert.True(server.SetGold("AwardPaid", 15));
+            Press(stage, "Obj_RewardRoot/DoubleRewardAy1/Button_Receive");
+            Assert.Equal(5u, Singleton<GPlayerData>.Inst.GoldMoney);
+            Assert.Contains(Singleton<RewardBoxSys>.Inst.Rewards, r => r.ItemID == 6501 && r.Num == 10);
+        }
+        finally
+        {
+            TestGame.Stop(server);
+        }
+    }
+
+    /// <summary>
     /// The navigation's help button opens the mission diary; in a dungeon its auto button turns the
     /// auto run on.
     /// </summary>
