@@ -100,6 +100,7 @@ public static partial class NetMsgRegister
                 case ItemSys.eItemValueKind.SoulStone_49: player.SoulStone = value; break;
                 case ItemSys.eItemValueKind.Exp_6: player.ExpPoolValue = value; break;
                 case ItemSys.eItemValueKind.SkillBook_26: player.SkillPoint = value; break;
+                case ItemSys.eItemValueKind.BagSapce_38: player.ReSetBagNum((ushort)value); break;
                 default: D.warn("Role value kind not kept: " + kind); break;
             }
         }

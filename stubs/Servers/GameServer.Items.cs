@@ -163,6 +163,7 @@ public sealed partial class GameServer
     {
         if (kind == (byte)ItemSys.eItemValueKind.GoldMoney_1) return role.GoldMoney;
         if (kind == (byte)ItemSys.eItemValueKind.Money_3) return role.Money;
+        if (kind == (byte)ItemSys.eItemValueKind.BagSapce_38) return role.BagNum;
         uint v;
         return ItemsOf(role).Values.TryGetValue(kind, out v) ? v : 0;
     }
@@ -850,7 +851,7 @@ public sealed partial class GameServer
     #region paid UI features of items
 
     const ushort MAGIC_BOUGHT = 30;                 // magic value a BuyMagic gives
-    const byte MAGIC_BUYS = (byte)ERoleCount.BuyMagic, EVOLUTION_MAX = 7;
+    const byte MAGIC_BUYS = (byte)ERoleCount.BuyMagic, EVOLUTION_MAX = 7, BAG_STEP_SLOTS = 5;
 
     /// <summary>
     /// What a paid UI feature (PCMD_USE [byte EUISell][word universal] then its own bytes) of the
@@ -858,7 +859,9 @@ public sealed partial class GameServer
     /// BuyMagic adds magic value (role count 22 counts the buys a day); Tiger/DragonOneTime is a
     /// grow try bought instead of tickets ([word item ID][word bag idx][byte use grow value]);
     /// EquipEvolution1..5 uses up a twin of the equipment at universal ([word material bag idx])
-    /// for one rank. Other features are the caller's.
+    /// for one rank. BuyBag grows the bag (BagNum, value 38 pushed) by the step (role count 101, from 1) x
+    /// BAG_STEP_SLOTS, as the client's box says, and moves the step on; at its most it is refused.
+    /// Other features are the caller's.
     /// </summary>
     bool UseItemsFeature(Session s, Role role, byte id, ushort universal, ref ByteArray buf)
     {
@@ -874,6 +877,17 @@ public sealed partial class GameServer
             role.ByteCounts[MAGIC_BUYS] = (byte)(buys + 1);
             role.WordCounts[MAGIC_VALUE] = (ushort)Math.Min(ushort.MaxValue, value + MAGIC_BOUGHT);
             SendWordCounts(s, role, MAGIC_VALUE);
+            return true;
+        }
+        if (feature == EUISell.BuyBag)
+        {
+            byte step = ByteCount(role, ERoleCount.BuyBag);
+            if (step >= CountMax((byte)ERoleCount.BuyBag))
+                return false;
+            role.BagNum += (ushort)(step * BAG_STEP_SLOTS);
+            role.ByteCounts[(byte)ERoleCount.BuyBag] = (byte)(step + 1);
+            SendByteCount(s, role, (byte)ERoleCount.BuyBag);
+            SendValues(s, role, new[] { (byte)ItemSys.eItemValueKind.BagSapce_38 });
             return true;
         }
         if (feature == EUISell.TigerOneTime || feature == EUISell.DragonOneTime)

@@ -34,7 +34,7 @@ public sealed partial class GameServer
         public ushort SceneID;
         public float X;
         public float Z;
-        public Dictionary<byte, byte> ByteCounts = new Dictionary<byte, byte>();
+        public Dictionary<byte, byte> ByteCounts = new Dictionary<byte, byte> { [(byte)ERoleCount.BuyBag] = 1 };   // the bag's buying step starts at 1
         public Dictionary<byte, ushort> WordCounts = new Dictionary<byte, ushort>();
         public Dictionary<byte, uint> DWordCounts = new Dictionary<byte, uint>();
         public Dictionary<byte, double> TimeCounts = new Dictionary<byte, double>();

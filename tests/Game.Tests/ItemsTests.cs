@@ -396,6 +396,36 @@ public class ItemsTests
         finally { Done(server); }
     }
 
+    /// <summary>
+    /// Bag space (UIUse BuyBag, 10 gold) grows the bag by role count 101's step x 5 as the buy box says, the step
+    /// moving on (50 -> 55, 65, 80, 100); at the step's most (5) it is refused and nothing is paid.
+    /// </summary>
+    [Fact]
+    public void BuyingBagSpaceGrowsTheBagByItsStepTillItsMost()
+    {
+        GameServer server = LogIn("items-bagspace");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            Assert.True(server.SetGold("items-bagspace", 50));
+            TestGame.Reenter(() => player.GoldMoney == 50);
+            bool asked = false;
+            Singleton<UIConsumeSys>.Inst.Send_UIQuery(EUISell.BuyBag, (ok, ids) => asked = true);
+            Pump(() => asked);
+            foreach (int size in new[] { 55, 65, 80, 100, 100 })
+            {
+                Singleton<UIConsumeSys>.Inst.Send_UIConsume(EUISell.BuyBag);
+                Pump(() => player.BagNowNum == size);
+                Assert.Equal(size, player.BagNowNum);
+            }
+            Assert.Equal(10u, player.GoldMoney);
+            byte step = 0;
+            Singleton<RoleCountSys>.Inst.Send_RoleCountInfo((byte)ERoleCount.BuyBag, (ok, counts) => step = counts[(byte)ERoleCount.BuyBag].Now);
+            Assert.Equal(5, step);
+        }
+        finally { Done(server); }
+    }
+
     [Fact]
     public void AWornHelmetAddsItsRolledValueToItsWearer()
     {
