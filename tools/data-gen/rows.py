@@ -79,7 +79,8 @@ TABLES = [
     # with two difficulties is found); IDs run from 1 (UI042.Setting reads ChapterBaseAy[1..Count])
     ('ChapterBase', 'sChapterBase', [{'ID': 3, 'Rank': 1, 'Chapter': 0, 'Stage': 0, 'Name': 15003, 'Difficult': 2},
                                      {'ID': 1, 'Rank': 1, 'Chapter': 1, 'Stage': 0, 'Name': 15001, 'Difficult': 1},
-                                     {'ID': 2, 'Rank': 1, 'Chapter': 1, 'Stage': 1, 'Name': 15002, 'Difficult': 1}]),
+                                     {'ID': 2, 'Rank': 1, 'Chapter': 1, 'Stage': 1, 'Name': 15002, 'Difficult': 1},
+                                     {'ID': 4, 'Rank': 1, 'Chapter': 1, 'Stage': 2, 'Name': 991602, 'Difficult': 1}]),
     # stage ids: rank*100000 + chapter*1000 + stage*10 + difficulty
     ('ChapterStage', 'sChapterStage', [{'ID': 101011, 'StageName': 15002, 'Type': 1, 'Kind': 1, 'Power': 1, 'BattleNumber': 1,
                                         'PrizedID': 1, 'Level': 1, 'Challenge': 1, 'ChallengeTime': 5, 'StageIcon': 1,
