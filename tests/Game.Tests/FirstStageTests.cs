@@ -24,4 +24,13 @@ public static class FirstStageTests
         Assert.DoesNotContain("OriginalChpterItem0/Chapter", ui);
         Assert.DoesNotContain("LevelBtnPool", ui);
     }
+
+    /// <summary>
+    /// (Run by StartTests' player, on the chapter select the won first stage opened.) The chapter's most stars
+    /// are three for each of its two stages (初陣, 山寨): 初陣's three of six.
+    /// </summary>
+    internal static void TheFirstChaptersStarsCountBothItsStages(Host host)
+    {
+        Assert.Contains("UI042/GridRoot/OriginalChpterItem1/Chapter/Text_Star \"3/6\"", host.Execute("ui"));
+    }
 }

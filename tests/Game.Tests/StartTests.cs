@@ -67,6 +67,7 @@ public class StartTests
             WorldTests.XuchangsPanelShowsItsPubWarrior(host);
             BattleTapTests.ATapOnTheRivalIsThePickedSkillsTarget(host);
             FirstStageTests.TheWonFirstStageOpensTheChapterSelectWithItsChapter(host);
+            FirstStageTests.TheFirstChaptersStarsCountBothItsStages(host);
             PvpTests.TheSiegeGroundsBoardAndItemAreAnswered(host);
         }
         finally
