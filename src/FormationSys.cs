@@ -224,8 +224,8 @@ public class FormationSys : Singleton<FormationSys>
         {
             if (posAy.batMan[i].WIdx != GConst.Invalid_U8)
                 continue;
-            posAy.batMan[i].WIdx = manIdx;
             posAy.batMan[i].TeamPos = FreePos(posAy, posAy.batMan[i].TeamPos);
+            posAy.batMan[i].WIdx = manIdx;
             Apply(team, posAy);
             MonoSingleton<UGUIManager>.Inst.LastPage();
             return;

@@ -438,6 +438,49 @@ public class PvpTests
     }
 
     /// <summary>
+    /// (A step of StartTests' run, in Luoyang.) The warrior dungeon (UI109's link to UI048) is won and its appraisal
+    /// prize 馬超 claimed; chosen on UI016 for the team's second slot he stands on a place of his own (UI013's
+    /// place 1): a press there picks him up (his panel shows) and a drop moves him to place 4, leaving place 1 empty.
+    /// </summary>
+    internal static void ThePrizeWarriorIsPlacedPickedUpAndMoved(Player.Host host)
+    {
+        Action<string, string> Do = (c, shown) =>
+        {
+            Assert.True(StartTests.Until(host, shown, 60), "no " + shown + StartTests.Tail(host));
+            host.Execute(c);
+        };
+        Do("click UI056/ArrowGroup/Arrow_NextButton", "UI056/ArrowGroup/Arrow_NextButton");   // the battle teaching's page
+        foreach (string press in new[] { "UI048/Image_ButtonBegin", "UI048/Button_ReceivePrize" })
+        {
+            host.Execute("call UI002 OpenDailyEventUI");
+            Do("click UI109/EventScroll/mEventScrollSys/3/mButton0", "mEventScrollSys/3/mTitle \"武將副本\"");
+            Do("click " + press, "UI048/Text_Title \"山賊巢穴\"");
+            if (press.EndsWith("Begin"))
+            {
+                Do("click UI051/Btn_Go", "UI061/PeaceScenetxt \"山賊巢穴\"");
+                Do("click UI089/BtnClose", "mItemIcon0/Self/Name \"小還丹\"");
+                Do("click UI034/BtnExit", "UI034/BtnExit");
+                Assert.True(StartTests.InTown(host, 30), "the run did not end in Luoyang" + StartTests.Tail(host));
+            }
+        }
+        Do("click UI089/BtnClose", "mItemIcon0/Self/Name \"馬超\"");
+        Do("click UI048/Image_ButtonClose", "UI048/Image_ButtonClose");
+        Do("click UI002/pnl_G_Down/mMainBtnParentAy3/mMainBtnAy4", "mMainBtnParentAy3/mMainBtnAy4");
+        Do("click UI013/WarIcons/G02", "UI013/WarIcons/G02");
+        Do("click UI016/Scroll/mScrollSys/0/mItem1/WarriorObj", "mItem1/WarriorObj/Name \"馬超\"");
+        Do("click UI013 700 180", "screen UI013");
+        Assert.DoesNotContain("Pos has no man", host.Execute("key Mouse0"));
+        Assert.Contains("UI013/MemberObj/MemberPower", host.Execute("ui"));
+        host.Execute("click UI013 640 306.667");
+        host.RunFrames(1);
+        host.Execute("click UI013 700 180");
+        Assert.Contains("Pos has no man", host.Execute("key Mouse0"));
+        host.RunFrames(1);
+        host.Execute("click UI013 640 306.667");
+        Assert.DoesNotContain("Pos has no man", host.Execute("key Mouse0"));
+    }
+
+    /// <summary>
     /// The siege page (UI118, a daily mission's link) lists the cities of activity 58's prize rows
     /// and asks which city the role's guild attacks (015-029); the answer (none yet) selects the
     /// first, whose name, prize text and holder (none) the page shows.

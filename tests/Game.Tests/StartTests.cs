@@ -39,6 +39,7 @@ public class StartTests
         }
         game.DataDir = Path.Combine(assets, "Data");
         game.LoadShopData(assets);
+        game.LoadItemData(assets);
         File.WriteAllBytes(Path.Combine(assets, "Data", "Server.bytes"), ServerTable(ip));
         // A fresh game (earlier tests leave the statics); the download addresses are fixed for the
         // process by TestGame before the resource server reads them.
@@ -68,6 +69,7 @@ public class StartTests
             BattleTapTests.ATapOnTheRivalIsThePickedSkillsTarget(host);
             FirstStageTests.TheWonFirstStageOpensTheChapterSelectWithItsChapter(host);
             PvpTests.TheSiegeGroundsBoardAndItemAreAnswered(host);
+            PvpTests.ThePrizeWarriorIsPlacedPickedUpAndMoved(host);
         }
         finally
         {
