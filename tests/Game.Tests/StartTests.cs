@@ -39,6 +39,7 @@ public class StartTests
         }
         game.DataDir = Path.Combine(assets, "Data");
         game.LoadShopData(assets);
+        game.LoadItemData(assets);
         File.WriteAllBytes(Path.Combine(assets, "Data", "Server.bytes"), ServerTable(ip));
         // A fresh game (earlier tests leave the statics); the download addresses are fixed for the
         // process by TestGame before the resource server reads them.
@@ -70,6 +71,7 @@ public class StartTests
             FirstStageTests.TheWonFirstStageOpensTheChapterSelectWithItsChapter(host);
             FirstStageTests.TheFirstChaptersStarsCountBothItsStages(host);
             PvpTests.TheSiegeGroundsBoardAndItemAreAnswered(host);
+            PvpTests.ThePrizeWarriorIsPlacedPickedUpAndMoved(host);
             PvpTests.TheSiegeItemsBoxCountsAUse(host);
         }
         finally
