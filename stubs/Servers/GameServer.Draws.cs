@@ -12,6 +12,8 @@ public sealed partial class GameServer
 {
     const uint MIDAS_MONEY = 1000;
 
+    static bool IsMidasTouch(EUISell feature) => feature == EUISell.MidasTouchOneTime || feature == EUISell.MidasTouchPluralTimes;
+
     /// <summary>
     /// The draws a coin draw feature takes now: 1, the day's left for the plural one; 0 other features.
     /// </summary>
@@ -29,7 +31,7 @@ public sealed partial class GameServer
     /// </summary>
     bool UseMidasTouch(Session s, Role role, EUISell feature)
     {
-        if (feature != EUISell.MidasTouchOneTime && feature != EUISell.MidasTouchPluralTimes)
+        if (!IsMidasTouch(feature))
             return true;
         int draws = MidasDraws(role, (byte)feature);
         if (draws == 0)

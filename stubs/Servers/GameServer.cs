@@ -582,8 +582,7 @@ public sealed partial class GameServer
             r.Byte(id).Word(universal).Byte(UIPriceKind(id)).DWord(UIPrice(role, id, universal));
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
-            bool midas = (EUISell)id == EUISell.MidasTouchOneTime || (EUISell)id == EUISell.MidasTouchPluralTimes;
-            r.Byte(0).Double(0).DWord(midas ? MIDAS_MONEY * (uint)MidasDraws(role, id) : role != null && UIUses(role).TryGetValue(id, out used) ? used : 0);
+            r.Byte(0).Double(0).DWord(IsMidasTouch((EUISell)id) ? MIDAS_MONEY * (uint)MidasDraws(role, id) : role != null && UIUses(role).TryGetValue(id, out used) ? used : 0);
         }
         Send(s, (byte)PacketCMDType.PCMD_TYPE_UI_USE_TIMES, (byte)PacketCMD.PCMD_UI_USE_TIMES, r);
     }
