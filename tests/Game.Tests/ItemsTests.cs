@@ -397,7 +397,7 @@ public class ItemsTests
     }
 
     /// <summary>
-    /// (Run by StartTests' player.) GIFT2026 keyed in on UI093 (UI053's Btn5) shows each reward it gave as a
+    /// (Run by StartTests' player on the siege ground, for its item's gold.) GIFT2026 keyed in on UI093 (UI053's Btn5) shows each reward it gave as a
     /// centre message (text 990462).
     /// </summary>
     internal static void TheGiftCodeShowsWhatItGave(Player.Host host)

@@ -32,10 +32,11 @@ public class LevelAchievementTests
 
     /// <summary>
     /// 新秀 (Appellation 1, "初次取得成就的稱號") is held once the first achievement is reached (the main screen's
-    /// battle point): UI036's title tab wears it by its button and shows its name; the button again takes it off.
+    /// battle point): UI036's title tab wears it by its button and shows its name; the title worn is the server's, so
+    /// at the next login (004-118) the tab still shows it; the button again takes it off.
     /// </summary>
     [Fact]
-    public void TheFirstAchievementsTitleIsHeldWornShownAndTakenOff()
+    public void TheFirstAchievementsTitleIsHeldWornKeptAcrossALoginAndTakenOff()
     {
         GameServer server = WarriorsTests.LogIn("TitleWorn");
         try
@@ -48,33 +49,14 @@ public class LevelAchievementTests
             Press(arch, "mTitlePageObj/Down/Button");
             Assert.Equal(1, Singleton<ArchSys>.Inst.manTitleID);
             Assert.Equal("新秀", arch.mTitleNameText.text);
-            Press(arch, "mTitlePageObj/Down/Button");
-            Assert.Equal(0, Singleton<ArchSys>.Inst.manTitleID);
-        }
-        finally { Stop(server); }
-    }
-
-    /// <summary>
-    /// The title worn is the server's: at the next login it tells it (004-118), so UI036's title tab shows 新秀 still worn.
-    /// </summary>
-    [Fact]
-    public void AWornTitleStillShowsAfterLoggingInAgain()
-    {
-        GameServer server = WarriorsTests.LogIn("TitleKept");
-        try
-        {
-            UI002_Main main = ScreenExitsAndButtonsTests.ShowMain();
-            UI036_Arch arch = PvpTests.LoadPage<UI036_Arch>(36);
-            Pump(() => Singleton<GPlayerData>.Inst.CheckFlagAy(5104));
-            Press(main.mMainBtnAy[14]);
-            Click(arch, "B02");
-            Press(arch, "mTitlePageObj/Down/Button");
-            WarriorsTests.LogInAgain(server, "TitleKept");
+            WarriorsTests.LogInAgain(server, "TitleWorn");
             main = ScreenExitsAndButtonsTests.ShowMain();
             arch = PvpTests.LoadPage<UI036_Arch>(36);
             Press(main.mMainBtnAy[14]);
             Click(arch, "B02");
             Assert.Equal("新秀", arch.mTitleNameText.text);
+            Press(arch, "mTitlePageObj/Down/Button");
+            Assert.Equal(0, Singleton<ArchSys>.Inst.manTitleID);
         }
         finally { Stop(server); }
     }

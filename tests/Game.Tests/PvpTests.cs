@@ -398,7 +398,8 @@ public class PvpTests
     /// <summary>
     /// (A step of StartTests' run, from the chapter select.) A role that made a guild joins Luoyang's siege on UI118
     /// (the activity door's adventure tab) and is taken onto the siege ground, an activity scene: UI051 shows the
-    /// city's board (UI106, the level board) and the boss's item, whose price is asked and refused without gold;
+    /// city's board (UI106, the level board) and the boss's item, whose price is asked and refused without gold; with
+    /// GIFT2026's gold it is used, and its box then tells one use (UIQuery's count of the feature's uses today);
     /// UI002's exit takes the role back to Luoyang.
     /// </summary>
     internal static void TheSiegeGroundsBoardAndItemAreAnswered(Player.Host host)
@@ -432,6 +433,14 @@ public class PvpTests
         Assert.True(StartTests.Until(host, "UI001/InquiryMessage \"為城主補血（已補0次），花費10金元寶？\"", 5), "no price asked" + StartTests.Tail(host));
         host.Execute("click UI001/InquiryBtnAy2");
         Assert.True(StartTests.Until(host, "m_txtCenterMessageAy0 \"金元寶不足\"", 5), "no refusal" + StartTests.Tail(host));
+        ItemsTests.TheGiftCodeShowsWhatItGave(host);
+        host.Execute("click UI051/Button_UseActiveItem");
+        Assert.True(StartTests.Until(host, "已補0次", 5), "no price asked" + StartTests.Tail(host));
+        host.Execute("click UI001/InquiryBtnAy2");
+        Assert.True(StartTests.Until(host, "UI002/mGoldMoneyText \"20\"", 5), "the item was not used" + StartTests.Tail(host));
+        host.Execute("click UI051/Button_UseActiveItem");
+        Assert.True(StartTests.Until(host, "UI001/InquiryMessage \"為城主補血（已補1次），花費10金元寶？\"", 5), "no use counted" + StartTests.Tail(host));
+        host.Execute("click UI001/InquiryBtnAy0");
         host.Execute("click UI002/btnExitDungeon");
         host.Execute("click UI001/InquiryBtnAy2");
         Assert.True(StartTests.InTown(host, 20), "the exit did not take the role back to Luoyang" + StartTests.Tail(host));
@@ -479,39 +488,6 @@ public class PvpTests
         host.Execute("click UI013 640 306.667");
         Assert.DoesNotContain("Pos has no man", host.Execute("key Mouse0"));
         host.Execute("click UI013/CloseBtn");
-    }
-
-    /// <summary>
-    /// (A step of StartTests' run, after the siege ground's.) With GIFT2026's gold the role goes back to the siege ground
-    /// and uses the boss's item once: its box then tells one use (UIQuery's count of the feature's uses today).
-    /// </summary>
-    internal static void TheSiegeItemsBoxCountsAUse(Player.Host host)
-    {
-        Action<string> Do = c =>
-        {
-            Assert.True(StartTests.Until(host, c.Split(' ')[1], 20), "no " + c.Split(' ')[1] + StartTests.Tail(host));
-            host.Execute(c);
-        };
-        Do("click UI002/btn_Ctrl_G_right");
-        Do("click UI002/pnl_G_Right/mMainBtnParentAy2/mMainBtnAy22");
-        Do("click UI053/BtnObj/Btn5");
-        Do("type UI093/mSerialNumber GIFT2026");
-        Do("click UI093/mBtn");
-        host.Wait(3);
-        Do("click UI053/BtnClose");
-        Assert.True(StartTests.Until(host, "UI002/mGoldMoneyText \"30\"", 5), "no gold" + StartTests.Tail(host));
-        Do("click UI002/pnl_G_Down/mMainBtnParentAy3/mMainBtnAy12");
-        Do("click UI140/Tabs/mTabBtn1");
-        Do("click UI140/DoorScroll/mScrollSys/0/mItem0/Self/Click");
-        Assert.True(StartTests.Until(host, "UI118/CityName \"洛陽城\"", 10), "no city on the siege page" + StartTests.Tail(host));
-        host.Execute("click UI118/BtnAttack");
-        Assert.True(StartTests.Until(host, "UI051/Button_UseActiveItem/Text_UseActiveItemName \"城主補血\"", 20), "no item button" + StartTests.Tail(host));
-        host.Execute("click UI051/Button_UseActiveItem");
-        Assert.True(StartTests.Until(host, "已補0次", 5), "no price asked" + StartTests.Tail(host));
-        host.Execute("click UI001/InquiryBtnAy2");
-        Assert.True(StartTests.Until(host, "UI002/mGoldMoneyText \"20\"", 5), "the item was not used" + StartTests.Tail(host));
-        host.Execute("click UI051/Button_UseActiveItem");
-        Assert.True(StartTests.Until(host, "UI001/InquiryMessage \"為城主補血（已補1次），花費10金元寶？\"", 5), "no use counted" + StartTests.Tail(host));
     }
 
     /// <summary>

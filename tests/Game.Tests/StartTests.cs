@@ -62,7 +62,6 @@ public class StartTests
             LoginAndDailyButtonsTests.OpensTheFirstDailyChestAndClosesItsReward(host);
             RefusesTheMagicBoxWithoutEnergy(host);
             PurchasesTests.FirstPurchasesPaymentChoiceEndsUnpaid(host);
-            ItemsTests.TheGiftCodeShowsWhatItGave(host);
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
             WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
             WorldTests.WorldMapsNpcListWalksTheRoleToTheNpc(host);
@@ -72,7 +71,6 @@ public class StartTests
             FirstStageTests.TheFirstChaptersStarsCountBothItsStages(host);
             PvpTests.TheSiegeGroundsBoardAndItemAreAnswered(host);
             PvpTests.ThePrizeWarriorIsPlacedPickedUpAndMoved(host);
-            PvpTests.TheSiegeItemsBoxCountsAUse(host);
         }
         finally
         {
