@@ -259,6 +259,38 @@ public sealed partial class GameServer
     }
 
     /// <summary>
+    /// The make-up sign-in (UIUse RetroactiveSignIn, before it is paid; false: refused, nothing paid):
+    /// once today is signed, while fewer days are signed than today's date and a make-up is left
+    /// (ValueAy[2] counts them, CountMax the most), the next day's prize as SignIn pays it; both
+    /// counts pushed.
+    /// </summary>
+    bool UseSignInFeature(Session s, Role role, EUISell feature)
+    {
+        if (feature != EUISell.RetroactiveSignIn)
+            return true;
+        sActData act = ActRows.Find(x => x.ActID == SIGN_IN_ACT);
+        ActiveState a = ActiveOf(role);
+        MonthTurn(role, a);
+        byte countIdx = (byte)act.ValueAy[1], madeIdx = (byte)act.ValueAy[2], count, made;
+        role.ByteCounts.TryGetValue(countIdx, out count);
+        role.ByteCounts.TryGetValue(madeIdx, out made);
+        List<sActPrizeInfo> days = SignInDays(act);
+        List<ushort> slots = new List<ushort>();
+        List<byte> values = new List<byte>();
+        if (!HasActFlag(a, (ushort)act.ValueAy[0]) || count >= Math.Min(days.Count, GameDay(DateTime.Now).Day) || made >= CountMax(madeIdx)
+            || GiveActPrize(role, days[count].PrizeID, slots, values) != ACT_OK)
+            return false;
+        role.ByteCounts[countIdx] = (byte)(count + 1);
+        role.ByteCounts[madeIdx] = (byte)(made + 1);
+        SendByteCount(s, role, countIdx);
+        SendByteCount(s, role, madeIdx);
+        if (slots.Count > 0)
+            SendSlots(s, BagOf(role), slots, true);
+        SendValues(s, role, values);
+        return true;
+    }
+
+    /// <summary>
     /// 015-004 [word 1][byte day]: a signed day's prize once more, for a VIP level of at least
     /// its Value; its PrizeFlag marks it taken.
     /// </summary>

@@ -603,6 +603,7 @@ public sealed partial class GameServer
         uint price = UIPrice(role, id, universal);
         byte kind = UIPriceKind(id);
         if (role == null || Balance(role, kind) < price || !UseItemsFeature(s, role, id, universal, ref buf) || !UsePvpFeature(s, role, (EUISell)id, ref buf)
+            || !UseSignInFeature(s, role, (EUISell)id)
             || !UseFormationFeature(s, role, (EUISell)id, ref buf) || !UseWarriorsFeature(s, role, (EUISell)id, universal, ref buf)
             || !UseTreasureFeature(s, role, (EUISell)id, universal) || !UseWorldFeature(s, role, (EUISell)id, ref buf)
             || !UseMidasTouch(s, role, (EUISell)id) || !UseGuildFeature(s, role, id))

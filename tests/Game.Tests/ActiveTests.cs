@@ -40,7 +40,7 @@ public class ActiveTests
     }
 
     [Fact]
-    public void SigningInTodayTakesTheFirstDaysPrizeOnce()
+    public void SigningInTodayTakesTheFirstDaysPrizeOnceAndAMakeUpTheNextDaysForGold()
     {
         GameServer server = Enter("ActSign");
         DailySignInSys sign = Singleton<DailySignInSys>.Inst;
@@ -67,6 +67,17 @@ public class ActiveTests
             Pump(() => false, 300);
             Assert.Equal(1, sign.MonthAlreadySignCount);
             Assert.Equal(1, Count(5101));
+
+            // a make-up (10 gold) takes the next day's prize (500 money) while fewer days are signed
+            // than the date; on the 1st none is due: refused, nothing paid
+            bool due = sign.Day > 1;
+            Assert.Equal(due, sign.HasRetroactiveSignIn);
+            sign.SendRetroactiveSignIn();
+            Pump(() => sign.MonthRetroactiveCount == 4, due ? 10000 : 1000);
+            Assert.Equal(due ? 2 : 1, sign.MonthAlreadySignCount);
+            Assert.Equal(due ? 4 : 5, sign.MonthRetroactiveCount);
+            Assert.Equal(due ? 20u : 30u, Singleton<GPlayerData>.Inst.GoldMoney);
+            Assert.Equal(due ? 1500u : 1000u, Singleton<GPlayerData>.Inst.Money);
         }
         finally { Leave(server); }
     }
