@@ -6,7 +6,7 @@ using System;
 /// MIDAS_MONEY money for UI_PRICE gold; the plural one takes all of the day's draws left at once
 /// (DAILY_MAX a day, counted in ERoleCount.MidasTouch) for that many prices and pays that much
 /// money. UIQuery reports the money as each entry's last field, which the client reads as what the
-/// draw gives.
+/// draw gives; a draw pushes the other draw's new price.
 /// </summary>
 public sealed partial class GameServer
 {
@@ -41,5 +41,19 @@ public sealed partial class GameServer
         role.Money += MIDAS_MONEY * (uint)draws;
         SendValues(s, role, new[] { (byte)ItemSys.eItemValueKind.Money_3 });
         return true;
+    }
+
+    /// <summary>
+    /// After a paid coin draw, the other draw's new price pushed (PCMD_UPDATE_MONEY, laid out as
+    /// UIUse's answer: [byte feature][word universal][byte kind][dword price]), since the draws left
+    /// price the plural one. Other features: nothing.
+    /// </summary>
+    void SendMidasPrice(Session s, Role role, EUISell feature)
+    {
+        if (!IsMidasTouch(feature))
+            return;
+        byte other = (byte)(feature == EUISell.MidasTouchOneTime ? EUISell.MidasTouchPluralTimes : EUISell.MidasTouchOneTime);
+        Send(s, (byte)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_UPDATE_MONEY,
+            new Reply().Byte(other).Word(0).Byte(UIPriceKind(other)).DWord(UIPrice(role, other, 0)));
     }
 }

@@ -616,6 +616,7 @@ public sealed partial class GameServer
             UIUses(role).TryGetValue(id, out used);
             role.UIUses[id] = used + 1;
             SendValues(s, role, new[] { kind });
+            SendMidasPrice(s, role, (EUISell)id);
             r.Byte(1).Byte(id).Word(universal).Byte(kind).DWord(UIPrice(role, id, universal));
         }
         Send(s, (byte)PacketCMDType.PCMD_TYPE_UI_USE, (byte)PacketCMD.PCMD_USE, r);
