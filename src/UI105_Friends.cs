@@ -231,7 +231,9 @@ public class UI105_Friends : BaseUGUI
         FriendInfoObj.SetActive(isShow);
         if (!isShow)
             return;
-        FriendInfo info = Singleton<FriendsSys>.Inst.GetFrInfoData(Singleton<FriendsSys>.Inst.otherManID);
+        FriendInfo info = NowStage == EFriends.Search
+            ? Singleton<FriendsSys>.Inst.GetSearchInfoData(Singleton<FriendsSys>.Inst.otherManID)
+            : Singleton<FriendsSys>.Inst.GetFrInfoData(Singleton<FriendsSys>.Inst.otherManID);
         InfoName.text = info.manName;
         InfoLv.text = string.Format(GText.Get(20008), info.Lv);
         InfoText.text = info.FriendText1;
