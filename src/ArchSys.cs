@@ -322,6 +322,7 @@ public class ArchSys : Singleton<ArchSys>
     public void Protocol_RecTitle(ref ByteArray buf)
     {
         manTitleID = TPacket.GetBufToWord(ref buf);
+        MonoSingleton<PlayerManager>.Inst.PlayerChangeTitle(Singleton<GPlayerData>.Inst.ManID, manTitleID);
         UI036_Arch ui = ArchUI;
         if (ui != null && MonoSingleton<UGUIManager>.Inst.IsUIVisible(UI_ARCH) && ui.UISwitch is NormalArch)
         {

@@ -525,7 +525,7 @@ public sealed partial class GameServer
         Reply p = new Reply().Byte((byte)here.Count);
         foreach (Role r in here)
         {
-            p.DWord(r.ManID).Str(r.Name).Word(0).Word(0).Byte(0).Str(string.Empty).Float(r.X).Float(r.Z);
+            p.DWord(r.ManID).Str(r.Name).Word(r.TitleID).Word(0).Byte(0).Str(string.Empty).Float(r.X).Float(r.Z);
             p.Byte(1).Word(r.WarriorID).Byte(1).Byte(0);
         }
         Send(s, 2, NetMsgRegister.SUB_SCENE_PLAYER, p);
