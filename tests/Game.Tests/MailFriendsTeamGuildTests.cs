@@ -84,18 +84,26 @@ public class MailFriendsTeamGuildTests : IDisposable
     }
 
     /// <summary>
-    /// The friends page's list asks for its roles' infos: the friend's row shows name and level.
+    /// The friends page's list asks for its roles' infos: the friend's row shows name and level; a role
+    /// found on the search tab shows them in its row's info.
     /// </summary>
     [Fact]
     public void FriendsPageRowShowsTheFriendsNameAndLevel()
     {
         using (Friend(mServer.Port, "Liu", "Guan"))
+        using (new SocialTests.OtherPlayer(mServer.Port, "Ma"))
         {
             UI105_Friends page = PvpTests.LoadPage<UI105_Friends>(105);
             MonoSingleton<UGUIManager>.Inst.NextPage(105);
             TestGame.Pump(() => TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Name") != string.Empty);
             Assert.Equal("Guan", TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Name"));
             Assert.Equal("1級", TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Lv"));
+            Click(page, "ButtonAy2");
+            page.SearchInput.text = "Ma";
+            Click(page, "PageAy2/BtnSearch");
+            TestGame.Pump(() => TextAt(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Name") == "Ma");
+            Click(page, "FriendsScroll/FriendsListSCRsys/0/mItem/Btn");
+            Assert.Equal("Ma 1級", page.InfoName.text + " " + page.InfoLv.text);
         }
     }
 
