@@ -27,6 +27,8 @@ public sealed partial class GameServer
         public Dictionary<byte, ushort> CardExp = new Dictionary<byte, ushort>();
         public byte[] CardEquips = new byte[CardSys.Max_CardEquip];
         public int MagicGiven;                                                   // magic box steps paid since it opened
+        public byte[] CollectionCounts = new byte[50];                           // resets of each ResetIdx 1..100 on CollectionDay, two 4-bit counts a byte
+        public DateTime CollectionDay;
     }
 
     /// <summary>
@@ -47,6 +49,7 @@ public sealed partial class GameServer
 
     const byte OK = 1, NOT_ENOUGH = 2, NOT_USABLE = 3, BAG_FULL = 4, NO_VIP = 5, DONE_BEFORE = 3;
     const byte NOT_WORN = 255;
+    const byte COLLECTION_RESETS = 2;   // the most resets of a collection's rows a day
 
 
     /// <summary>
@@ -149,6 +152,10 @@ public sealed partial class GameServer
         SendSlots(s, st, st.Bag.Keys.OrderBy(x => x).ToList(), false);
         SendValues(s, s.Account.Role, ItemsOf(s.Account.Role).Values.Keys);
         SendCards(s, items);
+        Reply all = new Reply();
+        foreach (byte b in CollectionCounts(s.Account.Role))
+            all.Byte(b);
+        Send(s, NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_COLLECTION_ALL, all);
     }
 
     void SendSlots(Session s, ShopState st, List<ushort> changed, bool gained)
@@ -595,6 +602,21 @@ public sealed partial class GameServer
         Send(s, NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_COLLECTION, new Reply().Word(result == OK ? row.GetFlag : (ushort)0).Byte(result));
     }
 
+    /// <summary>
+    /// The role's resets of each ResetIdx this game day (as GPlayerData.CollectionCount packs them,
+    /// zeroed at the day's start).
+    /// </summary>
+    byte[] CollectionCounts(Role role)
+    {
+        ItemState items = ItemsOf(role);
+        if (items.CollectionDay != GameDay(DateTime.Now))
+        {
+            Array.Clear(items.CollectionCounts, 0, items.CollectionCounts.Length);
+            items.CollectionDay = GameDay(DateTime.Now);
+        }
+        return items.CollectionCounts;
+    }
+
     #endregion
 
     #region role counts, warriors
@@ -861,6 +883,8 @@ public sealed partial class GameServer
     /// EquipEvolution1..5 uses up a twin of the equipment at universal ([word material bag idx])
     /// for one rank. BuyBag grows the bag (BagNum, value 38 pushed) by the step (role count 101, from 1) x
     /// BAG_STEP_SLOTS, as the client's box says, and moves the step on; at its most it is refused.
+    /// CollectionSpend resets the collection rows of ResetIdx universal: their GetFlag cleared (001-075)
+    /// and the reset counted (003-062 [byte count byte + 1][byte both counts]), COLLECTION_RESETS a day.
     /// Other features are the caller's.
     /// </summary>
     bool UseItemsFeature(Session s, Role role, byte id, ushort universal, ref ByteArray buf)
@@ -888,6 +912,23 @@ public sealed partial class GameServer
             role.ByteCounts[(byte)ERoleCount.BuyBag] = (byte)(step + 1);
             SendByteCount(s, role, (byte)ERoleCount.BuyBag);
             SendValues(s, role, new[] { (byte)ItemSys.eItemValueKind.BagSapce_38 });
+            return true;
+        }
+        if (feature == EUISell.CollectionSpend)
+        {
+            byte[] counts = CollectionCounts(role);
+            if (universal == 0 || universal > counts.Length * 2)
+                return false;
+            int at = (universal - 1) / 2;
+            bool lo = universal % 2 == 1;
+            byte done = lo ? counts[at].GetLo() : counts[at].GetHi();
+            if (done >= COLLECTION_RESETS)
+                return false;
+            counts[at] = lo ? counts[at].SetLo((byte)(done + 1)) : counts[at].SetHi((byte)(done + 1));
+            List<ushort> flags = mCollections.Values.Where(x => x.ResetIdx == universal).Select(x => x.GetFlag).ToList();
+            ItemsOf(role).Flags.ExceptWith(flags);
+            SendFlags(s, role, flags, false);
+            Send(s, NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_COLLECTION_COUNT, new Reply().Byte((byte)(at + 1)).Byte(counts[at]));
             return true;
         }
         if (feature == EUISell.TigerOneTime || feature == EUISell.DragonOneTime)

@@ -566,7 +566,8 @@ public sealed partial class GameServer
 
     /// <summary>
     /// Prices and use counts of paid UI features: 10 gold (UI_PRICE_KIND) but the warriors' (UIPrice,
-    /// UIPriceKind); the last field is the feature's uses today (UIUses), the money a coin draw gives (MidasDraws).
+    /// UIPriceKind); the last field is the feature's uses today (UIUses), the money a coin draw gives (MidasDraws),
+    /// the most resets a day of the collection rows (COLLECTION_RESETS).
     /// </summary>
     void UIQuery(Session s, ref ByteArray buf)
     {
@@ -582,7 +583,8 @@ public sealed partial class GameServer
             r.Byte(id).Word(universal).Byte(UIPriceKind(id)).DWord(UIPrice(role, id, universal));
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
             r.Byte((byte)(now.Year % 100)).Byte((byte)now.Month).Byte((byte)now.Day);
-            r.Byte(0).Double(0).DWord(IsMidasTouch((EUISell)id) ? MIDAS_MONEY * (uint)MidasDraws(role, id) : role != null && UIUses(role).TryGetValue(id, out used) ? used : 0);
+            r.Byte(0).Double(0).DWord(IsMidasTouch((EUISell)id) ? MIDAS_MONEY * (uint)MidasDraws(role, id) : (EUISell)id == EUISell.CollectionSpend ? COLLECTION_RESETS
+                : role != null && UIUses(role).TryGetValue(id, out used) ? used : 0);
         }
         Send(s, (byte)PacketCMDType.PCMD_TYPE_UI_USE_TIMES, (byte)PacketCMD.PCMD_UI_USE_TIMES, r);
     }

@@ -127,23 +127,51 @@ public class ItemsTests
         finally { Done(server); }
     }
 
+    /// <summary>
+    /// A collection row is handed in once till a paid reset of its ResetIdx (10 gold) clears it; the day's
+    /// most resets (UIQuery's count) is 2, a third is refused, and the count comes back at the next entry.
+    /// </summary>
     [Fact]
-    public void ACollectionIsHandedInOnce()
+    public void ACollectionIsHandedInOnceTillAPaidResetUpToTheDaysMost()
     {
         GameServer server = LogIn("items-collect");
         try
         {
-            TPacket.PushWord(1);
-            GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_COLLECTION);
-            Pump(() => Singleton<GPlayerData>.Inst.CheckFlagAy(3201));
-            Assert.True(Singleton<GPlayerData>.Inst.CheckFlagAy(3201));
-            Assert.Equal(3, Count(5004));
-            Assert.Equal(1, Count(5001));
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            CollectionSys collection = Singleton<CollectionSys>.Inst;
+            Assert.True(server.SetGold("items-collect", 30));
+            TestGame.Reenter(() => player.GoldMoney == 30);
+            bool ready = false;
+            collection.SetInfo(1, ok => ready = ok);
+            Pump(() => ready);
+            Func<bool> reset = () =>
+            {
+                bool? paid = null;
+                Singleton<UIConsumeSys>.Inst.Send_UIConsume(EUISell.CollectionSpend, (ok, id) => paid = ok, 1);
+                Pump(() => paid != null);
+                return paid == true;
+            };
+            foreach (int ore in new[] { 3, 1 })
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    TPacket.PushWord(1);
+                    GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_COLLECTION, true);
+                    Pump(() => !GSocket.ProtocalFlag);
+                    Assert.True(player.CheckFlagAy(3201));
+                    Assert.Equal(ore, Count(5004));
+                }
+                Assert.False(collection.CheckResetFull());
+                Assert.True(reset());
+                Assert.False(player.CheckFlagAy(3201));
+            }
+            Assert.Equal(2, collection.GetResetCount());
+            Assert.True(collection.CheckResetFull());
+            Assert.False(reset());
+            Assert.Equal(10u, player.GoldMoney);
 
-            TPacket.PushWord(1);
-            GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_COLLECTION, true);
-            Pump(() => !GSocket.ProtocalFlag);
-            Assert.Equal(3, Count(5004));
+            TestGame.Reenter(() => player.GetCollectionCount(1) == 2);
+            Assert.Equal(2, player.GetCollectionCount(1));
         }
         finally { Done(server); }
     }

@@ -65,6 +65,7 @@ public class StartTests
             LogsOutAndASecondRoleLeavesTheTrainingGround(host);
             WorldTests.JoystickDragMovesTheRoleUntilReleased(host);
             WorldTests.WorldMapsNpcListWalksTheRoleToTheNpc(host);
+            WorldTests.TheBuyerOpensTheCollectionPage(host);
             WorldTests.XuchangsPanelShowsItsPubWarrior(host);
             BattleTapTests.ATapOnTheRivalIsThePickedSkillsTarget(host);
             FirstStageTests.TheWonFirstStageOpensTheChapterSelectWithItsChapter(host);

@@ -283,6 +283,20 @@ public class WorldTests
     }
 
     /// <summary>
+    /// (A step of StartTests' run.) The buyer on the map's NPC list: the role walks to him and his event opens the
+    /// collection page, whose reset row reads the day's resets and their most; it closes back to the main screen.
+    /// </summary>
+    internal static void TheBuyerOpensTheCollectionPage(Player.Host host)
+    {
+        host.Execute("call UI002 OpenWorldMap");
+        Assert.True(StartTests.Until(host, "ScrollSys/2/mName \"收購商人\"", 5), "the map lists no buyer" + StartTests.Tail(host));
+        host.Execute("click UI041/LocalMapGroup/VendorScroll/ScrollSys/2/mButton");
+        Assert.True(StartTests.Until(host, "UI059/mResetCountObj/mResetCountMsg \"今日重置：0/2\"", 15), "no collection page" + StartTests.Tail(host));
+        host.Execute("click UI059/BtnClose");
+        Assert.DoesNotContain("screen UI059", host.Execute("ui"));
+    }
+
+    /// <summary>
     /// (A step of StartTests' run.) On the world map Xuchang's panel lists its pub's warrior (pub 101, the pub list
     /// the map asks for first); the slot opens his view, and the pages close back to the main screen.
     /// </summary>

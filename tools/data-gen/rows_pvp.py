@@ -31,12 +31,15 @@ ROWS = {
     ],
     # Liu Bei (NpcBasic 2) stands in scene 1 as its NPC 1 (ClientGrow), where mission 9001's
     # path-finding leads; talking to him runs event 9601. The bandit (NpcBasic 1) is its NPC 2,
-    # where mission 9002's leads; it runs event 9603
+    # where mission 9002's leads; it runs event 9603. The buyer (Liu Bei's model, NPC mode 18: a collection NPC) is its
+    # NPC 4; event 9605 opens the collection page UI059
     'NpcBasic': [{'NpcID': 2, 'NpcNameNo': 12001, 'ActGroup': 1, 'ModelAppear': 1, 'ModelSize': 100}],
     'ClientGrow': [{'SceneIndex': 1, 'NpcID': 2, 'EventID': 9601, 'SceneID': 1, 'InitPos': {'X': 12500, 'Y': 8000},
                     'NpcNameID': 12001, 'ScalePercent': 100},
                    {'SceneIndex': 2, 'NpcID': 1, 'EventID': 9603, 'SceneID': 1, 'InitPos': {'X': 17500, 'Y': 8000},
-                    'NpcNameID': 12004, 'ScalePercent': 100}],
+                    'NpcNameID': 12004, 'ScalePercent': 100},
+                   {'SceneIndex': 4, 'NpcID': 2, 'EventID': 9605, 'SceneID': 1, 'InitPos': {'X': 7500, 'Y': 8000},
+                    'NpcNameID': 12005, 'ScalePercent': 100, 'NpcMode': 18}],
     # talk 9601: Liu Bei (NPC_1, right) and the player (left), three lines
     'Talk': [{'ID': 9601, 'Speak': [{'Speaker': 3, 'Location': 1, 'TextID': [960401]},
                                     {'Speaker': 1, 'Location': 0, 'TextID': [960402]},
@@ -57,7 +60,7 @@ ROWS = {
 }
 # attack city (AttackCitySys): activity 58 lists the cities; city 1 is activity 59 (ValueAy[2] prize
 # text, [5] leaderboard, [6] scene)
-TEXTS.update({960401: '你來了，洛陽近來不太平。', 960402: '願為主公效力。', 960403: '好！先去城外看看山賊的動靜。'})
+TEXTS.update({12005: '收購商人', 960401: '你來了，洛陽近來不太平。', 960402: '願為主公效力。', 960403: '好！先去城外看看山賊的動靜。'})
 # the NPCs' events (trigger type 2, input). An operation's conditions (ConditionAy range) pick its
 # Process or AntiProcess effects (MixProcessAy range; 255 none). Condition 115: [1] 1, [2] 2 (==),
 # [6] dynamic flag, [11] its status. Effects: 201 talk ([1] talk, [2] unset = opened here, [3] the
@@ -79,6 +82,9 @@ ROWS['EventStorage'] = [
     # the bandit: mission 9002 at step 1 reports
     {'EventID': 9603, 'TriggerType': 2, 'OperationNum': 1, 'CondNum': 1, 'ProcessNum': 1,
      'OperationAy': [OP((0, 0), (0, 0))], 'ConditionAy': [DYN(9002, 1)], 'MixProcessAy': [V(0)]},
+    # the buyer: effect 272 (panel shortcut) mode 0 opens page 59
+    {'EventID': 9605, 'TriggerType': 2, 'OperationNum': 1, 'CondNum': 1, 'ProcessNum': 1,
+     'OperationAy': [OP((0, 0), (0, 0))], 'ConditionAy': [V(1)], 'MixProcessAy': [V(272, 59, 0)]},
 ]
 TEXTS.update({960201: '洛陽城', 960202: '攻下洛陽城可得獎勵', 21461: '無', 210613: '尚未加入公會'})
 ROWS['ActData'] = [{'Idx': 58, 'ActID': 58, 'PrizeID': 1958},
