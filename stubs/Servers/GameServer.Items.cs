@@ -557,14 +557,15 @@ public sealed partial class GameServer
 
     /// <summary>
     /// 003-060 [word collection idx]: the materials (ItemNum of ItemNo) are handed in once (its
-    /// GetFlag) for its prize; a VIP limit above 0 is not met (no VIP is sold here). The reply is
-    /// [word flag set, 0 none][byte result] (1 done, 3 done before, 4 too few materials, 5 VIP).
+    /// GetFlag, kept with the role's flags sent at entry) for its prize; a VIP limit above 0 is not
+    /// met (no VIP is sold here). The reply is [word flag set, 0 none][byte result] (1 done, 3 done
+    /// before, 4 too few materials, 5 VIP).
     /// </summary>
     void Collection(Session s, Role role, ref ByteArray buf)
     {
         ushort idx = TPacket.GetBufToWord(ref buf);
         ShopState st = BagOf(role);
-        ItemState items = ItemsOf(role);
+        PvpState p = Pvp(role);
         sCollection row;
         List<ushort> taken = new List<ushort>();
         List<ushort> changed = new List<ushort>();
@@ -572,7 +573,7 @@ public sealed partial class GameServer
         byte result = OK;
         if (!mCollections.TryGetValue(idx, out row))
             result = 2;
-        else if (items.Flags.Contains(row.GetFlag))
+        else if (p.Flags.Contains(row.GetFlag))
             result = DONE_BEFORE;
         else if (row.VIPLimet > 0)
             result = NO_VIP;
@@ -593,7 +594,7 @@ public sealed partial class GameServer
         }
         if (result == OK)
         {
-            items.Flags.Add(row.GetFlag);
+            p.Flags.Add(row.GetFlag);
             SendSlots(s, st, taken.Except(changed).ToList(), false);
             if (changed.Count > 0)
                 SendSlots(s, st, changed, true);
@@ -926,7 +927,6 @@ public sealed partial class GameServer
                 return false;
             counts[at] = lo ? counts[at].SetLo((byte)(done + 1)) : counts[at].SetHi((byte)(done + 1));
             List<ushort> flags = mCollections.Values.Where(x => x.ResetIdx == universal).Select(x => x.GetFlag).ToList();
-            ItemsOf(role).Flags.ExceptWith(flags);
             SendFlags(s, role, flags, false);
             Send(s, NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_COLLECTION_COUNT, new Reply().Byte((byte)(at + 1)).Byte(counts[at]));
             return true;
