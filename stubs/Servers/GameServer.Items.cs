@@ -152,10 +152,6 @@ public sealed partial class GameServer
         SendSlots(s, st, st.Bag.Keys.OrderBy(x => x).ToList(), false);
         SendValues(s, s.Account.Role, ItemsOf(s.Account.Role).Values.Keys);
         SendCards(s, items);
-        Reply all = new Reply();
-        foreach (byte b in CollectionCounts(s.Account.Role))
-            all.Byte(b);
-        Send(s, NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_COLLECTION_ALL, all);
     }
 
     void SendSlots(Session s, ShopState st, List<ushort> changed, bool gained)

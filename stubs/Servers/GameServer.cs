@@ -457,6 +457,10 @@ public sealed partial class GameServer
             d.Byte(b);
         Send(s, NetMsgRegister.MSG_ACCOUNT, NetMsgRegister.SUB_ROLE_DATA, d);
         SendBag(s);
+        Reply all = new Reply();
+        foreach (byte b in CollectionCounts(r))
+            all.Byte(b);
+        Send(s, NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_COLLECTION_ALL, all);
         ActiveEnter(s);
         ArchEnter(s);
         SendPlayEnter(s);
