@@ -2,7 +2,7 @@
 # main screen, acts 22 and 65 with their day pages 23-27 and 66-70), merged into rows.TABLES by the
 # one line at the end of rows.py.
 TEXTS = {
-    21018: '{0}月簽到', 210152: '本月目標', 21020: '已簽到', 210470: '已領獎', 38131: '已領雙倍',
+    21018: '{0}月簽到', 210152: '本月目標', 21020: '已簽到', 210470: '已領獎', 38131: '已領取',
     210150: '補簽', 13611: '簽到錦囊', 13612: '月簽寶箱',
     220009: '在線越久，翻牌獎勵越多', 17101: '活動時間：{0}/{1}/{2}~{3}/{4}/{5}', 17102: '再接再厲', 17103: '達成條件：累積在線30分鐘或登入3天',
     # the event pages' tasks and tab titles, the first purchase, the step prize
