@@ -59,6 +59,7 @@ public class ActiveTests
             Pump(() => sign.MonthAlreadySignCount == 1);
             Assert.True(sign.IsTodayAlreadyGet);
             Assert.True(sign.GetSignInData(0).IsAlreadyGet);
+            Assert.Equal("已領取", sign.GetSignInData(0).GetRewardInfo);   // 38131: the day has no double prize
             Assert.Equal(1, Count(5101));
 
             // a second sign-in today is refused (10, taken before) and gives nothing
