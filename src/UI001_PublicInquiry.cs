@@ -153,6 +153,8 @@ public class UI001_PublicInquiry : BaseUGUI
         InquiryTitle.text = title;
         InquiryMessage.text = message;
         InquiryMessage.alignment = anchor;
+        SetNeed(NeedTitleAy, NeedIconAy, NeedValueAy, 0, string.Empty, null, string.Empty);
+        SetNeed(NeedTitleAy, NeedIconAy, NeedValueAy, 1, string.Empty, null, string.Empty);
         mCounting = addMin > 0 || addSec > 0;
         mTimeFormat = string.IsNullOrEmpty(timeText) ? "{0}" : timeText;
         InquiryTime.gameObject.SetActive(mCounting);

@@ -78,6 +78,13 @@ public class ActiveTests
             Assert.Equal(due ? 4 : 5, sign.MonthRetroactiveCount);
             Assert.Equal(due ? 20u : 30u, Singleton<GPlayerData>.Inst.GoldMoney);
             Assert.Equal(due ? 1500u : 1000u, Singleton<GPlayerData>.Inst.Money);
+
+            // the make-up's box (UI001) shows its cost; the refusal's plain box after it shows none
+            UI001_PublicInquiry box = PvpTests.LoadPage<UI001_PublicInquiry>(1);
+            Singleton<GMessage>.Inst.ShowPromptMessageBox(GText.Get(21048), GText.Get(21027), GText.Get(21167), null, sign.RetroactiveCost.ToString(), null, 0);
+            Assert.Equal("10", box.NeedValueAy[0].text);
+            Singleton<GMessage>.Inst.ShowMessageBoxByOneBtn(GText.Get(21048), GText.Get(21028));
+            Assert.False(box.NeedTitleAy[0].gameObject.activeSelf || box.NeedValueAy[0].gameObject.activeSelf);
         }
         finally { Leave(server); }
     }
