@@ -383,25 +383,21 @@ public class BagSys : Singleton<BagSys> {
 		}
 	}
 
-	/// <summary>
-	/// The count query is asynchronous. The limit check below reads mLvLimit and mBuyBagMax from
-	/// the previous reply, not this one.
-	/// </summary>
 	public void BuyBag() {
 		Singleton<RoleCountSys>.Inst.Send_RoleCountInfo(GUtil.ToByte<ERoleCount>(ERoleCount.BuyBag), new RoleCountSys.RoleCountCallback(this.GetBuyBagCount));
-		mPrice = Singleton<UIConsumeSys>.Inst.GetUIConsumerNextPrice(EUISell.BuyBag);
-		if (mLvLimit == mBuyBagMax) {
-			Singleton<GMessage>.Inst.ShowMessage(EMessageType.MiddleTextAutoFade, GText.Get(21042u));
-		}
-		else {
-			this.ShowBuyBagMessageBox();
-		}
 	}
 
 	private void GetBuyBagCount(bool success, Dictionary<byte, sRoleCountInfo> infoAy) {
 		if (success) {
 			mLvLimit = infoAy[GUtil.ToByte<ERoleCount>(ERoleCount.BuyBag)].Now;
 			mBuyBagMax = infoAy[GUtil.ToByte<ERoleCount>(ERoleCount.BuyBag)].Max;
+			mPrice = Singleton<UIConsumeSys>.Inst.GetUIConsumerNextPrice(EUISell.BuyBag);
+			if (mLvLimit == mBuyBagMax) {
+				Singleton<GMessage>.Inst.ShowMessage(EMessageType.MiddleTextAutoFade, GText.Get(21042u));
+			}
+			else {
+				this.ShowBuyBagMessageBox();
+			}
 		}
 	}
 

@@ -454,6 +454,10 @@ public class ItemsTests
             GPlayerData player = Singleton<GPlayerData>.Inst;
             Assert.True(server.SetGold("items-bagspace", 50));
             TestGame.Reenter(() => player.GoldMoney == 50);
+            UI001_PublicInquiry box = PvpTests.LoadPage<UI001_PublicInquiry>(1);
+            Singleton<BagSys>.Inst.BuyBag();   // the buy row's first press: the box with the step's slots
+            Pump(() => box.InquiryMessage.text == string.Format(GText.Get(28133), 5));
+            Assert.Equal(string.Format(GText.Get(28133), 5), box.InquiryMessage.text);
             bool asked = false;
             Singleton<UIConsumeSys>.Inst.Send_UIQuery(EUISell.BuyBag, (ok, ids) => asked = true);
             Pump(() => asked);
