@@ -272,7 +272,7 @@ public static partial class NetMsgRegister
     /// <summary>
     /// 015-022: [byte] 1 the chosen rival was fought, 2 no attempt left today, 3 no such rival;
     /// on 1 the fight's report (ReadReport). It joins the reports; with the page open its counts
-    /// and rivals are asked for again.
+    /// and the role's own row (its notice brings the rivals) are asked for again, as the page asks them.
     /// </summary>
     static void Rec_TourneyFight(ref ByteArray buf)
     {
@@ -293,7 +293,7 @@ public static partial class NetMsgRegister
         if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(UI_TOURNEY))
         {
             tourney.SetCount();
-            tourney.SendGetRivals();
+            PKRivalPage.SendGetOwnRank(UI130_Tourney.TOURNEY_ACT);
         }
     }
 
@@ -326,7 +326,7 @@ public static partial class NetMsgRegister
     /// <summary>
     /// 035-001: [byte] 1 the chosen rival was fought, 2 no attempt left today, 3 no such rival;
     /// on 1 [byte 1 won][word points won]. With the page open its counts (score, streak,
-    /// attempts) and rivals are asked for again.
+    /// attempts), the role's own row (the rank) and rivals are asked for again.
     /// </summary>
     static void Rec_ContestFight(ref ByteArray buf)
     {
@@ -342,6 +342,7 @@ public static partial class NetMsgRegister
         if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(UI_CONTEST))
         {
             Singleton<ContestSys>.Inst.SetCount();
+            PKRivalPage.SendGetOwnRank(UI125_Contest.CONTEST_ACT);
             Singleton<ContestSys>.Inst.SendGetRivals();
         }
     }

@@ -54,9 +54,10 @@ public abstract class PKRivalPage : BaseUGUI
 
     /// <summary>
     /// Asks for the player's own row of an activity's board (LeaderboardSys kind 2, as
-    /// ActiveSys.ShowPrize asks it); its notice reaches the system that Watch registered.
+    /// ActiveSys.ShowPrize asks it); its notice reaches the system that Watch registered. A fight's
+    /// answer asks it again while the page is open (NetMsgRegister.Rec_ContestFight, Rec_TourneyFight).
     /// </summary>
-    protected static void SendGetOwnRank(ushort actID)
+    public static void SendGetOwnRank(ushort actID)
     {
         Singleton<LeaderboardSys>.Inst.SendGetSelfData(2, actID);
     }

@@ -63,7 +63,7 @@ public class UI125_Contest : PKRivalPage
     }
 
     /// <summary>The contest's activity (ContestSys reads its FirstActData 4; the activity door's tile 4).</summary>
-    const ushort CONTEST_ACT = 4;
+    public const ushort CONTEST_ACT = 4;
 
     protected override void Watch(bool on)
     {

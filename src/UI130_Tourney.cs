@@ -38,7 +38,7 @@ public class UI130_Tourney : PKRivalPage
     }
 
     /// <summary>The arena's activity (TourneySys.TourneyACTID).</summary>
-    const ushort TOURNEY_ACT = 18;
+    public const ushort TOURNEY_ACT = 18;
 
     protected override void Watch(bool on)
     {

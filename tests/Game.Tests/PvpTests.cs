@@ -554,7 +554,7 @@ public class PvpTests
     /// <summary>
     /// The contest page opened from its link asks for its rivals and the role's own row of the
     /// contest's board: the other role is the first rival (an empty slot the role's mirror), and
-    /// the role, with no more points, ranks after it.
+    /// the role, with no more points, ranks after it; a won fight puts it first on the open page.
     /// </summary>
     [Fact]
     public void ContestPageShowsTheOtherRoleAsARivalAndTheRolesRank()
@@ -567,6 +567,10 @@ public class PvpTests
             Assert.Equal("PvpPageRivalA", page.RivalAy[0].Name.text);
             Assert.Equal(Singleton<GPlayerData>.Inst.GetTotalBattlePoint().ToString(), page.RivalAy[1].Fight.text);
             Assert.Equal("2", page.SelfRank.text);
+            TestGame.Click(page, "RivalAy0/Btn");
+            page.BtnFight.onClick.Invoke();
+            Pump(() => { EngineLoop.Tick(); return page.SelfRank.text == "1"; });
+            Assert.Equal("1", page.SelfRank.text);
         }
         finally
         {
@@ -577,6 +581,7 @@ public class PvpTests
     /// <summary>
     /// The arena page opened from its link asks for the role's own row of the arena's board; its
     /// notice (TourneySys.OnStateChange) shows the rank and brings the rivals: the other role first.
+    /// A won fight asks the row again: the role is first on the open page.
     /// </summary>
     [Fact]
     public void TourneyPageShowsTheRolesRankThenTheOtherRoleAsARival()
@@ -588,6 +593,10 @@ public class PvpTests
             Pump(() => { EngineLoop.Tick(); return page.RivalAy[0].Name.text == "PvpPageRivalB"; });
             Assert.Equal("PvpPageRivalB", page.RivalAy[0].Name.text);
             Assert.Equal("2", page.SelfRank.text);
+            TestGame.Click(page, "RivalAy0/Btn");
+            page.BtnFight.onClick.Invoke();
+            Pump(() => { EngineLoop.Tick(); return page.SelfRank.text == "1"; });
+            Assert.Equal("1", page.SelfRank.text);
         }
         finally
         {
