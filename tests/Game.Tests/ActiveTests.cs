@@ -86,6 +86,11 @@ public class ActiveTests
             Assert.Equal("10", box.NeedValueAy[0].text);
             Singleton<GMessage>.Inst.ShowMessageBoxByOneBtn(GText.Get(21048), GText.Get(21028));
             Assert.False(box.NeedTitleAy[0].gameObject.activeSelf || box.NeedValueAy[0].gameObject.activeSelf);
+            // the store's quantity picker then shows none of the question box's parts
+            Singleton<GMessage>.Inst.ShowMessageBoxByCheckValue(GText.Get(20501), GText.Get(20173), 1, 9, 1, GText.Get(20328), string.Empty, null, null, "10", string.Empty);
+            Assert.True(box.CheckValueText.gameObject.activeInHierarchy);
+            Assert.False(box.InquiryTitle.gameObject.activeInHierarchy || box.InquiryMessage.gameObject.activeInHierarchy || box.NeedTitleAy[0].gameObject.activeInHierarchy);
+            Assert.DoesNotContain(box.InquiryBtnAy, b => b.gameObject.activeInHierarchy);
         }
         finally { Leave(server); }
     }

@@ -18,7 +18,7 @@ public class PurchasesTests
     /// </summary>
     internal static void FirstPurchasesPaymentChoiceEndsUnpaid(Host host)
     {
-        string failed = "UI001/InquiryMessage \"" + GText.Get(21247) + "\"";
+        string failed = "UI001/InquiryObj/InquiryMessage \"" + GText.Get(21247) + "\"";
         host.Execute("click UI002/FirstPurchase");
         Assert.True(StartTests.Until(host, "UI077/PrizeUnitAy0/Btn", 5), "no first purchase" + StartTests.Tail(host));
         host.Execute("click UI077/PrizeUnitAy0/Btn");
@@ -26,7 +26,7 @@ public class PurchasesTests
         Assert.Contains("UI092/mUnitAy1/Self/Price \"30元\"", host.Execute("ui"));
         host.Execute("click UI092/mUnitAy0/Self/MyCardBtn");
         Assert.True(StartTests.Until(host, failed, 10), "MyCard did not end" + StartTests.Tail(host));
-        host.Execute("click UI001/InquiryBtnAy0");
+        host.Execute("click UI001/InquiryObj/InquiryBtnAy0");
         Assert.DoesNotContain(failed, host.Execute("ui"));
 
         host.Execute("click UI077/PrizeUnitAy0/Btn");
@@ -36,7 +36,7 @@ public class PurchasesTests
         host.Execute("type UI093/mPWObj/mPassWord 1234567890");
         host.Execute("click UI093/mBtn");
         Assert.True(StartTests.Until(host, failed, 5), "the card did not end" + StartTests.Tail(host));
-        host.Execute("click UI001/InquiryBtnAy0");
+        host.Execute("click UI001/InquiryObj/InquiryBtnAy0");
         host.Execute("click UI077/BtnClose");
         Assert.True(StartTests.Until(host, "UI002/mGoldMoneyText \"0\"", 5), "gold changed" + StartTests.Tail(host));
         Assert.Contains("UI002/lblVIP \"0\"", host.Execute("ui"));

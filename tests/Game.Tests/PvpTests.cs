@@ -430,19 +430,19 @@ public class PvpTests
         Assert.Contains("Self/Name \"等級榜\"", host.Execute("ui"));
         host.Execute("click UI106/BtnClose");
         host.Execute("click UI051/Button_UseActiveItem");
-        Assert.True(StartTests.Until(host, "UI001/InquiryMessage \"為城主補血（已補0次），花費10金元寶？\"", 5), "no price asked" + StartTests.Tail(host));
-        host.Execute("click UI001/InquiryBtnAy2");
+        Assert.True(StartTests.Until(host, "UI001/InquiryObj/InquiryMessage \"為城主補血（已補0次），花費10金元寶？\"", 5), "no price asked" + StartTests.Tail(host));
+        host.Execute("click UI001/InquiryObj/InquiryBtnAy2");
         Assert.True(StartTests.Until(host, "m_txtCenterMessageAy0 \"金元寶不足\"", 5), "no refusal" + StartTests.Tail(host));
         ItemsTests.TheGiftCodeShowsWhatItGave(host);
         host.Execute("click UI051/Button_UseActiveItem");
         Assert.True(StartTests.Until(host, "已補0次", 5), "no price asked" + StartTests.Tail(host));
-        host.Execute("click UI001/InquiryBtnAy2");
+        host.Execute("click UI001/InquiryObj/InquiryBtnAy2");
         Assert.True(StartTests.Until(host, "UI002/mGoldMoneyText \"20\"", 5), "the item was not used" + StartTests.Tail(host));
         host.Execute("click UI051/Button_UseActiveItem");
-        Assert.True(StartTests.Until(host, "UI001/InquiryMessage \"為城主補血（已補1次），花費10金元寶？\"", 5), "no use counted" + StartTests.Tail(host));
-        host.Execute("click UI001/InquiryBtnAy0");
+        Assert.True(StartTests.Until(host, "UI001/InquiryObj/InquiryMessage \"為城主補血（已補1次），花費10金元寶？\"", 5), "no use counted" + StartTests.Tail(host));
+        host.Execute("click UI001/InquiryObj/InquiryBtnAy0");
         host.Execute("click UI002/btnExitDungeon");
-        host.Execute("click UI001/InquiryBtnAy2");
+        host.Execute("click UI001/InquiryObj/InquiryBtnAy2");
         Assert.True(StartTests.InTown(host, 20), "the exit did not take the role back to Luoyang" + StartTests.Tail(host));
     }
 

@@ -172,7 +172,7 @@ public class ShopTests : IDisposable
             TestGame.Press(main.mMainBtnAy[28]);
             TestGame.Click(store, "MainPage" + num + "/Self/Btn");
             TestGame.Click(store, "Scroll/mScrollSysG01/1/mDragUnitG010/Self");
-            TestGame.Press(box, "InquiryBtnAy2");
+            TestGame.Press(box, "InquiryObj/InquiryBtnAy2");
             Assert.Equal(had - 10, coin());
             Assert.Equal(held + 1, GFunction.GetBagItemTotalNum(item));
             TestGame.Click(store, "BtnClose");

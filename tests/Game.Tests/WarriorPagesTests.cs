@@ -125,7 +125,7 @@ public class WarriorPagesTests
             Singleton<TrainOverviewSys>.Inst.GetPageInfor();
             Singleton<TrainOverviewSys>.Inst.OpenUIPage(TrainOverviewSys.eUIPage.WarriorRank, true);
             page.mWarriorOffice.mUpdateBtn.onClick.Invoke();
-            TestGame.Press(box, "InquiryBtnAy2");
+            TestGame.Press(box, "InquiryObj/InquiryBtnAy2");
             TestGame.Pump(() => page.SuccessPage.activeSelf);
             Assert.Equal(string.Format(GText.Get(20845), GText.Get(Singleton<GData>.Inst.GetRankData(1).StringNum)), page.PnlGetText.text);
             Assert.Equal(1, player.GetWarrior(GConst.MainRole).Officer);
@@ -197,7 +197,7 @@ public class WarriorPagesTests
             TestGame.Click(page, "storeBG0");
             Assert.Equal("100%", page.mRate.text);
             TestGame.Click(page, "ConfirmBG");
-            TestGame.Press(box, "InquiryBtnAy2");
+            TestGame.Press(box, "InquiryObj/InquiryBtnAy2");
             TestGame.Pump(() => player.GetWarrior(ma).ID == 0);
             Assert.Equal(0, player.GetWarrior(ma).ID);
             Assert.Equal(2202, player.GetWarrior(zhao).SkillAy[2].Id);
