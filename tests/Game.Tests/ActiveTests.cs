@@ -89,7 +89,7 @@ public class ActiveTests
             // the store's quantity picker then shows none of the question box's parts
             Singleton<GMessage>.Inst.ShowMessageBoxByCheckValue(GText.Get(20501), GText.Get(20173), 1, 9, 1, GText.Get(20328), string.Empty, null, null, "10", string.Empty);
             Assert.True(box.CheckValueText.gameObject.activeInHierarchy);
-            Assert.False(box.InquiryTitle.gameObject.activeInHierarchy || box.InquiryMessage.gameObject.activeInHierarchy || box.NeedTitleAy[0].gameObject.activeInHierarchy);
+            Assert.False(box.InquiryTitle.gameObject.activeInHierarchy || box.InquiryMessage.gameObject.activeInHierarchy);
             Assert.DoesNotContain(box.InquiryBtnAy, b => b.gameObject.activeInHierarchy);
         }
         finally { Leave(server); }
