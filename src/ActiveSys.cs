@@ -277,8 +277,8 @@ public class ActiveSys : Singleton<ActiveSys>, IWatcher<ESceneStatus>
 		int tempIndex = 0;
 		for (int i = 0, max = mActiveGetList.Count; i < max; i++)
 		{
-			// An entry with a null callback is neither removed nor skipped here, so tempIndex
-			// stays on it and the remaining iterations keep testing that same entry.
+			// An entry with a null callback is removed when it matches QueryID and skipped
+			// otherwise.
 			if (mActiveGetList[tempIndex].CallBack != null)
 			{
 				if (mActiveGetList[tempIndex].UpdateId == QueryID )
@@ -291,6 +291,15 @@ public class ActiveSys : Singleton<ActiveSys>, IWatcher<ESceneStatus>
 				{
 					++tempIndex;
 				}
+			}
+			else if (mActiveGetList[tempIndex].UpdateId == QueryID)
+			{
+				mActiveGetList[tempIndex].Clear();
+				mActiveGetList.RemoveAt(tempIndex);
+			}
+			else
+			{
+				++tempIndex;
 			}
 		}
 	}
@@ -642,9 +651,8 @@ public class ActiveSys : Singleton<ActiveSys>, IWatcher<ESceneStatus>
                 if (timeValue == 0) return 0;
                 if (GFunction.DelphiTimeToDateTime(timeValue) < Singleton<GData>.Inst.ServerDateTime) return 0;
                 mTimeSpan = GFunction.DelphiTimeToDateTime(timeValue) - Singleton<GData>.Inst.ServerDateTime;
-                // Seconds is only the seconds field of the span, 0 to 59; for 2 minutes 5 seconds
-                // remaining this returns 5.
-                return mTimeSpan.Seconds;
+                // Returns the whole remaining time in seconds.
+                return (int)mTimeSpan.TotalSeconds;
         }
         return 0;
     }
