@@ -324,8 +324,8 @@ public class AuctionFair : IAuction
             //顯示物品數量
             if (count >= Singleton<AuctionSys>.Inst.GetUpdateLimit())
             {
-                Singleton<AuctionSys>.Inst.SelectInquireType(Singleton<AuctionSys>.Inst.LeftSelectKind);
                 Singleton<AuctionSys>.Inst.NowInquirePage += 1;
+                Singleton<AuctionSys>.Inst.SelectInquireType(Singleton<AuctionSys>.Inst.LeftSelectKind);
             }
         }
         else
