@@ -699,9 +699,9 @@ public class AuctionSys : Singleton<AuctionSys>
         }
         callBcak();
 
-        // 0x100 (WeaponALL) is excluded before Convert.ToByte, which would overflow on it. Any
-        // consumable kind is folded to the single consumables sub entry.
-        if (subKind != 0x100 && Singleton<ItemSys>.Inst.CheckKindRange(Convert.ToByte(subKind), ItemSys.eItemKindRange.ConsumablesRangeStart_151, ItemSys.eItemKindRange.ConsumablesRangeEnd_254))
+        // Kinds from 0x100 up (WeaponALL, EquipALL) are excluded before Convert.ToByte, which
+        // would overflow on them. Any consumable kind is folded to the single consumables sub entry.
+        if (subKind < 0x100 && Singleton<ItemSys>.Inst.CheckKindRange(Convert.ToByte(subKind), ItemSys.eItemKindRange.ConsumablesRangeStart_151, ItemSys.eItemKindRange.ConsumablesRangeEnd_254))
         {
             subKind = GUtil.ToUshort(ItemSys.eItemKindRange.ConsumablesRangeStart_151);
 
