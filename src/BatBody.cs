@@ -332,19 +332,19 @@ public class BatBody
                 }
 
                 //扣血
-                for (int i = valueCount; i < def.DmgNum; i++)
+                for (int i = 0; i < def.DmgNum; i++)
                 {
                     // Each damage line shows Dmg split evenly across HitNum hits and DmgNum
                     // numbers, with integer division; for example Dmg 1000, HitNum 3, DmgNum 2
                     // gives 166 per line, so the shown total can fall short of Dmg.
-                    textAy[i] = UI011_Battle.CreateData(def.HurtType, string.Empty, ((ulong)def.Dmg / (uint)HitNum / (ushort)def.DmgNum).ToString());
+                    textAy[valueCount + i] = UI011_Battle.CreateData(def.HurtType, string.Empty, ((ulong)def.Dmg / (uint)HitNum / (ushort)def.DmgNum).ToString());
                     DecHp((uint)def.Dmg / (uint)HitNum / (ushort)def.DmgNum);
                 }
 
                 //回血
-                for (int i = valueCount; i < def.HealNum; i++)
+                for (int i = 0; i < def.HealNum; i++)
                 {
-                    textAy[i] = UI011_Battle.CreateData(EHurtType.Healthy, string.Empty, ((ulong)def.Heal / (uint)HitNum / (ushort)def.HealNum).ToString());
+                    textAy[valueCount + def.DmgNum + i] = UI011_Battle.CreateData(EHurtType.Healthy, string.Empty, ((ulong)def.Heal / (uint)HitNum / (ushort)def.HealNum).ToString());
                     AddHp((uint)def.Heal / (uint)HitNum / (ushort)def.HealNum);
                 }
                 CoroutineMgr.StartCoroutineEx(MonoSingleton<BattleSys>.Inst.BattleUI.ShowDamageText(this, textAy));
@@ -747,8 +747,8 @@ public class BatBody
         if (ModelCtrl == null || ModelCtrl.renderer == null)
             return;
         ClearSeq(mOutlineSeq);
-        // This changes the shared material, so every renderer using it shows the same outline.
-        Material mat = ModelCtrl.renderer.sharedMaterial;
+        // This changes the renderer's own material, so only this body shows the outline.
+        Material mat = ModelCtrl.renderer.material;
         mat.SetColor("_OutlineColor", Color.yellow);
         mat.SetFloat("_Outline", 1);
 
@@ -767,7 +767,7 @@ public class BatBody
     {
         if (ModelCtrl == null || ModelCtrl.renderer == null)
             return;
-        Material mat = ModelCtrl.renderer.sharedMaterial;
+        Material mat = ModelCtrl.renderer.material;
         if (isShow)
         {
             mat.SetFloat("_Outline", 5);
@@ -789,7 +789,7 @@ public class BatBody
         if (ModelCtrl == null || ModelCtrl.renderer == null)
             return;
         ClearSeq(mColorSeq);
-        Material mat = ModelCtrl.renderer.sharedMaterial;
+        Material mat = ModelCtrl.renderer.material;
         mat.SetColor("_Color", GColor.LightRed);
 
         // Flashes the base colour for 0.3 seconds, then restores it.
@@ -808,7 +808,7 @@ public class BatBody
         if (ModelCtrl == null || ModelCtrl.renderer == null)
             return;
         ClearSeq(mColorSeq);
-        Material mat = ModelCtrl.renderer.sharedMaterial;
+        Material mat = ModelCtrl.renderer.material;
         mat.SetColor("_Color", GColor.Game_Color_92);
     }
 
@@ -1255,8 +1255,7 @@ public class BatBody
                 ModelCtrl.transform.DOMove(mNextPostion, MonoSingleton<BattleActShow>.Inst.ActMoveTime).SetEase(Ease.OutSine).OnComplete(() =>
                 {
                     CheckLiveState();
-                    // This check reads the main skill's place, not the team-up skill's.
-                    if (info.Atk.Skill.Place == 2)
+                    if (info.UniteAtk.Skill.Place == 2)
                         ModelCtrl.transform.LookAt(MonoSingleton<BattleSys>.Inst.GetBattleManData(info.UniteAtk.DefAy[0].CID, info.UniteAtk.DefAy[0].WID).Body.ModelCtrl.transform);
                     ModelCtrl.gameObject.SetActive(true);
                 });
@@ -1270,7 +1269,7 @@ public class BatBody
                 ModelCtrl.transform.DOMove(mNextPostion, MonoSingleton<BattleActShow>.Inst.ActMoveTime).SetEase(Ease.OutSine).OnComplete(() =>
                 {
                     CheckLiveState();
-                    if (info.Atk.Skill.Place == 2)
+                    if (info.UniteAtk.Skill.Place == 2)
                         ModelCtrl.transform.LookAt(MonoSingleton<BattleSys>.Inst.GetBattleManData(info.UniteAtk.DefAy[0].CID, info.UniteAtk.DefAy[0].WID).Body.ModelCtrl.transform);
                     ModelCtrl.gameObject.SetActive(true);
                 });
@@ -1344,9 +1343,10 @@ public class BatBody
         if (CheckAtkDie())
             return 0;
 
-        ModelCtrl.AniCtrl.ClearBattleInfo();
+        if (ModelCtrl.AniCtrl != null)
+            ModelCtrl.AniCtrl.ClearBattleInfo();
 
-        if (info.Atk.Skill.Place == 0)
+        if (info.UniteAtk.Skill.Place == 0)
         {
             CheckLiveState();
             return 0;
@@ -1417,6 +1417,8 @@ public class BatBody
 
         // The counter hurt step lasts about one third of a second per hit event, scaled by battle
         // speed.
+        if (ModelCtrl.AniCtrl == null)
+            return 0;
         return ModelCtrl.AniCtrl.HitEventNum * 0.333f * MonoSingleton<BattleActShow>.Inst.BattleSpeed;
     }
 
@@ -1432,7 +1434,8 @@ public class BatBody
 
         if (!CheckAtkDie())
         {
-            ModelCtrl.AniCtrl.ClearBattleInfo();
+            if (ModelCtrl.AniCtrl != null)
+                ModelCtrl.AniCtrl.ClearBattleInfo();
             CheckLiveState();
         }
         return 0;
