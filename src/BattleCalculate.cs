@@ -792,7 +792,7 @@ public static class BattleCalculate
 		// and return the same value.
 		if (100 > rate && rate > 10)
 			return rate;
-		return rate > 100 ? 100 : 10;
+		return rate >= 100 ? 100 : 10;
 	}
 	public static int GetRelation(sBattleManInfo man1, sBattleManInfo man2)
 	{
@@ -893,9 +893,9 @@ public static class BattleCalculate
 							if (RandomRD(GetUniteRate(skillRate, 
 						                     atkData.RelationAy[manList[i].WID],
 							                 manList[i].ExAttr.UniteRate), 100)) {
-								// The SP cost is taken from the attacker, not from the joining
-								// teammate.
-								atkData.NowSp -= 
+								// The SP cost is taken from the joining teammate, whose SP was
+								// checked.
+								manList[i].NowSp -= 
 									Singleton<GData>.Inst.GetSkillData(manSkill.ID).SpExpend;
 								sBattleManInfo man = manList[i].WarriorTemp;
 								// WarriorTemp is a struct, so it is copied, edited and written
@@ -1527,9 +1527,7 @@ public static class BattleCalculate
 		case 8:
 			enemyCID = atkCID;
 			sameIndex = 0;
-			// enemyWID is a byte, so enemyWID >= 0 is always true; the loop ends only through the
-			// break.
-			for (byte enemyWID = 8; enemyWID >= 0; enemyWID--) {
+			for (int enemyWID = 8; enemyWID >= 0; enemyWID--) {
 				sameIndex++;
 				if (manList[enemyCID, enemyWID] != null && 
 				    manList[enemyCID, enemyWID].IsAvailable) {
@@ -1575,7 +1573,7 @@ public static class BattleCalculate
 		case 14:
 			enemyCID = (atkCID == 0 ? (byte)1 : (byte)0);
 			sameIndex = 0;
-			for (byte enemyWID = 8; enemyWID >= 0; enemyWID--) {
+			for (int enemyWID = 8; enemyWID >= 0; enemyWID--) {
 				sameIndex++;
 				if (manList[enemyCID, enemyWID] != null && 
 				    manList[enemyCID, enemyWID].IsAvailable) {
