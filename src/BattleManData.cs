@@ -915,7 +915,7 @@ public class BattleManData {
     public bool SetBattleBuff(sBuffType newBuff, ushort lv, byte atkCID, byte atkWID, sTotalInfo total) {
         // Group 0 means "no group" and is rejected. The group number is used directly as the index
         // into BuffAy.
-        if (newBuff.Group == 0 || newBuff.Group > BATTLE_BUFF_GROUP_NUM) {
+        if (newBuff.Group == 0 || newBuff.Group >= BATTLE_BUFF_GROUP_NUM) {
             D.warn("非戰鬥狀態群組編號");
             return false;
         }
@@ -1058,7 +1058,7 @@ public class BattleManData {
         // A nonzero group clears only that slot, and only if it matches kind: 1 clears only
         // beneficial effects, 2 only harmful ones, anything else clears regardless. Group 0 picks
         // from all active effects of that kind.
-        if (group > BATTLE_BUFF_GROUP_NUM)return;
+        if (group >= BATTLE_BUFF_GROUP_NUM)return;
 
         //清指定ID
         if (group != 0) {
