@@ -233,8 +233,8 @@ public class BattleSys : MonoSingleton<BattleSys>, IWatcher<ESimpleBattleNotify>
 		if (mMyTeamList != null && mMyTeamList.Count > 0)
 		{
 			// Moves the player's warrior to index 0 and the sub warrior to index 1, matching the
-			// default control range of 0 to 1. A swap can move an unchecked entry to index i,
-			// which is then skipped.
+			// default control range of 0 to 1. An unchecked entry swapped into index 0 is checked
+			// again.
 			for (int i = 0; i < mMyTeamList[0].Length; ++i)
 			{
 				if (mMyTeamList[0][i].WID == playerWid)
@@ -251,6 +251,8 @@ public class BattleSys : MonoSingleton<BattleSys>, IWatcher<ESimpleBattleNotify>
 					BattleManData data = mMyTeamList[0][i];
 					mMyTeamList[0][i] = mMyTeamList[0][1];
 					mMyTeamList[0][1] = data;
+					if (i == 0)
+						--i;
 				}
 			}
 		}
@@ -398,11 +400,10 @@ public class BattleSys : MonoSingleton<BattleSys>, IWatcher<ESimpleBattleNotify>
 				int count = 0;
 				foreach (KeyValuePair<byte, sRoundSkill> pair in mRoundSkillDic)
 				{
-					count += pair.Value.SkillUseList.Count;
+					count += pair.Value.SkillUseList.Count(x => x.ACID == 0);
 				}
 				
-				// The count covers every entry in every round, but only player entries (ACID 0)
-				// are written, so the two can differ when auto entries exist.
+				// The count covers only player entries (ACID 0), which are the only ones written.
 				TPacket.PushByte((byte)count);
 				foreach (KeyValuePair<byte, sRoundSkill> pair in mRoundSkillDic)
 				{
