@@ -36,11 +36,11 @@ public class BlockEffectController : MonoBehaviourEx, IRecycled
 
     public void DoClear()
     {
-        // effectData is not nulled afterwards, so a later clear with no new effect returns the
-        // same data again.
+        // effectData is nulled afterwards, so a later clear with no new effect returns nothing.
         if (effectData != null)
         {
             MonoSingleton<EffectSys>.Inst.Return(effectData);
+            effectData = null;
         }
         TransformUtil.ReSetLocalAll(transform);
     }
