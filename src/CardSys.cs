@@ -658,7 +658,7 @@ public class CardSys : Singleton<CardSys>
 
     /// <summary>
     /// Experience from all selected feed cards. Now*Exp is cast to ushort and can wrap. A card
-    /// matching the target is scaled by AddRate/100 in integer division, so 150 gives ×1, not ×1.5.
+    /// matching the target is scaled by AddRate percent, so 150 gives ×1.5.
     /// </summary>
     public ushort GetEatExp(byte CardIdx)
     {
@@ -676,7 +676,7 @@ public class CardSys : Singleton<CardSys>
 
             if (CardIdx == mEatCardList[i].CardIdx)
             {
-                Exp += (ushort)(EatExp * (mEatCardList[i].AddRate / 100));
+                Exp += (ushort)(EatExp * mEatCardList[i].AddRate / 100);
             }
             else
             {
