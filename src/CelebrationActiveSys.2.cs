@@ -141,7 +141,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
 
             // The POINT badge needs both the VIP level of the current step and strictly more gold
             // than its cost.
-            if (Singleton<GPlayerData>.Inst.VipLv >= mActPrize.InfoAy[ActNumShow].Value
+            if (Singleton<GPlayerData>.Inst.VipLv >= mActPrize.InfoAy[(int)ActNum].Value
                 && Singleton<GPlayerData>.Inst.GoldMoney > mActData.ValueAy[(int)ActNum])
             {
                 this.mState = Refresh ? ActiveState.ACTIVE : ActiveState.POINT;
