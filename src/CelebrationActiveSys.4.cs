@@ -258,7 +258,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
         byte RewardInfoIndex; // 詢問購買時固定紀錄
         List<ActDragHorizontal> mHorizontalAy = new List<ActDragHorizontal>();
 
-        public ActiveState state { get { return mState; } set { mState = state; } }
+        public ActiveState state { get { return mState; } set { mState = value; } }
 
         public void SetActiveData(ActiveData data)
         {
@@ -425,7 +425,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
         {
             // The selected entry is applied before the list is built, so the detail panel matches
             // the default index.
-            ToggleVip(InfoIndex);
+            ToggleVip(Math.Max(0, mHorizontalAy.FindIndex(x => x.Index == InfoIndex)));
             Singleton<CelebrationActiveSys>.Inst.UpdateDragHorizontalInit(mHorizontalAy, ToggleVip);
             Singleton<CelebrationActiveSys>.Inst.mUI088.SetLabelColor(1, GColor.Game_Color_51);
 
@@ -612,7 +612,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
 
         bool ActionEnd;
 
-        public ActiveState state { get { return mState; } set { mState = state; } }
+        public ActiveState state { get { return mState; } set { mState = value; } }
 
         public void SetActiveData(ActiveData data)
         {
@@ -758,7 +758,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
 
         bool ActionEnd;
 
-        public ActiveState state { get { return mState; } set { mState = state; } }
+        public ActiveState state { get { return mState; } set { mState = value; } }
 
         public void SetActiveData(ActiveData data)
         {
@@ -892,7 +892,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
 
         bool ActionEnd;
 
-        public ActiveState state { get { return mState; } set { mState = state; } }
+        public ActiveState state { get { return mState; } set { mState = value; } }
 
         public void SetActiveData(ActiveData data)
         {
