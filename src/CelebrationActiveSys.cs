@@ -58,6 +58,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
 
     private int loadedCount;
     private int totalCount;
+    private int loadRound;
 
     private List<ActDragVertical> VerticalRewardAy = new List<ActDragVertical>();
     private List<ActDragHorizontal> HorizontalAy = new List<ActDragHorizontal>();
@@ -569,14 +570,15 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
         }
         totalCount = mActiveDataDic.Count;
         loadedCount = 0;
+        ++loadRound;
         mActiveDataList.Clear();
         foreach (var getData in mActiveDataDic)
         {
             RecActInfo(getData.Value.ActID, getData.Value);
         }
         D.warn("---------------------------  好康活動資料 foreach End");
-        // Every server response increments loadedCount on every path (open, closed or unknown id),
-        // so this loop ends only once each request sent for the dictionary has answered. A
+        // Every server response of the current round increments loadedCount on every path (open,
+        // closed or unknown id), so this loop ends only once each request sent for the dictionary has answered. A
         // response that never arrives keeps the coroutine waiting and the panel unopened.
         while (loadedCount != totalCount)
         {
@@ -589,6 +591,7 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
     }
     void RecActInfo(UInt16 ActID,ActiveData mActiveData)
     {
+        int round = loadRound;
         Singleton<ActiveSys>.Inst.Send_UpdateActive(ActID, (success, activePackage) =>
         {     
              if (mActiveDataDic.ContainsKey(mActiveData.ID))
@@ -616,8 +619,10 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
              }
             
              // This increment must stay outside all branches; LoadData waits for loadedCount to
-             // reach totalCount, so any skipped path would stall loading.
-             ++loadedCount;
+             // reach totalCount, so any skipped path would stall loading. Replies from an older
+             // round are not counted.
+             if (round == loadRound)
+                 ++loadedCount;
         });
     }
     /// <summary>
