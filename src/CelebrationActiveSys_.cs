@@ -516,6 +516,25 @@ public partial class CelebrationActiveSys : Singleton<CelebrationActiveSys>, IWa
                 {
                     ContestSignInDay = countInfo.Now;
                     D.warn("取得登入天數 :" + ContestSignInDay);
+
+                    // Rows built before this answer arrived are brought up to the new day count.
+                    bool changed = false;
+                    for (int k = 0; k < mMultiRewardAy.Count; ++k)
+                    {
+                        ActDragVertical row = mMultiRewardAy[k];
+                        if (row.statusShow == 0 && mActPrize.InfoAy[row.Index].Value <= ContestSignInDay)
+                        {
+                            row.statusShow = 1;
+                            mMultiRewardAy[k] = row;
+                            mState = ActiveState.POINT;
+                            changed = true;
+                        }
+                    }
+                    if (changed && Singleton<CelebrationActiveSys>.Inst.NowCelID == GUtil.ToByte(CelID.SignInPrize))
+                    {
+                        Singleton<CelebrationActiveSys>.Inst.UpdateDragVerticalData(ref mMultiRewardAy);
+                        Singleton<CelebrationActiveSys>.Inst.UpdateDragVerticalRefresh();
+                    }
                 }
             });
 
