@@ -552,7 +552,7 @@ public class CelebrationEventSys : Singleton<CelebrationEventSys>
                     int ipos = 0;
                     // Positions after the tab's task count are left as default entries with
                     // bShowPoint false.
-                    for (int j = 0, jmax = (UInt16)ActiveEventAy[Page, i].Count; j < jmax; ++j)
+                    for (int j = 0, jmax = listEventPage.Count; j < jmax; ++j)
                     {
                         int k = i * 10 + ipos;
                         eventArray[k] = listEventPage[j];
