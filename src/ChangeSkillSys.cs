@@ -304,8 +304,8 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
     sClassSkill mSkill = this.mSkillList[(int) this.mSelectSkillIdx];
     if ((int) mSkill.Sort != skillidx)
       return;
-    // Cost lookup uses Lv - 1, so a stored level of 0 would index -1 here.
-    if ((int) Singleton<GPlayerData>.Inst.SkillPoint < (int) mSkill.SpendAy[(int) this.Lv - 1])
+    // Cost lookup uses Lv - 1, with a stored level of 0 clamped to the first cost.
+    if ((int) Singleton<GPlayerData>.Inst.SkillPoint < (int) mSkill.SpendAy[Mathf.Max((int) this.Lv - 1, 0)])
     {
       GFunction.NotEnoughHint(ItemSys.eItemValueKind.SkillBook_26);
       return;
