@@ -109,12 +109,12 @@ public class ChapterLevelSys : Singleton<ChapterLevelSys>, IWatcher<sFixPlayerNo
 		{
 			if (surpluscleantime >= num && num > 0)
 			{
-				return num;
+				return (num <= 10) ? num : 10;
 			}
 			if (surpluscleantime < num && num > 0)
 			{
-				// The cap of 10 applies only on this branch; with surpluscleantime >= num above,
-				// num itself is returned and can exceed 10.
+				// The cap of 10 applies on this branch as well as above, where num is returned
+				// capped at 10.
 				return (surpluscleantime <= 10) ? surpluscleantime : 10;
 			}
 			return 0;
