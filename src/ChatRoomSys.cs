@@ -352,7 +352,7 @@ public class ChatRoomSys : Singleton<ChatRoomSys> {
 			reqFTP.Method = "RETR";
 			reqFTP.Credentials = new System.Net.NetworkCredential( "<FTP_USER>", "<FTP_PASSWORD>" );
 			reqFTP.UsePassive = true;
-			reqFTP.UseBinary = false;
+			reqFTP.UseBinary = true;
 			reqFTP.KeepAlive = false;
 
 			var res = reqFTP.GetResponse() as System.Net.FtpWebResponse;
@@ -741,11 +741,12 @@ public class ChatRoomSys : Singleton<ChatRoomSys> {
 	}
 
 	public List<sChatRoomInfo>[] GetFindPrivateData() {
+		InitPrivateInfo();
 		List<sChatRoomInfo>[] infoAy = new List<sChatRoomInfo>[MAX_PERSON];
 		for( int a = 0 ; a < infoAy.Length ; a++ ) {
 			infoAy[a] = new List<sChatRoomInfo>();
 		}
-		infoAy = mPrivateChatInfoListAy;
+		infoAy = mPrivateChatInfoListAy.Select( l => new List<sChatRoomInfo>( l ) ).ToArray();
 
 		for( int a = 0 ; a < infoAy.Length ; a++ ) {
 			if( infoAy[a].Count == 0 ) {
@@ -758,7 +759,7 @@ public class ChatRoomSys : Singleton<ChatRoomSys> {
 				GetFirstPrivateInfo( otherID );
 			}
 			else {
-				GetPrivateInfo( selPersonIndex );
+				mHasGetOtherManSimpleInfoDic.TryGetValue( otherID, out mHasGetOtherManSimpleInfo );
 			}
 			// Clears slots whose partner name does not contain the typed search text. An empty
 			// search keeps every slot.
@@ -781,6 +782,7 @@ public class ChatRoomSys : Singleton<ChatRoomSys> {
 			otherManIDList.Add( otherManID );
 		}
 
+		InitPrivateInfo();
 		bool hasAdd = false;
 		// hasAdd ends true when slot 0 is empty, or when no slot's first message involves
 		// otherManID.
@@ -1941,9 +1943,11 @@ public class ChatRoomSys : Singleton<ChatRoomSys> {
 		curAudioStatus = EChatroom_Audio_Status.Type;
 		BlockID = 0;
 
-		ChatRoomUI.SetChannel( 100 );
-		ChatRoomUI.inputNameField.text = string.Empty;
-		ChatRoomUI.inputMSGField.text = string.Empty;
+		if( ChatRoomUI != null ) {
+			ChatRoomUI.SetChannel( 100 );
+			ChatRoomUI.inputNameField.text = string.Empty;
+			ChatRoomUI.inputMSGField.text = string.Empty;
+		}
 		UI103_ChatRoom.Now_UIStatus = EChatroom_UIStatus.NoMsg;
 	}
 
