@@ -99,15 +99,22 @@ public class CollectionSys : Singleton<CollectionSys>, IWatcher<UpdateVipLvEvent
                 mActInfo = new List<sCollection>();
         }
 
-        // On a missing key TryGetValue sets mUseInfo to null, so later Count or [0] access on it
-        // would throw.
-        mInitSuccess = info.TryGetValue((ushort)idx, out mUseInfo);
+        // On a missing key TryGetValue sets mUseInfo to null, so it is replaced by an empty list
+        // and the callback reports failure.
+        mInitSuccess = info.TryGetValue((ushort)idx, out mUseInfo) && mUseInfo != null && mUseInfo.Count > 0;
         if(mInitSuccess)
         {
             mUseInfo.Sort(SortEvet);
         }
+        else
+        {
+            if (mUseInfo == null)
+                mUseInfo = new List<sCollection>();
+            callback(false);
+            return;
+        }
 
-        // Sent even when the lookup failed, and it reads mUseInfo[0].ResetIdx.
+        // Sent only when the lookup found entries, since it reads mUseInfo[0].ResetIdx.
         SendUIConsumeSys(true);
     }
 
