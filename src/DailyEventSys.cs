@@ -122,7 +122,7 @@ public class DailyEventSys : Singleton<DailyEventSys>, IWatcher<sLv2nExp4>
             int endID = Interval * 4;
             // Steps back to the last group that fits inside PrizeList, so a high point total
             // cannot point past the table.
-            while (endID > PrizeList.Count)
+            while (endID >= PrizeList.Count && Interval > 0)
             {
                 Interval--;
                 endID = Interval * 4;
@@ -277,7 +277,7 @@ public class DailyEventSys : Singleton<DailyEventSys>, IWatcher<sLv2nExp4>
         ushort active = ActiveAmount;
         for(int i = 0; i < prizeList.Length; ++i)
         {
-            if (active >= prizeList[i].ActiveLimit && !prizeList[i].isOpen)
+            if (prizeList[i] != null && active >= prizeList[i].ActiveLimit && !prizeList[i].isOpen)
             {
                 Singleton<HintSys>.Inst.showDailyEventDot = true;
                 Singleton<HintSys>.Inst.Refresh_G_RightDot();
