@@ -307,7 +307,7 @@ public class DailySignInSys : Singleton<DailySignInSys>, IWatcher<sFixPlayerNoti
                     // linger.
                     data2.IsRetroactiveSignInDay = false;
 
-                    if (HasRetroactiveSignIn && i == NEWEST_TARGET_INDEX)
+                    if (HasRetroactiveSignIn && data2.DayIndex == NEWEST_TARGET_INDEX)
                     {
                         data2.IsRetroactiveSignInDay = true;
 
@@ -321,13 +321,13 @@ public class DailySignInSys : Singleton<DailySignInSys>, IWatcher<sFixPlayerNoti
                     data2.IsCurrentSignInDay = false;
                     // The current day is the next unclaimed index, shown only while today is
                     // unclaimed.
-                    if (!IsTodayAlreadyGet && i == NEWEST_TARGET_INDEX)
+                    if (!IsTodayAlreadyGet && data2.DayIndex == NEWEST_TARGET_INDEX)
                     {
                         data2.IsCurrentSignInDay = true;
                     }
 
                     //is already get reward
-                    data2.IsAlreadyGet = (i < NEWEST_TARGET_INDEX);
+                    data2.IsAlreadyGet = (data2.DayIndex < NEWEST_TARGET_INDEX);
                     if (data2.IsAlreadyGet)
                     {
                         if (!data2.IsGetDoubleReward())
@@ -411,14 +411,10 @@ public class DailySignInSys : Singleton<DailySignInSys>, IWatcher<sFixPlayerNoti
     {
         get
         {
-            // When every day is claimed, the index is one past the end, so the last entry is
-            // returned. An index beyond that, or an empty list, would throw.
-            if (NEWEST_TARGET_INDEX == signInDataList.Count)
-            {
-                //如果找不到要哪一個值的話。
-                return signInDataList[NEWEST_TARGET_INDEX - 1];
-            }
-            return signInDataList[NEWEST_TARGET_INDEX];
+            // The first unclaimed day's entry, found by DayIndex (a day without a prize has none, so
+            // the next day's); when every day is claimed, the last entry. An empty list would throw.
+            SignInData data = signInDataList.Find(d => d.DayIndex >= NEWEST_TARGET_INDEX);
+            return data ?? signInDataList[signInDataList.Count - 1];
         }
     }
 
