@@ -197,9 +197,10 @@ public class DeviceInfo : Singleton<DeviceInfo>
     #region Calculate Score System
     int GetGraphicsDeviceVersion()
     {
-        // This is a plain substring match on the version text. An "OpenGL ES 3.1" or Vulkan string
-        // scores 1.
-        if (SystemInfo.graphicsDeviceVersion.IndexOf("OpenGL ES 3.0") >= 0)
+        // This is a plain substring match on the version text. Any "OpenGL ES 3.x" or Vulkan string
+        // scores 8.
+        if (SystemInfo.graphicsDeviceVersion.IndexOf("OpenGL ES 3.") >= 0 ||
+            SystemInfo.graphicsDeviceVersion.IndexOf("Vulkan") >= 0)
         {
             return SCORE_8;
         }
