@@ -74,6 +74,7 @@ public class EffectData
     /// </summary>
     public void ReSetSpeed(float value)
     {
+        float oldSpeed = speed;
         speed = value;
         int index;
         // Reads both arrays unguarded, so this must only be called after Show has filled them.
@@ -84,7 +85,8 @@ public class EffectData
         calculateV = Time.time;
         calculateV = calculateV - startTime;
 		calculateV2 = lifeTime - calculateV;
-		lifeTime = calculateV + calculateV2 / value;
+		if (lifeTime > 0)
+			lifeTime = calculateV + calculateV2 * oldSpeed / value;
     }
     
     /// <summary>
