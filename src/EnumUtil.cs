@@ -66,9 +66,8 @@ public static class EnumUtil
 		}
 
 		var ay = GetAttributeNameAy <T>();
-		// The names array is in declaration order while this index is in attribute order; they
-		// agree only when both orders match.
-		var i = ConvertToIdxUseAttribute <T>(kind);
+		// The names array and this index are both in underlying value order.
+		var i = ConvertToIdx <T>(kind);
 		if (GUtil.CheckIndex<string> (ay, i))
 			return ay[i];
 		return string.Empty;
@@ -175,9 +174,8 @@ public static class EnumUtil
 		
 		Array ay = Enum.GetValues(typeof(T));
 		foreach(var enumelem in ay) {
-			// The unboxing cast only succeeds for enums whose underlying type is int; others throw
-			// InvalidCastException.
-			if((int)enumelem == i) {
+			// Compares by numeric value whatever the underlying type is.
+			if(Convert.ToInt64 (enumelem) == i) {
 				return (T)enumelem;
 			}
 		}
@@ -196,7 +194,7 @@ public static class EnumUtil
 
 		Array ay = Enum.GetValues (typeof(T));
 		foreach (var enumelem in ay) {
-			if ((int)enumelem == i) {
+			if (Convert.ToInt64 (enumelem) == i) {
 				return true;
 			}
 		}
