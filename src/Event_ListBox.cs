@@ -470,6 +470,7 @@ public class Event_ListBox2 : Event_ListBox
 
         GameObject obj = UnityEngine.Object.Instantiate(GameObjectUtil.FindChildGameObjectByName(CloneGroup, CloneName));
         obj.transform.SetParent(FGroup.transform);
+        obj.transform.localScale = Vector3.one;
         // The copy is activated so that an inactive template still yields a visible entry.
         obj.SetActive(true);
         obj.name = FList.Count.ToString();
@@ -551,8 +552,10 @@ public class Event_ListBox2 : Event_ListBox
         for (int i = aIndex; i < FList.Count; i++)
         {
             FList[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -FBtn_H * (i));
+            FList[i].name = i.ToString();
         }
 
+        FSelectIdx = -1;
         FGroup.GetComponent<RectTransform>().sizeDelta = new Vector2(FBtn_W, FBtn_H * FList.Count);
     }
 
