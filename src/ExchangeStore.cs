@@ -307,6 +307,7 @@ public class ExchangeStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage, ISt
             else
             {
                 ItemIconManager.ProcessClose(ref Unit[i].ItemIcon);
+                Unit[i].Self.gameObject.SetActive(false);
             }
             // 这句放下面，上面逻辑不然会报错
             Singleton<StoreSys>.Inst.SetBuyExchangeItem(ref Unit[i].Self, mIdx);
