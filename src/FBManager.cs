@@ -240,9 +240,9 @@ public class FBManager : Singleton<FBManager>
 
 		D.log( "mFBGet received, length = " + mFBGet.text.Length );
 
-		// "0" means no token yet. The try is counted and the next poll is allowed. After
-		// MaxLoginCount tries, everything is reset.
-		if( mFBGet.text == "0" )
+		// "0", or a reply without name&token, means no token yet. The try is counted and the next
+		// poll is allowed. After MaxLoginCount tries, everything is reset.
+		if( mFBGet.text == "0" || mFBGet.text.IndexOf('&') < 0 )
 		{
 			mCount++;
 			mIsFBGet = false;
