@@ -551,15 +551,15 @@ public class FactionPathMission : IArchUI, IArchUnit, IArchPage
             Singleton<GMessage>.Inst.ShowMessage(EMessageType.Notice, GText.Get(210505));
             return;
         }
-        // These values are pushed before the expiry check. In the expired branch they are never
-        // sent and stay queued in TPacket.
-        TPacket.PushDWord(RoleInfoList[index].mActSupport.ManID);
-        TPacket.PushByte(RoleInfoList[index].mActSupport.mDiskIdx);
+        // The values are pushed only after the expiry check, so nothing is queued in TPacket for
+        // an expired escort.
 
         // A support is only paid for while the escort's EndTime is still after server time. An
         // expired escort is just removed from the list, and nothing is spent.
         if (TimeSpan.Compare(new TimeSpan(RoleInfoList[index].mActSupport.EndTime.Ticks), new TimeSpan(Singleton<GData>.Inst.ServerDateTime.Ticks)) > 0)
         {
+            TPacket.PushDWord(RoleInfoList[index].mActSupport.ManID);
+            TPacket.PushByte(RoleInfoList[index].mActSupport.mDiskIdx);
             TPacket.SendBufToTemp();
             Singleton<UIConsumeSys>.Inst.Send_UIConsume(EUISell.PathTaskSupport, TPacket.TempBuf, (bool success, EUISell id) =>
             {
@@ -638,9 +638,9 @@ public class FactionPathMission : IArchUI, IArchUnit, IArchPage
             tempActTransport.SelectIdx = SelectIdx;
             tempActTransport.WarriorIdx = WarriorIdx;
             tempActTransport.EndTime = TDateTime;
-            // The entry is looked up by DiskIdx - 1 but written back under cMenuNo. These two keys
-            // must refer to the same slot for the update to land on the slot the server reported.
-            mActTranDic[cMenuNo] = tempActTransport;
+            // The entry is looked up and written back by DiskIdx - 1, so the update lands on the
+            // slot the server reported.
+            mActTranDic[DiskIdx - 1] = tempActTransport;
             byte state = 1;
             if (SelectIdx != 0)
             {
@@ -673,12 +673,36 @@ public class FactionPathMission : IArchUI, IArchUnit, IArchPage
         // never reads a half-filled table.
         TimeStop = true;
         // This reply is asynchronous, so the loop below can run against the previous ExtendCount.
-        // The slot states are then corrected on the next refresh.
+        // The slot states are then recomputed when the reply arrives.
         Singleton<RoleCountSys>.Inst.Send_RoleCountInfo((byte)136, (bool success, Dictionary<byte, sRoleCountInfo> infoAy) =>
         {
             // Count kind 136 holds the number of unlocked slots and its limit.
             ExtendCount = Convert.ToByte(infoAy[136].Now);
             ExtendMax = Convert.ToByte(infoAy[136].Max);
+            foreach (KeyValuePair<int, sActTransport> pair in mActTranDic)
+            {
+                byte slotState = 0;
+                if (pair.Key < ExtendCount)
+                {
+                    slotState = 1;
+                    if (pair.Value.SelectIdx != 0)
+                    {
+                        slotState = 3;
+                        if (TimeSpan.Compare(new TimeSpan(pair.Value.EndTime.Ticks), new TimeSpan(Singleton<GData>.Inst.ServerDateTime.Ticks)) > 0)
+                        {
+                            slotState = 2;
+                        }
+                    }
+                }
+                cMenuNoStateDic[pair.Key] = slotState;
+            }
+            if (cMenuNoStateDic.ContainsKey(cMenuNo))
+            {
+                cMenuNoState = cMenuNoStateDic[cMenuNo];
+                SetRefreshBtn();
+                Singleton<ArchSys>.Inst.ArchUI.MenuSCRsys.RefreshData();
+                Singleton<ArchSys>.Inst.ArchUI.ArchSCRsys.RefreshData();
+            }
         });
 
         for (byte i = 0; i < tempList.Count; i++)
