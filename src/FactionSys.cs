@@ -1245,8 +1245,8 @@ public class FactionSys : Singleton<FactionSys>
             return;
 
         FactionData FData = MyFaction;
-        // Checks the stored, old rank before it is overwritten below.
-        if (FMenberData.Rank == 0)
+        // Records the member as leader when the new rank is the leader rank.
+        if (NewRank == 0)
             FData.LeaderID = FMenberData.ID;
 
         // Old rank leaves its counter first, then the new rank is added; rank 0 and 3 both fall
