@@ -150,6 +150,7 @@ public class FriendsSys : Singleton<FriendsSys>
 			return;
 		}
 		ClearInfoDicData();
+		this.FriendsApplyAy.Clear();
 		this.FriendsCount = 0;
 		int length = MenuData.Length;
 		for (int i = 0; i < length; i++)
@@ -693,7 +694,7 @@ public class FriendsSys : Singleton<FriendsSys>
 		// Returns a 1-based level. OpenDearLv must be at least 1, and DecFriendFates must have at
 		// least OpenDearLv entries. With thresholds {10, 50, 100} and OpenDearLv 3, a value of 30
 		// gives 2, 5 gives 1 and 120 gives 3.
-		if (DearValue > this.DecFriendFates[this.OpenDearLv - 1])
+		if (DearValue >= this.DecFriendFates[this.OpenDearLv - 1])
 		{
 			b = this.OpenDearLv;
 		}
