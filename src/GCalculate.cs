@@ -546,9 +546,9 @@ public class GCalculate
                 if (kind > (byte)eFormationEffectTarget.Outermost && kind <= (byte)eFormationEffectTarget.Nation21)
                     return war.Nation == kind - (byte)eFormationEffectTarget.Nation11; // eNation 11~21
                 else if (kind > (byte)eFormationEffectTarget.Nation21 && kind <= (byte)eFormationEffectTarget.Kind31)
-                    return war.Nation == kind - (byte)eFormationEffectTarget.Kind21; // eClassKind 11~21
+                    return war.JobKind == kind - (byte)eFormationEffectTarget.Kind21; // eClassKind 11~21
                 else if (kind > (byte)eFormationEffectTarget.Kind31 && kind <= (byte)eFormationEffectTarget.Class41)
-                    return war.Nation == kind - (byte)eFormationEffectTarget.Class31; // eUnitClass 11 ~ 41
+                    return war.Job == kind - (byte)eFormationEffectTarget.Class31; // eUnitClass 11 ~ 41
                 else
                     return false;
         }
