@@ -203,8 +203,8 @@ public struct sLeaderPlayer
         EvoLv = 0;
         Score1 = 0;
         Score2 = 0;
-        // Five elements are allocated while the attribute declares 6.
-        WarriorAy = new sSimpleWarrior[5];
+        // Six elements are allocated to match the attribute.
+        WarriorAy = new sSimpleWarrior[6];
         Name = string.Empty;
     }
 }
