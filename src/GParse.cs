@@ -160,7 +160,7 @@ public static class GParse
 		{
 			value = left - right;
 		}
-		string result = text.Replace(text.Substring(startIndex, endIndex - startIndex + 1), value.ToString());
+		string result = text.Substring(0, startIndex) + value.ToString() + text.Substring(endIndex + 1);
 		D.log(result, new object[0]);
 		return GParse.ComputeMath(result, kind);
 	}
