@@ -20,7 +20,7 @@ public struct GroupTeamData
         Level = 0;
         EvoModule = 0;
         Power = 0;
-        SkillAy = new sId2nLv[5];
+        SkillAy = new sId2nLv[4];
         for (int i = 0; i < SkillAy.Length; i++)
         {
             SkillAy[i] = new sId2nLv();
