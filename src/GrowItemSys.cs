@@ -419,6 +419,7 @@ public class GrowItemSys : Singleton<GrowItemSys>
             if (GrowItemTime == eGrowItemTime.One)
             {
                 UI.SetLeftBtnInteractable(true);
+                UI.SetRightBtnInteractable(true);
             }
             else
             {
