@@ -292,7 +292,7 @@ public class InfiniteScrollSys : UIBehaviour
                 }
                 else
                 {
-                    tDistance *= mItemList[i].anchoredPosition.x - AnchoredPosition + CircularPeak * ItemScale;
+                    tDistance *= mItemList[i].anchoredPosition.x + AnchoredPosition - CircularPeak * ItemScale;
                     mItemList[i].anchoredPosition = new Vector2(mItemList[i].anchoredPosition.x, Math.Abs(tDistance));
                 }
             }
