@@ -698,7 +698,7 @@ public class ItemSys : Singleton<ItemSys>
     {
         int surPlus = 0;
         // Free space is measured against BagNowNum first, then against BagMaxNum. When both are
-        // used up, the item count itself is returned.
+        // used up, zero is returned.
         surPlus = (Singleton<GPlayerData>.Inst.BagNowNum - mOriginalDic.Count);
         if (surPlus > 0)
             return surPlus;
@@ -707,7 +707,7 @@ public class ItemSys : Singleton<ItemSys>
         if (surPlus > 0)
             return surPlus;
 
-        return mOriginalDic.Count;
+        return 0;
     }
 
     //가방 획득시 가방이 100프로 차있는지
@@ -1109,8 +1109,8 @@ public class ItemSys : Singleton<ItemSys>
     {
         if (isAll == true)
         {
-            // The upper bound is TreasureBox_194, not an equipment bound.
-            mResultList = SortKindRangeMeltingData(GUtil.ToByte<ItemSys.eItemKindRange>(ItemSys.eItemKindRange.WeaponRangeStart_101), GUtil.ToByte<ItemSys.eItemKind>(ItemSys.eItemKind.TreasureBox_194));
+            // The range covers all weapons and equipment, 101–115.
+            mResultList = SortOverKindRangeMeltingData(GUtil.ToByte<ItemSys.eItemKindRange>(ItemSys.eItemKindRange.WeaponRangeStart_101), GUtil.ToByte<ItemSys.eItemKindRange>(ItemSys.eItemKindRange.EquipRangeEnd_115));
             return;
         }
 
