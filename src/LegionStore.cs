@@ -168,8 +168,7 @@ public class LegionStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage
             // leaves that cell blank.
             mIdx = (ushort) (count * 2 + i);
 
-            // Past the end only the icon is closed; the previous texts stay, as does mIdx for the
-            // buy and hint setup below.
+            // Past the end the icon is closed and the cell is hidden, with no buy or hint setup.
             if (mIdx < Singleton<StoreSys>.Inst.StoreList.Count)
             {
                 mStoreData = Singleton<StoreSys>.Inst.StoreList[mIdx];
@@ -229,10 +228,14 @@ public class LegionStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage
                     Unit[i].OriginalPriceIcon.overrideSprite = GFunction.GetItemIcon(mStoreData.PriceKind);
                 }
             }
-            else ItemIconManager.ProcessClose(ref Unit[i].ItemIcon);
+            else
+            {
+                ItemIconManager.ProcessClose(ref Unit[i].ItemIcon);
+                Unit[i].Self.gameObject.SetActive(false);
+                continue;
+            }
 
-            // Buy and reward handlers are bound even for blank cells, using the index just
-            // computed.
+            // Buy and reward handlers are bound for filled cells, using the index just computed.
             Singleton<StoreSys>.Inst.SetBuyItem(ref Unit[i].Self, mIdx);
             Singleton<StoreSys>.Inst.SetRewardDisplay(ref Unit[i].IconBtn, mIdx);
         }
