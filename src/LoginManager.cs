@@ -184,6 +184,7 @@ public class LoginManager : Singleton<LoginManager>
         mNomalPwd = string.Empty;
         if (clearall)
         {
+            mGetAct = string.Empty;
             if (mServerActLv != null)
             {
                 Array.Clear(mServerActLv, 0, mServerActLv.Length);
