@@ -37,6 +37,8 @@ public class LoginSceneSys : MonoSingleton<LoginSceneSys>
 	{
 		// Timeline: a 3 s wait, the login page scales to full size over 0.2 s, a 0.8 s pause, then
 		// the callback at about 4 s.
+		if(mySequence!=null)
+			mySequence.Kill(false);
 		mySequence = DOTween.Sequence();
 		mySequence.AppendInterval(3f);
 		mySequence.Append(mLoginPage.transform.DOScale(Vector3.one,0.2f).SetEase(Ease.OutBack));
