@@ -72,9 +72,8 @@ public class LvUpGuideSys : Singleton<LvUpGuideSys>, IWatcher<sUIEvent>, IWatche
         }
 
         mShowKind = 0;
-        // Overwrites fields of the shared object, which may already be in the teach queue.
-        mData.IsLogin = false;
-        mData.Info = mLvUpDataList[0];
+        // Uses a new entry, so one already in the teach queue keeps its own data.
+        mData = new LvUpTeachInfo(false, mLvUpDataList[0]);
         mLvUpDataList.RemoveAt(0);
 
         MonoSingleton<UGUIManager>.Inst.OpenUI(UIID.LvUpGuide);
