@@ -204,9 +204,8 @@ public partial class MagicBoxSys : Singleton<MagicBoxSys>
         case 2:
             {
                 ushort bufToWord = TPacket.GetBufToWord(ref buf);
-                // The loop counter is a byte while the entry count is a ushort, so the counter
-                // wraps at 256 and a count above 255 never ends the loop.
-                for (byte b = 0; b < bufToWord; b += 1)
+                // The loop counter is an int, so it covers the full ushort entry count.
+                for (int b = 0; b < bufToWord; b += 1)
                 {
                     ushort bufToWord2 = TPacket.GetBufToWord(ref buf);
                     uint bufToDWord = TPacket.GetBufToDWord(ref buf);
