@@ -450,6 +450,10 @@ public class MainAvatar : ScriptableObject
     /// </summary>
     public void SetAvatarTPos(Transform[] bonearray)
     {
+        if (boneInfo == null)
+        {
+            DeSerialize();
+        }
         for (int i = 0; i < boneInfo.Length; i++)
         {
             bonearray[i].localScale = boneInfo[i].scale;
