@@ -159,7 +159,7 @@ public class MeritStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage
             // Each scroll row holds two cells, so row count and cell i map to list index count * 2
             // + i. For example, row 3, cell 1 gives index 7.
             mIdx = (ushort)(count * 2 + i);
-            // Cells past the end of StoreList only have their icon closed. The cell object is not
+            // Cells past the end of StoreList have their icon closed and the cell object is
             // deactivated here.
             if (mIdx < Singleton<StoreSys>.Inst.StoreList.Count)
             {
@@ -239,6 +239,7 @@ public class MeritStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage
             else
             {
                 ItemIconManager.ProcessClose(ref Unit[i].ItemIcon);
+                Unit[i].Self.gameObject.SetActive(false);
             }
 
             // This runs for every cell, including those past the end of the list, so the buy and
