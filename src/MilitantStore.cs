@@ -170,7 +170,7 @@ public class MilitantStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage
             // leaves that cell blank.
             mIdx = (ushort) (count * 2 + i);
 
-            // Past the end only the icon is closed; the previous texts stay, as does mIdx for the
+            // Past the end the icon is closed and the cell is hidden; mIdx is still used for the
             // buy and hint setup below.
             if (mIdx < Singleton<StoreSys>.Inst.StoreList.Count)
             {
@@ -231,7 +231,11 @@ public class MilitantStore : IStore, IStoreDragUnitG01, IStoreSecondaryPage
                     Unit[i].OriginalPriceIcon.overrideSprite = GFunction.GetItemIcon(mStoreData.PriceKind);
                 }
             }
-            else ItemIconManager.ProcessClose(ref Unit[i].ItemIcon);
+            else
+            {
+                ItemIconManager.ProcessClose(ref Unit[i].ItemIcon);
+                Unit[i].Self.gameObject.SetActive(false);
+            }
 
             // Buy and reward handlers are bound even for blank cells, using the index just
             // computed.
