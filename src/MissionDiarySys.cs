@@ -78,16 +78,16 @@ public class MissionDiarySys : Singleton<MissionDiarySys>
     private void PreSelect()
     {
         // Expands the chapter that holds the tracked mission and marks the tracked mission's row.
-        // The chapter lookup always uses Main even when Country is selected.
+        // The chapter lookup uses the currently selected kind.
         sLeaderTitle title = new sLeaderTitle();
         for (int chapter = 0; chapter < mTitleList.Count; chapter++)
         {
-            if (Singleton<GData>.Inst.GetDiaryChapter(EMission.Main, CurrentFlag) == mTitleList[chapter].Value1)
+            if (Singleton<GData>.Inst.GetDiaryChapter(CurrentSlectKind, CurrentFlag) == mTitleList[chapter].Value1)
             {
                 title = mTitleList[chapter];
                 title.Value2 = true;
                 mTitleList[chapter] = title;
-                mLeaderList = Singleton<GData>.Inst.DiaryAy[((byte)title.Value1)].MainList;
+                mLeaderList = CurrentSlectKind == EMission.Country ? Singleton<GData>.Inst.DiaryAy[((byte)title.Value1)].CountryList : Singleton<GData>.Inst.DiaryAy[((byte)title.Value1)].MainList;
                 // Inserting at chapter+1 while walking backwards leaves the Sub rows in ascending
                 // list order.
                 for (int MId = mLeaderList.Count - 1; MId >= 0; MId--)
