@@ -272,10 +272,10 @@ public class MissionNavInfoSys : Singleton<MissionNavInfoSys>, IWatcher<sDynamic
 			if (uiMission.Mission.conditionData.Kind != EMission.Dungeon && uiMission.Mission.conditionData.Kind != EMission.Warrior)
 			{
 				NewMissionStringTemp = GText.Get((uint)newMission.conditionData.TitleID);
-				// The popup is queued and runs later, so it reads the field NewMissionStringTemp
-				// at that time; a second start queued before it runs shows the newer title in both
-				// popups.
-				Ui02.ShowMsgQueue.Enqueue(() => Singleton<GMessage>.Inst.ShowMessage(EMessageType.Popup1Button, string.Format(GText.Get(160268u), NewMissionStringTemp)));
+				string newTitle = NewMissionStringTemp;
+				// The popup is queued and runs later, so the title is copied when it is queued and
+				// each popup shows its own mission's title.
+				Ui02.ShowMsgQueue.Enqueue(() => Singleton<GMessage>.Inst.ShowMessage(EMessageType.Popup1Button, string.Format(GText.Get(160268u), newTitle)));
 			}
 		}
 
@@ -305,9 +305,9 @@ public class MissionNavInfoSys : Singleton<MissionNavInfoSys>, IWatcher<sDynamic
 		if (uiMission.Mission.conditionData.Kind != EMission.Dungeon && uiMission.Mission.conditionData.Kind != EMission.Warrior)
 		{
 			OldMissionStringTemp = GText.Get((uint)uiMission.Mission.conditionData.TitleID);
-			// As with the start popup, the closure reads OldMissionStringTemp when it runs, not
-			// when it is queued.
-			Ui02.ShowMsgQueue.Enqueue(() => Singleton<GMessage>.Inst.ShowMessage(EMessageType.Popup1Button, string.Format(GText.Get(160267u), OldMissionStringTemp)));
+			string oldTitle = OldMissionStringTemp;
+			// As with the start popup, the title is copied when it is queued.
+			Ui02.ShowMsgQueue.Enqueue(() => Singleton<GMessage>.Inst.ShowMessage(EMessageType.Popup1Button, string.Format(GText.Get(160267u), oldTitle)));
 		}
 
 		uiMission.Clear();
