@@ -134,6 +134,9 @@ public class ModelController : MonoBehaviourEx
         ClearBone();
 
         mStatus = 0;
+        animatorEvent = null;
+        mLockTime = 0.0f;
+        setLock = false;
         currentShowID = -1;
         isUpdateBodyEnd = false;
         mSoundQueue.Clear();
