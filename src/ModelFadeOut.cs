@@ -97,6 +97,7 @@ public class ModelFadeOut : MonoBehaviour {
 		if( mSafeyCount <= 0 )
 		{
 			EndTrigger();
+			return;
 		}
 		else
 		{
