@@ -471,7 +471,7 @@ public class MultimediaSys : MonoSingleton<MultimediaSys>
                     AudioGoList.Add(box);
                 }
 
-                for (int i = 0; i < AudioGoList.Count; i++)
+                for (int i = AudioGoList.Count - 1; i >= 0; i--)
                 {
                     if (AudioGoList[i].Index < 4000)
                     {
@@ -497,7 +497,7 @@ public class MultimediaSys : MonoSingleton<MultimediaSys>
     {
         if (AudioGoList.Count > 0)
         {
-            for (int i = 0; i < AudioGoList.Count; i++)
+            for (int i = AudioGoList.Count - 1; i >= 0; i--)
             {
                 if (AudioGoList[i].Index == index)
                 {
