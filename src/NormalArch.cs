@@ -642,6 +642,7 @@ public class NormalArch : IArchUI, IArchUnit, IArchPage
 		if(Singleton<ArchSys>.Inst.ArchUI.mCountText.text.ToInt() != 0)
 		{
             m_sderRate.gameObject.SetActive(true);
+            m_sderRate.value = 1;
 			uint Add = 1;
 			// Example with milestones r1 = 10, 20, 30 and a total of 15. At t = 1 the gap Add is
 			// 20 - 10 = 10 and New is 2/3. Cal is (1/3 / 10) * (20 - 15) = 1/6, so the value is
