@@ -33,13 +33,14 @@ public class Subject<T> : ISubject<T>
 	{
 		if (mWatchList.Count > 0)
 		{
-			// Uses an index loop over the live list. A watcher that unregisters during Notify
-			// moves the later entries back by one, so the next watcher is skipped for this event.
-			for(int i=0;i<mWatchList.Count;i++)
+			// Uses an index loop over a copy of the list, so a watcher that unregisters during
+			// Notify does not move the later entries; watchers no longer registered are not called.
+			IWatcher<T>[] watchers = mWatchList.ToArray();
+			for(int i=0;i<watchers.Length;i++)
 			{
-				if (mWatchList[i] != null)
+				if (watchers[i] != null && mWatchList.Contains(watchers[i]))
 				{
-					mWatchList[i].OnStateChange(state);
+					watchers[i].OnStateChange(state);
 				}
 			}
 		}
