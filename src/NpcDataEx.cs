@@ -886,6 +886,10 @@ public class NpcDataEx
 		this.mRolecontrol.UpdateAppearance(appr);
 		// The model may be released while waiting; the wait ends then too.
 		yield return CoroutineUtil.WaitBool(() => this.mRolecontrol == null || this.mRolecontrol.modelController.isUpdateBodyEnd);
+		if (this.mRolecontrol == null)
+		{
+			yield break;
+		}
 		this.Visible = true;
 		this.PlayAnimator((int)this.GrowData.IdlePlay);
 		// Speed 0 freezes the idle pose, which suits statue NPCs that request their appearance.
