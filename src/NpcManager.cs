@@ -60,7 +60,8 @@ public class NpcManager : MonoSingleton<NpcManager>, IWatcher<ESceneStatus>
     /// </summary>
     public void AfterCreateRole(NpcGetter getter)
     {
-        if (mLoadNpcCount > 0)
+        bool isCounted = mLoadNpcCount > 0;
+        if (isCounted)
         {
             --mLoadNpcCount;
         }
@@ -71,17 +72,19 @@ public class NpcManager : MonoSingleton<NpcManager>, IWatcher<ESceneStatus>
             if (getter.Npc == null)
             {
                 MonoSingleton<RoleFactory>.Inst.Return(getter);
-                return;
             }
-            getter.Npc.AttachToRole(getter);
+            else
+            {
+                getter.Npc.AttachToRole(getter);
+            }
         }
         catch (System.Exception ex)
         {
             D.error("AfterCreateNpc raise an Exception: " + ex.Message);
         }
-        // Every finished request checks this, so the request that brings the count to 0 is the one
+        // Only a counted request checks this, so the request that brings the count to 0 is the one
         // that announces scene entry.
-        if (!this.isLoading)
+        if (isCounted && !this.isLoading)
         {
             Singleton<NotifyManager>.Inst.Notify(ESceneStatus.EnterScene);
         }
