@@ -190,6 +190,15 @@ public class OnLinePrizzeSys : Singleton<OnLinePrizzeSys>, IWatcher<sFixPlayerNo
                     DateTime endTime = new DateTime(Singleton<GData>.Inst.ServerDateTime.Year,
                         actEndTime.Month, endDay, 6, 0, 0);
 
+                    // A window that wraps past the year end spans two calendar years.
+                    if (endTime < closeTime)
+                    {
+                        if (Singleton<GData>.Inst.ServerDateTime <= endTime)
+                            closeTime = closeTime.AddYears(-1);
+                        else
+                            endTime = endTime.AddYears(1);
+                    }
+
                     // IsSpecialTime is the time-counting part, ValueAy[7] days after the window
                     // opens; past it the event stays open for claiming only.
                     DateTime offestEndTime = closeTime.AddDays(offestEndDay);
@@ -374,9 +383,8 @@ public class OnLinePrizzeSys : Singleton<OnLinePrizzeSys>, IWatcher<sFixPlayerNo
             }
             else
             {
-                // Only exactly zero counts as drawable; a negative LastTime leaves the card in
-                // Cant.
-                bool IsCanDraw = (onlinData.LastTime == 0);
+                // Zero or negative LastTime counts as drawable.
+                bool IsCanDraw = (onlinData.LastTime <= 0);
                 onlinData.BoardState = (IsCanDraw) ? OnLineRewardData.RewardBoardState.Can : OnLineRewardData.RewardBoardState.Cant;
 
                 if (IsCanDraw)
