@@ -59,6 +59,7 @@ public class PhotoSys
         byte[] bytes = t.EncodeToPNG();
         t.Compress(true);
         t.Apply();
+        Object.Destroy(t);
 
         FileInfo ft = new FileInfo(File_Path);
         StreamWriter sw;
