@@ -136,6 +136,7 @@ public class PlacardSys : Singleton<PlacardSys>
             mCoroutine.Stop();
             mCoroutine = null;
         }
+        mIsLoading = false;
 
     }
 
