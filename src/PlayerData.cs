@@ -491,12 +491,13 @@ public class PlayerData : ITrain
     public void AttatchToRole(PlayerGetter getter)
     {
         // A role that is already attached is kept; the role from the getter is returned to the
-        // factory, but mRoleController is still overwritten with getter.Role on the next line.
+        // factory and the attach stops here.
         if (this.mRoleController != null)
         {
             D.error("Rolecontroller has built: " + this.mRoleController.Name, new object[0]);
             if (getter.Role != null)
                 MonoSingleton<RoleFactory>.Inst.Return(getter.Role);
+            return;
         }
         this.mRoleController = getter.Role;
         // New-hand setup always activates the role, while normal setup uses getter.DefaultVisible;
