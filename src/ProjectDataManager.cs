@@ -168,6 +168,7 @@ public static class ProjectDataManager
                 SetPluginFlag(pluginAy);
 
                 SetSwitchSystem(mArea);
+                mIsInit = true;
         }
 
         /// <summary>
@@ -190,21 +191,29 @@ public static class ProjectDataManager
         }
 
         /// <summary>
-        /// Only the calls written here run, and each only when its compile symbol is defined;
-        /// symbols whose setters are not called have no effect.
+        /// Every setter is called here, and each only takes effect when its compile symbol is
+        /// defined.
         /// </summary>
         private static void SetAllData()
         {
                 // Plugins start from None so only the defined plugin symbols end up set.
                 ClaerCashFlow();
+                SetTWData();
                 SetHKData();
+                SetCNData();
+                SetTHData();
 
                 Release();
+                QA();
+                TSM_Debug();
 
+                Platform();
                 MyCard();
                 Alipay();
 
                 Android();
+                iOS();
+                StandaloneWindows();
         }
         #region COMPILER_ASSISANT
         /// <summary>
