@@ -193,9 +193,8 @@ public class PubSys :Singleton< PubSys>
 			}
 		}
 		
-		// If the selection is past the list end it is reset to 0; a selection equal to the count
-		// is left as is.
-		if(tmpList.Count < NowSelect){
+		// If the selection is at or past the list end it is reset to 0.
+		if(tmpList.Count <= NowSelect){
 			NowSelect = 0;
 		}
 		return tmpList;
