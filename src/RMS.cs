@@ -122,9 +122,10 @@ public class RMS
 			return;
 		}
 
-		// Only one waiting entry is started per finished load and the count is not raised again
-		// here, so the freed slot passes straight to the queued load; CheckAsyncLoad is chained as
-		// its callback so the queue keeps draining in order.
+		// Only one waiting entry is started per finished load and the count is raised again here,
+		// so the freed slot passes to the queued load; CheckAsyncLoad is chained as its callback so
+		// the queue keeps draining in order.
+		++asyncLoadCount;
 		CoroutineMgr.StartCoroutineEx(mRMSData.LoadAsync(asyncWaitingLoad[0].name, asyncWaitingLoad[0].endAsyncEvent, CheckAsyncLoad));
 
 		asyncWaitingLoad.RemoveAt(0);
