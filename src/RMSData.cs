@@ -712,15 +712,28 @@ public class RMSData
                     yield return www;
                     this.mUsingAssetsList[aAssetsName].Asset = www.assetBundle;
                     this.mUsingAssetsList[aAssetsName].State = ELoadState.Ok;
+                    // Without a bundle the entry is dropped, so waiters stop and a later request loads again.
+                    if (!this.mUsingAssetsList[aAssetsName].Asset)
+                        this.mUsingAssetsList.Remove(aAssetsName);
                     www.Dispose();
                     www = null;
                     break;
                 case ELoadState.Loading:
                     // A Unity object compares as false until it is assigned, so waiters spin frame
-                    // by frame until the first requester stores the bundle.
-                    while (this.mUsingAssetsList[aAssetsName].Asset == false)
+                    // by frame until the first requester stores the bundle or drops the entry.
+                    while (this.mUsingAssetsList.ContainsKey(aAssetsName) && this.mUsingAssetsList[aAssetsName].Asset == false)
                         yield return null;
                     break;
+            }
+
+            if (!this.mUsingAssetsList.ContainsKey(aAssetsName) || !this.mUsingAssetsList[aAssetsName].Asset)
+            {
+                this.mWaitingAssetsList[aAssetsName] = Mathf.Max(this.mWaitingAssetsList[aAssetsName] - 1, 0);
+                if (endAsyncEvent != null)
+                    endAsyncEvent(name, null);
+                if (endload != null)
+                    endload();
+                yield break;
             }
 
             AssetBundleRequest request = this.mUsingAssetsList[aAssetsName].Asset.LoadAssetAsync(name, typeof(Object));
@@ -780,13 +793,21 @@ public class RMSData
                     yield return www;
                     this.mUsingAssetsList[aAssetsName].Asset = www.assetBundle;
                     this.mUsingAssetsList[aAssetsName].State = ELoadState.Ok;
+                    if (!this.mUsingAssetsList[aAssetsName].Asset)
+                        this.mUsingAssetsList.Remove(aAssetsName);
                     www.Dispose();
                     www = null;
                     break;
                 case ELoadState.Loading:
-                    while (this.mUsingAssetsList[aAssetsName].Asset == false)
+                    while (this.mUsingAssetsList.ContainsKey(aAssetsName) && this.mUsingAssetsList[aAssetsName].Asset == false)
                         yield return null;
                     break;
+            }
+
+            if (!this.mUsingAssetsList.ContainsKey(aAssetsName) || !this.mUsingAssetsList[aAssetsName].Asset)
+            {
+                this.mWaitingAssetsList[aAssetsName] = Mathf.Max(this.mWaitingAssetsList[aAssetsName] - 1, 0);
+                yield break;
             }
 
             AssetBundleRequest request = this.mUsingAssetsList[aAssetsName].Asset.LoadAssetAsync(name, typeof(Object));
