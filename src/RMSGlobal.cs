@@ -9,6 +9,7 @@ using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading;
 using MyIails;
 
 /// <summary>
@@ -578,6 +579,7 @@ public class RMSWebLoad : Singleton<RMSWebLoad>
     private static long mLoadingSize = 0;
     private static float mAllDecompressSize = 0;
     private static float mDecompressingSize = 0;
+    private static readonly object mCountLock = new object();
     public static string AllLoadSzie
     {
         get
@@ -612,11 +614,14 @@ public class RMSWebLoad : Singleton<RMSWebLoad>
     }
     public static void ChangeToDeCompress()
     {
-        mLoadCount--;
-        mAllDecompressSize ++;
-        if (mLoadCount == 0)
+        lock (mCountLock)
         {
-             Main.state = EGameState.Decompress;
+            mLoadCount--;
+            mAllDecompressSize ++;
+            if (mLoadCount == 0)
+            {
+                 Main.state = EGameState.Decompress;
+            }
         }
     } 
     public static float LoadProgress
@@ -721,9 +726,12 @@ public class RMSWebLoad : Singleton<RMSWebLoad>
         {
             info.mRequest = WebRequest.Create(info.mLoadPath) as HttpWebRequest;
         }
-        info.mRequest.BeginGetResponse(new AsyncCallback(RespCallback), info);
-        mLoadCount ++;
+        lock (mCountLock)
+        {
+            mLoadCount ++;
+        }
         mRequestList.Add(info);
+        info.mRequest.BeginGetResponse(new AsyncCallback(RespCallback), info);
     }
 
     private bool CheckValidationResult(object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors errors)
@@ -758,7 +766,7 @@ public class RMSWebLoad : Singleton<RMSWebLoad>
                 {
                     requestState.mSaveStream = new FileStream(requestState.mSavePath, FileMode.Create);
                 }
-                mLoadingSize += read;
+                Interlocked.Add(ref mLoadingSize, read);
                 requestState.mSaveStream.Write(requestState.mBufferRead, 0, read);
                 requestState.mResponseStream.BeginRead(requestState.mBufferRead, 0, BUFFER_SIZE, new AsyncCallback(ReadCallBack), requestState);
             }
