@@ -181,6 +181,7 @@ public class Reddot_Power : ReddotModule
     public override void CheckReddot(Action<bool> callback = null)
     {
         mReddot = Singleton<PowerSys>.Inst.NowPower > 0;
+        base.CheckReddot(callback);
     }
 }
 
@@ -189,6 +190,7 @@ public class Reddot_WarriorLevel : ReddotModule
     public override void CheckReddot(Action<bool> callback = null)
     {
         mReddot = Singleton<TrainOverviewSys>.Inst.GetTrainDot((uint)ETrainPkType.ETP_Liveup);
+        base.CheckReddot(callback);
     }
 }
 
@@ -204,6 +206,7 @@ public class Reddot_WarriorSkill : ReddotModule
     {
         mIndex = Singleton<WarriorSys>.Inst.GetFirstSkillDot();
         mReddot = mIndex != 0xff;
+        base.CheckReddot(callback);
     }
 }
 
@@ -213,6 +216,7 @@ public class Reddot_WarriorRank : ReddotModule
     {
         // 突破依附於修練系統
         mReddot = Singleton<TrainOverviewSys>.Inst.GetTrainDot((uint)ETrainPkType.ETP_Break);
+        base.CheckReddot(callback);
     }
 }
 
@@ -221,6 +225,7 @@ public class Reddot_WarriorEquip : ReddotModule
     public override void CheckReddot(Action<bool> callback = null)
     {
         mReddot = Singleton<WarriorSys>.Inst.CheckCanUpEquipInTeam();
+        base.CheckReddot(callback);
     }
 }
 
@@ -229,6 +234,7 @@ public class Reddot_WarriorStory : ReddotModule
     public override void CheckReddot(Action<bool> callback = null)
     {
         mReddot = MonoSingleton<DungeonSys>.Inst.CheckDungeonCanHit(EDungeonKind.Warrior);
+        base.CheckReddot(callback);
     }
 }
 
@@ -237,6 +243,7 @@ public class Reddot_WarriorTraining : ReddotModule
     public override void CheckReddot(Action<bool> callback = null)
     {
         mReddot = Singleton<TrainOverviewSys>.Inst.GetTrainDot((uint)ETrainPkType.ETP_Lv_ExpCost);
+        base.CheckReddot(callback);
     }
 }
 
@@ -245,6 +252,7 @@ public class Reddot_Dungeon : ReddotModule
     public override void CheckReddot(Action<bool> callback = null)
     {
         mReddot = MonoSingleton<DungeonSys>.Inst.CheckDungeonCanHit(EDungeonKind.Normal);
+        base.CheckReddot(callback);
     }
 }
 
@@ -265,6 +273,7 @@ public class Reddot_Formation : ReddotModule
     public override void CheckReddot(Action<bool> callback = null)
     {
         mReddot = Singleton<FormationSys>.Inst.mLastFormaDotResult != 1;
+        base.CheckReddot(callback);
     }
 }
 
@@ -273,6 +282,7 @@ public class Reddot_Talent : ReddotModule
     public override void CheckReddot(Action<bool> callback = null)
     {
         mReddot = Singleton<TrainOverviewSys>.Inst.GetTrainDot((uint)ETrainPkType.ETP_Talent);
+        base.CheckReddot(callback);
     }
 }
 
