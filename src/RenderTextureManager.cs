@@ -456,9 +456,9 @@ public class RenderTextureManager : MonoBehaviourEx
 				return false;
 			}
 
-			// This caches the shared material, so colour and outline changes reach every renderer
-			// that uses the same material.
-			_material = Model.renderer.sharedMaterial;
+			// This caches the renderer's own material instance, so colour and outline changes stay
+			// on this model only.
+			_material = Model.renderer.material;
 			return true;
 		}
 
