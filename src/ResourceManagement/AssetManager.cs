@@ -142,13 +142,17 @@ namespace ResourceManagement
 					{
 					case ResAllocKind.Fixed:
 						// 常驻类型指针
+						(res.allockind == ResAllocKind.OnDemand ? ondemandList : disposableList).Remove(res.node);
 						res.allockind = rkd;
+						res.node = fixedList.PushBack(res);
 						break;
 					case ResAllocKind.OnDemand:
 						// 动态类型指针, 当已经有的指针类型不是常驻的时候替换这个指针类型
 						if (res.allockind == ResAllocKind.Disposable)
 						{
+							disposableList.Remove(res.node);
 							res.allockind = rkd;
+							res.node = ondemandList.PushBack(res);
 						}
 						break;
 					}
@@ -165,7 +169,7 @@ namespace ResourceManagement
 				}
 
 				// 更新指针链表位置
-				switch (rkd)
+				switch (res.allockind)
 				{
 				case ResAllocKind.Fixed:
 					fixedList.MoveBack(res.node);
