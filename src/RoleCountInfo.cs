@@ -221,7 +221,7 @@ public class RoleCountInfo
 					// request.
 					if(m_UpdateList.Count > 0)
 					{
-						Singleton<RoleCountSys>.Inst.Send_RoleDWordCountInfo(m_UpdateList[0], SetRoleCount);
+						Singleton<RoleCountSys>.Inst.Send_RoleWordCountInfo(m_UpdateList[0], SetRoleCount);
 					}
 					
 					break;
