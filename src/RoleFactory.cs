@@ -871,8 +871,8 @@ public class SelectDirection : MonoSingleton<SelectDirection>, IWatcher<ESceneSt
             case ESceneStatus.FinishLoadingScene:
                 isSceneAvailable = true;
                 break;
-            // On scene exit the marker is hidden before its current parent can be unloaded with
-            // the scene.
+            // On scene exit the marker is hidden and taken back under this object before its
+            // current parent can be unloaded with the scene.
             case ESceneStatus.ExitScene:
                 isSceneAvailable = false;
 
@@ -896,7 +896,10 @@ public class SelectDirection : MonoSingleton<SelectDirection>, IWatcher<ESceneSt
     private void DisableDirection()
     {
         if (mDirection)
+        {
             mDirection.SetActive(false);
+            mDirection.transform.SetParent(transform);
+        }
 	}
 
 	private void LoadDirectionCallback()
