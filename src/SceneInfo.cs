@@ -131,6 +131,7 @@ public class SceneInfo {
 	IEnumerator LoadBattleSlot( sSceneType scenedata ) {
 		if( mStyleNo != scenedata.MeshKind ) {
 			ClearSlot();
+			mStyleNo = scenedata.MeshKind;
 		}
 
 		byte loadno = 0;
