@@ -161,7 +161,7 @@ public class ScenesSimplePartySys : Singleton<ScenesSimplePartySys>, IWatcher<ES
             return true;
         });
 
-        if (!havePlayer)
+        if (!havePlayer || !mSimplePartyDic.ContainsKey(key))
             yield break;
 
         // The party is torn down before it is seated again, so no member is seated twice.
