@@ -1274,14 +1274,13 @@ public class StoreSys : Singleton<StoreSys>
         Obj.SetActive(false);
     }
     /// <summary>
-    /// The parameters are passed straight through in the same order as GetStoreKindData's
-    /// (storeNum, storeKind). GetDotFlag therefore fetches store number 0 with the commerce value
-    /// as the kind.
+    /// The parameters are passed in GetStoreKindData's (storeNum, storeKind) order. GetDotFlag
+    /// therefore fetches the commerce value as the store number with kind 0.
     /// </summary>
     private bool DotFlag(int storeKind, int storeNum)
     {
         List<sStore> list = new List<sStore>();
-        list = GetStoreKindData(storeKind, storeNum, false);
+        list = GetStoreKindData(storeNum, storeKind, false);
         for (int i = 0; i < list.Count; i++)
         {
             if (!Limit(list[i]) && !CheckSoldOut(list[i]))
