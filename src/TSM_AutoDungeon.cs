@@ -84,9 +84,10 @@ class AutoDungeon_BattleStart : AutoDungeon_None
         {
             // Auto mode is toggled only when it is off; calling ChangeAutoBattle while already
             // auto would switch it off again.
-            if (ui011.Visible && !MonoSingleton<BattleActShow>.Inst.IsAuto)
+            if (ui011.Visible)
             {
-                ui011.ChangeAutoBattle();
+                if (!MonoSingleton<BattleActShow>.Inst.IsAuto)
+                    ui011.ChangeAutoBattle();
                 e.Event = EAutoStage.WaitBattleEnd;
             }
         }
