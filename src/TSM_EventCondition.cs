@@ -666,10 +666,10 @@ public class TSM_EventCondition
 		{
 			if (ValueAy[i] == 1)
 			{
-				// Flag slot i maps to equipment index i - 10, so slot 11 checks ItemAy[1] and slot
-				// 20 checks ItemAy[10]. This differs from handler 110, which subtracts 1 from its
-				// slot number.
-				int num = i - 10;
+				// Flag slot i maps to equipment index i - 11, so slot 11 checks ItemAy[0] and slot
+				// 20 checks ItemAy[9]. This matches handler 110, which subtracts 1 from its slot
+				// number.
+				int num = i - 11;
 				// 65535 marks an empty equipment slot.
 				if (manTemp.ItemAy[num] != 65535)
 				{
@@ -893,7 +893,7 @@ public class TSM_EventCondition
 
 	/// <summary>
 	/// Stage achievement check. Mode 1 requires all to match, 2 requires none, and 3 requires any.
-	/// Only mode 1 runs the loop, so modes 2 and 3 go straight to the final return.
+	/// Every mode runs the loop, and the final return applies when the loop finishes undecided.
 	/// </summary>
 	private bool Condition_116(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
@@ -912,7 +912,7 @@ public class TSM_EventCondition
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
 		}
-		if (ValueAy[2] == 1)
+		if (ValueAy[2] >= 1)
 		{
 			for (int i = 6; i <= 10; i++)
 			{
@@ -942,8 +942,6 @@ public class TSM_EventCondition
 					{
 					case 1:
 						return false;
-					case 2:
-						return true;
 					}
 				}
 			}
