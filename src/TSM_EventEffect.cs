@@ -2002,8 +2002,9 @@ public class TSM_EventEffect
           break;
         }
 
-        // GetNpc can return null for an unknown id. The result is read without a check.
+        // GetNpc can return null for an unknown id. Such a point is skipped.
         NpcDataEx data = MonoSingleton<NpcManager>.Inst.GetNpc((ushort)ValueAy[l + 5]);
+        if (data == null) continue;
         npcMove.Sceneindex = (ushort)ValueAy[l];
         npcMove.x1 = (int)(data.Position.x * 1000.0f);
         npcMove.z1 = (int)(data.Position.z * 1000.0f);
@@ -3031,7 +3032,7 @@ public class TSM_EventEffect
       {
         act.RoleKind = ETweenTargetKind.BattleSelf;
         act.duration = time;
-        act.TweenActionCustomKind = ETweenActionCustomKind.Effect;
+        act.TweenActionCustomKind = ETweenActionCustomKind.StopEffect;
         act.AddKind = ETweenAddKind.Append;
         act.param[0] = effectType;
         act.targetindex = (ushort)ValueAy[3];
