@@ -467,9 +467,8 @@ public class TeachSys : Singleton<TeachSys>, IWatcher<sUIEvent>, IWatcher<EScene
                 switch (TutorialEvents)
                 {
                     case 1:
-                        // The value is cut to a byte before it widens to ushort, so item IDs above
-                        // 255 wrap.
-                        ushort ItemID = (byte)StringUtil.ToInt(mTeachStepInfo.V3);
+                        // The configured value is read as a ushort item ID.
+                        ushort ItemID = (ushort)StringUtil.ToInt(mTeachStepInfo.V3);
                         Singleton<BagSys>.Inst.BagUI.ItemInfoDisplay(ItemID);
                         Singleton<BagSys>.Inst.NowSelect = ItemID;
                         Singleton<BagSys>.Inst.BagUI.SelectBoxUpDate();
@@ -512,6 +511,8 @@ public class TeachSys : Singleton<TeachSys>, IWatcher<sUIEvent>, IWatcher<EScene
         // Queued entries are shown before the tutorial is seen as ended.
         if (mTeachQueue.Count != 0)
         {
+            ClearTeachEvent();
+            mTeachStep = 0;
             OpenTeachUI();
             return;
         }
