@@ -77,14 +77,14 @@ public class TeamMemberSys : Singleton<TeamMemberSys>
 	{
 		get
 		{
-			if(m_UIMain.mMainBtnNameAy.Length > 0 && m_UIMain.mMainBtnNameAy[(int)eUI002Type.UI002_TEAM_MANAGE] != null)
+			if(m_UIMain != null && m_UIMain.mMainBtnNameAy.Length > 0 && m_UIMain.mMainBtnNameAy[(int)eUI002Type.UI002_TEAM_MANAGE] != null)
                 return m_UIMain.mMainBtnNameAy[(int)eUI002Type.UI002_TEAM_MANAGE].text;
 				
 			return null; 
 		}
 		set 
 		{
-			if(m_UIMain.mMainBtnNameAy.Length > 0 && m_UIMain.mMainBtnNameAy[(int)eUI002Type.UI002_TEAM_MANAGE] != null)
+			if(m_UIMain != null && m_UIMain.mMainBtnNameAy.Length > 0 && m_UIMain.mMainBtnNameAy[(int)eUI002Type.UI002_TEAM_MANAGE] != null)
                 m_UIMain.mMainBtnNameAy[(int)eUI002Type.UI002_TEAM_MANAGE].text = value;
 		}
 	}
