@@ -56,7 +56,7 @@ public class TextPic : Text
 			var imageInfo = mImagesInfo[i];
 			// Skips tags whose vertices were not generated, for example when the text is truncated
 			// by its rect.
-			if (imageInfo.VertexIndex >= toFill.currentIndexCount)
+			if (imageInfo.VertexIndex >= toFill.currentVertCount)
 				continue;
 			toFill.PopulateUIVertex(ref mTopVertex, imageInfo.VertexIndex - 3);
 			toFill.PopulateUIVertex(ref mBottomVertex, imageInfo.VertexIndex);

@@ -33,6 +33,11 @@ namespace UnityEngine.UI
         private readonly List<UIVertex> m_Verts = new List<UIVertex>();
         private readonly List<int> m_Indices = new List<int>();
 
+        public int currentVertCount
+        {
+            get { return m_Verts.Count; }
+        }
+
         public int currentIndexCount
         {
             get { return m_Indices.Count; }
