@@ -117,8 +117,9 @@ public class TiesSys : Singleton<TiesSys> {
                                 if (tiesData.ConditionAy[j] == 0)
                                     continue;
                                 // There is no break on a match, so isAct stays true once it is
-                                // set. After that, later conditions pass no matter which skills
-                                // the hero has.
+                                // set. It is cleared for each condition, so every listed skill
+                                // has to be present.
+                                isAct = false;
                                 for (byte wIdx = 0; wIdx < man.SkillAy.Length; wIdx++)
                                 {
                                     if (man.SkillAy[wIdx].Id == tiesData.ConditionAy[j])
