@@ -47,6 +47,7 @@ public class TourneyReport : UIBehaviour, IUnitSetup
             Unit.SetActive(false);
             return;
         }
+        Unit.SetActive(true);
         TourneySys.sReport mReport = Singleton<TourneySys>.Inst.GetReportData(Count);
         mUnit.Name1.text = mReport.Result.CampAy[0].Name;
         mUnit.Name2.text = mReport.Result.CampAy[1].Name;
