@@ -393,9 +393,14 @@ public class UI005_AllMessage : BaseUGUI
                         m_ShowCenterMessageAy[i].ShowTime = 0f;
                         m_ShowCenterMessageAy[i].IsMoveStart = false;
                         // Putting the slot back to its origin and clearing the text gets it ready
-                        // for the next message. Alpha is not restored here.
+                        // for the next message. Alpha is restored to full here.
                         m_ShowCenterMessageAy[i].rTransform.localPosition = Vector3.zero;
                         m_ShowCenterMessageAy[i].txtMessage.text = string.Empty;
+                        for (int j = 0, max2 = m_ShowCenterMessageAy[i].imgMessageBG.Length; j < max2; ++j)
+                        {
+                            m_ShowCenterMessageAy[i].imgMessageBG[j].CrossFadeAlpha(1f, 0f, true);
+                        }
+                        m_ShowCenterMessageAy[i].txtMessage.CrossFadeAlpha(1f, 0f, true);
                         m_ShowCenterMessageAy[i].IsShow = false;
                     }
                 }
@@ -608,6 +613,7 @@ public class UI005_AllMessage : BaseUGUI
                     }
 
                     m_txtDynamicMessage.text = strText;
+                    m_fDynamicMessageShowTime = 0f;
                     IsShowDynamicMessage = true;
                     m_bPlayDynamicMessage = true;
                 }
