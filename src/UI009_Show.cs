@@ -117,8 +117,8 @@ public class UI009_Show : BaseUGUI
 		obj.Text.text = temp.Str;
 		obj.Text.color = temp.UseColor;
 
-		// With LifeTime 6 the scale-up takes 1s and the scale-down starts at 3s. It lasts 1 - t2
-		// seconds, which is negative once LifeTime is 2 or more.
+		// With LifeTime 6 the scale-up takes 1s and the scale-down starts at 3s. It lasts
+		// LifeTime - t2 seconds, so it ends together with the move.
 		var t1 = temp.LifeTime / 6;
 		var t2 = t1 * 3;
 		obj.UseSequence = DOTween.Sequence().OnKill(() =>
@@ -130,7 +130,7 @@ public class UI009_Show : BaseUGUI
 			});
 		obj.UseSequence.Append(obj.Obj.transform.DOLocalMoveY(temp.Start.y + 50, temp.LifeTime))
 			.Insert(0, obj.Obj.transform.DOScale(Vector3.one, t1).SetEase(Ease.OutBack))
-			.Insert(t2, obj.Obj.transform.DOScale(Vector3.zero, 1 - t2).SetEase(Ease.InBack));
+			.Insert(t2, obj.Obj.transform.DOScale(Vector3.zero, temp.LifeTime - t2).SetEase(Ease.InBack));
 	}
 
 	void ShowPower()
