@@ -82,6 +82,7 @@ public class UI012_PubAndJail : BaseUGUI
     private ushort nowCount;                    // 當前持有數量
     private ushort totalCount;                  // 總持有數量
     private sPubInfo mPubInfo = new sPubInfo(true);                           // 酒館武將資料(增加Feeling時用到)
+    private Dictionary<Text, DateTime> pubRowEndTimes = new Dictionary<Text, DateTime>(); // 每列剩餘時間標籤對應的結束時間
     public static sSeekWarrior chooseSeekData = new sSeekWarrior();           // 當前武將玩家尋訪資料
     private sJailRoomInfo mJailRoomInfo = new sJailRoomInfo(true);            // 地牢武將資料
 
@@ -174,6 +175,7 @@ public class UI012_PubAndJail : BaseUGUI
         unit.SetBtn(mPubInfo.kind);
         unit.SetIcon(mPubInfo.WarriorID);
         SetRemainTime(mPubInfo.EndingTime, unit.RemainTime);
+        pubRowEndTimes[unit.RemainTime] = mPubInfo.EndingTime;
         unit.SetSelect(count);
         SetPubInfoEvent(unit.Btn, mPubInfo, count);
     }
@@ -200,13 +202,15 @@ public class UI012_PubAndJail : BaseUGUI
         if (Singleton<PubSys>.Inst.mPubInfoList.Count <= 0)
             return;
 
-        // The detail label uses the selected warrior, but the row labels all use mPubInfo's end
-        // time rather than each row's own end time.
+        // The detail label uses the selected warrior, and each row label uses the end time it
+        // was last bound with.
         SetRemainTime(Singleton<PubSys>.Inst.mPubInfoList[PubSys.NowSelect].EndingTime, G_right_Lbl_G01_S01_L03);
         for (int i = 0; i < PubSCRsys.mItemList.Count; i++)
         {
             var unit = PubSCRsys.mItemList[i].GetComponent<PubUnit>();
-            SetRemainTime(mPubInfo.EndingTime, unit.pubItem.RemainTime);
+            DateTime rowEndTime;
+            if (pubRowEndTimes.TryGetValue(unit.pubItem.RemainTime, out rowEndTime))
+                SetRemainTime(rowEndTime, unit.pubItem.RemainTime);
         }
     }
     public void ShowUnit(PubUnit.SPubUnit unit)
