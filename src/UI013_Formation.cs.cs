@@ -221,7 +221,7 @@ public class UI013_Formation : BaseUGUI
                                             }
                                         }
                                     }
-                                    if (mIcon == 0)
+                                    if (mIcon == 255)
                                     {
                                         D.log("Pos has no man");
                                         return;
@@ -1408,7 +1408,7 @@ public class UI013_Formation : BaseUGUI
                                     continue;
                                 }
                                 war = Singleton<GData>.Inst.GetWarriorData(partyAy[j].WarID);
-                                ID = war.EvoModule[partyAy[j].EvoLv];
+                                ID = war.EvoModule[partyAy[j].EvoLv - 1];
                                 sex = war.Sex;
                                 evoLvTemp = partyAy[j].EvoLv;
                             }
