@@ -489,9 +489,9 @@ public class UI015_RoleInfo : BaseUGUI
             nowMoneyTemp = playerMoney;
             for (int index = 0; index < tempMan.SkillAy.Length; index++)
             {
-                // Adding i here on top of the already incremented temp level counts each step
-                // twice; the cost shown is the one this code charges.
-                needMoney = (tempMan.SkillAy[index].Lv + mSkillUpTempAy[index] + i) * 100;
+                // The temp level already includes the steps planned so far, so it is the level
+                // being paid for.
+                needMoney = (tempMan.SkillAy[index].Lv + mSkillUpTempAy[index]) * 100;
 
                 if (nowMoneyTemp < needMoney)
                 {
@@ -509,7 +509,7 @@ public class UI015_RoleInfo : BaseUGUI
             }
             for (int indexs = 0; indexs < tempMan.SkillAy.Length; indexs++)
             {
-                needMoney = (tempMan.SkillAy[indexs].Lv + mSkillUpTempAy[indexs] + i) * 100;
+                needMoney = (tempMan.SkillAy[indexs].Lv + mSkillUpTempAy[indexs]) * 100;
                 playerMoney -= (uint)needMoney;
                 mSkillUpTempAy[indexs]++;
             }
@@ -592,6 +592,7 @@ public class UI015_RoleInfo : BaseUGUI
     /// </summary>
     public void QuickUpMessage(ushort[] skillLvAy, byte lvTemp, uint moneyTemp, uint expTemp, ushort maxLv, bool isFinal = false)
     {
+        mSkillUpTempAy = new ushort[0];
         if (isFinal)
         {
             // Remaining money equal to the current money means nothing at all can be raised, so
@@ -603,7 +604,7 @@ public class UI015_RoleInfo : BaseUGUI
             else
             {
                 Singleton<GMessage>.Inst.ShowMessageBox(GText.Get(20676), string.Format(GText.Get(69749), maxLv, Singleton<GPlayerData>.Inst.ExpPoolValue - expTemp, Singleton<GPlayerData>.Inst.Money - moneyTemp),
-                    null, 0, null, 0, string.Empty, (GameObject go, int num) => { SendBothLvAndSkill(lvTemp, moneyTemp); }, 0, string.Empty, TextAnchor.MiddleCenter);
+                    null, 0, null, 0, string.Empty, (GameObject go, int num) => { mSkillUpTempAy = skillLvAy; SendBothLvAndSkill(lvTemp, moneyTemp); }, 0, string.Empty, TextAnchor.MiddleCenter);
             }
         }
         else
@@ -611,12 +612,12 @@ public class UI015_RoleInfo : BaseUGUI
             if (lvTemp != 0)
             {
                 Singleton<GMessage>.Inst.ShowMessageBox(GText.Get(20676), string.Format(GText.Get(69748), maxLv, Singleton<GPlayerData>.Inst.ExpPoolValue - expTemp, Singleton<GPlayerData>.Inst.Money - moneyTemp),
-                    null, 0, null, 0, string.Empty, (GameObject go, int num) => { SendBothLvAndSkill(lvTemp, moneyTemp); }, 0, string.Empty, TextAnchor.MiddleCenter);
+                    null, 0, null, 0, string.Empty, (GameObject go, int num) => { mSkillUpTempAy = skillLvAy; SendBothLvAndSkill(lvTemp, moneyTemp); }, 0, string.Empty, TextAnchor.MiddleCenter);
             }
             else
             {
                 Singleton<GMessage>.Inst.ShowMessageBox(GText.Get(20676), string.Format(GText.Get(69747), maxLv, Singleton<GPlayerData>.Inst.Money - moneyTemp),
-                    null, 0, null, 0, string.Empty, (GameObject go, int num) => { SendCanUpSkill(moneyTemp); }, 0, string.Empty, TextAnchor.MiddleCenter);
+                    null, 0, null, 0, string.Empty, (GameObject go, int num) => { mSkillUpTempAy = skillLvAy; SendCanUpSkill(moneyTemp); }, 0, string.Empty, TextAnchor.MiddleCenter);
             }
         }
     }
@@ -1056,8 +1057,8 @@ public class UI015_RoleInfo : BaseUGUI
     /// </summary>
     public void SendBothLvAndSkill(byte lv, uint moneyTemp)
     {
-        SendWarLvUP(lv);
         mBothUpMoneyTemp = moneyTemp;
+        SendWarLvUP(lv);
     }
     #endregion
     //如果主角等級提升成功
@@ -1641,9 +1642,9 @@ public class UI015_RoleInfo : BaseUGUI
         manTemp.SkillAy[Singleton<WarriorSys>.Inst.NowUpSkillIdx].Lv += mFakeSkillCount;
         for (int i = 0; i < mSkillUpTempAy.Length; i++)
         {
-            // Planned quick-level gains for all slots are added to the held skill's slot only;
+            // Planned quick-level gains are added to each skill's own slot;
             // this affects only the preview stats.
-            manTemp.SkillAy[Singleton<WarriorSys>.Inst.NowUpSkillIdx].Lv += mSkillUpTempAy[i];
+            manTemp.SkillAy[i].Lv += mSkillUpTempAy[i];
         }
         Singleton<GPlayerData>.Inst.ResetCountInfo(mNowManIdx, manTemp, ref countInfo);
         mManTemp = GCalculate.CountManTemp(manTemp, mManTemp, countInfo);
