@@ -197,9 +197,9 @@ public class UI017_SimpleRoleInfo : BaseUGUI
                 _lv = 1;
                 break;
             case UIState.Detail:
-                // Unlike GetSkillID, the level here is read at idx with no +2 offset, so for idx 0
-                // it comes from SkillAy[0] while the id came from SkillAy[2].
-                _lv = mMan.SkillAy[idx].Lv;
+                // Like GetSkillID, the level here is read at idx with the +2 offset, so for idx 0
+                // it comes from SkillAy[2], the same entry as the id.
+                _lv = mMan.SkillAy[idx + 2].Lv;
                 break;
         }
 
