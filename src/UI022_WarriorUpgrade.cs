@@ -1645,9 +1645,9 @@ public class UI022_WarriorUpgrade : BaseUGUI
 
                 sSaveMan MainMan = Singleton<GPlayerData>.Inst.GetWarrior(0);
 
-                // The rank is read as Officer + 1. From rank 1 this is not the rank RefreshUI
-                // shows, which jumps to KindPos[0].
-                sRankType needData = Singleton<GData>.Inst.GetRankData((UInt16)(man.Officer + 1));
+                // The rank is read from NextRank, the same rank RefreshUI shows, which from rank 1
+                // jumps to KindPos[0].
+                sRankType needData = NextRank;
 
                 oldManTemp = Singleton<GPlayerData>.Inst.CountManTemp(nowID, man);
                 oldPower = Singleton<GPlayerData>.Inst.GetTotalBattlePoint(nowID, oldManTemp);
