@@ -514,9 +514,9 @@ public class UI025_WarriorPractice : BaseUGUI
 		Prop(old_prop.POL, new_prop.POL, 3);
 		Prop(old_prop.SEP, new_prop.SEP, 5);
 		Prop(old_prop.STR, new_prop.STR, 1);
-		// This drops the trailing separator. If no stat changed, successString is empty and
-		// Remove(-1) throws.
-		successString = successString.Remove(successString.Length - 1);
+		// This drops the trailing separator. If no stat changed, successString stays empty.
+		if (successString.Length > 0)
+			successString = successString.Remove(successString.Length - 1);
 	}
 	void Prop(ushort a, ushort b, byte kind, bool drawMrak = false)
 	{
