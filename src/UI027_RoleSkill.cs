@@ -200,6 +200,7 @@ public class UI027_RoleSkill : BaseUGUI
 			LeftInfoShow();
 			sSaveMan man = Singleton<GPlayerData>.Inst.GetWarrior(LeftManIdx);
 			sSkillType sung = new sSkillType();
+			SelectSkillIdx = byte.MaxValue;
 
 			// Only skill slots 2 to 4 are shown and can be passed on. This search also skips
 			// special skills, which the search in InitUI does not do.
@@ -211,6 +212,13 @@ public class UI027_RoleSkill : BaseUGUI
 					SelectSkillIdx = i;
 					break;
 				}
+			}
+
+			if (SelectSkillIdx == byte.MaxValue)
+			{//無可繼承skill
+				GoLastUI();
+				Singleton<GMessage>.Inst.ShowMessage(EMessageType.BoxLack, GText.Get(68724u));
+				return;
 			}
 
 			LeftSelectSkillButton(SelectSkillIdx);
@@ -252,6 +260,7 @@ public class UI027_RoleSkill : BaseUGUI
 
 			bool SB = sung.ID > 0;
 
+			mLeftSkillInfo[i].ItemSelt.SetActive(SB);
 			if (SB == true)
 			{
 				//skill BG
