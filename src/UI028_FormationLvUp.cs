@@ -128,11 +128,10 @@ public class UI028_FormationLvUp : BaseUGUI
             float num = (float)formationLvUPUnit.Use.AttrAy[1];
             float num2 = (float)UI028_FormationLvUp.GetFormationExpBase(formationLvUPUnit.Use.GrowLv + 1, itemType.ColorLv);
             this.PracticePage.FormaExpBarSlider.fillAmount = num / num2;
-            // BounsValue holds the value set by the last UpdateUI call, so the percentage shown is
-            // from the last slot redrawn.
-            this.PracticePage.UpRate.text = GText.Get(68733u, new string[0]) + ((this.BounsValue - 1) * 100).ToString() + "%";
             sSaveMan warrior = Singleton<GPlayerData>.Inst.GetWarrior(formationLvUPUnit.WIdx);
             sWarriorType warriorData = Singleton<GData>.Inst.GetWarriorData(warrior.ID);
+            // The percentage shown is computed from the selected slot's warrior and values.
+            this.PracticePage.UpRate.text = GText.Get(68733u, new string[0]) + Mathf.RoundToInt((this.Bonus_formula(warriorData, (float)this.mFormaSlotAy[(int)index].SkillVaule, (float)this.mFormaSlotAy[(int)index].LeadVaule) - 1f) * 100f).ToString() + "%";
             this.WarriorIcon.sprite = GFunction.GetWarriorIcon(warrior.ID);
             this.WarriorBlock.sprite = GFunction.GetColorLvIcon((byte)(warriorData.Rarity + 1));
             this.PracticePage.WarName.text = GText.Get(warriorData.Name, new string[0]);
@@ -174,11 +173,11 @@ public class UI028_FormationLvUp : BaseUGUI
             if (warrior.ID != 0)
             {
                 sWarriorType warriorData = Singleton<GData>.Inst.GetWarriorData(warrior.ID);
-                // The float bonus is cast to int, so fractions are dropped. A bonus of 1.16 is
-                // stored as 1, and the rate then shows 0%. Only a bonus of 2 or more shows a
-                // non-zero percentage.
-                this.BounsValue = (int)this.Bonus_formula(warriorData, (float)this.mFormaSlotAy[(int)index].SkillVaule, (float)this.mFormaSlotAy[(int)index].LeadVaule);
-                this.mFormaSlotAy[(int)index].UpRate.text = (this.BounsValue - 1) * 100 + "%";
+                // The rate text uses the float bonus, so a bonus of 1.16 shows 16%. BounsValue
+                // keeps the integer part.
+                float bonus = this.Bonus_formula(warriorData, (float)this.mFormaSlotAy[(int)index].SkillVaule, (float)this.mFormaSlotAy[(int)index].LeadVaule);
+                this.BounsValue = (int)bonus;
+                this.mFormaSlotAy[(int)index].UpRate.text = Mathf.RoundToInt((bonus - 1f) * 100f) + "%";
                 if (this.mFormaSlotAy[(int)index].SkillVaule != 0)
                 {
                     this.mFormaSlotAy[(int)index].SkillAddText.text = string.Format(GText.Get(69914u, new string[0]), GText.Get(69915u, new string[0]));
