@@ -257,6 +257,7 @@ public class UI032_GrowItem : BaseUGUI
             if (Singleton<GrowItemSys>.Inst.SelectUseGrowValue)
             {
                 Singleton<GrowItemSys>.Inst.SelectUseGrowValue = false;
+                Singleton<GrowItemSys>.Inst.SelectUseGrowValueProtocal = false;
                 this.mGrowItemInfo.SetCheckIcon();
             }
         }
