@@ -373,6 +373,7 @@ public class UI033_OfficeTalent : BaseUGUI
                 ValueObj[i].Obj.SetActive(false);
                 break;
             }
+            ValueObj[i].Obj.SetActive(true);
             ValueObj[i].Attr.text = GFunction.ItemEffect((byte)temp.Column[i].Column2);
             ValueObj[i].UpObj.SetActive(true);
             if (nowLv == 0)
