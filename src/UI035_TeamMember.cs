@@ -648,7 +648,7 @@ public class UI035_TeamMember : BaseUGUI
     {
         if (type < m_txtBuffInfo.Length)
         {
-            string text = string.Format(GText.Get(20706), value);
+            string text = string.Format(GText.Get(type == 1 ? 20691 : type == 2 ? 20692 : 20706), value);
             m_txtBuffInfo[type].text = text;
         }
     }
