@@ -125,7 +125,7 @@ public class UI041_WordMap : BaseUGUI , IWatcher<ESceneStatus> , IWatcher<sNpcNo
         LoadLocalMap(ref scenedata);   //加载本地地图图片
         if (scenedata.BigMapID != 0) //如果有 世界地图资源
         {
-            LoadWorldMap(scenedata.BigMapID);   //加载世界地图图片
+            LoadWorldMap((ushort)Singleton<GPlayerData>.Inst.LocalSceneID);   //加载世界地图图片
         }
     }
 
@@ -179,7 +179,7 @@ public class UI041_WordMap : BaseUGUI , IWatcher<ESceneStatus> , IWatcher<sNpcNo
         ushort[] blockKeys = MapBlockList.Keys.ToArray<ushort>();
         sMapBlockType block = new sMapBlockType();
         int index = 0;
-        for (int i = 0; i < blockKeys.Length; ++i)
+        for (int i = 0; i < blockKeys.Length && index < MAX_BLOCK_SIZE; ++i)
         {
             block = MapBlockList[blockKeys[i]];
             // The image slot advances even for hidden blocks (PrefabKind 99), so slots stay in
@@ -196,8 +196,8 @@ public class UI041_WordMap : BaseUGUI , IWatcher<ESceneStatus> , IWatcher<sNpcNo
             // Each block goes to the back so NPC icons and the player arrow, which share
             // mBlockRootRect, draw on top.
             blockImg.rectTransform.SetAsFirstSibling();
-            // This check runs only after a visible block. A hidden block at slot MAX_BLOCK_SIZE-1
-            // does not stop the loop, and the next pass would index past the pooled images.
+            // This check runs only after a visible block. The loop condition also stops the loop
+            // after a hidden block at slot MAX_BLOCK_SIZE-1.
             if (index >= MAX_BLOCK_SIZE)
             {
                 break;
@@ -1051,13 +1051,13 @@ public class UI041_WordMap : BaseUGUI , IWatcher<ESceneStatus> , IWatcher<sNpcNo
             }
         }
         // An NPC that becomes active without an existing marker gets one. The blockSize offset is
-        // also passed for towns here, unlike LoadTownNpcImg, which uses zero.
+        // passed only for outskirts, and towns use zero like LoadTownNpcImg.
         if (!IsFound && state.isActive)
         {
             sMapNpc npc = MonoSingleton<NpcManager>.Inst.GetLocalMapNpc(state.sceneIndex);
             if (npc.spriteName != string.Empty)
             {
-                LocalMapComponent comp = CreateLocalMapComponent(npc, mCurrentSceneKind, new Vector2(mblockSize, mblockSize));
+                LocalMapComponent comp = CreateLocalMapComponent(npc, mCurrentSceneKind, mCurrentSceneKind == EScene.Town ? Vector2.zero : new Vector2(mblockSize, mblockSize));
                 mMapComponentList.Add(comp);
             }
         }
