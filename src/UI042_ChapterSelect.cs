@@ -296,10 +296,9 @@ public class UI042_ChapterSelect : BaseUGUI
             ItemAy[i] = Singleton<GData>.Inst.GetItemType(nowstagePrize.Reward[i].ItemID);
         }
         //由于只需要显示3个item所以取出前3个物品
-        sPrizeReward[] Reward = new sPrizeReward[3];
-        // Copies exactly three rewards. A prize with fewer than three throws here, and extra
-        // rewards are not shown.
-        Array.Copy(nowstagePrize.Reward, Reward, 3);
+        sPrizeReward[] Reward = new sPrizeReward[Math.Min(3, nowstagePrize.Reward.Length)];
+        // Copies at most three rewards, and extra rewards are not shown.
+        Array.Copy(nowstagePrize.Reward, Reward, Reward.Length);
 
         RewardSys.sRewardInfo[] RewardInfoAy = ItemIconManager.GetRewardData(Reward);
         RewardSys.sRewardInfo RewardInfoData = new RewardSys.sRewardInfo();
@@ -482,9 +481,12 @@ public class UI042_ChapterSelect : BaseUGUI
             return;
         }
         BtnMoveShow = true;
-        // Counts columns to scroll: rank 2 chapter 3 gives 4. Targets within the first five
-        // columns need no scroll, so the drag lock is released at once.
-        uint movelevel = (rank - 1) + chapter;
+        // Counts columns to scroll: each earlier rank adds its header and its chapters, then the
+        // chapter number is added. Targets within the first five columns need no scroll, so the
+        // drag lock is released at once.
+        uint movelevel = chapter;
+        for (int i = 0; i < ChapterList.Count && ChapterList[i].Rank.Rank < rank; i++)
+            movelevel += (uint)(1 + ChapterList[i].Chapter.Count);
         if (movelevel <= 5)
         {
             BtnMoveShow = false;
@@ -879,11 +881,10 @@ public class UI042_ChapterSelect : BaseUGUI
     {
         for (int i = 0; i < Btn_ChapterAy[index].StageID.Count; i++)
         {
-            // Yields once and then still falls through to set up stage i, so stages beyond
-            // needTemp are filled a frame later, unlike in RefreshLevelShowDate, which returns.
-            if (i >= needTemp)
+            // Stops at needTemp, like RefreshLevelShowDate, and at the end of the fixed item pool.
+            if (i >= needTemp || i >= StageItemAy.Length)
             {
-                yield return 0;
+                yield break;
             }
             SetLevelData(ref StageItemAy[i], Singleton<GData>.Inst.GetsChapterStage(Btn_ChapterAy[index].StageID[i]));
             LevelItemShow(StageItemAy[i].obj, i);
