@@ -104,6 +104,7 @@ public class UI044_MissionDiary : BaseUGUI
 
         if (isShow)
         {
+            NowStage = EMission.Main;
             Singleton<MissionDiarySys>.Inst.DataInit(EMission.Main);
             DiarySCRsys.CommonExpand(Singleton<MissionDiarySys>.Inst.TitleNum);
             DiarySCRsys.RefreshData();
