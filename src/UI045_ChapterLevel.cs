@@ -211,12 +211,15 @@ public class UI045_ChapterLevel : BaseUGUI
                 return;
             case EChapterBaseKind.Elite_noPic:
                 Image_LevelKind.gameObject.SetActive(false);
+                Obj_RewardRoot.gameObject.SetActive(false);
                 return;
             case EChapterBaseKind.Elite:
+                Obj_RewardRoot.gameObject.SetActive(false);
                 Image_LevelKind.gameObject.SetActive(true);
                 Image_LevelKind.sprite = MonoSingleton<UGUIManager>.Inst.GetSprite("bk186");
                 return;
             case EChapterBaseKind.Beelzebub:
+                Obj_RewardRoot.gameObject.SetActive(false);
                 Image_LevelKind.gameObject.SetActive(true);
                 Image_LevelKind.sprite = MonoSingleton<UGUIManager>.Inst.GetSprite("bk190");
                 return;
