@@ -366,12 +366,12 @@ public class UI048_Dungeon : BaseUGUI
 
     void SetExpDate()
     {
-        Text_Exp.text = Singleton<GData>.Inst.GetPrestigeExpData(Singleton<GPlayerData>.Inst.Lv).PrestigeBase.ToString();
+        Text_Exp.text = Singleton<GData>.Inst.GetPrestigeExpData(Singleton<GPlayerData>.Inst.Lv).ExpBase.ToString();
     }
 
     void SetMeritDate()
     {
-        Text_Merit.text = Singleton<GData>.Inst.GetPrestigeExpData(Singleton<GPlayerData>.Inst.Lv).ExpBase.ToString();
+        Text_Merit.text = Singleton<GData>.Inst.GetPrestigeExpData(Singleton<GPlayerData>.Inst.Lv).PrestigeBase.ToString();
     }
 
     /// <summary>
