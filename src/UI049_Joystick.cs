@@ -59,6 +59,8 @@ public class UI049_Joystick : BaseUGUI, IBeginDragHandler, IDragHandler, IPointe
 
     public void OnDrag(PointerEventData eventData)
     {
+        if (eventData.pointerPressRaycast.gameObject != Base)
+            return;
         mCurPos = Input.mousePosition * Singleton<GData>.Inst.GameWidthScale - mPositondiffer;
         // The knob's offset is clamped to GConst.DragMagnitude, so the knob never leaves that
         // radius around the start point.
