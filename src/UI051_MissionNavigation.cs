@@ -154,6 +154,7 @@ public class UI051_MissionNavigation : BaseUGUI, IWatcher<EMainRoleAction>, IWat
 	{
 		Singleton<NotifyManager>.Inst.UnRegister<EMainRoleAction>(this);
 		Singleton<NotifyManager>.Inst.UnRegister<ESceneStatus>(this);
+		Singleton<NotifyManager>.Inst.UnRegister<sCountTime>(this);
 	}
 
 	private void ResetUIShow()
