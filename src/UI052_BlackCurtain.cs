@@ -49,7 +49,7 @@ public class UI052_BlackCurtain : BaseUGUI, IWatcher<ESceneStatus>
         SkipButton.gameObject.SetActive(bSkip);
 
         // 是否使用BlackCurtain.
-        isUseCurtain = ( pageAy[1] != (int)EBlackCurtainType.sBlackHole );
+        isUseCurtain = ( pageAy == null || pageAy.Length < 2 || pageAy[1] != (int)EBlackCurtainType.sBlackHole );
 
         Singleton<NotifyManager>.Inst.Register(this);
     }
