@@ -52,6 +52,7 @@ public class UI086_GetWarrior : BaseUGUI
 
         // The previous effect goes back to the pool before a new showing starts.
         if (mEffectData != null) MonoSingleton<EffectSys>.Inst.Return(mEffectData);
+        mEffectData = null;
 
         RenderTextureManager.HideModel(USEMODELNUM);
     }
