@@ -71,7 +71,7 @@ public class UI091_CompoundItem : BaseUGUI
 
         public void SetLimitLv(ushort limitLv)
         {
-            // A limit of 0 leaves the text and colour unchanged; a limit above the player level
+            // A limit of 0 clears the text; a limit above the player level
             // gets the warning colour.
             if (limitLv > 0)
             {
@@ -84,6 +84,10 @@ public class UI091_CompoundItem : BaseUGUI
                 {
                     this.LimitLv.color = GColor.Game_Color_11;
                 }
+            }
+            else
+            {
+                this.LimitLv.text = string.Empty;
             }
         }
 
