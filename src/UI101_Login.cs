@@ -491,6 +491,10 @@ public class UI101_Login : BaseUGUI
         AccInput.transform.localPosition = isCreate ? new Vector3(0f, 140f, 0f) : new Vector3(0f, 100, 0f);
         PwdInput.transform.localPosition = isCreate ? new Vector3(0f, 60f, 0f) : new Vector3(0f, 20, 0f);
         PwdInput2.gameObject.SetActive(isCreate);
+        AccInput.interactable = true;
+        PwdInput.interactable = true;
+        KeyInOK.gameObject.SetActive(true);
+        KeyInCancel.gameObject.SetActive(true);
 
         AccInput.text = string.Empty;
         AccInputText.text = GText.Get(20297);
