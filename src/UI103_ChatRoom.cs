@@ -427,7 +427,7 @@ public class UI103_ChatRoom : BaseUGUI
 				continue;
 			}
 
-			var SaveID = Singleton<ChatRoomSys>.Inst.warriorSaveAy[move].ID;
+			var SaveID = mSortsWarriorList[move].ID;
 			checkWarriorType = Singleton<GData>.Inst.GetWarriorData(SaveID);
 
 			//(1)品質
@@ -683,7 +683,7 @@ public class UI103_ChatRoom : BaseUGUI
 					// In the all-channel view, unread voice messages auto-play when the matching
 					// play toggle is on. Playback marks them read, so a redraw does not play them
 					// again.
-					if (curChannael == 100 && togglePlayChamnnelAy[curChannael].isOn && Singleton<ChatRoomSys>.Inst.mChatRoomInfo.isNewWaveMsg)
+					if (curChannael == 100 && togglePlayChamnnelAy[Singleton<ChatRoomSys>.Inst.mChatRoomInfo.channel].isOn && Singleton<ChatRoomSys>.Inst.mChatRoomInfo.isNewWaveMsg)
 					{
 						tmpSource = unit.AudioSourcePlaySound;
 
@@ -692,7 +692,7 @@ public class UI103_ChatRoom : BaseUGUI
 						unit.SpriteNewSound.gameObject.SetActive(false);
 						CoroutineMgr.StartCoroutineEx(PlaySound(count));
 					}
-					if (curChannael == 100 && togglePlayChamnnelAy[0].isOn && Singleton<ChatRoomSys>.Inst.mChatRoomInfo.isNewWaveMsg)
+					else if (curChannael == 100 && togglePlayChamnnelAy[0].isOn && Singleton<ChatRoomSys>.Inst.mChatRoomInfo.isNewWaveMsg)
 					{
 						tmpSource = unit.AudioSourcePlaySound;
 						//語音訊息聽過之後消除紅點
@@ -1227,7 +1227,7 @@ public class UI103_ChatRoom : BaseUGUI
 			{
 				Singleton<ChatRoomSys>.Inst.selPersonIndex = 0;
 			}
-			ChatSCRsys.CommonExpand(Singleton<ChatRoomSys>.Inst.GetPrivateInfoCount(curPersonIndex));
+			ChatSCRsys.CommonExpand(Singleton<ChatRoomSys>.Inst.GetPrivateInfoCount(Singleton<ChatRoomSys>.Inst.selPersonIndex));
 
 			ChatSCRsys.RefreshData();
 		}
