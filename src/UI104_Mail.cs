@@ -225,7 +225,7 @@ public class UI104_Mail : BaseUGUI
 			{
 				if (Singleton<MailSys>.Inst.mSystemItemList.Count > 0)
 				{
-					GetItemMailData getItemMailData = Singleton<MailSys>.Inst.mSystemItemList[count];
+					GetItemMailData getItemMailData = Singleton<MailSys>.Inst.mSystemItemList[(int)((ushort)count - Singleton<MailSys>.Inst.mSystemList.Count)];
 					this.SetLeftTime(getItemMailData.ItemData.MailDate, unit.Text_Time);
 					Text chapterText = unit.Text_Chapter;
 					// Rows place the plain system entries first and item mails after them, so the
@@ -240,7 +240,7 @@ public class UI104_Mail : BaseUGUI
 			else
 			{
 				sItemMail sItemMail = new sItemMail(true);
-				sItemMail = Singleton<MailSys>.Inst.mSystemItemList[this.GetMailIdx].ItemData;
+				sItemMail = Singleton<MailSys>.Inst.mSystemItemList[this.GetMailIdx - Singleton<MailSys>.Inst.mSystemList.Count].ItemData;
 				if (sItemMail.sAddItemAy.Length > 0)
 				{
 					ushort num = 0;
@@ -313,7 +313,7 @@ public class UI104_Mail : BaseUGUI
 			{
 				if (Singleton<MailSys>.Inst.mGmItemList.Count > 0)
 				{
-					GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGmItemList[count];
+					GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGmItemList[(int)((ushort)count - Singleton<MailSys>.Inst.mGMList.Count)];
 					this.SetLeftTime(getGMMailData.gmData.MailDate, unit.Text_Time);
 					Text chapterText = unit.Text_Chapter;
 					GetGMMailData getGMMailData2 = Singleton<MailSys>.Inst.mGmItemList[(int)((ushort)count - Singleton<MailSys>.Inst.mGMList.Count)];
@@ -325,7 +325,7 @@ public class UI104_Mail : BaseUGUI
 			else
 			{
 				sGMMail sGMMail = new sGMMail(true);
-				sGMMail = Singleton<MailSys>.Inst.mGmItemList[this.GetMailIdx].gmData;
+				sGMMail = Singleton<MailSys>.Inst.mGmItemList[this.GetMailIdx - Singleton<MailSys>.Inst.mGMList.Count].gmData;
 				if (sGMMail.sAddItemAy.Length > 0)
 				{
 					ushort num3 = 0;
@@ -867,7 +867,7 @@ public class UI104_Mail : BaseUGUI
 		case EMail.Mail:
 			// A delete is sent only when the tab still has mail; otherwise the panel is cleared
 			// instead.
-			if (this.GetMailIdx <= Singleton<MailSys>.Inst.mMailList.Count && this.MailCount > 0u)
+			if (this.GetMailIdx < Singleton<MailSys>.Inst.mMailList.Count && this.MailCount > 0u)
 			{
 				Singleton<MailSys>.Inst.DeleteMailHandler(Singleton<MailSys>.Inst.mMailList[this.GetMailIdx].ID);
 			}
@@ -877,13 +877,13 @@ public class UI104_Mail : BaseUGUI
 			}
 			break;
 		case EMail.System:
-			if (this.GetMailIdx <= Singleton<MailSys>.Inst.mSystemList.Count && this.MailCount > 0u)
+			if (this.GetMailIdx < this.MailCount && this.MailCount > 0u)
 			{
-				if (Singleton<MailSys>.Inst.mSystemList.Count > 0)
+				if (this.GetMailIdx < Singleton<MailSys>.Inst.mSystemList.Count)
 				{
 					Singleton<MailSys>.Inst.DeleteMailHandler(Singleton<MailSys>.Inst.mMailList[this.GetMailIdx].ID);
 				}
-				else if (Singleton<MailSys>.Inst.mSystemList.Count > 0)
+				else if (Singleton<MailSys>.Inst.mSystemItemList.Count > 0)
 				{
 					Singleton<MailSys>.Inst.DeleteMailHandler(Singleton<MailSys>.Inst.mSystemItemList[(int)((ushort)this.GetMailIdx - Singleton<MailSys>.Inst.mSystemList.Count)].ID);
 				}
@@ -894,7 +894,7 @@ public class UI104_Mail : BaseUGUI
 			}
 			break;
 		case EMail.GM:
-			if (Singleton<MailSys>.Inst.mGMList.Count > 0)
+			if (this.GetMailIdx < Singleton<MailSys>.Inst.mGMList.Count)
 			{
 				Singleton<MailSys>.Inst.DeleteMailHandler(Singleton<MailSys>.Inst.mMailList[this.GetMailIdx].ID);
 			}
@@ -1059,7 +1059,7 @@ public class UI104_Mail : BaseUGUI
 			// second byte is always 1 here.
 			TPacket.PushByte(2);
 			TPacket.PushByte(1);
-			GetItemMailData getItemMailData = Singleton<MailSys>.Inst.mSystemItemList[this.GetMailIdx];
+			GetItemMailData getItemMailData = Singleton<MailSys>.Inst.mSystemItemList[this.GetMailIdx - Singleton<MailSys>.Inst.mSystemList.Count];
 			TPacket.PushDWord(getItemMailData.ItemData.SN);
 			GSocket.SendMsg(8, 11, true, null);
 		}
@@ -1067,7 +1067,7 @@ public class UI104_Mail : BaseUGUI
 		{
 			TPacket.PushByte(4);
 			TPacket.PushByte(1);
-			GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGmItemList[this.GetMailIdx];
+			GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGmItemList[this.GetMailIdx - Singleton<MailSys>.Inst.mGMList.Count];
 			TPacket.PushDWord(getGMMailData.gmData.SN);
 			GSocket.SendMsg(8, 11, true, null);
 		}
@@ -1077,7 +1077,7 @@ public class UI104_Mail : BaseUGUI
 	{
 		TPacket.PushByte(4);
 		TPacket.PushByte(1);
-		GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGmItemList[this.GetMailIdx];
+		GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGmItemList[this.GetMailIdx - Singleton<MailSys>.Inst.mGMList.Count];
 		TPacket.PushDWord(getGMMailData.gmData.SN);
 		GSocket.SendMsg(8, 11, true, null);
 	}
