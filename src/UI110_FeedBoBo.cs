@@ -93,6 +93,7 @@ public class UI110_FeedBoBo : BaseUGUI, IPointerClickHandler
             die
         }
         Action Status;
+        int Serial;
 
         public Actor(Transform obj, int id)
         {
@@ -187,6 +188,7 @@ public class UI110_FeedBoBo : BaseUGUI, IPointerClickHandler
 
         private IEnumerator PlayEat()
         {
+            int serial = ++Serial;
             float length = System.Array.Find(Clips, x => x.name == Action.cast.ToString()).length;
             Ani.Play(Action.cast.ToString());
             Singleton<FeedBoBoSys>.Inst.GameUI.ShowBuns(1, true);
@@ -194,11 +196,13 @@ public class UI110_FeedBoBo : BaseUGUI, IPointerClickHandler
 
             Singleton<FeedBoBoSys>.Inst.GameUI.ShowBuns(1, false);
             yield return new WaitForSeconds(0.7f);
-            Status = Action.idle;
+            if (serial == Serial && Status == Action.cast)
+                Status = Action.idle;
         }
 
         private IEnumerator PlayBite()
         {
+            int serial = ++Serial;
             float length = System.Array.Find(Clips, x => x.name == Action.chant.ToString()).length;
             Ani.Play(Action.chant.ToString());
             Singleton<FeedBoBoSys>.Inst.GameUI.ShowBuns(2, true);
@@ -206,7 +210,8 @@ public class UI110_FeedBoBo : BaseUGUI, IPointerClickHandler
 
             Singleton<FeedBoBoSys>.Inst.GameUI.ShowBuns(2, false);
             yield return new WaitForSeconds(0.5f);
-            Status = Action.idle;
+            if (serial == Serial && Status == Action.chant)
+                Status = Action.idle;
         }
 
         /// <summary>
