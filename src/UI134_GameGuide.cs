@@ -88,8 +88,7 @@ public class UI134_GameGuide : BaseUGUI,IWatcher<sUrltext>
             ScrollSysGameGuide.CommonExpand(Singleton<ReddotSys>.Inst.LastActiveCount);
             ScrollSysGameGuide.MoveToSomeOneForOneUnit(current.CurrentIndex);
             // The offset to the right lets the elastic scroll spring the list back into place as
-            // an entry animation. The reward list below does the same but takes its y from
-            // SubPageRect.
+            // an entry animation. The reward list below does the same and keeps its own y.
             SubPageRect.anchoredPosition = new Vector2(SubPageRect.anchoredPosition.x + elasticDistance,
                 SubPageRect.anchoredPosition.y);
         }
@@ -114,7 +113,7 @@ public class UI134_GameGuide : BaseUGUI,IWatcher<sUrltext>
             ScrollSysGameGuideReward.MoveToSomeOneForOneUnit(0);
             ScrollSysGameGuideReward.RefreshData();
             RewardRect.anchoredPosition =
-                new Vector2(RewardRect.anchoredPosition.x + elasticDistance, SubPageRect.anchoredPosition.y);
+                new Vector2(RewardRect.anchoredPosition.x + elasticDistance, RewardRect.anchoredPosition.y);
             GameGuideController.movementType = ScrollRect.MovementType.Elastic;
             GameGuideRewardController.movementType = ScrollRect.MovementType.Elastic;
             PlayBaDoYaoAct(current);
