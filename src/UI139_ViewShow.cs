@@ -61,9 +61,13 @@ public class UI139_ViewShow : BaseUGUI
         RectTransform rec = Image_pic.gameObject.GetComponent<RectTransform>();
         if (Seq!=null)
         {
+            Sequence oldSeq = Seq;
             Seq = null;
+            oldSeq.Kill();
         }
         Seq = DOTween.Sequence();
+        Sequence seq = Seq;
+        EffectData effect = mEffectData;
 
         // The local move target is the offset from the start position to Target, not Target
         // itself.
@@ -76,6 +80,11 @@ public class UI139_ViewShow : BaseUGUI
         // show does not repeat it, and then closes this UI.
         Seq.OnKill(() =>
         {
+            if (Seq != seq)
+            {
+                MonoSingleton<EffectSys>.Inst.Return(effect);
+                return;
+            }
             Seq = null;
             MonoSingleton<EffectSys>.Inst.Return(mEffectData);
             if (EndCall!=null)
