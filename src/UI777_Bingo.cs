@@ -69,6 +69,7 @@ public class UI777_Bingo : BaseUGUI
         sItemType itemData = new sItemType();
         pnl_Bingo.gameObject.SetActive(true);
         byte stype = 0;
+        byte spIdx = 0;
         for(int i = 0; i < Singleton<BingoSys>.Inst.bingoInfoAy.Length; i++)
         {
             itemData = Singleton<GData>.Inst.GetItemType( Singleton<BingoSys>.Inst.bingoInfoAy[i].ItemID );
@@ -78,12 +79,13 @@ public class UI777_Bingo : BaseUGUI
                 bingoIconAy[i].sprite = GFunction.GetItemIcon( itemData.ID );
             bingoBgAy[i].sprite = GFunction.GetColorLvIcon( itemData.ColorLv );
 
-            // stype counts every cell, not only featured ones, so only cells 0 to 2 can ever fill
-            // a featured slot.
-            if(itemData.Kind > 0 && stype < 3)
+            // spIdx counts only featured cells, so the first three featured cells fill the
+            // featured slots.
+            if(itemData.Kind > 0 && spIdx < 3)
             {
-                bingoSpIconAy[stype].sprite = GFunction.GetItemIcon( itemData.ID );
-                bingoSpBgAy[stype].sprite = GFunction.GetColorLvIcon( itemData.ColorLv );
+                bingoSpIconAy[spIdx].sprite = GFunction.GetItemIcon( itemData.ID );
+                bingoSpBgAy[spIdx].sprite = GFunction.GetColorLvIcon( itemData.ColorLv );
+                spIdx++;
             }
 
             // Because stype rises once per cell, this text is written only for the first seven
