@@ -605,9 +605,9 @@ public class UI999_DebugUI : BaseUGUI
         tempTweenItem.AddKind = (ETweenAddKind)(byte)cbAddKind.Index;
                     
 
-        // A completed sequence cannot take new steps at its end, so a fresh one is built and every
-        // listed item, the new one included, is added to it again.
-        if (mSeq.IsComplete())      //已結束，可以做新的清單
+        // A started or completed sequence cannot take new steps at its end, so a fresh one is built
+        // and every listed item, the new one included, is added to it again.
+        if (IsSeqStarted())      //已結束，可以做新的清單
         {
            
             mSeq = DOTween.Sequence().Pause().SetAutoKill(false).SetRecyclable(true);
@@ -640,8 +640,22 @@ public class UI999_DebugUI : BaseUGUI
 
     }
         
+    bool IsSeqStarted()
+    {
+        return mSeq.IsComplete() || mSeq.IsPlaying() || mSeq.Elapsed() > 0f;
+    }
+
     void DoAddTweenPlay(ref sTweenPlay play)
     {
+        if (IsSeqStarted())
+        {
+            mSeq = DOTween.Sequence().Pause().SetAutoKill(false).SetRecyclable(true);
+            var itss = mTweenList.GetItems<TweenedEditItem>();
+            for (int i = 0; itss != null && i < itss.Count; i++)
+            {
+                Singleton<TweenedItemSys>.Inst.SetSequenceAction(mSeq, itss[i].TweenData);
+            }
+        }
         for(int i = 0; i < play.TweenAy.Length; i++)
         {
             AddTweenedItem(play.TweenAy[i]);
