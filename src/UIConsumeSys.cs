@@ -134,16 +134,17 @@ public class UIConsumeSys : Singleton<UIConsumeSys>
     {
         CSAskCallBack<EUISell, UIQueryCallback> callbackInfo = new CSAskCallBack<EUISell, UIQueryCallback>();
         callbackInfo.CallBack = callback;
+        List<int> sendIndex = new List<int>();
         for (int i = 0; i < consumerIds.Length; i++)
         {
-            // universal is indexed by the position in SendList, not in consumerIds, so with cached
-            // ids skipped the values can pair with different ids. An array shorter than SendList
-            // but not empty throws.
+            // universal is indexed by the position in consumerIds; sendIndex keeps that position
+            // for each id in SendList. An array shorter than consumerIds but not empty can throw.
             mCheckSell = consumerIds[i];
             callbackInfo.GetList.Add(mCheckSell);
             if (allwassend || !uiConsumer.ContainsKey(mCheckSell))
             {
                 callbackInfo.SendList.Add(mCheckSell);
+                sendIndex.Add(i);
             }
         }
         if (callbackInfo.SendList.Count == 0)
@@ -161,7 +162,7 @@ public class UIConsumeSys : Singleton<UIConsumeSys>
             TPacket.PushByte((byte)callbackInfo.SendList[i]);
             if (universal.Length != 0)
             {
-                TPacket.PushWord(universal[i]);
+                TPacket.PushWord(universal[sendIndex[i]]);
             }
             else
             {
