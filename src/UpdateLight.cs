@@ -28,9 +28,9 @@ public class UpdateLight : MonoBehaviourEx
         mServerTimeSpan = mServerDateTime - mTempDateTime;
         mTempDateTime = mServerDateTime;
         // Each minute of server time turns the light 3 degrees downward, e.g. 10 minutes gives -30
-        // degrees. Only the Minutes part of the span is used, so a gap of an hour or more loses
+        // degrees. The whole span in minutes is used, so a gap of an hour or more keeps
         // its hours.
-        transform.Rotate(new Vector3(-1 * mServerTimeSpan.Minutes * 3, 0, 0), Space.World);
+        transform.Rotate(new Vector3(-1 * (int)mServerTimeSpan.TotalMinutes * 3, 0, 0), Space.World);
         MonoSingleton<SceneSys>.Inst.SetLightIntensity(this.transform.eulerAngles.x);
     }
     public void StartMove()
