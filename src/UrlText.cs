@@ -281,7 +281,7 @@ public class UrlText : Text, IPointerClickHandler
             ImageInfo tempImage = mImagesInfo[i];
             // Characters cut off by the text bounds produce no vertices, so indices outside the
             // mesh are skipped.
-            if (tempImage.VertexIndex < toFill.currentIndexCount)
+            if (tempImage.VertexIndex < toFill.currentVertCount)
             {
                 toFill.PopulateUIVertex(ref mTopVertex, tempImage.VertexIndex - 3);
                 toFill.PopulateUIVertex(ref mBottomVertex, tempImage.VertexIndex);
@@ -322,7 +322,7 @@ public class UrlText : Text, IPointerClickHandler
         // CharFromindex up to but not including CharEndindex.
         int indexfrom = info.CharFromindex * 4 + 3; //index
         int endindex = (info.CharEndindex - 1) * 4 + 3;
-        if (endindex < toFill.currentIndexCount)
+        if (endindex < toFill.currentVertCount)
         {
             int counts = info.CharEndindex - info.CharFromindex;
             for (int index = 0; index < counts; index++)
@@ -378,9 +378,10 @@ public class UrlText : Text, IPointerClickHandler
     private void ResetUnderLine()
     {
         mUnderLinePool.RemoveAll(image => image == null);
-        // Collects every Image under this object, including icon images, so the underline and icon
-        // pools share objects.
+        // Collects every Image under this object, then leaves out the icon images so the underline
+        // and icon pools do not share objects.
         GetComponentsInChildren<Image>(mUnderLinePool);
+        mUnderLinePool.RemoveAll(image => mImagesPool.Contains(image));
         if (mUnderLineCount > mUnderLinePool.Count)
         {
             AddUnderLine(mUnderLineCount - mUnderLinePool.Count);
@@ -400,6 +401,7 @@ public class UrlText : Text, IPointerClickHandler
     {
         mImagesPool.RemoveAll(image => image == null);
         GetComponentsInChildren<Image>(mImagesPool);
+        mImagesPool.RemoveAll(image => mUnderLinePool.Contains(image));
         if (mImagesInfo.Count > mImagesPool.Count)
         {
             AddImage(mImagesInfo.Count - mImagesPool.Count);
