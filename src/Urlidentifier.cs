@@ -175,9 +175,9 @@ public static partial class Urlidentifier
                 urllist.Add(urltext);
                 content = reg_wor.Replace(content, urltext.content);
             }
-            // Regex.Replace with no count swaps every url block for this block's content on each
-            // pass.
-            result = reg_url.Replace(result, content);
+            // Regex.Replace with a count of one swaps the first remaining url block for this block's
+            // content on each pass.
+            result = reg_url.Replace(result, content, 1);
         }
 
         if (urllist.Count == 0)
