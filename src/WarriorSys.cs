@@ -977,6 +977,7 @@ public class WarriorSys : Singleton<WarriorSys>
             effCount = GetSkillEffect(eff, slot, skillEffect);
 
             //確認該技能說明是否有成長的技能等級數值
+            isLvSkill = false;
             var tmpNextIdx = infoStr.IndexOf("(", findIdx);
             if (tmpNextIdx - findIdx == 4)
             {
@@ -1303,7 +1304,7 @@ public class WarriorSys : Singleton<WarriorSys>
     {
         bool returnBool = false;
         sSaveMan man;
-        man = new sSaveMan();
+        man = Singleton<GPlayerData>.Inst.GetWarrior(wIdx);
         if (Singleton<FormationSys>.Inst.GetTheSameIdxInTeam(Singleton<GPlayerData>.Inst.GetNowTeam(), wIdx) == byte.MaxValue)
         {
             return false;
@@ -1580,6 +1581,7 @@ public class WarriorSys : Singleton<WarriorSys>
 
         byte[] officeMapKey = new byte[2];
         byte resultSuccess = 0;
+        byte dupCount = 0;
         ushort nextRank;
         sSaveMan manSave = Singleton<GPlayerData>.Inst.GetWarrior(idx);
         sWarriorType manData = Singleton<GData>.Inst.GetWarriorData(manSave.ID);
@@ -1645,8 +1647,8 @@ public class WarriorSys : Singleton<WarriorSys>
                 {
                     itemData = Singleton<GData>.Inst.GetItemType(rankData.Item[i].ID);
                     // An entry ID of ushort.MaxValue marks a duplicate-warrior requirement rather
-                    // than an item. With isCheck it is met by each other roster copy of the same
-                    // warrior ID. Otherwise it is met when ManPack slot i is filled, where
+                    // than an item. With isCheck each such entry needs one more free roster copy
+                    // of the same warrior ID. Otherwise it is met when ManPack slot i is filled, where
                     // byte.MaxValue means empty.
                     if (rankData.Item[i].ID != ushort.MaxValue)
                     {
@@ -1657,15 +1659,22 @@ public class WarriorSys : Singleton<WarriorSys>
                     }
                     else if (isCheck)
                     {
+                        dupCount++;
+                        int freeCopies = 0;
                         for (byte j = 0; j < Singleton<GPlayerData>.Inst.GetWarriorLength(); j++)
                         {
                             if (j != idx)
                             {
-                                if (Singleton<GPlayerData>.Inst.GetWarrior(j).ID == (manSave).ID)
+                                sSaveMan copy = Singleton<GPlayerData>.Inst.GetWarrior(j);
+                                if (copy.ID == (manSave).ID && copy.State == (int)WarriorsState.Free)
                                 {
-                                    resultSuccess++;
+                                    freeCopies++;
                                 }
                             }
+                        }
+                        if (freeCopies >= dupCount)
+                        {
+                            resultSuccess++;
                         }
                     }
                     else
