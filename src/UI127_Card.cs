@@ -513,7 +513,7 @@ public class UI127_Card : BaseUGUI
                     ushort SubNowMax         = (ushort)(NowMaxFlag - NowExp);
                     ushort SumeOneAddExp     = eatData.Exp;
                     if (mModeCardIdx == eatData.CardIdx)
-                        SumeOneAddExp = (ushort)(SumeOneAddExp * (eatData.AddRate / 100));
+                        SumeOneAddExp = (ushort)(SumeOneAddExp * eatData.AddRate / 100);
                     // Ceiling division: 250 missing at 100 per copy gives 3 copies.
                     ushort NeedSumeTimes     = (ushort)(SubNowMax / SumeOneAddExp);
                     if ((SubNowMax % SumeOneAddExp) > 0) NeedSumeTimes++;
