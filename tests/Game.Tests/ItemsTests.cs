@@ -328,6 +328,32 @@ public class ItemsTests
     }
 
     [Fact]
+    public void ACardItemFedToItsOwnCardCountsItsRateOfExperience()
+    {
+        GameServer server = LogIn("items-cardrate");
+        try
+        {
+            server.GiveItem("items-cardrate", 5006, 1);
+            TestGame.Reenter(() => Count(5006) == 2);
+            CardSys cards = Singleton<CardSys>.Inst;
+            TPacket.PushWord(5006); TPacket.PushWord(1);
+            GSocket.SendMsg(NetMsgRegister.MSG_ITEM, NetMsgRegister.SUB_USE_ITEM, true);
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.True(cards.IsHaveCard(1));
+            Assert.Equal(1, Count(5006));
+
+            // 5006 feeds 10 experience at 150 percent to card 1, its own card.
+            cards.ItemDataToEatList();
+            int idx = Enumerable.Range(0, 8).First(i => cards.GetEatCard(i).ItemID == 5006);
+            sEatCard eat = cards.GetEatCard(idx);
+            eat.Now = 1;
+            cards.SetEatCard((byte)idx, eat);
+            Assert.Equal(15, cards.GetEatExp(1));
+        }
+        finally { Done(server); }
+    }
+
+    [Fact]
     public void EvolvingEquipmentUsesUpItsTwinForARank()
     {
         GameServer server = LogIn("items-evolve");
