@@ -175,8 +175,8 @@ public class UI109_DailyEvent : BaseUGUI
     }
 
     /// <summary>
-    /// Takes the chest array from DailyEventSys on every call and assumes it holds at least four
-    /// entries, matching the four UI boxes.
+    /// Takes the chest array from DailyEventSys on every call; a UI box whose entry is empty (a
+    /// group of fewer than four chests) is left as it is.
     /// </summary>
     void UpdatePrizeBox()
     {
@@ -184,6 +184,8 @@ public class UI109_DailyEvent : BaseUGUI
 
         for (int i = 0; i < 4; ++i)
         {
+            if (Prizes[i] == null)
+                continue;
             mBox[i].SetActiveAmount(Prizes[i].ActiveLimit);
             // Open wins over Openable, so a chest already claimed never shakes again even when the
             // points still reach its limit.
@@ -258,6 +260,8 @@ public class UI109_DailyEvent : BaseUGUI
     public void ClickBox(int num)
     {
         DailyEventSys.RewardBox prize = Prizes[num];
+        if (prize == null)
+            return;
         DailyEventSys.Inst.TargetPrize = prize;
         RewardBoxSys.Inst.SetRewards(prize.Rewards);
 
