@@ -246,6 +246,28 @@ public class SocialTests : IDisposable
     }
 
     /// <summary>
+    /// The chat page stays through a logout (ChatRoomSys.Clear empties the private slots); at the
+    /// next entry the first private line another role sends (008-001 channel 4) opens a slot.
+    /// </summary>
+    [Fact]
+    public void APrivateLineAfterALogoutOpensItsSlot()
+    {
+        string name = "Hearer" + sRoles++;
+        NewRole(name);
+        PvpTests.LoadPage<UI103_ChatRoom>(103);
+        ChatRoomSys chat = Singleton<ChatRoomSys>.Inst;
+        chat.Clear();
+        using (OtherPlayer other = new OtherPlayer(mServer.Port, "Teller" + sRoles++))
+        {
+            other.Send(8, 1, new byte[] { 4 }, OtherPlayer.Str(name), new byte[] { 0 }, OtherPlayer.Str("hi"));
+            Pump(() => chat.mPrivateChatInfoListAy[0] != null && chat.mPrivateChatInfoListAy[0].Count > 0);
+            Assert.NotNull(chat.mPrivateChatInfoListAy[0]);
+            Assert.Equal("hi", Assert.Single(chat.mPrivateChatInfoListAy[0]).chatMSG);
+            Assert.Equal(other.ID, chat.mPrivateChatInfoListAy[0][0].SenderID);
+        }
+    }
+
+    /// <summary>
     /// A role whose join request a guild's leader takes has the guild at its next entry (001-073),
     /// and the guild button's call (UI002.OnFactionClickEvent -> FactionSys.ObtainFactionData)
     /// fetches the guild and its members, which UI137 shows. The join is the button of the
