@@ -135,6 +135,30 @@ public class ShopTests : IDisposable
     }
 
     /// <summary>
+    /// The 榮譽商店 redrawn after its goods drop from two to one: the cell beside the one goods is hidden (the
+    /// dropped goods' name and price stayed shown there).
+    /// </summary>
+    [Fact]
+    public void HonorPageHidesTheCellOfGoodsNoLongerListed()
+    {
+        TestGame.Enter(mServer.Port, "shophonor");
+        ScreenExitsAndButtonsTests.ShowMain();
+        UI080_Store store = PvpTests.LoadPage<UI080_Store>(80);
+        StoreSys shop = Singleton<StoreSys>.Inst;
+        shop.OpenStoreUI(StoreSys.eStoreUI.Honor, StoreSys.eHonorNum.Product);
+        TestGame.Pump(() => store.Visible);
+        Assert.IsType<HonorStore>(store.SwitchStoreUI);
+        Transform row = store.transform.Find("Scroll/mScrollSysG01/1");
+        shop.StoreList = new List<sStore> { Goods(1, 6501, 1, 1, 100), Goods(2, 6502, 1, 1, 100) };
+        row.GetComponent<DragUnitG01>().UpdateUnit(0);
+        Assert.True(row.Find("mDragUnitG011/Self").gameObject.activeSelf);
+        shop.StoreList = new List<sStore> { Goods(1, 6501, 1, 1, 100) };
+        row.GetComponent<DragUnitG01>().UpdateUnit(0);
+        Assert.Equal("小還丹X1", row.Find("mDragUnitG010/Self/Name").GetComponent<Text>().text);
+        Assert.False(row.Find("mDragUnitG011/Self").gameObject.activeSelf);
+    }
+
+    /// <summary>
     /// The complex store's 武鬥商店 and 榮譽商店 pages sell goods for PK coin and honor, refused to a new role; a
     /// won contest fight pays its points in PK coin, an arena fight in honor, and each page's goods is then bought.
     /// </summary>
