@@ -192,9 +192,11 @@ public class PlayerManager : MonoSingleton<PlayerManager>, IWatcher<ESceneStatus
             if (player == null || player.DataStatus == EPlayerDataStatus.WaitToDel)
             {
                 MonoSingleton<RoleFactory>.Inst.Return(getter);
-                return;
             }
-            player.AttatchToRole(getter);
+            else
+            {
+                player.AttatchToRole(getter);
+            }
         }
         catch (System.Exception ex)
         {
