@@ -125,6 +125,23 @@ public class ActiveTests
     }
 
     [Fact]
+    public void AnOnlineCardWhoseTimeIsPastCanBeTurned()
+    {
+        GameServer server = Enter("ActOnlinePast");
+        OnLinePrizzeSys online = Singleton<OnLinePrizzeSys>.Inst;
+        try
+        {
+            Pump(() => online.RewardBoardData[1] != null && online.SpecialActionData.IsSpecialOpen);
+            // a time on line (015-024) a minute past the second card's three minutes, none drawn
+            online.ReceiveOnlineDayTimeData((uint)online.RewardBoardData[1].TargetTime + 60, 0);
+            Assert.Equal(OnLineRewardData.RewardBoardState.Can, online.RewardBoardData[0].BoardState);
+            Assert.Equal(OnLineRewardData.RewardBoardState.Can, online.RewardBoardData[1].BoardState);
+            Assert.True(online.HasCanDrawCard);
+        }
+        finally { Leave(server); }
+    }
+
+    [Fact]
     public void TheLimitedTimePrizeIsTakenOnceForTheLoginDays()
     {
         GameServer server = Enter("ActSpecial");
