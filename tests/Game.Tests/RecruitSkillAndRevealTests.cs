@@ -118,6 +118,68 @@ public class RecruitSkillAndRevealTests
     }
 
     /// <summary>
+    /// A recruit raised to level 3 on UI022 (its skills at 1) with no exp left: UI015's quick
+    /// level-up raises each skill twice, and once its box is taken the money left is level 1's and
+    /// level 2's price of each skill (100 + 200) below what it was, as the server charges.
+    /// </summary>
+    [Fact]
+    public void UI015sQuickLevelUpTakesEachSkillLevelsOwnPrice()
+    {
+        const string ACCOUNT = "Quick";
+        GameServer server = TestGame.StartAndEnter(ACCOUNT, items: true);
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
+            Singleton<SerialNumberInputSys>.Inst.SerialNumber = "LV45";
+            Singleton<SerialNumberInputSys>.Inst.ChangePrize();
+            TestGame.Pump(() => !GSocket.ProtocalFlag);
+            byte idx = (byte)server.GiveWarrior(ACCOUNT, 21, 1);
+            uint exp = Singleton<GData>.Inst.GetPrestigeExpData(1).Exp + Singleton<GData>.Inst.GetPrestigeExpData(2).Exp;
+            Assert.True(server.GiveItem(ACCOUNT, (ushort)ItemSys.eItemValueKind.Exp_6, (int)exp));
+            TestGame.Reenter(() => player.GetWarrior(idx).ID == 21 && player.Lv > 3 && player.ExpPoolValue == exp);
+
+            UI134_GameGuide guide = PvpTests.LoadPage<UI134_GameGuide>(134);
+            UI022_WarriorUpgrade upgrade = PvpTests.LoadPage<UI022_WarriorUpgrade>(22);
+            MonoSingleton<SceneSys>.Inst.IsLoadingComplete = true;
+            Singleton<TrainOverviewSys>.Inst.GetPageInfor();
+            ui.NextPage(134, new int[0]);
+            Singleton<ReddotSys>.Inst.OnSubPageClick(1);
+            Press(guide, "BtnAction");
+            Assert.Equal(idx, upgrade.mNowManIdx);
+            EventTrigger tap = upgrade.transform.Find("UpdateBtn0").GetComponent<EventTrigger>();
+            for (int lv = 2; lv <= 3; lv++)
+            {
+                tap.OnPointerDown(new PointerEventData(null));
+                tap.OnPointerUp(new PointerEventData(null));
+                TestGame.Pump(() => player.GetWarrior(idx).Level.Lv == lv);
+            }
+            Assert.Equal(3, player.GetWarrior(idx).Level.Lv);
+            Assert.Equal(0u, player.ExpPoolValue);
+            Press(upgrade, "BtnClose");
+
+            sSaveMan man = player.GetWarrior(idx);
+            int skills = Enumerable.Range(0, man.SkillAy.Length).TakeWhile(i => Singleton<WarriorSys>.Inst.CheckOffOpenSkill((byte)i, man.Rank)).Count();
+            Assert.True(skills > 0 && man.SkillAy.Take(skills).All(x => x.Lv == 1));
+            UI001_PublicInquiry box = PvpTests.LoadPage<UI001_PublicInquiry>(1);
+            UI015_RoleInfo info = PvpTests.LoadPage<UI015_RoleInfo>(15);
+            Singleton<WarriorSys>.Inst.NowRoleListIdx = 0;
+            ui.NextPage((ushort)EUINum.WarriorInfoUI, 1, 0);
+            EngineLoop.Tick();
+            info.DoClickMoveToNext();
+            EngineLoop.Tick();
+            uint money = player.Money;
+            info.ClickQuickLvUpBtn();
+            box.InquiryBtnAy[2].onClick.Invoke();
+            Assert.Equal(money - 300u * (uint)skills, player.Money);
+            TestGame.Pump(() => player.GetWarrior(idx).SkillAy[0].Lv == 3);
+            Assert.Equal(3, player.GetWarrior(idx).SkillAy[0].Lv);
+            Assert.Equal(money - 300u * (uint)skills, player.Money);
+        }
+        finally { TestGame.Stop(server); }
+    }
+
+    /// <summary>
     /// A formation book trains for an hour (UI028, paid in money) and, the hour over, is taken
     /// back by the slot's button (004-051) and rises a level: the only way without gold, which
     /// the quick finish (FormationQuickL) asks and the role never has. The hour's end is moved to
