@@ -169,6 +169,9 @@ public class WarriorPagesTests
             TestGame.Pump(() => player.Money == 900);
             Assert.NotEqual(default(sProperty), player.GetWarrior(ma).TransProp);
             Assert.Equal(900u, player.Money);
+            // the trained values told again unchanged (as at entry): no value moved, nothing to drop
+            sProperty trained = player.GetWarrior(ma).TransProp;
+            page.CheckProp(trained, trained);
         }
         finally { TestGame.Stop(server); }
     }
