@@ -1101,7 +1101,7 @@ public sealed partial class GameServer
             }
             fed.Add(idx, num);
             int one = num * type.BaseValueAy[0].DnBound;
-            gain += type.BaseValueAy[1].Kind == cardIdx ? one * (Math.Max(type.BaseValueAy[1].UpBound, (ushort)100) / 100) : one;
+            gain += type.BaseValueAy[1].Kind == cardIdx ? one * Math.Max(type.BaseValueAy[1].UpBound, (ushort)100) / 100 : one;
         }
         foreach (KeyValuePair<ushort, byte> kv in fed)
         {
