@@ -1696,7 +1696,7 @@ public class StructReader
 		sd.Index = br.ReadUInt16();
 		sd.AIGroup = br.ReadUInt16();
 		// Two 3-byte request slots sit between AIGroup and Order.
-		sd.Requests = new torvaVoRequest[2];
+		sd.Requests = new sAIRequest[2];
 
 		for (int i = 0; i < 2; i++)
 		{
@@ -4003,7 +4003,7 @@ public class StructReader
 		sd.NightSimpleBattleID = br.ReadUInt16();
 	}
 
-	public static void ReadsAIRequest(BinaryReader br, ref torvaVoRequest sd)
+	public static void ReadsAIRequest(BinaryReader br, ref sAIRequest sd)
 	{
 		sd.Kind = br.ReadByte();
 		sd.Value = br.ReadUInt16();

@@ -8,6 +8,6 @@ public struct sBattleNpcAI
 {
 	public ushort Index;
 	public ushort AIGroup;
-	public torvaVoRequest[] Requests;
+	public sAIRequest[] Requests;
 	public uint Order;
 }

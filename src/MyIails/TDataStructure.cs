@@ -16,7 +16,7 @@ namespace MyIails
 	}
 
 	[Serializable]
-	public struct torvaVoRequest
+	public struct sAIRequest
 	{
 		public byte Kind;
 		public ushort Value;
