@@ -199,15 +199,15 @@ public class UI027_RoleSkill : BaseUGUI
 			SetLeftInfo(LeftManIdx);			// 收集　model & data  傳送 SelectLeftRole()  && LeftInfoShow() 裡面行為
 			LeftInfoShow();
 			sSaveMan man = Singleton<GPlayerData>.Inst.GetWarrior(LeftManIdx);
-			sSkillType sung = new sSkillType();
+			sSkillType skill = new sSkillType();
 			SelectSkillIdx = byte.MaxValue;
 
 			// Only skill slots 2 to 4 are shown and can be passed on. This search also skips
 			// special skills, which the search in InitUI does not do.
 			for (byte i = 2; i < 5; i++)
 			{//從技能欄2 to 4　搜尋
-				sung = Singleton<GData>.Inst.GetSkillData(man.SkillAy[i].Id);
-				if ((Singleton<WarriorSys>.Inst.CheckSpSkill(sung) == false) && (sung.InheritRate > 0))
+				skill = Singleton<GData>.Inst.GetSkillData(man.SkillAy[i].Id);
+				if ((Singleton<WarriorSys>.Inst.CheckSpSkill(skill) == false) && (skill.InheritRate > 0))
 				{//先找第一個可繼承的 跳出迴圈
 					SelectSkillIdx = i;
 					break;
@@ -250,32 +250,32 @@ public class UI027_RoleSkill : BaseUGUI
 		mLeftName.color = GFunction.GetWarColorLv(warLeft.Rarity);
 
 		//3個技能
-		sSkillType sung = new sSkillType();
+		sSkillType skill = new sSkillType();
 		ushort lv = 0;
 		for (byte i = 0; i < SkillItemNum; i++)
 		{
 			// Row i of the three skill rows shows skill slot i + 2.
-			sung = Singleton<GData>.Inst.GetSkillData(manLeft.SkillAy[i + 2].Id);
+			skill = Singleton<GData>.Inst.GetSkillData(manLeft.SkillAy[i + 2].Id);
 			lv = manLeft.SkillAy[i + 2].Lv;
 
-			bool SB = sung.ID > 0;
+			bool SB = skill.ID > 0;
 
 			mLeftSkillInfo[i].ItemSelt.SetActive(SB);
 			if (SB == true)
 			{
 				//skill BG
-				if (Singleton<WarriorSys>.Inst.CheckSpSkill(sung) == true)
+				if (Singleton<WarriorSys>.Inst.CheckSpSkill(skill) == true)
 					mLeftSkillInfo[i].SkillBG.color = GColor.Game_Color_0;
 				else
-					mLeftSkillInfo[i].SkillBG.color = GColor.GetSkillBGColor(sung.UseType);
+					mLeftSkillInfo[i].SkillBG.color = GColor.GetSkillBGColor(skill.UseType);
 
-				mLeftSkillInfo[i].SkillKindText.text = GFunction.GetSkillKindText(sung.Kind, sung.UseType);
+				mLeftSkillInfo[i].SkillKindText.text = GFunction.GetSkillKindText(skill.Kind, skill.UseType);
 
 				//Name
-				mLeftSkillInfo[i].Name.text = GText.Get(sung.Name);
+				mLeftSkillInfo[i].Name.text = GText.Get(skill.Name);
 
 				//Lv
-				mLeftSkillInfo[i].Level.text = sung.Name != 0 ? string.Format(GText.Get(20008u), lv) : string.Empty;
+				mLeftSkillInfo[i].Level.text = skill.Name != 0 ? string.Format(GText.Get(20008u), lv) : string.Empty;
 
 				//PB  點哪個 就選哪個
 				mLeftSkillInfo[i].SelectSelf.SetActive(SelectSkillIdx == (i + 2));
@@ -285,7 +285,7 @@ public class UI027_RoleSkill : BaseUGUI
 				{
 					// Lock is true for ordinary skills. Special skills get the LightPink colour
 					// instead.
-					bool Lock = !Singleton<WarriorSys>.Inst.CheckSpSkill(sung);
+					bool Lock = !Singleton<WarriorSys>.Inst.CheckSpSkill(skill);
 					mLeftSkillInfo[i].Name.color = Lock ? GColor.Game_Color_21 : GColor.LightPink;
 					mLeftSkillInfo[i].Level.color = Lock ? GColor.Game_Color_21 : GColor.LightPink;
 				}
@@ -304,7 +304,7 @@ public class UI027_RoleSkill : BaseUGUI
 			mScrollSys.RefreshData();
 
 		//3個技能
-		sSkillType sung = new sSkillType();
+		sSkillType skill = new sSkillType();
 		ushort lv = 0;
 
 		//right data
@@ -312,7 +312,7 @@ public class UI027_RoleSkill : BaseUGUI
 		warRight = Singleton<GData>.Inst.GetWarriorData(manRight.ID);
 
 		//skill data
-		sung = Singleton<GData>.Inst.GetSkillData(manRight.SkillAy[SelectSkillIdx].Id);
+		skill = Singleton<GData>.Inst.GetSkillData(manRight.SkillAy[SelectSkillIdx].Id);
 
 		// -1 means the chosen right character is not in the current offer list. This is the case
 		// for index 0, and the right panel is then shown empty.
@@ -344,24 +344,24 @@ public class UI027_RoleSkill : BaseUGUI
 
 			for (byte i = 0; i < SkillItemNum; i++)
 			{
-				sung = Singleton<GData>.Inst.GetSkillData(manRight.SkillAy[i + 2].Id);
+				skill = Singleton<GData>.Inst.GetSkillData(manRight.SkillAy[i + 2].Id);
 				lv = manRight.SkillAy[i + 2].Lv;	//技能等級
 
-				bool ItemSelt = sung.ID > 0;
+				bool ItemSelt = skill.ID > 0;
 
 				mRightSkillInfo[i].ItemSelt.SetActive(ItemSelt);
 				if (ItemSelt == true)
 				{
 					//skill BG
-					mRightSkillInfo[i].SkillBG.color = Singleton<WarriorSys>.Inst.CheckSpSkill(sung) ? 
-						GColor.Game_Color_0 : GColor.GetSkillBGColor(sung.UseType);	//替換顏色;
+					mRightSkillInfo[i].SkillBG.color = Singleton<WarriorSys>.Inst.CheckSpSkill(skill) ? 
+						GColor.Game_Color_0 : GColor.GetSkillBGColor(skill.UseType);	//替換顏色;
 
-					mRightSkillInfo[i].SkillKindText.text = GFunction.GetSkillKindText(sung.Kind, sung.UseType);
+					mRightSkillInfo[i].SkillKindText.text = GFunction.GetSkillKindText(skill.Kind, skill.UseType);
 
 					//name
-					mRightSkillInfo[i].Name.text = GText.Get(sung.Name);
+					mRightSkillInfo[i].Name.text = GText.Get(skill.Name);
 					//lv
-					mRightSkillInfo[i].Level.text = sung.Name != 0 ?
+					mRightSkillInfo[i].Level.text = skill.Name != 0 ?
 						string.Format(GText.Get(20008u), lv) : string.Empty;
 					//選擇
 					mRightSkillInfo[i].SelectSelf.SetActive(SelectSkillIdx - 2 == i);
@@ -369,7 +369,7 @@ public class UI027_RoleSkill : BaseUGUI
 					//determine
 					mRightSkillInfo[i].Lock.SetActive(false);
 					{
-						bool Lock = !Singleton<WarriorSys>.Inst.CheckSpSkill(sung);
+						bool Lock = !Singleton<WarriorSys>.Inst.CheckSpSkill(skill);
 						mRightSkillInfo[i].Name.color = Lock ?
 							GColor.Game_Color_21 : GColor.LightPink;
 						mRightSkillInfo[i].Level.color = Lock ?
@@ -392,11 +392,11 @@ public class UI027_RoleSkill : BaseUGUI
 		manRight = Singleton<GPlayerData>.Inst.GetWarrior(RightManIdx);
 		warRight = Singleton<GData>.Inst.GetWarriorData(manRight.ID);
 
-		sSkillType sung = Singleton<GData>.Inst.GetSkillData(manRight.SkillAy[SelectSkillIdx].Id);
+		sSkillType skill = Singleton<GData>.Inst.GetSkillData(manRight.SkillAy[SelectSkillIdx].Id);
 
 		if (mUIKind == eUIKind.Inherit)
 		{
-			float sungRate = sung.InheritRate / 100f;	//獲得繼承成功率
+			float skillRate = skill.InheritRate / 100f;	//獲得繼承成功率
 			int sungSub = Mathf.Abs(warLeft.Idea - warRight.Idea);	//左右二人相性取絶對値
 			// Idea is treated as a position on a 256-step circle, so the gap between the two
 			// characters is the shorter way round and never exceeds 128. Example: Idea 10 and 250
@@ -407,7 +407,7 @@ public class UI027_RoleSkill : BaseUGUI
 			// gap of 16 gives 1.42, a gap of 100 gives 1.0 and the largest gap of 128 gives 0.86.
 			// Example: InheritRate 50 with gap 16 and the pellet active gives 0.5 * 1.42 * 1.5 =
 			// 1.065.
-			SuccessRate = sungRate * ((100 + (100 - SungSungSub) * 0.5f) * 0.01f) * StoreAdd;	//用來設定成功機率的函數
+			SuccessRate = skillRate * ((100 + (100 - SungSungSub) * 0.5f) * 0.01f) * StoreAdd;	//用來設定成功機率的函數
 		}
 
 		// RightManIdx 0 means no receiver is chosen, so the rate is forced to 0 whatever the
@@ -425,7 +425,7 @@ public class UI027_RoleSkill : BaseUGUI
 		GetSuccessRate();
 
 		manLeft = Singleton<GPlayerData>.Inst.GetWarrior(LeftManIdx);
-		sSkillType sung = Singleton<GData>.Inst.GetSkillData(manLeft.SkillAy[SelectSkillIdx].Id);
+		sSkillType skill = Singleton<GData>.Inst.GetSkillData(manLeft.SkillAy[SelectSkillIdx].Id);
 
 		//skill Icon
 		if (UpDate == true)
@@ -433,11 +433,11 @@ public class UI027_RoleSkill : BaseUGUI
 			manRight = Singleton<GPlayerData>.Inst.GetWarrior(RightManIdx);
 			sSkillType sungRight = Singleton<GData>.Inst.GetSkillData(manRight.SkillAy[SelectSkillIdx].Id);
 
-			mSkillIcon[0].Icon.sprite = GFunction.GetSkillIcon(sung.Icon);
-			mSkillIcon[0].Name.text = GText.Get(sung.Name);
-			mSkillIcon[0].SkillBG.color = Singleton<WarriorSys>.Inst.CheckSpSkill(sung)
-				? GColor.Game_Color_0 : GColor.GetSkillBGColor(sung.UseType);
-			mSkillIcon[0].SkillKindText.text = GFunction.GetSkillKindText(sung.Kind, sung.UseType);
+			mSkillIcon[0].Icon.sprite = GFunction.GetSkillIcon(skill.Icon);
+			mSkillIcon[0].Name.text = GText.Get(skill.Name);
+			mSkillIcon[0].SkillBG.color = Singleton<WarriorSys>.Inst.CheckSpSkill(skill)
+				? GColor.Game_Color_0 : GColor.GetSkillBGColor(skill.UseType);
+			mSkillIcon[0].SkillKindText.text = GFunction.GetSkillKindText(skill.Kind, skill.UseType);
 
 			//right
 			bool SelectRight = Singleton<WarriorSys>.Inst.GetIdxByWarOfferIdx(RightManIdx) != -1;
@@ -873,14 +873,14 @@ public class UI027_RoleSkill : BaseUGUI
 
 		//find all　技能欄 2,3,4　有無可繼承
 		sSaveMan sllimdz = Singleton<GPlayerData>.Inst.GetWarrior(LeftManIdx);
-		sSkillType sung = new sSkillType();
+		sSkillType skill = new sSkillType();
 
 		// Here a slot qualifies on InheritRate > 0 alone.
 		for (byte i = 2; i < 5; i++)
 		{
-			sung = Singleton<GData>.Inst.GetSkillData(sllimdz.SkillAy[i].Id);
+			skill = Singleton<GData>.Inst.GetSkillData(sllimdz.SkillAy[i].Id);
 
-			if (sung.InheritRate > 0)
+			if (skill.InheritRate > 0)
 			{
 				SelectSkillIdx = i;	//最初的可繼承技能索引Index
 				break;
