@@ -1005,9 +1005,9 @@ public class UI104_Mail : BaseUGUI
 			Singleton<GMessage>.Inst.ShowMessage(EMessageType.Special, GText.Get(90004, new string[0]));
 			return;
 		}
-		// Messages longer than 100 characters, measured after GetRealString, are rejected and the
-		// text box is cleared. This is the same value as MAX_SEND_TEXT_CHAR.
-		if (GText.GetRealString(this.SendText.text).Length > 100)
+		// Messages longer than MAX_SEND_TEXT_CHAR characters, measured after GetRealString, are
+		// rejected and the text box is cleared.
+		if (GText.GetRealString(this.SendText.text).Length > MAX_SEND_TEXT_CHAR)
 		{
 			this.SendText.text = string.Empty;
 			Singleton<GMessage>.Inst.ShowMessage(EMessageType.Special, GText.Get(90005, new string[0]));
