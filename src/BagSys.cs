@@ -275,26 +275,22 @@ public class BagSys : Singleton<BagSys> {
 			Singleton<GMessage>.Inst.ShowMessageBoxByCheckValue(GText.Get(20172u), GText.Get(20173u), 1, num, 1, null, new OnClickEvent3(this.MultiItemEvent), string.Empty);
 		}
 		else if (mItemInfoData.Kind == GUtil.ToByte<ItemSys.eItemKind>(ItemSys.eItemKind.TreasureBox_194)) {
-			int num2;
-			if (totalNum >= (ushort)50) {
-				num2 = 50;
+			if (totalNum >= TREASUREBOX_194_USE_LIMIT) {
+				num = TREASUREBOX_194_USE_LIMIT;
 			}
 			else {
-				num2 = (int)totalNum;
+				num = (int)totalNum;
 			}
-			num = num2;
 			string tip = string.Format(GText.Get(36165u), GText.ColorText(mItemInfoData.Name, GColor.GetColorLv(mItemInfoData.ColorLv)), "{0}", num);
 			Singleton<GMessage>.Inst.ShowMessageBoxByCheckValue(GText.Get(20172u), tip, 1, num, 1, null, new OnClickEvent3(this.MultiItemEvent), string.Empty);
 		}
 		else {
-			int num3;
 			if (totalNum >= (ushort)255) {
-				num3 = 255;
+				num = 255;
 			}
 			else {
-				num3 = (int)totalNum;
+				num = (int)totalNum;
 			}
-			num = num3;
 			string tip2 = string.Format(GText.Get(36165u), GText.ColorText(mItemInfoData.Name, GColor.GetColorLv(mItemInfoData.ColorLv)), "{0}", num);
 			Singleton<GMessage>.Inst.ShowMessageBoxByCheckValue(GText.Get(20172u), tip2, 1, num, 1, null, new OnClickEvent3(this.MultiItemEvent), string.Empty);
 		}
@@ -1456,7 +1452,7 @@ public class BagSys : Singleton<BagSys> {
 	}
 
 	public void GetPorableShopInfo() {
-		Singleton<GPlayerData>.Inst.GetPortalCommand(10005, new Action<PortalConsume>(this.TransferCallBack));
+		Singleton<GPlayerData>.Inst.GetPortalCommand(TRANSFER_IDX, new Action<PortalConsume>(this.TransferCallBack));
 	}
 
 	public void TransferCallBack(PortalConsume data) {
@@ -1465,7 +1461,7 @@ public class BagSys : Singleton<BagSys> {
 	}
 
 	private void SellTransfer() {
-		ushort bagItemTotalNum = GFunction.GetBagItemTotalNum(6566);
+		ushort bagItemTotalNum = GFunction.GetBagItemTotalNum(PORTABLE_SHOP_ITEM_ID);
 		Color color = default(Color);
 		if (bagItemTotalNum == 0) {
 			color = GColor.CarrotRed;
@@ -1498,7 +1494,7 @@ public class BagSys : Singleton<BagSys> {
 	/// that.
 	/// </summary>
 	private bool CheckPortableShopItem() {
-		return GFunction.CheckBagItem(6566) && GFunction.TryGetItemInfo(6566, 1u, out mItemInfoData);
+		return GFunction.CheckBagItem(PORTABLE_SHOP_ITEM_ID) && GFunction.TryGetItemInfo(PORTABLE_SHOP_ITEM_ID, 1u, out mItemInfoData);
 	}
 
 	/// <summary>
