@@ -11,14 +11,12 @@ using MyIails;
 public class TSM_EventCondition
 {
 	/// <summary>
-	/// Sentinel for an unset ValueAy slot. The handlers compare against the literal 2147483647
-	/// rather than this name, so the two must stay equal.
+	/// Sentinel for an unset ValueAy slot.
 	/// </summary>
 	private const int INVALID_EVENT_VALUE = 2147483647;
 
 	/// <summary>
-	/// Sentinel for an unset ConditionStart or ConditionEnd in an operation. CheckCondition
-	/// compares against the literal 255.
+	/// Sentinel for an unset ConditionStart or ConditionEnd in an operation.
 	/// </summary>
 	private const ushort INVALID_INDEX = 255;
 
@@ -190,7 +188,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		if (ValueAy[11] != 2147483647)
+		if (ValueAy[11] != INVALID_EVENT_VALUE)
 		{
 			num = Singleton<GData>.Inst.ServerDateTime.Year;
 			if (ValueAy[11] > num)
@@ -198,7 +196,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		if (ValueAy[12] != 2147483647)
+		if (ValueAy[12] != INVALID_EVENT_VALUE)
 		{
 			num = Singleton<GData>.Inst.ServerDateTime.Month;
 			if (ValueAy[12] > num)
@@ -206,7 +204,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		if (ValueAy[13] != 2147483647)
+		if (ValueAy[13] != INVALID_EVENT_VALUE)
 		{
 			num = Singleton<GData>.Inst.ServerDateTime.Day;
 			if (ValueAy[13] > num)
@@ -214,7 +212,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		if (ValueAy[14] != 2147483647)
+		if (ValueAy[14] != INVALID_EVENT_VALUE)
 		{
 			num = Singleton<GData>.Inst.ServerDateTime.Hour;
 			if (ValueAy[14] > num)
@@ -222,7 +220,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		if (ValueAy[15] != 2147483647)
+		if (ValueAy[15] != INVALID_EVENT_VALUE)
 		{
 			num = Singleton<GData>.Inst.ServerDateTime.Minute;
 			if (ValueAy[15] > num)
@@ -230,7 +228,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		if (ValueAy[16] != 2147483647)
+		if (ValueAy[16] != INVALID_EVENT_VALUE)
 		{
 			num = Singleton<GData>.Inst.ServerDateTime.Year;
 			if (ValueAy[16] < num)
@@ -238,7 +236,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		if (ValueAy[17] != 2147483647)
+		if (ValueAy[17] != INVALID_EVENT_VALUE)
 		{
 			num = Singleton<GData>.Inst.ServerDateTime.Month;
 			if (ValueAy[17] < num)
@@ -246,7 +244,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		if (ValueAy[18] != 2147483647)
+		if (ValueAy[18] != INVALID_EVENT_VALUE)
 		{
 			num = Singleton<GData>.Inst.ServerDateTime.Day;
 			if (ValueAy[18] < num)
@@ -254,7 +252,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		if (ValueAy[19] != 2147483647)
+		if (ValueAy[19] != INVALID_EVENT_VALUE)
 		{
 			num = Singleton<GData>.Inst.ServerDateTime.Hour;
 			if (ValueAy[19] < num)
@@ -262,7 +260,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		if (ValueAy[20] != 2147483647)
+		if (ValueAy[20] != INVALID_EVENT_VALUE)
 		{
 			num = Singleton<GData>.Inst.ServerDateTime.Minute;
 			if (ValueAy[20] < num)
@@ -279,7 +277,7 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_103(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			return false;
 		}
@@ -290,7 +288,7 @@ public class TSM_EventCondition
 			return true;
 		}
 		int num = 3;
-		if (ValueAy[3] != 2147483647)
+		if (ValueAy[3] != INVALID_EVENT_VALUE)
 		{
 			num = ValueAy[3];
 		}
@@ -316,7 +314,7 @@ public class TSM_EventCondition
 					break;
 				}
 			}
-			if (ValueAy[6] != 2147483647)
+			if (ValueAy[6] != INVALID_EVENT_VALUE)
 			{
 				// Job is read from the first warrior's template, which assumes GetWarrior(0)
 				// exists.
@@ -337,7 +335,7 @@ public class TSM_EventCondition
 					break;
 				}
 			}
-			if (ValueAy[7] != 2147483647)
+			if (ValueAy[7] != INVALID_EVENT_VALUE)
 			{
 				byte arms = Singleton<GPlayerData>.Inst.Arms;
 				switch (num2)
@@ -370,7 +368,7 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_104(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			return false;
 		}
@@ -379,7 +377,7 @@ public class TSM_EventCondition
 			contex.State = eEventContextState.Ctxt_RunEnd;
 			return true;
 		}
-		if (ValueAy[2] == 2147483647)
+		if (ValueAy[2] == INVALID_EVENT_VALUE)
 		{
 			return false;
 		}
@@ -387,11 +385,11 @@ public class TSM_EventCondition
 		// index 2, or the final pair must be terminated by an unset kind.
 		for (int i = 3; i < ValueAy.Length; i += 2)
 		{
-			if (ValueAy[i] == 2147483647)
+			if (ValueAy[i] == INVALID_EVENT_VALUE)
 			{
 				break;
 			}
-			if (ValueAy[i + 1] != 2147483647)
+			if (ValueAy[i + 1] != INVALID_EVENT_VALUE)
 			{
 				switch (ValueAy[i])
 				{
@@ -514,7 +512,7 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_107(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			return false;
 		}
@@ -526,7 +524,7 @@ public class TSM_EventCondition
 		sSaveMan warrior = Singleton<GPlayerData>.Inst.GetWarrior(0);
 		for (int i = 6; i <= 10; i++)
 		{
-			if (ValueAy[i] == 2147483647)
+			if (ValueAy[i] == INVALID_EVENT_VALUE)
 			{
 				return true;
 			}
@@ -548,7 +546,7 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_108(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647 || ValueAy[2] == 2147483647 || ValueAy[7] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE || ValueAy[2] == INVALID_EVENT_VALUE || ValueAy[7] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -565,7 +563,7 @@ public class TSM_EventCondition
 		}
 		for (int i = 2; i <= 5; i++)
 		{
-			if (ValueAy[i] != 2147483647 && ValueAy[i + 5] != 2147483647)
+			if (ValueAy[i] != INVALID_EVENT_VALUE && ValueAy[i + 5] != INVALID_EVENT_VALUE)
 			{
 				int itemID = ValueAy[i];
 				int value = ValueAy[i + 5];
@@ -586,7 +584,7 @@ public class TSM_EventCondition
 		}
 		for (int j = 11; j <= 15; j++)
 		{
-			if (ValueAy[j] != 2147483647 && ValueAy[j + 5] != 2147483647)
+			if (ValueAy[j] != INVALID_EVENT_VALUE && ValueAy[j + 5] != INVALID_EVENT_VALUE)
 			{
 				int itemID2 = ValueAy[j];
 				int value2 = ValueAy[j + 5];
@@ -737,7 +735,7 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_112(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			return false;
 		}
@@ -766,7 +764,7 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_114(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			return false;
 		}
@@ -774,7 +772,7 @@ public class TSM_EventCondition
 		{
 			return false;
 		}
-		if (ValueAy[6] == 2147483647)
+		if (ValueAy[6] == INVALID_EVENT_VALUE)
 		{
 			return false;
 		}
@@ -784,7 +782,7 @@ public class TSM_EventCondition
 		case 1:
 			for (int i = 6; i <= 10; i++)
 			{
-				if (ValueAy[i] == 2147483647)
+				if (ValueAy[i] == INVALID_EVENT_VALUE)
 				{
 					break;
 				}
@@ -797,7 +795,7 @@ public class TSM_EventCondition
 		case 2:
 			for (int j = 6; j <= 10; j++)
 			{
-				if (ValueAy[j] == 2147483647)
+				if (ValueAy[j] == INVALID_EVENT_VALUE)
 				{
 					break;
 				}
@@ -810,7 +808,7 @@ public class TSM_EventCondition
 		case 3:
 			for (int k = 6; k <= 10; k++)
 			{
-				if (ValueAy[k] == 2147483647)
+				if (ValueAy[k] == INVALID_EVENT_VALUE)
 				{
 					return false;
 				}
@@ -832,7 +830,7 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_115(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			return false;
 		}
@@ -844,7 +842,7 @@ public class TSM_EventCondition
 		{
 			return false;
 		}
-		if (ValueAy[6] == 2147483647)
+		if (ValueAy[6] == INVALID_EVENT_VALUE)
 		{
 			return false;
 		}
@@ -852,11 +850,11 @@ public class TSM_EventCondition
 		{
 			for (int i = 6; i <= 10; i++)
 			{
-				if (ValueAy[i] == 2147483647)
+				if (ValueAy[i] == INVALID_EVENT_VALUE)
 				{
 					break;
 				}
-				if (ValueAy[i + 5] == 2147483647)
+				if (ValueAy[i + 5] == INVALID_EVENT_VALUE)
 				{
 					return false;
 				}
@@ -874,11 +872,11 @@ public class TSM_EventCondition
 		}
 		for (int j = 6; j <= 10; j++)
 		{
-			if (ValueAy[j] == 2147483647)
+			if (ValueAy[j] == INVALID_EVENT_VALUE)
 			{
 				break;
 			}
-			if (ValueAy[j + 5] == 2147483647)
+			if (ValueAy[j + 5] == INVALID_EVENT_VALUE)
 			{
 				return false;
 			}
@@ -907,7 +905,7 @@ public class TSM_EventCondition
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
 		}
-		if (ValueAy[6] == 2147483647)
+		if (ValueAy[6] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -916,11 +914,11 @@ public class TSM_EventCondition
 		{
 			for (int i = 6; i <= 10; i++)
 			{
-				if (ValueAy[i] == 2147483647)
+				if (ValueAy[i] == INVALID_EVENT_VALUE)
 				{
 					break;
 				}
-				if (ValueAy[i + 5] == 2147483647)
+				if (ValueAy[i + 5] == INVALID_EVENT_VALUE)
 				{
 					break;
 				}
@@ -975,7 +973,7 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_120(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return true;
@@ -993,25 +991,25 @@ public class TSM_EventCondition
 		if (ValueAy[2] == 3)
 		{
 			sSaveMan warrior = Singleton<GPlayerData>.Inst.GetWarrior(0);
-			if (ValueAy[3] == 1 && ValueAy[4] != 2147483647 && ValueAy[5] != 2147483647 && !this.DoOperator(ValueAy[4], (int)warrior.Level.Lv, ValueAy[5]))
+			if (ValueAy[3] == 1 && ValueAy[4] != INVALID_EVENT_VALUE && ValueAy[5] != INVALID_EVENT_VALUE && !this.DoOperator(ValueAy[4], (int)warrior.Level.Lv, ValueAy[5]))
 			{
 				return false;
 			}
-			if (ValueAy[6] == 1 && ValueAy[7] != 2147483647 && ValueAy[8] != 2147483647 && !this.DoOperator(ValueAy[7], (int)Singleton<GData>.Inst.GetRankData(warrior.Officer).OfficeLevel, ValueAy[8]))
+			if (ValueAy[6] == 1 && ValueAy[7] != INVALID_EVENT_VALUE && ValueAy[8] != INVALID_EVENT_VALUE && !this.DoOperator(ValueAy[7], (int)Singleton<GData>.Inst.GetRankData(warrior.Officer).OfficeLevel, ValueAy[8]))
 			{
 				return false;
 			}
 		}
 		else
 		{
-			if (ValueAy[11] == 2147483647)
+			if (ValueAy[11] == INVALID_EVENT_VALUE)
 			{
 				contex.State = eEventContextState.Ctxt_Error;
 				return true;
 			}
 			for (int i = 11; i <= 19; i++)
 			{
-				if (ValueAy[i] == 2147483647)
+				if (ValueAy[i] == INVALID_EVENT_VALUE)
 				{
 					break;
 				}
@@ -1026,11 +1024,11 @@ public class TSM_EventCondition
 					for (int j = 0; j < warrior2.Count; j++)
 					{
 						saveMan = warrior2[j];
-						if (ValueAy[3] == 1 && ValueAy[4] != 2147483647 && ValueAy[5] != 2147483647 && !this.DoOperator(ValueAy[4], (int)saveMan.Level.Lv, ValueAy[5]))
+						if (ValueAy[3] == 1 && ValueAy[4] != INVALID_EVENT_VALUE && ValueAy[5] != INVALID_EVENT_VALUE && !this.DoOperator(ValueAy[4], (int)saveMan.Level.Lv, ValueAy[5]))
 						{
 							return false;
 						}
-						if (ValueAy[6] == 1 && ValueAy[7] != 2147483647 && ValueAy[8] != 2147483647 && !this.DoOperator(ValueAy[7], (int)Singleton<GData>.Inst.GetRankData(saveMan.Officer).OfficeLevel, ValueAy[8]))
+						if (ValueAy[6] == 1 && ValueAy[7] != INVALID_EVENT_VALUE && ValueAy[8] != INVALID_EVENT_VALUE && !this.DoOperator(ValueAy[7], (int)Singleton<GData>.Inst.GetRankData(saveMan.Officer).OfficeLevel, ValueAy[8]))
 						{
 							return false;
 						}
@@ -1044,11 +1042,11 @@ public class TSM_EventCondition
 					{
 						return false;
 					}
-					if (ValueAy[3] == 1 && ValueAy[4] != 2147483647 && ValueAy[5] != 2147483647 && !this.DoOperator(ValueAy[4], (int)saveMan.Level.Lv, ValueAy[5]))
+					if (ValueAy[3] == 1 && ValueAy[4] != INVALID_EVENT_VALUE && ValueAy[5] != INVALID_EVENT_VALUE && !this.DoOperator(ValueAy[4], (int)saveMan.Level.Lv, ValueAy[5]))
 					{
 						return false;
 					}
-					if (ValueAy[6] == 1 && ValueAy[7] != 2147483647 && ValueAy[8] != 2147483647 && !this.DoOperator(ValueAy[7], (int)Singleton<GData>.Inst.GetRankData(saveMan.Officer).OfficeLevel, ValueAy[8]))
+					if (ValueAy[6] == 1 && ValueAy[7] != INVALID_EVENT_VALUE && ValueAy[8] != INVALID_EVENT_VALUE && !this.DoOperator(ValueAy[7], (int)Singleton<GData>.Inst.GetRankData(saveMan.Officer).OfficeLevel, ValueAy[8]))
 					{
 						return false;
 					}
@@ -1075,7 +1073,7 @@ public class TSM_EventCondition
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
 		}
-		if (ValueAy[11] == 2147483647 || ValueAy[21] == 2147483647)
+		if (ValueAy[11] == INVALID_EVENT_VALUE || ValueAy[21] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -1083,11 +1081,11 @@ public class TSM_EventCondition
 		bool flag = ValueAy[1] == 3;
 		for (int i = 11; i <= 15; i++)
 		{
-			if (ValueAy[i] == 2147483647)
+			if (ValueAy[i] == INVALID_EVENT_VALUE)
 			{
 				break;
 			}
-			if (ValueAy[i + 10] == 2147483647)
+			if (ValueAy[i + 10] == INVALID_EVENT_VALUE)
 			{
 				break;
 			}
@@ -1135,12 +1133,12 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_128(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
 		}
-		if (ValueAy[6] == 2147483647)
+		if (ValueAy[6] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -1201,7 +1199,7 @@ public class TSM_EventCondition
 			return false;
 		}
 		bool flag2 = ValueAy[1] == 1;
-		if (ValueAy[6] == 2147483647)
+		if (ValueAy[6] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -1212,7 +1210,7 @@ public class TSM_EventCondition
 			return false;
 		}
 		DeviceData device = MonoSingleton<DeviceManager>.Inst.GetDevice((ushort)ValueAy[7]);
-		if (ValueAy[8] != 2147483647)
+		if (ValueAy[8] != INVALID_EVENT_VALUE)
 		{
 			if (!GFunction.CheckClamp(ValueAy[8], 1, 2))
 			{
@@ -1221,7 +1219,7 @@ public class TSM_EventCondition
 			}
 			flag = (ValueAy[8] == 1 == (device != null && device.roleControl.gameObject.activeSelf));
 		}
-		if (ValueAy[9] != 2147483647)
+		if (ValueAy[9] != INVALID_EVENT_VALUE)
 		{
 			if (!GFunction.CheckClamp(ValueAy[9], 1, 2))
 			{
@@ -1256,7 +1254,7 @@ public class TSM_EventCondition
 			contex.State = eEventContextState.Ctxt_RunEnd;
 			return false;
 		}
-		if (!GFunction.CheckClamp(ValueAy[6], 1, 10) || ValueAy[11] == 2147483647 || ValueAy[16] == 2147483647)
+		if (!GFunction.CheckClamp(ValueAy[6], 1, 10) || ValueAy[11] == INVALID_EVENT_VALUE || ValueAy[16] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -1269,11 +1267,11 @@ public class TSM_EventCondition
 			{
 				break;
 			}
-			if (ValueAy[i + 5] == 2147483647)
+			if (ValueAy[i + 5] == INVALID_EVENT_VALUE)
 			{
 				break;
 			}
-			if (ValueAy[i + 10] == 2147483647)
+			if (ValueAy[i + 10] == INVALID_EVENT_VALUE)
 			{
 				break;
 			}
@@ -1282,7 +1280,7 @@ public class TSM_EventCondition
 				return false;
 			}
 		}
-		return (!GFunction.CheckClamp(ValueAy[21], 1, 10) || (ValueAy[26] == 2147483647 || ValueAy[27] == 2147483647) || this.DoOperator(ValueAy[21], (int)MonoSingleton<SceneSys>.Inst.GetSceneFlag((byte)ValueAy[26]).Status, ValueAy[27]));
+		return (!GFunction.CheckClamp(ValueAy[21], 1, 10) || (ValueAy[26] == INVALID_EVENT_VALUE || ValueAy[27] == INVALID_EVENT_VALUE) || this.DoOperator(ValueAy[21], (int)MonoSingleton<SceneSys>.Inst.GetSceneFlag((byte)ValueAy[26]).Status, ValueAy[27]));
 	}
 
 	/// <summary>
@@ -1292,7 +1290,7 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_135(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -1307,7 +1305,7 @@ public class TSM_EventCondition
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
 		}
-		if (ValueAy[6] == 2147483647)
+		if (ValueAy[6] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -1315,7 +1313,7 @@ public class TSM_EventCondition
 		bool flag = ValueAy[2] == 7;
 		for (int i = 6; i <= 14; i++)
 		{
-			if (ValueAy[i] == 2147483647)
+			if (ValueAy[i] == INVALID_EVENT_VALUE)
 			{
 				break;
 			}
@@ -1416,7 +1414,7 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_166(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return true;
@@ -1426,11 +1424,11 @@ public class TSM_EventCondition
 			contex.State = eEventContextState.Ctxt_RunEnd;
 			return true;
 		}
-		if (ValueAy[2] != 2147483647 && ValueAy[3] != 2147483647 && ValueAy[4] != 2147483647 && !this.DoOperator(ValueAy[3], GFunction.GetItemValueByID((ushort)ValueAy[2]), GFunction.GetItemValueByID((ushort)ValueAy[4])))
+		if (ValueAy[2] != INVALID_EVENT_VALUE && ValueAy[3] != INVALID_EVENT_VALUE && ValueAy[4] != INVALID_EVENT_VALUE && !this.DoOperator(ValueAy[3], GFunction.GetItemValueByID((ushort)ValueAy[2]), GFunction.GetItemValueByID((ushort)ValueAy[4])))
 		{
 			return false;
 		}
-		return ValueAy[7] == 2147483647 || ValueAy[8] == 2147483647 || ValueAy[9] == 2147483647 || this.DoOperator(ValueAy[8], (int)Singleton<GPlayerData>.Inst.GetDynamicFlag((ushort)ValueAy[7]).Status, (int)Singleton<GPlayerData>.Inst.GetDynamicFlag((ushort)ValueAy[9]).Status);
+		return ValueAy[7] == INVALID_EVENT_VALUE || ValueAy[8] == INVALID_EVENT_VALUE || ValueAy[9] == INVALID_EVENT_VALUE || this.DoOperator(ValueAy[8], (int)Singleton<GPlayerData>.Inst.GetDynamicFlag((ushort)ValueAy[7]).Status, (int)Singleton<GPlayerData>.Inst.GetDynamicFlag((ushort)ValueAy[9]).Status);
 	}
 
 	/// <summary>
@@ -1438,11 +1436,11 @@ public class TSM_EventCondition
 	/// </summary>
 	private bool Condition_167(GameObject TriggerObj, EventContext contex, ref int[] ValueAy)
 	{
-		if (ValueAy[1] != 2147483647)
+		if (ValueAy[1] != INVALID_EVENT_VALUE)
 		{
 			return Singleton<FormationSys>.Inst.CheckOnlyGroupInTeam((ushort)ValueAy[1], (int)Singleton<GPlayerData>.Inst.GetNowTeam());
 		}
-		if (ValueAy[2] != 2147483647)
+		if (ValueAy[2] != INVALID_EVENT_VALUE)
 		{
 			return Singleton<FormationSys>.Inst.CheckWarIDInTeam((ushort)ValueAy[2], (int)Singleton<GPlayerData>.Inst.GetNowTeam());
 		}
@@ -1474,7 +1472,7 @@ public class TSM_EventCondition
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
 		}
-		if (ValueAy[1] == 2147483647 || !GFunction.CheckClamp(ValueAy[1], 1, 2))
+		if (ValueAy[1] == INVALID_EVENT_VALUE || !GFunction.CheckClamp(ValueAy[1], 1, 2))
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -1499,7 +1497,7 @@ public class TSM_EventCondition
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
 		}
-		if (ValueAy[1] == 2147483647)
+		if (ValueAy[1] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -1568,7 +1566,7 @@ public class TSM_EventCondition
 			}
 			if (ValueAy[2] == 1)
 			{
-				if (ValueAy[6] == 2147483647)
+				if (ValueAy[6] == INVALID_EVENT_VALUE)
 				{
 					contex.State = eEventContextState.Ctxt_Error;
 					return false;
@@ -1576,7 +1574,7 @@ public class TSM_EventCondition
 				List<int> list = null;
 				for (int i = 6; i <= 10; i++)
 				{
-					if (ValueAy[i] == 2147483647)
+					if (ValueAy[i] == INVALID_EVENT_VALUE)
 					{
 						break;
 					}
@@ -1685,11 +1683,11 @@ public class TSM_EventCondition
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
 		}
-		if (ValueAy[2] != 2147483647)
+		if (ValueAy[2] != INVALID_EVENT_VALUE)
 		{
 			return this.DoOperator(ValueAy[1], (int)MonoSingleton<BattleActShow>.Inst.Round, ValueAy[2]);
 		}
-		if (ValueAy[3] == 2147483647)
+		if (ValueAy[3] == INVALID_EVENT_VALUE)
 		{
 			contex.State = eEventContextState.Ctxt_Error;
 			return false;
@@ -1704,7 +1702,7 @@ public class TSM_EventCondition
 	/// </summary>
 	public bool CheckCondition(GameObject TriggerObj, ref sEvent evt, ref sEventOperation Operation, EventContext context)
 	{
-		if (Operation.ConditionStart == 255 || Operation.ConditionEnd == 255)
+		if (Operation.ConditionStart == INVALID_INDEX || Operation.ConditionEnd == INVALID_INDEX)
 		{
 			context.State = eEventContextState.Ctxt_Error;
 			return false;
