@@ -234,7 +234,7 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
     }
     if (!resetui)
       return;
-    UI131_ChangeSkill component = MonoSingleton<UGUIManager>.Inst.GetUIComponent(131) as UI131_ChangeSkill;
+    UI131_ChangeSkill component = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.ChangeSkill) as UI131_ChangeSkill;
     if (!((UnityEngine.Object) component != (UnityEngine.Object) null) || !((Behaviour) component).isActiveAndEnabled)
       return;
     component.ResetUI(!resetui);
@@ -327,7 +327,7 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
     switch (kind)
     {
       case 1:
-        UI131_ChangeSkill component1 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(131) as UI131_ChangeSkill;
+        UI131_ChangeSkill component1 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.ChangeSkill) as UI131_ChangeSkill;
         if ((UnityEngine.Object) component1 != (UnityEngine.Object) null && ((Behaviour) component1).isActiveAndEnabled)
           component1.ResetUI(false);
         // Looked up with the same UI number 131 as above.
@@ -384,7 +384,7 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
     switch (kind)
     {
       case 1:
-        UI131_ChangeSkill component = MonoSingleton<UGUIManager>.Inst.GetUIComponent(131) as UI131_ChangeSkill;
+        UI131_ChangeSkill component = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.ChangeSkill) as UI131_ChangeSkill;
         if ((UnityEngine.Object) component != (UnityEngine.Object) null && ((Behaviour) component).isActiveAndEnabled)
         {
           // The list and swap candidates are rebuilt before ResetUI so it reads the post-swap
@@ -445,7 +445,7 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
         this.mLvAy[(int) bufToByte2] = bufToByte3;
       index = (byte) ((uint) index + 1U);
     }
-    UI131_ChangeSkill component = MonoSingleton<UGUIManager>.Inst.GetUIComponent(131) as UI131_ChangeSkill;
+    UI131_ChangeSkill component = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.ChangeSkill) as UI131_ChangeSkill;
     if ((UnityEngine.Object) component != (UnityEngine.Object) null && ((Behaviour) component).isActiveAndEnabled)
       component.ResetUI(false);
     if (!this.mIsSendGetLv)

@@ -381,7 +381,7 @@ public class CollectionSys : Singleton<CollectionSys>, IWatcher<UpdateVipLvEvent
 
     void ResetCollectionUI()
     {
-        UI059_Collection ui = MonoSingleton<UGUIManager>.Inst.GetUIComponent(59) as UI059_Collection;
+        UI059_Collection ui = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.Collection) as UI059_Collection;
         if (ui)
         {
             ui.ResetUI();

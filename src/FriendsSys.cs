@@ -226,7 +226,7 @@ public class FriendsSys : Singleton<FriendsSys>
 		}
 		if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(108))
 		{
-			UI108_Info uI108_Info = MonoSingleton<UGUIManager>.Inst.GetUIComponent(108) as UI108_Info;
+			UI108_Info uI108_Info = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.Info) as UI108_Info;
 			uI108_Info.SetFriendsUIStatus();
 		}
 		if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(105))
@@ -534,7 +534,7 @@ public class FriendsSys : Singleton<FriendsSys>
 			{
 				this.friendsUI.Button_ChangeMissionOnClick((byte)this.friendsUI.NowStage);
 			}
-			UI104_Mail mail = MonoSingleton<UGUIManager>.Inst.GetUIComponent(104) as UI104_Mail;
+			UI104_Mail mail = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.Mail) as UI104_Mail;
 			if (mail != null && mail.FriendGObj.activeInHierarchy)
 			{
 				mail.ShowFriendsList();
@@ -900,7 +900,7 @@ public class FriendsSys : Singleton<FriendsSys>
         {
             if (this.mFriendsUI == null)
             {
-                this.mFriendsUI = (MonoSingleton<UGUIManager>.Inst.GetUIComponent(105) as UI105_Friends);
+                this.mFriendsUI = (MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.Friends) as UI105_Friends);
             }
             return this.mFriendsUI;
         }

@@ -23,7 +23,7 @@ public class GMessage : Singleton<GMessage>
 	{
 		get
 		{
-			return MonoSingleton<UGUIManager>.Inst.GetUIComponent(5) as UI005_AllMessage;
+			return MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.AllMessage) as UI005_AllMessage;
 		}
 	}
 

@@ -363,7 +363,7 @@ public partial class MagicBoxSys : Singleton<MagicBoxSys>
             this.CheckState();
             if (MonoSingleton<UGUIManager>.Inst.IsUIVisible(19))
             {
-                UI019_MagicBox ui019_MagicBox = MonoSingleton<UGUIManager>.Inst.GetUIComponent(19) as UI019_MagicBox;
+                UI019_MagicBox ui019_MagicBox = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.MagicBox) as UI019_MagicBox;
                 if (ui019_MagicBox)
                 {
                     ui019_MagicBox.SetUI();
@@ -614,7 +614,7 @@ public partial class MagicBoxSys : Singleton<MagicBoxSys>
                             num
                         )));
                     Singleton<MagicBoxSys>.Inst.MagicBoxValue = sRoleWordCountInfo.Now;
-                    UI019_MagicBox ui019_MagicBox = MonoSingleton<UGUIManager>.Inst.GetUIComponent(19) as UI019_MagicBox;
+                    UI019_MagicBox ui019_MagicBox = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.MagicBox) as UI019_MagicBox;
                     if (ui019_MagicBox)
                     {
                         ui019_MagicBox.ResetInfo();

@@ -10,7 +10,7 @@ public class SwornSys : Singleton<SwornSys>
         {
             if (mSwornUI == null)
             {
-                mSwornUI = MonoSingleton<UGUIManager>.Inst.GetUIComponent(113) as UI113_Sworn;
+                mSwornUI = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.SwornUI) as UI113_Sworn;
             }
             return mSwornUI;
         }

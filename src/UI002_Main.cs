@@ -221,7 +221,7 @@ public partial class UI002_Main : BaseUGUI, IWatcher<ESceneStatus>
 	{
 		get
 		{
-			return MonoSingleton<UGUIManager>.Inst.GetUIComponent(4) as UI004_Loading;
+			return MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.UI004_Loading) as UI004_Loading;
 		}
 	}
 	#endregion

@@ -46,7 +46,7 @@ public class UI029_FormationList : BaseUGUI {
             }
         }
         else if (mUIState == UIState.Set) {
-            var page = MonoSingleton<UGUIManager>.Inst.GetUIComponent(13) as UI013_Formation;
+            var page = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.WarriorFormationUI) as UI013_Formation;
             if (page != null) {
                 page.UpdateUI();
             }
@@ -246,7 +246,7 @@ public class UI029_FormationList : BaseUGUI {
             Singleton<FormationSys>.Inst.mOpenUIflag = true;
 
 
-            var page = MonoSingleton<UGUIManager>.Inst.GetUIComponent(28) as UI028_FormationLvUp;
+            var page = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.FormationLvUp) as UI028_FormationLvUp;
             page.UI029Back();
             MonoSingleton<UGUIManager>.Inst.CloseUI(29, true);
         }
