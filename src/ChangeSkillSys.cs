@@ -235,7 +235,7 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
     if (!resetui)
       return;
     UI131_ChangeSkill component = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.ChangeSkill) as UI131_ChangeSkill;
-    if (!((UnityEngine.Object) component != (UnityEngine.Object) null) || !((Behaviour) component).isActiveAndEnabled)
+    if (component == null || !component.isActiveAndEnabled)
       return;
     component.ResetUI(!resetui);
   }
@@ -328,11 +328,11 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
     {
       case 1:
         UI131_ChangeSkill component1 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.ChangeSkill) as UI131_ChangeSkill;
-        if ((UnityEngine.Object) component1 != (UnityEngine.Object) null && ((Behaviour) component1).isActiveAndEnabled)
+        if (component1 != null && component1.isActiveAndEnabled)
           component1.ResetUI(false);
         // Looked up with the same UI number 131 as above.
         UI015_RoleInfo component2 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(131) as UI015_RoleInfo;
-        if ((UnityEngine.Object) component2 == (UnityEngine.Object) null || !((Behaviour) component2).isActiveAndEnabled)
+        if (component2 == null || !component2.isActiveAndEnabled)
           break;
         component2.SendSkillUpSucess();
         break;
@@ -385,7 +385,7 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
     {
       case 1:
         UI131_ChangeSkill component = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.ChangeSkill) as UI131_ChangeSkill;
-        if ((UnityEngine.Object) component != (UnityEngine.Object) null && ((Behaviour) component).isActiveAndEnabled)
+        if (component != null && component.isActiveAndEnabled)
         {
           // The list and swap candidates are rebuilt before ResetUI so it reads the post-swap
           // equipped skills. This happens only while the change-skill UI is visible.
@@ -446,7 +446,7 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
       index = (byte) ((uint) index + 1U);
     }
     UI131_ChangeSkill component = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.ChangeSkill) as UI131_ChangeSkill;
-    if ((UnityEngine.Object) component != (UnityEngine.Object) null && ((Behaviour) component).isActiveAndEnabled)
+    if (component != null && component.isActiveAndEnabled)
       component.ResetUI(false);
     if (!this.mIsSendGetLv)
       return;

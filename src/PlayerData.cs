@@ -318,7 +318,7 @@ public class PlayerData : ITrain
 
     public void ChangeStatus(byte status)
     {
-        if (!((UnityEngine.Object)this.mRoleController != (UnityEngine.Object)null) || !((UnityEngine.Object)this.mRoleController.modelController != (UnityEngine.Object)null))
+        if (this.mRoleController == null || this.mRoleController.modelController == null)
             return;
         this.mRoleController.modelController.ChangeStatus(status);
     }
@@ -375,7 +375,7 @@ public class PlayerData : ITrain
             {
                 Appearance followAppearance = this.GetFollowAppearance(this.mAppearanceData[(int)passengerIndex]);
                 Passenger passenger = this.mTrain.GetPassenger(EPassengerType.SelfWarrior, (int)passengerIndex) as Passenger;
-                if ((UnityEngine.Object)passenger != (UnityEngine.Object)null)
+                if (passenger != null)
                     passenger.UpdatePassenger(followAppearance);
             }
         }
@@ -525,7 +525,7 @@ public class PlayerData : ITrain
                 // An existing NearNpcDetecter child is reused so repeated attaches do not add a
                 // second one.
                 GameObject gameObj = GameObjectUtil.FindChildGameObjectByName(this.mRoleController.gameObject, "NearNpcDetecter");
-                if ((UnityEngine.Object)gameObj == (UnityEngine.Object)null)
+                if (gameObj == null)
                     gameObj = new GameObject();
                 collider = CommonTool.AddMissingComponent<CapsuleCollider>(gameObj);
                 gameObj.transform.SetParent(this.mRoleController.transform);
@@ -581,7 +581,7 @@ public class PlayerData : ITrain
                 component.center = new Vector3(0.0f, 1.5f, 0.0f);
                 this.mRoleController.SelfEventCollider = gameObject1;
                 GameObject gameObject2 = GameObjectUtil.FindChildGameObjectByName(this.mRoleController.gameObject, "NearNpcDetecter");
-                if ((UnityEngine.Object)gameObject2 == (UnityEngine.Object)null)
+                if (gameObject2 == null)
                     gameObject2 = new GameObject();
                 component = CommonTool.AddMissingComponent<CapsuleCollider>(gameObject2);
                 gameObject2.transform.SetParent(this.mRoleController.transform);
@@ -712,7 +712,7 @@ public class PlayerData : ITrain
             {
                 Appearance followAppearance = this.GetFollowAppearance(this.mAppearanceData[(int)passengerIndex]);
                 Passenger passenger = this.mTrain.GetPassenger(EPassengerType.SelfWarrior, (int)passengerIndex) as Passenger;
-                if ((UnityEngine.Object)passenger != (UnityEngine.Object)null)
+                if (passenger != null)
                     passenger.UpdatePassenger(followAppearance);
             }
         }
@@ -753,7 +753,7 @@ public class PlayerData : ITrain
     /// </summary>
     private void EndCreateFollowWarrior(ITrain train, Passenger passenger)
     {
-        if ((UnityEngine.Object)this.mRoleController == (UnityEngine.Object)null)
+        if (this.mRoleController == null)
         {
             MonoSingleton<PassengerManager>.Inst.UnRegister((IPassenger)passenger);
             this.mTrain.Clear();
@@ -849,7 +849,7 @@ public class PlayerData : ITrain
     {
         get
         {
-            if ((UnityEngine.Object)this.mRoleController != (UnityEngine.Object)null)
+            if (this.mRoleController != null)
                 return this.mRoleController.radius;
             // Default size used while no role is attached.
             return 0.5f;
