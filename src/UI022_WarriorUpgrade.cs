@@ -1187,7 +1187,7 @@ public class UI022_WarriorUpgrade : BaseUGUI
     public class WarriorOffice : IMain, IPnlGet
     {
         /// <summary>
-        /// The gold cost of one promotion. The 1000u checks in RefreshUI use the same amount.
+        /// The gold cost of one promotion.
         /// </summary>
         public const ushort mPayCoin = 1000;//點一次花的錢
         public GameObject mPage;
@@ -1558,8 +1558,7 @@ public class UI022_WarriorUpgrade : BaseUGUI
                     UI.mItemObj[j].Num.text = string.Empty;
                 }
             }
-            // The same 1000 as mPayCoin.
-            if (1000u <= Singleton<GPlayerData>.Inst.Money)//文字顏色
+            if (mPayCoin <= Singleton<GPlayerData>.Inst.Money)//文字顏色
                 CostCoin.color = GColor.Game_Color_21;
             else
                 CostCoin.color = GColor.Game_Color_31;
@@ -1569,7 +1568,7 @@ public class UI022_WarriorUpgrade : BaseUGUI
             // Enabled only when all four slots are satisfied and the gold covers one promotion.
             // Otherwise the red dot is also hidden.
             if (nicknunmber == 4
-                && 1000u <= Singleton<GPlayerData>.Inst.Money)
+                && mPayCoin <= Singleton<GPlayerData>.Inst.Money)
             {
                 mItemCheak = true;
                 mUpdateBtn.interactable = true;
