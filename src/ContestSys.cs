@@ -45,8 +45,7 @@ public class ContestSys : Singleton<ContestSys>, IWatcher<sLeaderMan>
     private ushort mScore;         // 本日积分
     private const byte BASE_POINTS = 15;    // 基础点数
     /// <summary>
-    /// The free-refresh limit. ShowRefreshBtnText writes a literal 5 for the same limit, so both
-    /// must change together.
+    /// The free-refresh limit.
     /// </summary>
     private const byte REFRESH_FREE_NUM = 5;   // 重整免费次数
 
@@ -354,7 +353,7 @@ public class ContestSys : Singleton<ContestSys>, IWatcher<sLeaderMan>
         // shows the diamond price of the next refresh.
         if (mReFresh.Now < REFRESH_FREE_NUM)
         {
-            string text = string.Format(GText.Get(20990), 5 - mReFresh.Now, REFRESH_FREE_NUM);
+            string text = string.Format(GText.Get(20990), REFRESH_FREE_NUM - mReFresh.Now, REFRESH_FREE_NUM);
             ContestUI.ShowRefreshStr(true, string.Format(GText.Get(20730), text));
         }
         else
