@@ -681,20 +681,7 @@ public class FactionPathMission : IArchUI, IArchUnit, IArchPage
             ExtendMax = Convert.ToByte(infoAy[136].Max);
             foreach (KeyValuePair<int, sActTransport> pair in mActTranDic)
             {
-                byte slotState = 0;
-                if (pair.Key < ExtendCount)
-                {
-                    slotState = 1;
-                    if (pair.Value.SelectIdx != 0)
-                    {
-                        slotState = 3;
-                        if (TimeSpan.Compare(new TimeSpan(pair.Value.EndTime.Ticks), new TimeSpan(Singleton<GData>.Inst.ServerDateTime.Ticks)) > 0)
-                        {
-                            slotState = 2;
-                        }
-                    }
-                }
-                cMenuNoStateDic[pair.Key] = slotState;
+                cMenuNoStateDic[pair.Key] = GetSlotState(pair.Key, pair.Value);
             }
             if (cMenuNoStateDic.ContainsKey(cMenuNo))
             {
@@ -707,31 +694,9 @@ public class FactionPathMission : IArchUI, IArchUnit, IArchPage
 
         for (byte i = 0; i < tempList.Count; i++)
         {
-            byte state = 0;
             sActTransport tempActTransport = tempList[i];
             mActTranDic.Add(i, tempActTransport);
-
-            // Slots below the extend count are unlocked. State 1 is idle, 3 is finished with a
-            // reward to claim, and 2 is still running before EndTime. Slots past the count stay at
-            // 0, which means locked.
-            if (i < ExtendCount)
-            {
-                state = 1;
-                if (tempActTransport.SelectIdx != 0)
-                {
-                    state = 3;
-                    if (TimeSpan.Compare(new TimeSpan(tempActTransport.EndTime.Ticks), new TimeSpan(Singleton<GData>.Inst.ServerDateTime.Ticks)) > 0)
-                    {
-                        state = 2;
-                    }
-                }
-            }
-            else
-            {
-                state = 0;
-            }
-
-            cMenuNoStateDic.Add(i, state);
+            cMenuNoStateDic.Add(i, GetSlotState(i, tempActTransport));
         }
         // This throws if cMenuNo is not a key, for example when the list from the server is empty
         // or shorter than the selected slot.
@@ -740,6 +705,26 @@ public class FactionPathMission : IArchUI, IArchUnit, IArchPage
         Singleton<ArchSys>.Inst.ArchUI.MenuSCRsys.RefreshData();
         Singleton<ArchSys>.Inst.ArchUI.ArchSCRsys.RefreshData();
         TimeStop = false;
+    }
+    byte GetSlotState(int slot, sActTransport tempActTransport)
+    {
+        byte state = 0;
+        // Slots below the extend count are unlocked. State 1 is idle, 3 is finished with a
+        // reward to claim, and 2 is still running before EndTime. Slots past the count stay at
+        // 0, which means locked.
+        if (slot < ExtendCount)
+        {
+            state = 1;
+            if (tempActTransport.SelectIdx != 0)
+            {
+                state = 3;
+                if (TimeSpan.Compare(new TimeSpan(tempActTransport.EndTime.Ticks), new TimeSpan(Singleton<GData>.Inst.ServerDateTime.Ticks)) > 0)
+                {
+                    state = 2;
+                }
+            }
+        }
+        return state;
     }
     public void GetActSupporttInfo(List<sActSupport> mActSupportList)
     {
