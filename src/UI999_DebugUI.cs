@@ -610,13 +610,8 @@ public class UI999_DebugUI : BaseUGUI
         if (IsSeqStarted())      //已結束，可以做新的清單
         {
            
-            mSeq = DOTween.Sequence().Pause().SetAutoKill(false).SetRecyclable(true);
             AddTweenedItem(tempTweenItem, false);
-            var itss = mTweenList.GetItems<TweenedEditItem>();
-            for(int i = 0; i < itss.Count; i++)
-            {
-                Singleton<TweenedItemSys>.Inst.SetSequenceAction(mSeq, itss[i].TweenData);
-            }
+            RebuildSeq();
 
         }
         else    //已串成一個，跳下一個出來。	
@@ -645,17 +640,23 @@ public class UI999_DebugUI : BaseUGUI
         return mSeq.IsComplete() || mSeq.IsPlaying() || mSeq.Elapsed() > 0f;
     }
 
+    /// <summary>
+    /// A fresh paused sequence holding every listed item.
+    /// </summary>
+    void RebuildSeq()
+    {
+        mSeq = DOTween.Sequence().Pause().SetAutoKill(false).SetRecyclable(true);
+        var itss = mTweenList.GetItems<TweenedEditItem>();
+        for (int i = 0; itss != null && i < itss.Count; i++)
+        {
+            Singleton<TweenedItemSys>.Inst.SetSequenceAction(mSeq, itss[i].TweenData);
+        }
+    }
+
     void DoAddTweenPlay(ref sTweenPlay play)
     {
         if (IsSeqStarted())
-        {
-            mSeq = DOTween.Sequence().Pause().SetAutoKill(false).SetRecyclable(true);
-            var itss = mTweenList.GetItems<TweenedEditItem>();
-            for (int i = 0; itss != null && i < itss.Count; i++)
-            {
-                Singleton<TweenedItemSys>.Inst.SetSequenceAction(mSeq, itss[i].TweenData);
-            }
-        }
+            RebuildSeq();
         for(int i = 0; i < play.TweenAy.Length; i++)
         {
             AddTweenedItem(play.TweenAy[i]);

@@ -50,11 +50,7 @@ namespace DG.Tweening
 
         public static bool IsPlaying(this Tween t) { return t != null && t.active && t.playing; }
 
-        /// <summary>The time played, delay left out; without loops, only the current loop's.</summary>
-        public static float Elapsed(this Tween t, bool includeLoops = true)
-        {
-            if (t == null || !t.active) return 0f;
-            return includeLoops || t.duration <= 0f ? t.elapsed : t.elapsed % t.duration;
-        }
+        /// <summary>The time played, delay left out.</summary>
+        public static float Elapsed(this Tween t) { return t != null && t.active ? t.elapsed : 0f; }
     }
 }
