@@ -397,17 +397,17 @@ public class UI027_RoleSkill : BaseUGUI
 		if (mUIKind == eUIKind.Inherit)
 		{
 			float skillRate = skill.InheritRate / 100f;	//獲得繼承成功率
-			int sungSub = Mathf.Abs(warLeft.Idea - warRight.Idea);	//左右二人相性取絶對値
+			int ideaSub = Mathf.Abs(warLeft.Idea - warRight.Idea);	//左右二人相性取絶對値
 			// Idea is treated as a position on a 256-step circle, so the gap between the two
 			// characters is the shorter way round and never exceeds 128. Example: Idea 10 and 250
 			// gives an absolute difference of 240, which becomes 256 - 240 = 16.
-			int SungSungSub = sungSub > 128 ? 256 - sungSub : sungSub;	//調整用的中間値
+			int ideaGap = ideaSub > 128 ? 256 - ideaSub : ideaSub;	//調整用的中間値
 
 			// The compatibility factor is (100 + (100 - gap) * 0.5) / 100. A gap of 0 gives 1.5, a
 			// gap of 16 gives 1.42, a gap of 100 gives 1.0 and the largest gap of 128 gives 0.86.
 			// Example: InheritRate 50 with gap 16 and the pellet active gives 0.5 * 1.42 * 1.5 =
 			// 1.065.
-			SuccessRate = skillRate * ((100 + (100 - SungSungSub) * 0.5f) * 0.01f) * StoreAdd;	//用來設定成功機率的函數
+			SuccessRate = skillRate * ((100 + (100 - ideaGap) * 0.5f) * 0.01f) * StoreAdd;	//用來設定成功機率的函數
 		}
 
 		// RightManIdx 0 means no receiver is chosen, so the rate is forced to 0 whatever the
@@ -431,7 +431,7 @@ public class UI027_RoleSkill : BaseUGUI
 		if (UpDate == true)
 		{
 			manRight = Singleton<GPlayerData>.Inst.GetWarrior(RightManIdx);
-			sSkillType sungRight = Singleton<GData>.Inst.GetSkillData(manRight.SkillAy[SelectSkillIdx].Id);
+			sSkillType skillRight = Singleton<GData>.Inst.GetSkillData(manRight.SkillAy[SelectSkillIdx].Id);
 
 			mSkillIcon[0].Icon.sprite = GFunction.GetSkillIcon(skill.Icon);
 			mSkillIcon[0].Name.text = GText.Get(skill.Name);
@@ -447,19 +447,19 @@ public class UI027_RoleSkill : BaseUGUI
 			if (SelectRight == false)
 			{
 				manRight = new sSaveMan();
-				sungRight = new sSkillType();
+				skillRight = new sSkillType();
 			}
 
 			mSkillIcon[1].Icon.gameObject.SetActive(SelectRight);
-			mSkillIcon[1].Icon.sprite = sungRight.Icon > 0 ? GFunction.GetSkillIcon(sungRight.Icon) : null;
-			mSkillIcon[1].Name.text = GText.Get(sungRight.Name);
+			mSkillIcon[1].Icon.sprite = skillRight.Icon > 0 ? GFunction.GetSkillIcon(skillRight.Icon) : null;
+			mSkillIcon[1].Name.text = GText.Get(skillRight.Name);
 			mSkillIcon[1].InfoSelf.SetActive(SelectRight);
 
 			if (SelectRight == true)
 			{
-				mSkillIcon[1].SkillBG.color = Singleton<WarriorSys>.Inst.CheckSpSkill(sungRight)
-					? GColor.Game_Color_0 : GColor.GetSkillBGColor(sungRight.UseType);
-				mSkillIcon[1].SkillKindText.text = GFunction.GetSkillKindText(sungRight.Kind, sungRight.UseType);
+				mSkillIcon[1].SkillBG.color = Singleton<WarriorSys>.Inst.CheckSpSkill(skillRight)
+					? GColor.Game_Color_0 : GColor.GetSkillBGColor(skillRight.UseType);
+				mSkillIcon[1].SkillKindText.text = GFunction.GetSkillKindText(skillRight.Kind, skillRight.UseType);
 			}
 		}
 
@@ -872,13 +872,13 @@ public class UI027_RoleSkill : BaseUGUI
 		SelectSkillIdx = byte.MaxValue;
 
 		//find all　技能欄 2,3,4　有無可繼承
-		sSaveMan sllimdz = Singleton<GPlayerData>.Inst.GetWarrior(LeftManIdx);
+		sSaveMan man = Singleton<GPlayerData>.Inst.GetWarrior(LeftManIdx);
 		sSkillType skill = new sSkillType();
 
 		// Here a slot qualifies on InheritRate > 0 alone.
 		for (byte i = 2; i < 5; i++)
 		{
-			skill = Singleton<GData>.Inst.GetSkillData(sllimdz.SkillAy[i].Id);
+			skill = Singleton<GData>.Inst.GetSkillData(man.SkillAy[i].Id);
 
 			if (skill.InheritRate > 0)
 			{
