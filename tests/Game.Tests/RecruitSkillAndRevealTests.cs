@@ -57,6 +57,46 @@ public class RecruitSkillAndRevealTests
     }
 
     /// <summary>
+    /// The role at level 45 (gift code LV45), recruit 21 (趙雲; ids 1-10 are the roles' own) at
+    /// level 1 and exp in the pool, after a new entry; then the game guide's second row opens
+    /// UI022's level page.
+    /// </summary>
+    static UI022_WarriorUpgrade RecruitOnUI022(GameServer server, string account, uint exp, out byte idx)
+    {
+        GPlayerData player = Singleton<GPlayerData>.Inst;
+        Singleton<SerialNumberInputSys>.Inst.SerialNumber = "LV45";
+        Singleton<SerialNumberInputSys>.Inst.ChangePrize();
+        TestGame.Pump(() => !GSocket.ProtocalFlag);
+        byte recruit = (byte)server.GiveWarrior(account, 21, 1);
+        Assert.True(server.GiveItem(account, (ushort)ItemSys.eItemValueKind.Exp_6, (int)exp));
+        TestGame.Reenter(() => player.GetWarrior(recruit).ID == 21 && player.Lv > 3 && player.ExpPoolValue == exp);
+        idx = recruit;
+
+        UI134_GameGuide guide = PvpTests.LoadPage<UI134_GameGuide>(134);
+        UI022_WarriorUpgrade upgrade = PvpTests.LoadPage<UI022_WarriorUpgrade>(22);
+        MonoSingleton<SceneSys>.Inst.IsLoadingComplete = true;
+        Singleton<TrainOverviewSys>.Inst.GetPageInfor();    // as the main screen's training dot builds it
+        MonoSingleton<UGUIManager>.Inst.NextPage(134, new int[0]);
+        Singleton<ReddotSys>.Inst.OnSubPageClick(1);
+        Press(guide, "BtnAction");
+        return upgrade;
+    }
+
+    /// <summary>
+    /// UI015 on the recruit: the role's page moved on to the next warrior.
+    /// </summary>
+    static UI015_RoleInfo RecruitOnUI015()
+    {
+        UI015_RoleInfo info = PvpTests.LoadPage<UI015_RoleInfo>(15);
+        Singleton<WarriorSys>.Inst.NowRoleListIdx = 0;
+        MonoSingleton<UGUIManager>.Inst.NextPage((ushort)EUINum.WarriorInfoUI, 1, 0);
+        EngineLoop.Tick();
+        info.DoClickMoveToNext();
+        EngineLoop.Tick();
+        return info;
+    }
+
+    /// <summary>
     /// A recruit at level 1 (its skills at 1) and a role above it with an exp pool: the game
     /// guide's second row leads to UI022's level page, whose one-level button (a tap through its
     /// EventTrigger) raises the recruit's level alone; on UI015 the recruit's first skill then
@@ -70,21 +110,8 @@ public class RecruitSkillAndRevealTests
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
-            UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
-            Singleton<SerialNumberInputSys>.Inst.SerialNumber = "LV45";
-            Singleton<SerialNumberInputSys>.Inst.ChangePrize();
-            TestGame.Pump(() => !GSocket.ProtocalFlag);
-            byte idx = (byte)server.GiveWarrior(ACCOUNT, 21, 1);     // 趙雲 (ids 1-10 are the roles' own)
-            Assert.True(server.GiveItem(ACCOUNT, (ushort)ItemSys.eItemValueKind.Exp_6, 100));
-            TestGame.Reenter(() => player.GetWarrior(idx).ID == 21 && player.Lv > 1 && player.ExpPoolValue == 100);
-
-            UI134_GameGuide guide = PvpTests.LoadPage<UI134_GameGuide>(134);
-            UI022_WarriorUpgrade upgrade = PvpTests.LoadPage<UI022_WarriorUpgrade>(22);
-            MonoSingleton<SceneSys>.Inst.IsLoadingComplete = true;
-            Singleton<TrainOverviewSys>.Inst.GetPageInfor();    // as the main screen's training dot builds it
-            ui.NextPage(134, new int[0]);
-            Singleton<ReddotSys>.Inst.OnSubPageClick(1);
-            Press(guide, "BtnAction");
+            byte idx;
+            UI022_WarriorUpgrade upgrade = RecruitOnUI022(server, ACCOUNT, 100, out idx);
             Assert.True(upgrade.Visible);
             Assert.Equal(UI022_WarriorUpgrade.eUIType.Updategrade, upgrade.UIState);
             Assert.Equal(idx, upgrade.mNowManIdx);
@@ -101,12 +128,7 @@ public class RecruitSkillAndRevealTests
 
             Press(upgrade, "BtnClose");
             Assert.False(upgrade.Visible);
-            UI015_RoleInfo info = PvpTests.LoadPage<UI015_RoleInfo>(15);
-            Singleton<WarriorSys>.Inst.NowRoleListIdx = 0;
-            ui.NextPage((ushort)EUINum.WarriorInfoUI, 1, 0);
-            EngineLoop.Tick();
-            info.DoClickMoveToNext();
-            EngineLoop.Tick();
+            UI015_RoleInfo info = RecruitOnUI015();
             info.DoClickSkillLvUpBtn(info.transform.Find("mSkillPageObj/mSkillIconInfo0/S01").gameObject);
             Assert.Equal(UI015_RoleInfo.CountState.Doing, info.mState);
             info.SendSkillLvUp();
@@ -130,22 +152,9 @@ public class RecruitSkillAndRevealTests
         try
         {
             GPlayerData player = Singleton<GPlayerData>.Inst;
-            UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
-            Singleton<SerialNumberInputSys>.Inst.SerialNumber = "LV45";
-            Singleton<SerialNumberInputSys>.Inst.ChangePrize();
-            TestGame.Pump(() => !GSocket.ProtocalFlag);
-            byte idx = (byte)server.GiveWarrior(ACCOUNT, 21, 1);
+            byte idx;
             uint exp = Singleton<GData>.Inst.GetPrestigeExpData(1).Exp + Singleton<GData>.Inst.GetPrestigeExpData(2).Exp;
-            Assert.True(server.GiveItem(ACCOUNT, (ushort)ItemSys.eItemValueKind.Exp_6, (int)exp));
-            TestGame.Reenter(() => player.GetWarrior(idx).ID == 21 && player.Lv > 3 && player.ExpPoolValue == exp);
-
-            UI134_GameGuide guide = PvpTests.LoadPage<UI134_GameGuide>(134);
-            UI022_WarriorUpgrade upgrade = PvpTests.LoadPage<UI022_WarriorUpgrade>(22);
-            MonoSingleton<SceneSys>.Inst.IsLoadingComplete = true;
-            Singleton<TrainOverviewSys>.Inst.GetPageInfor();
-            ui.NextPage(134, new int[0]);
-            Singleton<ReddotSys>.Inst.OnSubPageClick(1);
-            Press(guide, "BtnAction");
+            UI022_WarriorUpgrade upgrade = RecruitOnUI022(server, ACCOUNT, exp, out idx);
             Assert.Equal(idx, upgrade.mNowManIdx);
             EventTrigger tap = upgrade.transform.Find("UpdateBtn0").GetComponent<EventTrigger>();
             for (int lv = 2; lv <= 3; lv++)
@@ -162,12 +171,7 @@ public class RecruitSkillAndRevealTests
             int skills = Enumerable.Range(0, man.SkillAy.Length).TakeWhile(i => Singleton<WarriorSys>.Inst.CheckOffOpenSkill((byte)i, man.Rank)).Count();
             Assert.True(skills > 0 && man.SkillAy.Take(skills).All(x => x.Lv == 1));
             UI001_PublicInquiry box = PvpTests.LoadPage<UI001_PublicInquiry>(1);
-            UI015_RoleInfo info = PvpTests.LoadPage<UI015_RoleInfo>(15);
-            Singleton<WarriorSys>.Inst.NowRoleListIdx = 0;
-            ui.NextPage((ushort)EUINum.WarriorInfoUI, 1, 0);
-            EngineLoop.Tick();
-            info.DoClickMoveToNext();
-            EngineLoop.Tick();
+            UI015_RoleInfo info = RecruitOnUI015();
             uint money = player.Money;
             info.ClickQuickLvUpBtn();
             box.InquiryBtnAy[2].onClick.Invoke();
