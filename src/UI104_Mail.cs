@@ -223,7 +223,7 @@ public class UI104_Mail : BaseUGUI
 			// row, and both kinds are filled by this one method.
 			if (unit.ChapterObj.name != "BG_Prize")
 			{
-				if (Singleton<MailSys>.Inst.mSystemItemList.Count > 0)
+				if (count >= Singleton<MailSys>.Inst.mSystemList.Count)
 				{
 					GetItemMailData getItemMailData = Singleton<MailSys>.Inst.mSystemItemList[(int)((ushort)count - Singleton<MailSys>.Inst.mSystemList.Count)];
 					this.SetLeftTime(getItemMailData.ItemData.MailDate, unit.Text_Time);
@@ -234,6 +234,14 @@ public class UI104_Mail : BaseUGUI
 					GetItemMailData getItemMailData2 = Singleton<MailSys>.Inst.mSystemItemList[(int)((ushort)count - Singleton<MailSys>.Inst.mSystemList.Count)];
 					chapterText.text = GText.Get(getItemMailData2.ItemData.Msg.TitleID, new string[0]);
 					unit.NewObj.SetActive(Singleton<MailSys>.Inst.mSystemItemList[(int)((ushort)count - Singleton<MailSys>.Inst.mSystemList.Count)].MailFlag);
+					this.DelAllBtnObj.SetActive(true);
+				}
+				else
+				{
+					GetMailData getMailData = Singleton<MailSys>.Inst.mSystemList[count];
+					this.SetLeftTime(getMailData.MailData.MailDate, unit.Text_Time);
+					unit.Text_Chapter.text = GText.Get(getMailData.MailData.Msg.TitleID, new string[0]);
+					unit.NewObj.SetActive(getMailData.MailFlag);
 					this.DelAllBtnObj.SetActive(true);
 				}
 			}
@@ -311,7 +319,7 @@ public class UI104_Mail : BaseUGUI
 		case EMail.GM:
 			if (unit.ChapterObj.name != "BG_Prize")
 			{
-				if (Singleton<MailSys>.Inst.mGmItemList.Count > 0)
+				if (count >= Singleton<MailSys>.Inst.mGMList.Count)
 				{
 					GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGmItemList[(int)((ushort)count - Singleton<MailSys>.Inst.mGMList.Count)];
 					this.SetLeftTime(getGMMailData.gmData.MailDate, unit.Text_Time);
@@ -319,6 +327,14 @@ public class UI104_Mail : BaseUGUI
 					GetGMMailData getGMMailData2 = Singleton<MailSys>.Inst.mGmItemList[(int)((ushort)count - Singleton<MailSys>.Inst.mGMList.Count)];
 					chapterText.text = getGMMailData2.gmData.TitleMsg;
 					unit.NewObj.SetActive(Singleton<MailSys>.Inst.mGmItemList[(int)((ushort)count - Singleton<MailSys>.Inst.mGMList.Count)].MailFlag);
+					this.DelAllBtnObj.SetActive(false);
+				}
+				else
+				{
+					GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGMList[count];
+					this.SetLeftTime(getGMMailData.gmData.MailDate, unit.Text_Time);
+					unit.Text_Chapter.text = getGMMailData.gmData.TitleMsg;
+					unit.NewObj.SetActive(getGMMailData.MailFlag);
 					this.DelAllBtnObj.SetActive(false);
 				}
 			}
@@ -469,7 +485,7 @@ public class UI104_Mail : BaseUGUI
 			// both lists together holding fewer than 65536 mails.
 			if ((int)((ushort)(Singleton<MailSys>.Inst.mSystemList.Count + Singleton<MailSys>.Inst.mSystemItemList.Count)) > 0)
 			{
-				if (Singleton<MailSys>.Inst.mSystemList.Count + Singleton<MailSys>.Inst.mSystemItemList.Count > 0)
+				if (index >= Singleton<MailSys>.Inst.mSystemList.Count)
 				{
 					GetItemMailData getItemMailData = Singleton<MailSys>.Inst.mSystemItemList[(int)((ushort)index - Singleton<MailSys>.Inst.mSystemList.Count)];
 					this.SetTime(getItemMailData.ItemData.MailDate, this.MailTimeStr);
@@ -483,6 +499,14 @@ public class UI104_Mail : BaseUGUI
 					// as the row lookup above.
 					ushort itemidx = (ushort)(index - Singleton<MailSys>.Inst.mSystemList.Count);
 					this.SetPrize_Grid(itemidx);
+				}
+				else
+				{
+					GetMailData getMailData = Singleton<MailSys>.Inst.mSystemList[index];
+					this.SetTime(getMailData.MailData.MailDate, this.MailTimeStr);
+					this.MailTitleText.text = GText.Get(getMailData.MailData.Msg.TitleID, new string[0]);
+					this.MailContent.text = GText.Get(getMailData.MailData.Msg.MsgID, new string[0]);
+					this.Prize_GridSCRsys.gameObject.SetActive(false);
 				}
 				this.SystemSCRsys.RefreshData();
 			}
@@ -566,7 +590,7 @@ public class UI104_Mail : BaseUGUI
 		case EMail.GM:
 			if ((int)((ushort)(Singleton<MailSys>.Inst.mGMList.Count + Singleton<MailSys>.Inst.mGmItemList.Count)) > 0)
 			{
-				if (Singleton<MailSys>.Inst.mGMList.Count + Singleton<MailSys>.Inst.mGmItemList.Count > 0)
+				if (index >= Singleton<MailSys>.Inst.mGMList.Count)
 				{
 					GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGmItemList[(int)((ushort)index - Singleton<MailSys>.Inst.mGMList.Count)];
 					this.SetTime(getGMMailData.gmData.MailDate, this.MailTimeStr);
@@ -578,6 +602,14 @@ public class UI104_Mail : BaseUGUI
 					contentText.text = getGMMailData3.gmData.MailMsg;
 					ushort itemidx2 = (ushort)(index - Singleton<MailSys>.Inst.mGMList.Count);
 					this.SetPrize_Grid(itemidx2);
+				}
+				else
+				{
+					GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGMList[index];
+					this.SetTime(getGMMailData.gmData.MailDate, this.MailTimeStr);
+					this.MailTitleText.text = getGMMailData.gmData.TitleMsg;
+					this.MailContent.text = getGMMailData.gmData.MailMsg;
+					this.GmPrize_GridSCRsys.gameObject.SetActive(false);
 				}
 				this.GMSCRsys.RefreshData();
 			}

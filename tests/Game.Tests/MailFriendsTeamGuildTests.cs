@@ -69,6 +69,44 @@ public class MailFriendsTeamGuildTests : IDisposable
     }
 
     /// <summary>
+    /// A system notice and a GM notice (mail without items, listed before the item mail) as a
+    /// listing brings them: each tab's first row and the mail it opens are the notice's.
+    /// </summary>
+    [Fact]
+    public void NoticesHeadTheSystemAndGMTabsAndOpen()
+    {
+        TestGame.Enter(mServer.Port, "Notices");
+        UI104_Mail page = PvpTests.LoadPage<UI104_Mail>(104);
+        MonoSingleton<UGUIManager>.Inst.NextPage(104);
+        TestGame.Pump(() => true);
+        AddNotices(page);
+        Assert.Equal("排行獎勵", TextAt(page, "SystemScroll/SystemSCRsys/0/Text_Chapter"));
+        Assert.Equal("排行榜名次獎勵，請收取附件。", page.MailContent.text);
+        Click(page, "ButtonAy2");
+        Assert.Equal("維護", TextAt(page, "GMScroll/GMSCRsys/0/Text_Chapter"));
+        Assert.Equal("今晚維護", page.MailContent.text);
+    }
+
+    /// <summary>
+    /// Notice 900 on the system tab and 901 on the GM tab, the page redrawn as after a listing.
+    /// </summary>
+    static void AddNotices(UI104_Mail page)
+    {
+        MailSys mail = Singleton<MailSys>.Inst;
+        GetMailData notice = new GetMailData(true);
+        notice.ID = 900;
+        notice.MailData.Msg.TitleID = 992001;
+        notice.MailData.Msg.MsgID = 992002;
+        mail.mSystemList.Add(notice);
+        GetGMMailData gm = new GetGMMailData(true);
+        gm.ID = 901;
+        gm.gmData.TitleMsg = "維護";
+        gm.gmData.MailMsg = "今晚維護";
+        mail.mGMList.Add(gm);
+        page.ReSCRsys();
+    }
+
+    /// <summary>
     /// Another player asks the role to be friends and the role takes the ask; returns that player.
     /// </summary>
     internal static SocialTests.OtherPlayer Friend(int port, string me, string other)
