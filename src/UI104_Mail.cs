@@ -913,7 +913,7 @@ public class UI104_Mail : BaseUGUI
 			{
 				if (this.GetMailIdx < Singleton<MailSys>.Inst.mSystemList.Count)
 				{
-					Singleton<MailSys>.Inst.DeleteMailHandler(Singleton<MailSys>.Inst.mMailList[this.GetMailIdx].ID);
+					Singleton<MailSys>.Inst.DeleteMailHandler(Singleton<MailSys>.Inst.mSystemList[this.GetMailIdx].ID);
 				}
 				else if (Singleton<MailSys>.Inst.mSystemItemList.Count > 0)
 				{
