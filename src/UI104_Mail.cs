@@ -928,7 +928,7 @@ public class UI104_Mail : BaseUGUI
 		case EMail.GM:
 			if (this.GetMailIdx < Singleton<MailSys>.Inst.mGMList.Count)
 			{
-				Singleton<MailSys>.Inst.DeleteMailHandler(Singleton<MailSys>.Inst.mMailList[this.GetMailIdx].ID);
+				Singleton<MailSys>.Inst.DeleteMailHandler(Singleton<MailSys>.Inst.mGMList[this.GetMailIdx].ID);
 			}
 			else if (Singleton<MailSys>.Inst.mGmItemList.Count > 0)
 			{
