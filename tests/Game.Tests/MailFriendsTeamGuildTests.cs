@@ -88,6 +88,41 @@ public class MailFriendsTeamGuildTests : IDisposable
     }
 
     /// <summary>
+    /// Deleting the notice selected on the system tab, then on the GM tab, asks its own box to
+    /// delete it (this server has no notices, so it refuses); the player's mail stays.
+    /// </summary>
+    [Fact]
+    public void DeletingANoticeLeavesThePlayersMail()
+    {
+        TestGame.Enter(mServer.Port, "NoticeTo");
+        using (SocialTests.OtherPlayer other = new SocialTests.OtherPlayer(mServer.Port, "NoticeFrom"))
+        {
+            other.Send(8, 10, SocialTests.OtherPlayer.Str("NoticeTo"), SocialTests.OtherPlayer.Str("hi"));
+            other.Wait(8, 10);
+        }
+        MailSys mail = Singleton<MailSys>.Inst;
+        UI104_Mail page = PvpTests.LoadPage<UI104_Mail>(104);
+        MonoSingleton<UGUIManager>.Inst.NextPage(104);
+        TestGame.Pump(() => mail.mMailList.Count == 1);
+        AddNotices(page);
+        List<string> asked = new List<string>();
+        TNetMessageProc answer = GSocket.Cmds.NetMsgProcs[8, 11];
+        GSocket.Cmds.NetMsgProcs[8, 11] = (ref TNetMsg m) =>
+        {
+            ByteArray b = m.Value;
+            asked.Add(TPacket.GetBufToByte(ref b) + " " + TPacket.GetBufToByte(ref b));
+            answer(ref m);
+        };
+        page.DelMailHandler();
+        TestGame.Pump(() => asked.Count == 1);
+        Click(page, "ButtonAy2");
+        page.DelMailHandler();
+        TestGame.Pump(() => asked.Count == 2);
+        Assert.Equal(new[] { "3 3", "4 3" }, asked);
+        Assert.Single(mail.mMailList);
+    }
+
+    /// <summary>
     /// Notice 900 on the system tab and 901 on the GM tab, the page redrawn as after a listing.
     /// </summary>
     static void AddNotices(UI104_Mail page)
