@@ -1085,7 +1085,7 @@ public class UI104_Mail : BaseUGUI
 		{
 			Singleton<GMessage>.Inst.ShowMessageBoxByOneBtn(GText.Get(28097, new string[0]), GText.Get(28009, new string[0]), null, 0, null, 0, GText.Get(20001, new string[0]), TextAnchor.MiddleCenter);
 		}
-		else if (this.NowStage == EMail.System)
+		else if (this.NowStage == EMail.System && this.GetMailIdx >= Singleton<MailSys>.Inst.mSystemList.Count)
 		{
 			// The first byte picks the mailbox, 2 for system item mail and 4 for GM mail; the
 			// second byte is always 1 here.
@@ -1095,7 +1095,7 @@ public class UI104_Mail : BaseUGUI
 			TPacket.PushDWord(getItemMailData.ItemData.SN);
 			GSocket.SendMsg(8, 11, true, null);
 		}
-		else if (this.NowStage == EMail.GM)
+		else if (this.NowStage == EMail.GM && this.GetMailIdx >= Singleton<MailSys>.Inst.mGMList.Count)
 		{
 			TPacket.PushByte(4);
 			TPacket.PushByte(1);
@@ -1107,6 +1107,11 @@ public class UI104_Mail : BaseUGUI
 
 	public void Send008_011DelHandler()
 	{
+		// A notice (a row before the item mail) has nothing to take, so nothing is sent.
+		if (this.GetMailIdx < Singleton<MailSys>.Inst.mGMList.Count)
+		{
+			return;
+		}
 		TPacket.PushByte(4);
 		TPacket.PushByte(1);
 		GetGMMailData getGMMailData = Singleton<MailSys>.Inst.mGmItemList[this.GetMailIdx - Singleton<MailSys>.Inst.mGMList.Count];

@@ -88,6 +88,26 @@ public class MailFriendsTeamGuildTests : IDisposable
     }
 
     /// <summary>
+    /// The take buttons with a notice open (nothing to take) ask nothing and leave nothing half
+    /// pushed for the next request.
+    /// </summary>
+    [Fact]
+    public void TakeOnANoticeAsksNothing()
+    {
+        TestGame.Enter(mServer.Port, "NoticeTake");
+        UI104_Mail page = PvpTests.LoadPage<UI104_Mail>(104);
+        MonoSingleton<UGUIManager>.Inst.NextPage(104);
+        TestGame.Pump(() => true);
+        AddNotices(page);
+        Click(page, "ButtonAy0/BtnObj/Button_System");
+        Click(page, "ButtonAy2");
+        Click(page, "ButtonAy2/BtnObj/Button_System");
+        Click(page, "ButtonAy2/BtnObj/Btn_2");
+        Assert.False(GSocket.ProtocalFlag);
+        Assert.Equal(0, TPacket.TakeSendBuf().Size);
+    }
+
+    /// <summary>
     /// Deleting the notice selected on the system tab, then on the GM tab, asks its own box to
     /// delete it (this server has no notices, so it refuses); the player's mail stays.
     /// </summary>
