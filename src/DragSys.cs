@@ -313,14 +313,14 @@ public class DragSys : MonoBehaviour
                     myGObj.transform.localPosition = Vector3.zero;
                     if (mIsHorizon)
                     {
-                        // New buttons are placed relative to button 0. This needs at least one
-                        // button to exist already.
-                        TransformUtil.SetLocalPositionX(myGObj.transform, mDragItemAy[0].transform.localPosition.x + (mLength * i));
+                        // New buttons are placed relative to the template, so a list created empty
+                        // can grow.
+                        TransformUtil.SetLocalPositionX(myGObj.transform, mOrginBtn.transform.localPosition.x + (mLength * i));
 
                     }
                     else
                     {
-                        TransformUtil.SetLocalPositionY(myGObj.transform, mDragItemAy[0].transform.localPosition.y - (mLength * i));
+                        TransformUtil.SetLocalPositionY(myGObj.transform, mOrginBtn.transform.localPosition.y - (mLength * i));
                     }
 
                     myGObj.transform.localScale = Vector3.one;
