@@ -65,11 +65,11 @@ public class DragSys : MonoBehaviour
         if (mIsHorizon)
         {
             mNowTrans = gameObject.transform.localPosition.x;
-            // Horizontal content moves left as the list advances, so passing below one unit before
+            // Horizontal content moves left as the list advances, so passing below one unit after
             // the center means the next item is centered. Example: origin 0, length 100, center 3
-            // gives a window from 200 to 400.
-            mCheckMin = mOriginTrans + (mLength * (mNowCenter - 1));
-            mCheckMax = mOriginTrans + (mLength * (mNowCenter + 1));
+            // gives a window from -400 to -200.
+            mCheckMin = mOriginTrans - (mLength * (mNowCenter + 1));
+            mCheckMax = mOriginTrans - (mLength * (mNowCenter - 1));
 
             if (mNowTrans <= mCheckMin)
             {
