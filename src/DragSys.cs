@@ -333,11 +333,9 @@ public class DragSys : MonoBehaviour
                     break;
             }
         }
-        UpdateItemActive();
-
-        // mDataCount is set only after UpdateItemActive, so that pass still loops over the old
-        // count.
         mDataCount = dataCount;
+
+        UpdateItemActive();
 
         mOrginBtn.SetActive(false);
 
