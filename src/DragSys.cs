@@ -287,7 +287,7 @@ public class DragSys : MonoBehaviour
         // resized.
         float mPanelSize = mLength * (dataCount);
         RectTransform mRT = gameObject.GetComponent<RectTransform>();
-        mRT.sizeDelta = new Vector2(mRT.rect.width, mPanelSize);
+        mRT.sizeDelta = mIsHorizon ? new Vector2(mPanelSize, mRT.rect.height) : new Vector2(mRT.rect.width, mPanelSize);
 
         // When shrinking, mEndIndex is the old count, so the arrays keep their old length and the
         // surplus buttons are only hidden.
@@ -421,7 +421,7 @@ public class DragSys : MonoBehaviour
 
         float mPanelSize = mLength * (mDataCount);
         RectTransform mRT = gameObject.GetComponent<RectTransform>();
-        mRT.sizeDelta = new Vector2(mRT.rect.width, mPanelSize);
+        mRT.sizeDelta = mIsHorizon ? new Vector2(mPanelSize, mRT.rect.height) : new Vector2(mRT.rect.width, mPanelSize);
         for (int i = 0; i < mDragItemAy.Length; i++)
         {
             GameObject myGObj = GameObject.Instantiate(mOrginBtn);
