@@ -402,8 +402,8 @@ public class DragSys : MonoBehaviour
     }
 
     /// <summary>
-    /// Always lays buttons out vertically, spacing each one mLength below the template, even when
-    /// mIsHorizon is set.
+    /// Lays buttons out from the template, spacing each one mLength to its right when mIsHorizon is
+    /// set, else mLength below it.
     /// </summary>
     GameObject[] CreateDragBtn()
     {
@@ -427,7 +427,14 @@ public class DragSys : MonoBehaviour
             GameObject myGObj = GameObject.Instantiate(mOrginBtn);
             myGObj.transform.SetParent(gameObject.transform);
             myGObj.transform.localPosition = Vector3.zero;
-            TransformUtil.SetLocalPositionY(myGObj.transform, mOrginBtn.transform.localPosition.y - (mLength * i));
+            if (mIsHorizon)
+            {
+                TransformUtil.SetLocalPositionX(myGObj.transform, mOrginBtn.transform.localPosition.x + (mLength * i));
+            }
+            else
+            {
+                TransformUtil.SetLocalPositionY(myGObj.transform, mOrginBtn.transform.localPosition.y - (mLength * i));
+            }
             myGObj.transform.localScale = Vector3.one;
 
             myGObj.name = string.Format("G{0:00}", i + 1);
