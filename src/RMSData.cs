@@ -258,11 +258,11 @@ public class RMSData
             aDownloadedAssets.Add(aAssetName);
         }
 
-        // With 60 or more changed bundles, the whole base package is fetched instead. This path
-        // returns without saving ResourceList.
+        // With 60 or more changed bundles, the whole base package is fetched instead, and that
+        // stage saves ResourceList.
         if(aDownloadedAssets.Count >= 60)
         {
-            yield return CoroutineMgr.StartCoroutineEx(LoadFromBasePackage()).coroutine;
+            yield return CoroutineMgr.StartCoroutineEx(LoadFromBasePackage(true)).coroutine;
             yield break;
         }
 
@@ -490,10 +490,10 @@ public class RMSData
     /// AssetBundle List Load(Next Free Version Start)
     /// </summary>
     /// <returns></returns>
-    private IEnumerator LoadFromBasePackage()
+    private IEnumerator LoadFromBasePackage(bool isResourceList = false)
     {
         // This keeps the list held on entry. That list, not the base package list fetched here, is
-        // the one written to BasePackageList at the end.
+        // the one written at the end: to ResourceList when the asset stage called, else to BasePackageList.
         AssetInfoList assetsinfolistsave = assetInfoList;
 
         // 우선 base package 정보를 다운로드
@@ -616,8 +616,10 @@ public class RMSData
             yield return null;
         }
 		
-        // The saved content is the list captured on entry, without a version update.
-        this.SaveResourceList("BasePackageList", Newtonsoft.Json.JsonConvert.SerializeObject(assetsinfolistsave, Newtonsoft.Json.Formatting.Indented), false);
+        // The saved content is the list captured on entry, without a version update. A resource
+        // list is also the one the loads look assets up in again.
+        if (isResourceList) this.assetInfoList = assetsinfolistsave;
+        this.SaveResourceList(isResourceList ? "ResourceList" : "BasePackageList", Newtonsoft.Json.JsonConvert.SerializeObject(assetsinfolistsave, Newtonsoft.Json.Formatting.Indented), isResourceList);
         
         yield return Resources.UnloadUnusedAssets();
         

@@ -61,6 +61,55 @@ public class DataTests
     }
 
     /// <summary>
+    /// A first start whose resource list names 60 bundles takes the whole base package instead: the
+    /// resource list is then saved as ResourceList (so the next start fetches nothing again) and
+    /// kept for the loads, and the saved BasePackageList stays the package's.
+    /// </summary>
+    [Fact]
+    public void ManyNewBundlesTakeTheBasePackageAndSaveTheResourceList()
+    {
+        TestGame.Reset();
+        string root = Path.Combine(Path.GetTempPath(), "DataTests_" + Guid.NewGuid().ToString("N"));
+        string assets = Path.Combine(root, "Assets"), data = Path.Combine(root, "data");
+        for (int i = 0; i < RMSGlobal.SWITCH_DOWNLOAD_BASEPACKAGE_COUNT_LIMIT; i++)
+        {
+            Directory.CreateDirectory(Path.Combine(assets, "Bundles", "b" + i));
+            File.WriteAllText(Path.Combine(assets, "Bundles", "b" + i, "x" + i + ".txt"), i.ToString());
+        }
+        Directory.CreateDirectory(Path.Combine(assets, "Data"));
+        File.WriteAllText(Path.Combine(assets, "Data", "Notice.txt"), "[]");
+        string oldAssets = UnityEngine.Application.dataPath, oldData = UnityEngine.Application.persistentDataPath;
+        UnityEngine.EngineLoop.Configure(assets, data);
+        var resources = new ResourceServer(assets, 0);
+        resources.Start();
+        var proxy = new System.Net.WebProxy("http://127.0.0.1:" + resources.Port);
+        System.Net.IWebProxy defaultProxy = System.Net.WebRequest.DefaultWebProxy;
+        UnityEngine.EngineLoop.HttpProxy = proxy;
+        System.Net.WebRequest.DefaultWebProxy = proxy;
+        try
+        {
+            CoroutineMgr.StartCoroutineEx(RMSGlobal.LoadResourcePath());
+            TestGame.Pump(() => { UnityEngine.EngineLoop.Tick(); return RMSGlobal.RESOURCES_VERSION != string.Empty; });
+            CoroutineMgr.StartCoroutineEx(RMS.StartLoad());
+            TestGame.Pump(() => { UnityEngine.EngineLoop.Tick(); return RMS.RD.loadFinished; }, 20000);
+
+            Assert.True(RMS.RD.loadFinished);
+            AssetInfoList saved = JsonConvert.DeserializeObject<AssetInfoList>(RMSGlobal.DESdecrypt(File.ReadAllText(Path.Combine(data, "ResourceList.txt"))));
+            Assert.Equal(RMSGlobal.SWITCH_DOWNLOAD_BASEPACKAGE_COUNT_LIMIT, saved.Infos.Count);
+            Assert.True(RMS.RD.assetInfoList.Infos.ContainsKey("x0"));
+            Assert.True(JsonConvert.DeserializeObject<AssetInfoList>(File.ReadAllText(Path.Combine(data, "BasePackageList.txt"))).Infos.ContainsKey("Data"));
+        }
+        finally
+        {
+            UnityEngine.EngineLoop.HttpProxy = null;
+            System.Net.WebRequest.DefaultWebProxy = defaultProxy;
+            resources.Stop();
+            UnityEngine.EngineLoop.Configure(oldAssets, oldData);
+            try { Directory.Delete(root, true); } catch (IOException) { }
+        }
+    }
+
+    /// <summary>
     /// The new-hand book (UI057, the settings' button 3) lists the shipped tips: GData hands the
     /// TipType rows to NewHandBookSys, the page shows the root title and, once its first root opens,
     /// the first tip's title and text.
