@@ -658,7 +658,8 @@ public class ModelController : MonoBehaviourEx
 
     /// <summary>
     /// Model effects stack. A new effect pushes the current one's ID and bone onto mModelEffectList
-    /// and returns its live effect. ClearCurrentModelEffect later replays the oldest entry.
+    /// and returns its live effect; the body's effect set again (iscreate, same ID) is not pushed.
+    /// ClearCurrentModelEffect later replays the oldest entry.
     /// </summary>
     public void SetModelEffect(sModelEffect effect, bool iscreate = false, bool isbattle = false)
     {
@@ -672,7 +673,7 @@ public class ModelController : MonoBehaviourEx
             sModelEffect tmpParticle = new sModelEffect();
             tmpParticle.ID = mCurrentModelEffect.ID;
             tmpParticle.Bone = mCurrentModelEffect.Bone;
-            this.mModelEffectList.Add(tmpParticle);
+            if (!iscreate || tmpParticle.ID != effect.ID) this.mModelEffectList.Add(tmpParticle);
             MonoSingleton<EffectSys>.Inst.Return(tmpEffect);
             mCurrentEffect = null;
         }

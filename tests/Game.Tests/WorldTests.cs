@@ -202,6 +202,25 @@ public class WorldTests
     }
 
     /// <summary>
+    /// A role's body effect set again by the same appearance (UpdateBody after an appearance
+    /// update that keeps the model) is still one effect: clearing it leaves the role none.
+    /// </summary>
+    [Fact]
+    public void BodyEffectSetAgainIsClearedAtOnce()
+    {
+        TestGame.Reset();
+        RoleController role = MonoSingleton<RoleFactory>.Inst.CreateRole(eCreateType.NPC, new Appearance(), Vector3.zero, Quaternion.identity);
+        role.modelController.bone_Body = role.transform;
+        sModelEffect effect = new sModelEffect { ID = 4038, Bone = EModelBone.Body };
+        role.modelController.SetModelEffect(effect, true);
+        role.modelController.SetModelEffect(effect, true);
+
+        role.modelController.ClearModelEffect(effect.ID);
+        object current = typeof(ModelController).GetField("mCurrentModelEffect", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(role.modelController);
+        Assert.Equal(0, ((sModelEffect)current).ID);
+    }
+
+    /// <summary>
     /// The ground under a place is the top of the terrain's collider (a map block's, on the
     /// terrain layer): a role's own colliders are not ground, so a role set down on the ground
     /// stays there (each step put it on top of its own capsule before).
