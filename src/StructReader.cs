@@ -1094,8 +1094,8 @@ public class StructReader
 	{
 		ReadsMissionCondition(br, ref sd.conditionData);
 		sd.StepCount = br.ReadInt32();
-		// Each step slot is a 16-byte step header, a 4-byte count and five 20-byte path-find
-		// entries, so 120 bytes per step.
+		// Each step slot is a 16-byte step header, a 4-byte count and five 18-byte path-find
+		// entries, so 110 bytes per step.
 		sd.StepAy = new sMissionStepStorage[20];
 
 		for (int i = 0; i < 20; i++)
