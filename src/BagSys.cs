@@ -889,7 +889,7 @@ public class BagSys : Singleton<BagSys> {
 						Singleton<GPlayerData>.Inst.SetBagManTemp(mWarriorEquipDic[b][j].NowWear.ItemRealIdx, mWarriorEquipDic[b][j].NowWear.WarriorIdx);
 					}
 					else {
-						Singleton<GPlayerData>.Inst.SetBagEquip(mWarriorEquipDic[b][j].NowWear.OldItemRealIdx, mWarriorEquipDic[b][j].NowWear.WarriorIdx);
+						Singleton<GPlayerData>.Inst.SetBagEquip(mWarriorEquipDic[b][j].NowWear.OldItemRealIdx, byte.MaxValue);
 						Singleton<GPlayerData>.Inst.SetBagManTemp(mWarriorEquipDic[b][j].NowWear.OldItemRealIdx, mWarriorEquipDic[b][j].NowWear.WarriorIdx);
 					}
 				}

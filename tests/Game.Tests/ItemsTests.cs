@@ -518,4 +518,28 @@ public class ItemsTests
         }
         finally { Done(server); }
     }
+
+    /// <summary>
+    /// The worn helmet stripped (its slot left empty) is back in the bag, worn by nobody, and its
+    /// value leaves its wearer.
+    /// </summary>
+    [Fact]
+    public void AStrippedHelmetIsBackInTheBagAndItsValueLeavesItsWearer()
+    {
+        GameServer server = LogIn("items-strip");
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            ushort helmet = (ushort)Slot(5005);
+            float strength = player.CountManTemp(GConst.MainRole, player.GetWarrior(GConst.MainRole)).BaseValue.STR;
+            Singleton<BagSys>.Inst.AutoWearEquip(GConst.MainRole);
+            Pump(() => player.GetManTemp(GConst.MainRole).ItemAy.Contains(helmet));
+            ItemInfo info = GFunction.GetBagItemInfoData(helmet);
+            Singleton<BagSys>.Inst.ReomveEquip(helmet, GConst.MainRole, GFunction.TransEquipIdx(info.Kind), info);
+            Assert.Equal(255, player.GetBagItem(helmet).UseIdx);
+            Assert.DoesNotContain(helmet, player.GetManTemp(GConst.MainRole).ItemAy);
+            Assert.Equal(strength, player.CountManTemp(GConst.MainRole, player.GetWarrior(GConst.MainRole)).BaseValue.STR);
+        }
+        finally { Done(server); }
+    }
 }
