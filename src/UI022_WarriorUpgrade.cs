@@ -815,8 +815,8 @@ public class UI022_WarriorUpgrade : BaseUGUI
                     isPress = true;
                     if (!onAnim)
                         showUpdateAnimation();
-                    // onShow is set false by showUpdateAnimation and set true by no shown code, so
-                    // steps only run while it is true.
+                    // onShow is set true by showUpdateAnimation, so steps only run once the
+                    // level-up animation shows.
                     if (!onShow)
                         return;
 
@@ -986,7 +986,7 @@ public class UI022_WarriorUpgrade : BaseUGUI
         {
             // onAnim blocks AutoUpdate and LastUI until closeAnim runs.
             onAnim = true;
-            onShow = false;
+            onShow = true;
             countNum = lvOld;
             AnimParticle.SetActive(true);
             if (!onPlayAin)

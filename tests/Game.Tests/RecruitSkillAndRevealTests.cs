@@ -140,6 +140,37 @@ public class RecruitSkillAndRevealTests
     }
 
     /// <summary>
+    /// UI022's one-level button held past its press delay queues a level a step while the exp
+    /// lasts: with exp for two levels the hold sends both at once and the recruit rises to 3.
+    /// </summary>
+    [Fact]
+    public void HoldingUI022sLevelButtonRaisesTheRecruitByTheLevelsItsExpPays()
+    {
+        const string ACCOUNT = "Hold";
+        GameServer server = TestGame.StartAndEnter(ACCOUNT, items: true);
+        try
+        {
+            GPlayerData player = Singleton<GPlayerData>.Inst;
+            byte idx;
+            uint exp = Singleton<GData>.Inst.GetPrestigeExpData(1).Exp + Singleton<GData>.Inst.GetPrestigeExpData(2).Exp;
+            UI022_WarriorUpgrade upgrade = RecruitOnUI022(server, ACCOUNT, exp, out idx);
+            EventTrigger tap = upgrade.transform.Find("UpdateBtn0").GetComponent<EventTrigger>();
+            tap.OnPointerDown(new PointerEventData(null));
+            Frames(() =>
+            {
+                GSocket.OnSocketRead();
+                TPacket.Handle_Commands(ref GSocket.Cmds);
+                return player.GetWarrior(idx).Level.Lv == 3;
+            }, 5);
+            tap.OnPointerUp(new PointerEventData(null));
+            TestGame.Pump(() => player.GetWarrior(idx).Level.Lv > 1);
+            Assert.Equal(3, player.GetWarrior(idx).Level.Lv);
+            Assert.Equal(0u, player.ExpPoolValue);
+        }
+        finally { TestGame.Stop(server); }
+    }
+
+    /// <summary>
     /// A recruit raised to level 3 on UI022 (its skills at 1) with no exp left: UI015's quick
     /// level-up raises each skill twice, and once its box is taken the money left is level 1's and
     /// level 2's price of each skill (100 + 200) below what it was, as the server charges.
