@@ -253,7 +253,7 @@ public class BagSys : Singleton<BagSys> {
 				Singleton<GMessage>.Inst.ShowMessage(EMessageType.MiddleTextAutoFade, GText.Get(100539u));
 				result = false;
 			}
-			else if (GFunction.DateTimeToTimeSpan(Singleton<GData>.Inst.ServerDateTime, GFunction.DelphiTimeToDateTime(list[0].EndingTime)).Hours >= 23) {
+			else if (GFunction.DateTimeToTimeSpan(Singleton<GData>.Inst.ServerDateTime, GFunction.DelphiTimeToDateTime(list[0].EndingTime)).TotalHours >= 23) {
 				Singleton<GMessage>.Inst.ShowMessage(EMessageType.MiddleTextAutoFade, GText.Get(100537u));
 				result = false;
 			}

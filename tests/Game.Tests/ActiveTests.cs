@@ -438,6 +438,32 @@ public class ActiveTests
     }
 
     /// <summary>
+    /// A buff renewed only while less than 23 hours of it remain (BuffType 2, SameHandle 3): with
+    /// a day and an hour of it left, a second item of it is refused and stays in the bag.
+    /// </summary>
+    [Fact]
+    public void ABuffWithMoreThanADayLeftIsNotRenewed()
+    {
+        GameServer server = Enter("ActBuffDay");
+        BufSys bufs = Singleton<BufSys>.Inst;
+        try
+        {
+            server.GiveItem("ActBuffDay", 5903, 2);
+            TestGame.Reenter(() => Count(5903) == 2);
+            sSaveItem[] bag = Singleton<GPlayerData>.Inst.GetBagItemAy;
+            ItemInfo item = GFunction.GetBagItemInfoData((ushort)Array.FindIndex(bag, x => x.ID == 5903));
+            Singleton<BagSys>.Inst.UseItemPretreatment(item);
+            Pump(() => Count(5903) == 1 && bufs.buffInfoList.Count == 1);
+            Singleton<BagSys>.Inst.UseItemPretreatment(GFunction.GetBagItemInfoData(item.RealIdx));
+            Pump(() => !GSocket.ProtocalFlag);
+            Assert.Equal(1, Count(5903));
+            double hours = (DateTime.FromOADate(bufs.buffInfoList[0].EndingTime) - DateTime.Now).TotalHours;
+            Assert.InRange(hours, 24.9, 25);
+        }
+        finally { Leave(server); }
+    }
+
+    /// <summary>
     /// Feed BoBo (act 19): the page UI110 (its effects and hint hand built at load) asks for the
     /// activity as it opens, so entering (ClickEnter) is let in while its ActTime period runs; the
     /// round's score (FeedGame.SendScore) pays score * 20 / 100 buns and marks the day's round.

@@ -1,7 +1,7 @@
 # Event rows (the celebration UI088, feed BoBo UI110, bingo UI777, buffs UI007, the
 # sign-in chest's prizes), merged into rows.TABLES by the one line at the end of rows.py.
 # Items: 5901 a bun (feed BoBo's prize), 5902 a buff item (AgingItem 184: Speed = BuffType 1,
-# BaseValueAy[0].UpBound = minutes it lasts). Flags: 5901-5902 the celebration's level rows (kept),
+# BaseValueAy[0].UpBound = minutes it lasts), 5903 one of BuffType 2 for 25 hours. Flags: 5901-5902 the celebration's level rows (kept),
 # 7101-7102 its day rows and 7110 feed BoBo's day (7001-7900 last the day on the server).
 TEXTS = {
     991900: '包子', 991901: '經驗加成', 991902: '戰鬥經驗提高', 991903: '經驗加成符',
@@ -23,10 +23,15 @@ def PRIZE(i, *reward):
 ROWS = {
     'ItemType': [{'ID': 5901, 'Name': 991900, 'Kind': 158, 'ColorLv': 1, 'NumStack': 99, 'SellMoney': 1},
                  {'ID': 5902, 'BitAy': 24, 'Name': 991903, 'Kind': 184, 'ColorLv': 2, 'MosaicNum': 1, 'NumStack': 99,
-                  'SellMoney': 1, 'Speed': 1, 'BaseValueAy': [{'UpBound': 60}]}],
-    # a good buff (group 3 Support: its holder may cancel it), the same buff renewed, another of its group allowed
+                  'SellMoney': 1, 'Speed': 1, 'BaseValueAy': [{'UpBound': 60}]},
+                 {'ID': 5903, 'BitAy': 24, 'Name': 991903, 'Kind': 184, 'ColorLv': 2, 'MosaicNum': 1, 'NumStack': 99,
+                  'SellMoney': 1, 'Speed': 2, 'BaseValueAy': [{'UpBound': 1500}]}],
+    # a good buff (group 3 Support: its holder may cancel it), the same buff renewed, another of its group allowed;
+    # buff 2 renewed only while less than 23 hours of it remain
     'BuffType': [{'ID': 1, 'NameNo': 991901, 'InfoNo': 991902, 'Icon': 1, 'Group': 3, 'Priority': 1,
-                  'SameHandle': 1, 'DiffHandle': 1}],
+                  'SameHandle': 1, 'DiffHandle': 1},
+                 {'ID': 2, 'NameNo': 991901, 'InfoNo': 991902, 'Icon': 1, 'Group': 3, 'Priority': 1,
+                  'SameHandle': 3, 'DiffHandle': 1}],
     # the sign-in chests (5, 15, 30, 50, 75 days signed), a bun, the celebration's prizes
     'PrizeType': [PRIZE(3095, (6501, 2), (3, 200)), PRIZE(3096, (6502, 2), (3, 500)), PRIZE(3097, (5101, 2), (3, 1000)),
                   PRIZE(3098, (5102, 1), (3, 2000)), PRIZE(3099, (5102, 2), (5902, 1)),
