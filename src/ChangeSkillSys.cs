@@ -330,8 +330,8 @@ public class ChangeSkillSys : Singleton<ChangeSkillSys>
         UI131_ChangeSkill component1 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.ChangeSkill) as UI131_ChangeSkill;
         if (component1 != null && component1.isActiveAndEnabled)
           component1.ResetUI(false);
-        // Looked up with the same UI number 131 as above.
-        UI015_RoleInfo component2 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(131) as UI015_RoleInfo;
+        // The role info page, while shown, ends its skill-up wait as well.
+        UI015_RoleInfo component2 = MonoSingleton<UGUIManager>.Inst.GetUIComponent(EUINum.WarriorInfoUI) as UI015_RoleInfo;
         if (component2 == null || !component2.isActiveAndEnabled)
           break;
         component2.SendSkillUpSucess();
