@@ -205,8 +205,8 @@ public class UI101_Login : BaseUGUI
             }
         }
 
-        // The create path checks only the account format and that the two passwords match. It has
-        // no length bounds of its own.
+        // The create path checks the account format, that the two passwords match and that the
+        // password is 6 to 20 letters or digits. It has no account length bounds of its own.
         if (mLoginType == ELoginUIType.Create)
         {
             tempStr = AccInput.text.Trim();
@@ -230,6 +230,12 @@ public class UI101_Login : BaseUGUI
             if (!PwdInput2.text.Equals(PwdInput.text))
             {
                 Singleton<GMessage>.Inst.ShowMessage(EMessageType.Tip_Mini, GText.Get(21306));//密碼不相同
+                return;
+            }
+
+            if (PwdInput.text.Length > 20 || PwdInput.text.Length < 6 || !Singleton<LoginManager>.Inst.IsNumandOnlyEG(PwdInput.text) || tempStr.Length != PwdInput.text.Length)
+            {
+                Singleton<GMessage>.Inst.ShowMessage(EMessageType.Tip_Mini, GText.Get(20304));//密碼需為6~20位英數字
                 return;
             }
         }

@@ -57,6 +57,7 @@ public class StartTests
         {
             Assert.True(Until(host, "UI101/AccInput", 40), "the login screen did not open" + Tail(host));
             LoginAndDailyButtonsTests.ClosesTheNoticeAndOpensTheAccountPage(host);
+            CreateRefusesAOneCharacterPassword(host);
             RejectsAShortPasswordWithARisingMessage(host);
             MakesARole(host, "starter01", "Starter");
             LoginAndDailyButtonsTests.OpensTheFirstDailyChestAndClosesItsReward(host);
@@ -82,6 +83,23 @@ public class StartTests
             game.Stop();
             try { Directory.Delete(root, true); } catch (IOException) { }
         }
+    }
+
+    /// The new account page (Create) holds its password to the rule it shows, 6 to 20 letters or
+    /// digits: a matching one-character password is refused and logs nobody in. Back on the key-in
+    /// page, the message's 3 s go by, so the next step's message takes the first slot again.
+    static void CreateRefusesAOneCharacterPassword(Host host)
+    {
+        host.Execute("click UI101/CreateGroup/KeyInCancel");
+        host.Execute("click UI101/LogoutGroup/BtnCreate");
+        host.Execute("type UI101/AccInput starter01");
+        host.Execute("type UI101/PwdInput 1");
+        host.Execute("type UI101/PwdInput2 1");
+        host.Execute("click UI101/CreateGroup/KeyInOK");
+        Assert.True(Until(host, "m_txtCenterMessageAy0 \"" + GText.Get(20304) + "\"", 2), "no refusal shown" + Tail(host));
+        host.Execute("click UI101/CreateGroup/KeyInCancel");
+        host.Execute("click UI101/LogoutGroup/BtnKeyIn");
+        host.Wait(3.5);
     }
 
     /// A too-short password is refused with UI005's centre message, whose slot rises (a DOTween
