@@ -687,9 +687,9 @@ public class UGUIManager : MonoSingleton<UGUIManager>, IWatcher<sUrltext>
             {
                 D.error(string.Format("LoadUI Error {0} missing BaseUI", resName));
             }
-            // Counts only when the asset loaded. A missing asset leaves LoadGameUI waiting.
-            loadedCount++;
         }
+        // Counts a missing asset too, so LoadGameUI does not wait for it.
+        loadedCount++;
         obj.DelObj();
     }
 

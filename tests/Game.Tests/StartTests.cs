@@ -102,6 +102,19 @@ public class StartTests
         host.Wait(3.5);
     }
 
+    /// The start's screen loading (Main's LoadGameUI, after the resource list has loaded) ends
+    /// though its screens are not in the resource list: a screen that does not load is passed over.
+    [Fact]
+    public void ScreenLoadingEndsWhenItsScreensAreMissing()
+    {
+        TestGame.Reset();
+        foreach (string loaded in new[] { "mLoadStarted", "mLoadFinished" })
+            typeof(RMSData).GetField(loaded, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(RMS.RD, true);
+        CoroutineMgr.CoroutineEx load = CoroutineMgr.StartCoroutineEx(MonoSingleton<UGUIManager>.Inst.LoadGameUI());
+        UnityEngine.EngineLoop.RunFrames(30);
+        Assert.False(load.IsRunning);
+    }
+
     /// A too-short password is refused with UI005's centre message, whose slot rises (a DOTween
     /// tween the message job starts) to the screen's move position while the message still shows.
     static void RejectsAShortPasswordWithARisingMessage(Host host)
