@@ -629,8 +629,7 @@ public class UGUIManager : MonoSingleton<UGUIManager>, IWatcher<sUrltext>
             this.LastPage();
         }
         //如果不是開保底頁則 返回到首頁然後停止之前頁面移徐
-        if (index == 0)
-            mIsReturn = false;
+        mIsReturn = false;
 
         PrintStack();
     }

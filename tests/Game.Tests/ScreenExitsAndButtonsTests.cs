@@ -102,6 +102,34 @@ public class ScreenExitsAndButtonsTests
     }
 
     /// <summary>
+    /// The VIP page's close goes back to the main screen also when the main screen is shown but not on the page stack
+    /// (emptied as the return to the login screen empties it); the pages opened after it still go back a page.
+    /// </summary>
+    [Fact]
+    public void PagesGoBackAfterACloseToAMainScreenNotOnThePageStack()
+    {
+        GameServer server = WarriorsTests.LogIn("ExitsNoMain");
+        try
+        {
+            UGUIManager ui = MonoSingleton<UGUIManager>.Inst;
+            UI002_Main main = ShowMain(false);
+            UI014_PlayerInfo info = PvpTests.LoadPage<UI014_PlayerInfo>(14);
+            UI015_RoleInfo role = PvpTests.LoadPage<UI015_RoleInfo>(15);
+            UI083_VIPMessage vip = PvpTests.LoadPage<UI083_VIPMessage>(83);
+            ui.ReturnToUI(0);
+            Press(main.mTopValueAy[1]);
+            Click(vip, "BtnClose");
+            Assert.False(vip.Visible);
+
+            Press(main.mTopValueAy[2]);
+            Press(info.transform.Find("mInfoPage/BtnRole").gameObject);
+            Click(role, "BtnBack");
+            Assert.True(info.Visible);
+        }
+        finally { Stop(server); }
+    }
+
+    /// <summary>
     /// The melting page (the main screen's melting button) closes back to the main screen, the one page under it (as
     /// after a new login): the close goes back a page once.
     /// </summary>
