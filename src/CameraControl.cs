@@ -141,10 +141,11 @@ public class CameraControl : MonoBehaviourEx, IWatcher<sUIEvent>
     void Init()
     {
         mAutoFollowTarget = true;
-        // An existing main camera is reused, so mDefaultMask is never set and stays zero.
+        // An existing main camera is reused, and its own mask is the default one.
         if (Camera.main)
         {
             mMainCamera = Camera.main;
+            mDefaultMask = mMainCamera.cullingMask;
             return;
         }
 

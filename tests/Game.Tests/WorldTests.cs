@@ -240,6 +240,24 @@ public class WorldTests
     }
 
     /// <summary>
+    /// A main camera already in the scene is the one the scene's camera control takes: after one layer shown alone
+    /// (a skill's or a show's focus), the default mask is that camera's own again.
+    /// </summary>
+    [Fact]
+    public void SceneCameraFoundInTheSceneGetsItsOwnMaskBack()
+    {
+        TestGame.Reset();
+        Camera found = new GameObject("Main Camera").AddComponent<Camera>();
+        found.tag = "MainCamera";
+        int mask = found.cullingMask;
+        CameraControl control = MonoSingleton<SceneSys>.Inst.CameraControl;
+        Assert.Same(found, control.MainCamera);
+        control.SetCameraLayer(9);
+        control.RestDefaultMask();
+        Assert.Equal(mask, found.cullingMask);
+    }
+
+    /// <summary>
     /// Xuchang's guard's event (9604) runs a reading bar: effect 266 opens UI054 with its text and
     /// the event waits; when the bar has run its 2 s the event goes on to its report and ends.
     /// </summary>
