@@ -82,7 +82,8 @@ public class CameraControl : MonoBehaviourEx, IWatcher<sUIEvent>
     void Update()
     {
         if (mTarget == null || !AutoFollowTarget) return;
-        // Stays off until the joystick screen (UI049, the field's touch screen) opens, see OnStateChange.
+        // Stays off while the joystick screen (UI049, the field's touch screen) is not open, see OnStateChange.
+        mLerpDeltaTime = 0;
         if(!mCanChangeView )return;
         mLerpDeltaTime = Time.deltaTime * mDamping;
 

@@ -250,6 +250,28 @@ public class StagePagesAndDebugTests
     }
 
     /// <summary>
+    /// The camera stops following its target once the joystick screen closes (a page over the main
+    /// screen closes it): the role moved after that is not followed.
+    /// </summary>
+    [Fact]
+    public void CameraStopsFollowingWhenTheJoystickScreenCloses()
+    {
+        TestGame.Reset();
+        Singleton<GPlayerData>.Inst.AddFlag((ushort)ENEWHAND.HUIHEB);
+        CameraControl camera = new GameObject("MainCamera").AddComponent<CameraControl>();
+        Transform role = new GameObject("role").transform;
+        camera.Target = role;
+        Singleton<NotifyManager>.Inst.Notify(new sUIEvent { Action = EUIAct.OpenUI, UID = (int)EUINum.UI049_Joystick });
+        EngineLoop.RunFrames(2);
+        System.Threading.Thread.Sleep(20);
+        EngineLoop.RunFrames(1);
+        Singleton<NotifyManager>.Inst.Notify(new sUIEvent { Action = EUIAct.CloseUI, UID = (int)EUINum.UI049_Joystick });
+        role.position = new Vector3(10f, 0f, 10f);
+        EngineLoop.RunFrames(10);
+        Assert.Equal(Vector3.zero, camera.transform.position);
+    }
+
+    /// <summary>
     /// The debug page's requests are answered as the client reads them: one-kill and no-monster set
     /// the role's switches, stamina is added and taken, and a party battle starts.
     /// </summary>
